@@ -1,0 +1,8 @@
+using QuareVex.Client.Components.Clients.ReleaseManagementComponents;
+using QuareVex.Shared.Entities;
+
+namespace QuareVex.Client.Pages.Administration.Environments;
+
+public partial class EnvironmentEditOffcanvas {
+  
+}

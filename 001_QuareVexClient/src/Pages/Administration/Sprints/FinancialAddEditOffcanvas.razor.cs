@@ -1,0 +1,4 @@
+namespace QuareVex.Client.Pages.Administration.Sprints;
+
+public partial class FinancialAddEditOffcanvas {
+}

@@ -1,0 +1,7 @@
+using QuareVex.Client.Services.ApiServices;
+using QuareVex.Shared.Entities;
+
+namespace QuareVex.Client.Pages.Administration.Sprints;
+
+public partial class SprintEditOffcanvas : IOffcanvas<Sprint> {
+}

@@ -1,0 +1,7 @@
+using System;
+
+namespace QuareVex.Client.Pages.Billing;
+
+public partial class Index : IDisposable
+{
+}

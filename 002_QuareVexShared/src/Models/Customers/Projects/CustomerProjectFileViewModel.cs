@@ -1,0 +1,23 @@
+using System;
+
+namespace QuareVex.Shared.Models.Customers.Projects;
+
+/// <summary>
+/// Project file list entry; FileSize is nullable, so an unknown size is allowed.
+/// </summary>
+public class CustomerProjectFileViewModel
+{
+	public string Id { get; set; }
+
+	public string Name { get; set; }
+
+	public long? FileSize { get; set; }
+
+	public DateTime? CreatedDate { get; set; }
+
+	public string AddedById { get; set; }
+
+	public string AddedByName { get; set; }
+	
+	public string ProjectId { get; set; }
+}

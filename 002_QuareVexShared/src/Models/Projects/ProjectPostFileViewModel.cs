@@ -1,0 +1,12 @@
+namespace QuareVex.Shared.Models.Projects;
+
+public class ProjectPostFileViewModel
+{
+    public string? Id { get; set; }
+    public string? Name { get; set; }
+    public long? FileSize { get; set; }
+    public DateTime? CreatedDate { get; set; }
+    public string? AddedById { get; set; }
+    public string? AddedByName { get; set; }
+    public string? ProjectPostId { get; set; }
+}
