@@ -1,0 +1,13 @@
+// Stand-in for Telerik UI for Blazor (not served by any registry): the arguments of a grid's OnRead.
+using Telerik.DataSource;
+
+namespace Telerik.Blazor.Components;
+
+public class GridReadEventArgs
+{
+    public GridReadEventArgs(DataSourceRequest request) => Request = request;
+
+    public DataSourceRequest Request { get; }
+    public IEnumerable<object>? Data { get; set; }
+    public int Total { get; set; }
+}
