@@ -1,7 +1,11 @@
 using Blazored.LocalStorage;
+using Havit.Blazor.Components.Web;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.WebAssembly.Hosting;
 using Microsoft.Extensions.Logging;
+using QuareVex.Client;
+using QuareVex.Client.Services;
+using QuareVex.Client.SignalR;
 using QuareVex.Shared.Config;
 
 class Program
@@ -11,21 +15,27 @@ class Program
         var builder = WebAssemblyHostBuilder.CreateDefault(args);
 
         // Components that inject HttpClient get the named client, so each request passes through
-        // JWTInterceptor and is sent relative to the host base address.
+        // IncludeRequestCredentialsMessageHandler and is sent relative to the host base address.
         builder.Services.AddTransient(sp => sp.GetRequiredService<IHttpClientFactory>().CreateClient("QuareVex.Server.ServerAPI"));
 
         builder.Services.AddBlazoredLocalStorage();
+        builder.Services.AddHxServices();
+        builder.Services.AddHxMessenger();
+        builder.Services.AddHxMessageBoxHost();
+        builder.Services.AddTelerikBlazor();
+        builder.Services.AddBlazorCurrentDevice();
         builder.Services.AddAuthorizationCore(PolicyConfig.AddPolicies);
         builder.Services.AddCascadingAuthenticationState();
         builder.Services.AddSingleton<FileUploadService>();
+        builder.Services.AddScoped<StateContainer>();
 
-        builder.Services.AddScoped<AuthenticationStateProvider, CustomAuthStateProvider>();
+        builder.Services.AddScoped<AuthenticationStateProvider, PersistentAuthenticationStateProvider>();
 
-        builder.Services.AddScoped<AuthStateProvider>();
-        builder.Services.AddScoped<JWTInterceptor>();
+        builder.Services.AddScoped<PersistentAuthenticationStateProvider>();
+        builder.Services.AddScoped<IncludeRequestCredentialsMessageHandler>();
 
         builder.Services.AddHttpClient("QuareVex.Server.ServerAPI", client => client.BaseAddress = new Uri(builder.HostEnvironment.BaseAddress))
-        .AddHttpMessageHandler<JWTInterceptor>();
+        .AddHttpMessageHandler<IncludeRequestCredentialsMessageHandler>();
 
         // Every class in QuareVex.Client.Services is registered as itself with scoped lifetime, so
         // new services there need no explicit registration.
@@ -34,6 +44,8 @@ class Program
         .AddClasses(classes => classes.InNamespaces("QuareVex.Client.Services"))
         .AsSelf()
         .WithScopedLifetime());
+
+        builder.Services.SetupComponentServices();
 
         // Only critical log entries reach the browser console.
         builder.Logging.SetMinimumLevel(LogLevel.Critical);

@@ -19,7 +19,7 @@ namespace QuareVex.Client
     /// Holds the shared using directives for the folder's components; the two injected services are
     /// never read here.
     /// </summary>
-    public class _Imports : ComponentBase
+    public partial class _Imports : ComponentBase
     {
         [Inject]
         private StateContainer StateContainer { get; set; }

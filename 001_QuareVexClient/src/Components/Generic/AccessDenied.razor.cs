@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.JSInterop;
 using QuareVex.Shared.Enums;
 using QuareVex.Shared.Extensions;
-using IDateTimeService = QuareVex.Client.Services.System.IDateTimeService;
 
 namespace QuareVex.Client.Components.Generic
 {

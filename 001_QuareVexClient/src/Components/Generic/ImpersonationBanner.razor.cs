@@ -10,8 +10,6 @@ using Microsoft.JSInterop;
 using QuareVex.Client.Services.Api.Users;
 using QuareVex.Shared.Enums;
 using QuareVex.Shared.Extensions;
-using QuareVex.Shared.Utility.Extensions;
-using IDateTimeService = QuareVex.Client.Services.System.IDateTimeService;
 
 namespace QuareVex.Client.Components.Generic;
 

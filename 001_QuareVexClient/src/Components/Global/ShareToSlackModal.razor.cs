@@ -1,5 +1,3 @@
-using QuareVex.Client.Services.ApiServices;
-using QuareVex.Client.Services.EmailServices;
 using QuareVex.Shared.Entities.Examples;
 using Telerik.Blazor.Components;
 

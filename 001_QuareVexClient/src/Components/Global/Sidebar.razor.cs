@@ -13,12 +13,10 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.JSInterop;
-using QuareVex.Client.Enums;
+using QuareVex.Shared.Enums;
 using QuareVex.Client.Components.Notifications;
-using QuareVex.Client.Services.Api.Billing;
 using QuareVex.Client.Services.Api.Dashboard;
 using QuareVex.Client.Services.Api.Utilities;
-using QuareVex.Shared.Models.Utilities;
 using QuareVex.Client.Services.Api.Employees;
 using QuareVex.Client.SignalR;
 using QuareVex.Client.Services.Api.Customer;
@@ -261,7 +259,7 @@ namespace QuareVex.Client.Components.Global
                 .Build();
             // The PostUpdated payload is not used; any post change triggers a full recount of
             // unviewed posts.
-            this._discussionHubConnection.On(nameof(SignalRActions.PostUpdated), async (ProjectPostSignalRModel actionModel) =>
+            this._discussionHubConnection.On(nameof(DiscussionPostSignalRActionEnum.PostUpdated), async (ProjectPostSignalRModel actionModel) =>
             {
                 int count = await ProjectService.GetUnviewedProjectPostCount();
                 _postCount = count;

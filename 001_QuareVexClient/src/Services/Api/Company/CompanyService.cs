@@ -3,17 +3,11 @@ using System.Net.Http.Json;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
 using QuareVex.Client.Extensions;
-using QuareVex.Client.Services.Api.Media;
 using QuareVex.Client.Services.Api.Projects;
 using QuareVex.Shared;
 using QuareVex.Shared.Entities;
-using QuareVex.Shared.Models.Api.DataTableModels;
-using QuareVex.Shared.Models.Companies;
 using QuareVex.Shared.Models.Generic;
-using QuareVex.Shared.Models.IntegrationSettings;
 using QuareVex.Shared.Models.Projects;
-using QuareVex.Shared.Models.Projects.ProjectCompanies;
-using QuareVex.Shared.Models.Projects.ProjectTeams;
 
 namespace QuareVex.Client.Services.Api.Company
 {

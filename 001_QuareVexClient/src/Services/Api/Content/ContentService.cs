@@ -2,12 +2,6 @@ using System.Collections.Generic;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
 using Microsoft.Extensions.Logging;
-using QuareVex.Client.Services.Api.Media;
-using QuareVex.Shared.Attributes.Content;
-using QuareVex.Shared.Extensions.Content;
-using QuareVex.Shared.Models.Api;
-using QuareVex.Shared.Models.Api.DataTableModels;
-using QuareVex.Shared.Models.Challenges;
 using QuareVex.Shared.Models.Content;
 using QuareVex.Shared.Models.Generic;
 

@@ -1,14 +1,10 @@
 using System.Net.Http;
 using System.Net.Http.Json;
 using System.Threading.Tasks;
-using Agilx.Extensions.Javascript;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.Logging;
-using QuareVex.Client.Managers;
-using QuareVex.Client.Services.Api.Media;
 using QuareVex.Shared;
 using QuareVex.Shared.Entities;
-using QuareVex.Shared.Models.Customers.Sows;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.StatementsOfWork;
 

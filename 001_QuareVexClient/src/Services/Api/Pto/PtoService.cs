@@ -1,24 +1,13 @@
 using Microsoft.AspNetCore.Authorization;
-using QuareVex.Client.Services.Api.Proposals;
 using QuareVex.Client.Services.Api.Projects;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Web;
-using QuareVex.Shared.Enums.Proposals;
 using QuareVex.Shared.Models;
-using QuareVex.Shared.Models.BaseModels;
-using QuareVex.Shared.Models.Finance;
 using QuareVex.Shared.Models.Generic;
-using QuareVex.Shared.Models.Proposals;
 using QuareVex.Shared.Models.Projects;
-using QuareVex.Shared.Models.Rosters;
 
-using QuareVex.Shared.Models.CompletedApplications;
-using QuareVex.Shared.Models.CompletedDrawings;
 using QuareVex.Shared.Models.EmployeeSickDays;
-using QuareVex.Shared.Models.Equipment;
-using QuareVex.Shared.Models.Finance.QuickBooks.PayPeriod;
-using QuareVex.Shared.Models.PlanDesignGridViewModels;
 using QuareVex.Shared.Models.Pto;
 namespace QuareVex.Client.Services.Api.Pto;
 /// <summary>

@@ -1,27 +1,14 @@
 using Intuit.Ipp.Data;
 using QuareVex.Shared.Enums;
-using QuareVex.Shared.Models.Report;
-using QuareVex.Shared.Models.ReportingDashboard;
 using QuareVex.Shared.Entities;
 using System.Net.Http.Json;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using Telerik.DataSource;
-using QuareVex.Shared.Entities.ProductPages;
-using QuareVex.Shared.Enums.ProductPages;
 using QuareVex.Shared.Models;
-using QuareVex.Shared.Models.BaseModels;
-using QuareVex.Shared.Models.ExpenseReports;
-using QuareVex.Shared.Models.ExternalReview;
 using QuareVex.Shared.Models.Generic;
-using QuareVex.Shared.Models.Jobs;
-using QuareVex.Shared.Models.Path;
-using QuareVex.Shared.Models.ProductPages;
-using QuareVex.Shared.Models.ProjectDashboards;
 using QuareVex.Shared.Models.Projects;
-using QuareVex.Shared.Models.Proposals;
 using QuareVex.Shared.Models.Quickbooks;
-using QuareVex.Shared.Models.Rosters;
 
 namespace QuareVex.Client.Services.Api.Quickbooks;
 /// <summary>
@@ -82,11 +69,11 @@ public class QuickbooksService
         return content;
     }
 
-    public async Task<List<Customer>> GetCustomers()
+    public async Task<List<Intuit.Ipp.Data.Customer>> GetCustomers()
     {
         var url = "api/Quickbooks/GetCustomers";
         var response = await _client.GetAsync(url);
-        var content = await response.Content.ReadFromJsonAsync<List<Customer>>();
+        var content = await response.Content.ReadFromJsonAsync<List<Intuit.Ipp.Data.Customer>>();
         return content;
     }
 
@@ -152,11 +139,11 @@ public class QuickbooksService
     /// The id is put into the query string without encoding, so ids containing characters such as
     /// &amp; or # would alter the request.
     /// </summary>
-    public async Task<Customer> GetCustomer(string customerId)
+    public async Task<Intuit.Ipp.Data.Customer> GetCustomer(string customerId)
     {
         var url = $"api/Quickbooks/GetCustomer?customerId={customerId}";
         var response = await _client.GetAsync(url);
-        var content = await response.Content.ReadFromJsonAsync<Customer>();
+        var content = await response.Content.ReadFromJsonAsync<Intuit.Ipp.Data.Customer>();
         return content;
     }
 

@@ -1,6 +1,5 @@
 using QuareVex.Shared.Models.Sprints;
 using QuareVex.Shared.Models.Tags;
-using QuareVex.Shared.Models.Teams;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Net.Http.Headers;

@@ -1,0 +1,7 @@
+namespace QuareVex.Client.Services
+{
+    public interface IUnhandledExceptionSender
+    {
+        event EventHandler<Exception> UnhandledExceptionThrown;
+    }
+}

@@ -1,0 +1,17 @@
+using QuareVex.Shared.Entities.Base;
+
+namespace QuareVex.Shared.Entities
+{
+    public class Sprint : IBaseEntity<string>
+    {
+        public string Id { get; set; }
+        public DateTime DateCreatedUtc { get; set; }
+        public DateTime? DateDeletedUtc { get; set; }
+        public bool IsActive { get; set; }
+
+        public string Name { get; set; }
+        public DateTime? Start { get; set; }
+        public DateTime? End { get; set; }
+        public bool? IsClosed { get; set; }
+    }
+}
