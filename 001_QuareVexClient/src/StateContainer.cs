@@ -1,5 +1,4 @@
 using QuareVex.Shared.Entities;
-using QuareVex.Shared.Entities.CustomEntities;
 using QuareVex.Shared.Entities.Examples;
 using QuareVex.Shared.Models.Generic;
 using Telerik.Blazor.Components;

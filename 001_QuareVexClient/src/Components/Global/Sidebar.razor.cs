@@ -354,7 +354,7 @@ namespace QuareVex.Client.Components.Global
             // An empty or whitespace ProfileImageUrl claim falls back to the placeholder image.
             return string.IsNullOrWhiteSpace(profileImageUrl)
                 ? "/images/user_placeholder.png"
-                : profileImageUrl.ToFileServiceSize();
+                : profileImageUrl.ToFileServiceSize(FileServiceImageSizeExtensions.ImageSizes.ExtraSmall);
         }
 
         /// <summary>

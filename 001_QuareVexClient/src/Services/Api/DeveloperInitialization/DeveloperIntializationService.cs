@@ -2,10 +2,11 @@ using QuareVex.Client.Extensions;
 using QuareVex.Shared.Models.Applications;
 using QuareVex.Shared.Models.Generic;
 using System.Net.Http.Json;
-using Environment = QuareVex.Shared.Entities.Environment;
 
 namespace QuareVex.Client.Services.Api.DeveloperInitialization
 {
+    using Environment = QuareVex.Shared.Entities.Environment;
+
     /// <summary>
     /// Client for setting up a developer environment and listing the regions it can be placed in.
     /// </summary>

@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Http;
 using Microsoft.JSInterop;
-using Plk.Blazor.DragDrop;
 using Blazored.LocalStorage;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,7 @@
 using System.Net;
 using System.Net.Http.Json;
+using QuareVex.Client.Services.Api.Users;
+using QuareVex.Shared.Models.Reporting;
 
 namespace QuareVex.Client.Services.Api.Reporting;
 

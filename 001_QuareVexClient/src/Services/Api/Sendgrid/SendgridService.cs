@@ -1,5 +1,8 @@
 using System.Net;
 using System.Net.Http.Json;
+using QuareVex.Client.Services.Api.Users;
+using QuareVex.Shared.Models.Generic;
+using QuareVex.Shared.Models.Sendgrid;
 
 namespace QuareVex.Client.Services.Api.Sendgrid;
 

@@ -1,6 +1,9 @@
 using System.Net;
 using System.Net.Http.Json;
 using QuareVex.Client.Extensions;
+using QuareVex.Shared.Entities;
+using QuareVex.Shared.Models.Generic;
+using QuareVex.Shared.Models.Sprints;
 
 namespace QuareVex.Client.Services.Api.Sprints;
 

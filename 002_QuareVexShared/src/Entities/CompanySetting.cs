@@ -1,0 +1,12 @@
+using QuareVex.Shared.Entities.Base;
+
+namespace QuareVex.Shared.Entities
+{
+    public class CompanySetting : IBaseEntity<string>
+    {
+        public string Id { get; set; }
+        public DateTime DateCreatedUtc { get; set; }
+        public DateTime? DateDeletedUtc { get; set; }
+        public bool IsActive { get; set; }
+    }
+}

@@ -1,0 +1,14 @@
+using QuareVex.Shared.Entities.Base;
+
+namespace QuareVex.Shared.Entities
+{
+    public class TicketStatus : IBaseEntity<string>
+    {
+        public string Id { get; set; }
+        public DateTime DateCreatedUtc { get; set; }
+        public DateTime? DateDeletedUtc { get; set; }
+        public bool IsActive { get; set; }
+
+        public string Name { get; set; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace QuareVex.Shared.Models.Applications;
+
+public class ApplicationDeveloperInitializationModel
+{
+}

@@ -1,0 +1,5 @@
+namespace QuareVex.Shared.Models.Content;
+
+public class SnippetViewModel
+{
+}

@@ -1,0 +1,5 @@
+namespace QuareVex.Shared.Models.Customers.Tickets;
+
+public class CustomerTicketGridViewModel
+{
+}

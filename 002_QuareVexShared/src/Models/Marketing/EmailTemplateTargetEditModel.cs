@@ -1,0 +1,5 @@
+namespace QuareVex.Shared.Models.Marketing;
+
+public class EmailTemplateTargetEditModel
+{
+}

@@ -1,0 +1,11 @@
+namespace QuareVex.Shared.Models.Projects;
+
+public class ProjectPlannerFilterModel
+{
+    public string ProjectId { get; set; }
+    public List<string> EpicIdsToDisplay { get; set; }
+    public List<string> SelectedEpicTagIds { get; set; }
+    public List<string> SelectedStoryTagIds { get; set; }
+    public bool ShowClosed { get; set; }
+    public bool ShowCompletedStories { get; set; }
+}

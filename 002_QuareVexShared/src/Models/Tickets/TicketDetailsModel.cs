@@ -1,0 +1,5 @@
+namespace QuareVex.Shared.Models.Tickets;
+
+public class TicketDetailsModel
+{
+}

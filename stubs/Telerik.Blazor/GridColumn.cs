@@ -1,0 +1,35 @@
+// Stand-in for Telerik UI for Blazor (not served by any registry): a grid column; it renders nothing itself but registers with its TelerikGrid.
+using Microsoft.AspNetCore.Components;
+
+namespace Telerik.Blazor.Components;
+
+internal interface IGridColumnOwner
+{
+    void Add(GridColumn column);
+    void Remove(GridColumn column);
+}
+
+public class GridColumn : ComponentBase, IDisposable
+{
+    [CascadingParameter] private IGridColumnOwner? Grid { get; set; }
+    [Parameter] public string? Field { get; set; }
+    [Parameter] public string? Title { get; set; }
+    [Parameter] public string? Width { get; set; }
+    [Parameter] public bool Filterable { get; set; } = true;
+    [Parameter] public bool Locked { get; set; }
+    [Parameter] public ColumnTextAlign? TextAlign { get; set; }
+    [Parameter] public RenderFragment<object>? Template { get; set; }
+    [Parameter] public RenderFragment? HeaderTemplate { get; set; }
+
+    protected override void OnInitialized() => Grid?.Add(this);
+
+    public void Dispose() => Grid?.Remove(this);
+}
+
+public class GridRowRenderEventArgs
+{
+    public GridRowRenderEventArgs(object item) => Item = item;
+
+    public object Item { get; }
+    public string? Class { get; set; }
+}
