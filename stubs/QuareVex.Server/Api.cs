@@ -1,0 +1,278 @@
+// Stand-in for the QuareVex server (host): answers every api/… route from the store, by convention (Get/Create/Update/Delete on a collection named by the route) plus the special handlers below.
+using System.Collections;
+using System.Security.Claims;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using QuareVex.Shared.Constants.Authentication;
+using QuareVex.Shared.Constants.TenantIntegrations;
+using QuareVex.Shared.Constants.Tickets;
+using QuareVex.Shared.Extensions;
+using QuareVex.Shared.Models.ClientCredentials;
+using QuareVex.Shared.Models.Clients;
+using QuareVex.Shared.Models.Environments;
+using QuareVex.Shared.Models.Generic;
+using QuareVex.Shared.Models.Google;
+using QuareVex.Shared.Models.Links;
+using Telerik.DataSource;
+using Telerik.DataSource.Extensions;
+
+namespace QuareVex.Server;
+
+/// <summary>One api request: Key is "Controller/Action" (a leading "customer/" dropped), Id the record id the route names.</summary>
+public record Req(HttpContext Http, Store Store, string Ctrl, string Action, string? PathId, JsonNode? Body, IFormFile? File)
+{
+    public string Key => $"{Ctrl}/{Action}";
+    public ClaimsPrincipal User => Http.User;
+    public string? UserId => User.GetId();
+    public string? TenantId => User.GetTenantId();
+    public string? Id => PathId ?? Http.Request.Query["id"].FirstOrDefault() ?? Http.Request.Query.Select(q => q.Value.ToString()).FirstOrDefault()
+        ?? (Body is JsonValue value ? value.ToString() : Body?["id"]?.ToString());
+}
+
+public static class Api
+{
+    // Grid reads materialize records into the view model the client reads, so the DataSourceRequest can filter and sort by member.
+    private static readonly Dictionary<string, Type> GridTypes = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["Client/GetClientGridModels"] = typeof(ClientGridViewModel),
+        ["ClientCredentials/GetGrid"] = typeof(ClientCredentialsGridViewModel),
+        ["Links/GetLinkGridModels"] = typeof(AssetLinkGridViewModel),
+        ["Google/GetClientGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
+        ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
+        ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
+    };
+
+    // "Controller/Noun" → collection, where the noun in the action does not name the collection.
+    private static readonly Dictionary<string, string> Collections = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["Client/Contact"] = "ClientContact",
+        ["Client/ClientUser"] = "User",
+        ["Google/ClientGoogleDoc"] = "GoogleDoc",
+        ["Google/ProjectGoogleDoc"] = "GoogleDoc",
+        ["Quickbooks/Customer"] = "QuickbooksCustomer",
+        ["Quickbooks/Terms"] = "QuickbooksTerm",
+        ["Quickbooks/Invoice"] = "QuickbooksInvoice",
+        ["Examples_Support/Request"] = "SupportRequest",
+    };
+
+    // Creates whose answer the client reads as text (the new id).
+    private static readonly HashSet<string> TextAnswers = new(StringComparer.OrdinalIgnoreCase)
+    {
+        "Examples_Support/CreateRequest",
+    };
+
+    // Fields a view model shows that the posted model names otherwise.
+    private static readonly Dictionary<string, Action<JsonObject>> Views = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["ClientFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById")),
+        ["GoogleDoc"] = x => Copy(x, ("dateCreated", "dateCreatedUtc")),
+    };
+
+    private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
+    {
+        ["Status/Status"] = r => Results.Json(new StatusModel { Database = true, Version = typeof(Api).Assembly.GetName().Version!.ToString() }),
+        ["UserSetting/GetUserSetting"] = r => Results.Json(Mine(r, "UserSetting").FirstOrDefault() ?? new JsonObject { ["userId"] = r.UserId }),
+        ["UserSetting/SaveUserSetting"] = r => { r.Body!["userId"] = r.UserId; return Results.Json(r.Store.Save("UserSetting", r.Body.AsObject(), r.UserId, r.TenantId)); },
+        ["Notification/GetUserNotifications"] = r => Results.Json(Mine(r, "UserNotification").OrderByDescending(n => n["dateCreatedUtc"]?.ToString())),
+        ["Notification/GetUnreadUserNotifications"] = r => Results.Json(Mine(r, "UserNotification").Where(n => n["isRead"]?.GetValue<bool>() != true)),
+        ["Notification/MarkAsRead"] = r => Set(r, "UserNotification", "isRead", true),
+        ["Notification/MarkAsUnread"] = r => Set(r, "UserNotification", "isRead", false),
+        ["Ticket/GetTicketStatusCount"] = TicketCount,
+        ["Sprint/GetCurrentSprint"] = r => r.Store["Sprint"].FirstOrDefault(s => s["isClosed"]?.GetValueKind() != JsonValueKind.True
+            && (DateTime?)s["start"] <= DateTime.UtcNow && DateTime.UtcNow < ((DateTime?)s["end"])?.AddDays(1)) is { } sprint ? Results.Json(sprint) : Results.NoContent(),
+        ["DevOps/IsEnabled"] = r => Results.Json(r.Store["TenantIntegration"].Any(t => t["tenantIntegrationTypeId"]?.ToString() == TenantApplicationTypeIds.AzureDevOps
+            && t["tenantId"]?.ToString() == r.TenantId && t["isActive"]?.GetValueKind() != JsonValueKind.False)),
+        ["Dashboard/GetTotalActiveReleases"] = r => Results.Text(r.Store["ApplicationRelease"].Count(a => a["isActive"]?.GetValueKind() != JsonValueKind.False).ToString()),
+        ["Employee/GetUsersSickDays"] = SickDays,
+        ["Project/GetUnviewedProjectPostCount"] = r => Results.Json(r.Store["ProjectPost"].Count(p => p["parentPostId"] == null && p["createdById"]?.ToString() != r.UserId
+            && !r.Store["ProjectPostEvent"].Any(e => e["projectPostId"]?.ToString() == Store.Id(p) && e["createdById"]?.ToString() == r.UserId))),
+        ["Utilities/RefreshUserClaims"] = r => r.Store.Find("User", r.UserId) is { } user ? SignIn(r, user, r.User.FindFirst(ClaimType.ImpersonatedById)?.Value) : Results.NotFound(),
+        ["Utilities/ShareItemToSlackMessage"] = r => Results.Json(r.Store.Save("SlackMessage", r.Body!.AsObject(), r.UserId, r.TenantId)),
+        ["Impersonation/StartImpersonation"] = r => r.Store.Find("User", r.Id) is { } user ? SignIn(r, user, r.User.FindFirst(ClaimType.ImpersonatedById)?.Value ?? r.UserId) : Results.NotFound(),
+        ["Impersonation/EndImpersonation"] = r => r.Store.Find("User", r.User.FindFirst(ClaimType.ImpersonatedById)?.Value) is { } user ? SignIn(r, user, null) : Results.BadRequest(),
+        ["User/GetSlackUserSelectors"] = r => Results.Json(r.Store["User"].Where(u => u["slackUserId"] != null).Select(u => new { userId = u["slackUserId"]!.ToString(), displayName = Store.NameOf(u) })),
+        ["Client/GetClientByProjectId"] = r => Found(r.Store.Find("Client", r.Store.Find("Project", r.Id)?["clientId"]?.ToString())),
+        ["Client/GetUsersClient"] = r => Found(r.Store.Find("Client", r.Store.Find("User", r.UserId)?["clientId"]?.ToString())),
+        ["Client/IsClientQuickbooksConnected"] = r => Results.Json(r.Store["QuickbooksToken"].Count > 0),
+        ["ClientCredentials/RequestText"] = r => r.Store.Find("ClientCredential", r.Id) is { } c ? Results.Text(c["secureText"]?.ToString() ?? "") : Results.NotFound(),
+        ["Google/Authorize"] = r => Results.Json(new GoogleAuthResponse { IsAuthorized = true }),
+        ["file/UploadSecureFile"] = Upload,
+        ["file/UploadPublicFile"] = Upload,
+        ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
+        ["Offers/RemoveUpc"] = r => Results.Ok(),
+    };
+
+    private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$");
+    private static readonly Regex Suffix = new("(Selectors?|Grid(View)?Models?|Grid|(Add)?EditModels?|ViewModels?|DetailsModel|Models?)$");
+
+    public static async Task<IResult> Handle(HttpContext http, Store store, string route)
+    {
+        var parts = route.Split('/', StringSplitOptions.RemoveEmptyEntries).SkipWhile(p => p.Equals("customer", StringComparison.OrdinalIgnoreCase)).ToList();
+        if (parts.Count < 2)
+            return Results.NotFound();
+        JsonNode? body = null;
+        IFormFile? file = null;
+        if (http.Request.HasFormContentType)
+            file = (await http.Request.ReadFormAsync()).Files.FirstOrDefault();
+        else if (await new StreamReader(http.Request.Body).ReadToEndAsync() is { Length: > 0 } text)
+            body = JsonNode.Parse(text, Store.NodeOptions);
+        var req = new Req(http, store, parts[0], parts[1], parts.ElementAtOrDefault(2), body, file);
+        lock (store)
+            return Dispatch(req);
+    }
+
+    private static IResult Dispatch(Req r)
+    {
+        if (Special.TryGetValue(r.Key, out var special))
+            return special(r);
+        var verb = Verb.Match(r.Action);
+        if (!verb.Success)
+            return Results.NotFound();
+        var noun = Regex.Replace(verb.Groups[2].Value, "(By|For)[A-Z].*$", "");
+        var suffix = Suffix.Match(noun);
+        noun = noun[..suffix.Index];
+        var plural = suffix.Value.EndsWith('s') || Regex.IsMatch(noun, "[^su]s$");
+        var collection = Collections.GetValueOrDefault($"{r.Ctrl}/{noun}") ?? Singular(noun.Length > 0 ? noun : r.Ctrl);
+        switch (verb.Groups[1].Value)
+        {
+            case "Get" when r.Action.Contains("Selector"):
+                return Results.Json(Filter(r.Store[collection], Filters(r, collection)).OrderBy(x => (int?)x["sortOrder"]).ThenBy(Store.NameOf)
+                    .Select(x => new DropdownItem { Name = Store.NameOf(x)!, Value = Store.Id(x)! }));
+            case "Get" when r.Body is JsonObject filter && filter["dataSourceRequest"] is { } dataSourceRequest:
+                var request = dataSourceRequest.Deserialize<DataSourceRequest>(Store.Json)!;
+                var type = GridTypes.GetValueOrDefault(r.Key);
+                var rows = Filter(r.Store[collection], filter).Select(x => View(r.Store, collection, x, type));
+                IEnumerable items = type == null ? rows.ToList() : rows.Select(x => x.Deserialize(type, Store.Json)).ToList();
+                return Results.Json(items.ToDataSourceResult(request).ToTelerikDataServerResult<object>(request));
+            case "Get" when plural:
+                return Results.Json(Filter(r.Store[collection], Filters(r, collection)).Select(x => View(r.Store, collection, x, null)).ToList());
+            case "Get":
+                return Found(r.Store.Find(collection, r.Id));
+            case "Delete" or "Remove":
+                return Found(r.Store.Remove(collection, r.Id));
+            default:
+                if (r.Body is not JsonObject posted)
+                    return Results.BadRequest();
+                var saved = r.Store.Save(collection, posted, r.UserId, r.TenantId);
+                return TextAnswers.Contains(r.Key) ? Results.Text(Store.Id(saved)) : Results.Json(saved);
+        }
+    }
+
+    private static string Singular(string noun) =>
+        noun.EndsWith("ies") ? noun[..^3] + "y" : noun.EndsWith("sses") || noun.EndsWith("uses") ? noun[..^2] : Regex.Replace(noun, "(?<=[^su])s$", "");
+
+    /// <summary>The query values, and a bare posted id, which names the record of the controller it belongs to (e.g. a client id for Client/GetClientFiles).</summary>
+    private static IEnumerable<KeyValuePair<string, JsonNode?>> Filters(Req r, string collection) =>
+        r.Http.Request.Query.Select(q => KeyValuePair.Create(q.Key, (JsonNode?)JsonValue.Create(q.Value.ToString())))
+            .Concat(r.Body is JsonValue id ? [KeyValuePair.Create(Singular(r.Ctrl) + "Id", (JsonNode?)id)] : [])
+            .Concat(r.Body is JsonObject o ? o : []);
+
+    /// <summary>SearchText matches any text; ShowInactive false hides records with IsActive false; other text values and lists must match the record's value of that name, where it has one.</summary>
+    private static IEnumerable<JsonObject> Filter(IEnumerable<JsonObject> rows, IEnumerable<KeyValuePair<string, JsonNode?>> filters)
+    {
+        foreach (var (key, node) in filters)
+        {
+            if (key.Equals("searchText", StringComparison.OrdinalIgnoreCase) && node?.ToString() is { Length: > 0 } search)
+                rows = rows.Where(x => x.Any(p => p.Value is JsonValue v && v.GetValueKind() == JsonValueKind.String && v.ToString().Contains(search, StringComparison.OrdinalIgnoreCase)));
+            else if (key.Equals("showInactive", StringComparison.OrdinalIgnoreCase))
+                rows = node?.ToString().Equals("false", StringComparison.OrdinalIgnoreCase) == true ? rows.Where(x => x["isActive"]?.GetValueKind() != JsonValueKind.False) : rows;
+            else if (node is JsonValue v && v.GetValueKind() == JsonValueKind.String && v.ToString() is { Length: > 0 } text)
+                rows = rows.Where(x => !x.ContainsKey(key) || string.Equals(x[key]?.ToString(), text, StringComparison.OrdinalIgnoreCase));
+            else if (node is JsonArray { Count: > 0 } list && Singular(key) is var one)
+                rows = rows.Where(x => !x.ContainsKey(one) || list.Any(l => l?.ToString() == x[one]?.ToString()));
+        }
+        return rows;
+    }
+
+    /// <summary>A copy of the record with what its view model shows besides: the name of each record an XId names (XName, and X for "…By"), counts for NumberOfXs.</summary>
+    private static JsonObject View(Store store, string collection, JsonObject record, Type? type)
+    {
+        var view = (JsonObject)record.DeepClone();
+        foreach (var (key, value) in record)
+        {
+            if (!key.EndsWith("Id", StringComparison.OrdinalIgnoreCase) || key.Length == 2 || value == null)
+                continue;
+            var x = key[..^2];
+            var target = new[] { x, collection + x, x.EndsWith("By", StringComparison.OrdinalIgnoreCase) ? "User" : "" }
+                .Select(c => store.Find(c, value.ToString())).FirstOrDefault(t => t != null);
+            if (target == null)
+                continue;
+            view[x + "Name"] ??= Store.NameOf(target);
+            if (x.EndsWith("By", StringComparison.OrdinalIgnoreCase))
+                view[x] ??= Store.NameOf(target);
+        }
+        foreach (var count in type?.GetProperties().Where(p => p.Name.StartsWith("NumberOf")) ?? [])
+            view[count.Name] = store[Singular(count.Name[8..])].Count(c => c[collection + "Id"]?.ToString() == Store.Id(record));
+        if (Views.TryGetValue(collection, out var map))
+            map(view);
+        return view;
+    }
+
+    private static void Copy(JsonObject x, params (string To, string From)[] fields)
+    {
+        foreach (var (to, from) in fields)
+            x[to] ??= x[from]?.DeepClone();
+    }
+
+    private static IResult Found(JsonObject? record) => record == null ? Results.NotFound() : Results.Json(record);
+
+    private static IEnumerable<JsonObject> Mine(Req r, string collection) => r.Store[collection].Where(x => x["userId"]?.ToString() == r.UserId);
+
+    private static IResult Set(Req r, string collection, string key, bool value)
+    {
+        if (r.Store.Find(collection, r.Id) is not { } record)
+            return Results.NotFound();
+        record[key] = value;
+        return Results.Ok();
+    }
+
+    private static IResult SignIn(Req r, JsonObject user, string? impersonatedById) =>
+        Results.SignIn(Account.Principal(r.Store, user, impersonatedById), authenticationScheme: Microsoft.AspNetCore.Authentication.Cookies.CookieAuthenticationDefaults.AuthenticationScheme);
+
+    /// <summary>Counts of the tickets by status; a customer user counts the tickets of its client.</summary>
+    private static IResult TicketCount(Req r)
+    {
+        var clientId = r.Store.Find("User", r.UserId)?["clientId"]?.ToString();
+        var tickets = r.Store["Ticket"].Where(t => clientId == null || t["clientId"]?.ToString() == clientId).ToList();
+        int Count(params string[] statusIds) => tickets.Count(t => statusIds.Contains((t["statusId"] ?? t["ticketStatusId"])?.ToString()));
+        return Results.Json(new QuareVex.Shared.Models.Tickets.TicketCountModel
+        {
+            UnreadTicketCount = Count(TicketStatusIds.New),
+            PendingTicketCount = Count(TicketStatusIds.PendingCustomerResponse),
+            OpenTicketCount = tickets.Count - Count(TicketStatusIds.Closed, TicketStatusIds.Shelved),
+            StarredTicketCount = tickets.Count(t => t["isStarred"]?.GetValueKind() == JsonValueKind.True),
+            ClosedTicketCount = Count(TicketStatusIds.Closed),
+            ReadyForTestingTicketCount = Count(TicketStatusIds.ReadyForTesting),
+            ShelvedTicketCount = Count(TicketStatusIds.Shelved),
+            NeedsEstimateCount = Count(TicketStatusIds.NeedsEstimate)
+        });
+    }
+
+    private static IResult SickDays(Req r)
+    {
+        var employee = r.Store["Employee"].FirstOrDefault(e => (e["userId"] ?? e["appUserId"])?.ToString() == r.UserId);
+        return Results.Json(new QuareVex.Shared.Models.Employees.EmployeeSickDaysModel
+        {
+            Id = employee == null ? null! : Store.Id(employee)!,
+            PaidSickDaysPerYear = (int?)employee?["paidSickDaysPerYear"] ?? 0,
+            SickDaysYTD = employee == null ? 0 : r.Store["EmployeeSickDay"].Count(d => d["companyEmployeeId"]?.ToString() == Store.Id(employee)
+                && ((DateTime?)d["dateOfSickDayUTc"])?.Year == DateTime.UtcNow.Year)
+        });
+    }
+
+    private static IResult Upload(Req r)
+    {
+        if (r.File == null)
+            return Results.BadRequest();
+        using var stream = new MemoryStream();
+        r.File.CopyTo(stream);
+        var id = Guid.NewGuid().ToString();
+        r.Store.Files[id] = (r.File.FileName, r.File.ContentType, stream.ToArray());
+        return Results.Json(r.Store.Save("File", new JsonObject(Store.NodeOptions)
+        {
+            ["id"] = id, ["fileName"] = id + Path.GetExtension(r.File.FileName), ["originalFileName"] = r.File.FileName,
+            ["contentType"] = r.File.ContentType, ["fileSizeInBytes"] = r.File.Length, ["url"] = $"/api/file/Download/{id}"
+        }, r.UserId, r.TenantId));
+    }
+}
