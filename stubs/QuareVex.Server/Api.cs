@@ -130,9 +130,9 @@ public static class Api
         if (!verb.Success)
             return Results.NotFound();
         var noun = Regex.Replace(verb.Groups[2].Value, "(By|For)[A-Z].*$", "");
-        var suffix = Suffix.Match(noun);
-        noun = noun[..suffix.Index];
-        var plural = suffix.Value.EndsWith('s') || Regex.IsMatch(noun, "[^su]s$");
+        var suffix = Suffix.Match(noun).Value;
+        noun = noun[..^suffix.Length];
+        var plural = suffix.EndsWith('s') || Regex.IsMatch(noun, "[^su]s$");
         var collection = Collections.GetValueOrDefault($"{r.Ctrl}/{noun}") ?? Singular(noun.Length > 0 ? noun : r.Ctrl);
         switch (verb.Groups[1].Value)
         {

@@ -40,6 +40,7 @@ public class Store
             ["email"] = DefaultUsers.SystemAdminUser.UserName,
             ["userName"] = DefaultUsers.SystemAdminUser.UserName,
             ["tenantId"] = this["Tenant"][0]["id"]!.DeepClone(),
+            ["clientId"] = null,
             ["isActive"] = true,
             ["accountType"] = AccountType.SystemAdmin,
             ["accountTypes"] = new JsonArray(AccountType.SystemAdmin, AccountType.CompanyUser),

@@ -7,6 +7,10 @@ namespace Telerik.Blazor
     public enum GridFilterMode { None, FilterRow, FilterMenu }
     public enum ColumnTextAlign { Left, Center, Right }
     public enum EditorEditMode { Iframe, Div }
+}
+
+namespace Telerik.Blazor.Components
+{
     public enum UploadOperationType { Upload, Remove, Save }
 }
 

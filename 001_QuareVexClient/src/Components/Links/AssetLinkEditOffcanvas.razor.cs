@@ -16,7 +16,7 @@ using System.Net.Http.Json;
 namespace QuareVex.Client.Components.Links
 {
     [WebAssemblyWithoutPrerender]
-    public partial class AssetLinkEditOffcanvas
+    public partial class AssetLinkEditOffcanvas : ComponentBase
     {
         private HxOffcanvas _offcanvas = default!;
         private AssetLinkEditModel _model = default!;

@@ -13,9 +13,6 @@ using QuareVex.Client.Components.Links;
 using QuareVex.Client.Services.Api.Clients;
 using QuareVex.Shared.Models.Clients;
 using Telerik.Blazor.Components;
-using QuareVex.Shared.Authorization;
-using QuareVex.Shared.Authorization.Permissions;
-using QuareVex.Client.Authorization;
 
 namespace QuareVex.Client.Pages.Clients
 {
