@@ -31,7 +31,7 @@ builder.Services.AddHxMessageBoxHost();
 builder.Services.AddTelerikBlazor();
 builder.Services.Scan(scan => scan
     .FromAssemblyOf<StateContainer>()
-    .AddClasses(classes => classes.InNamespaces("QuareVex.Client.Services"))
+    .AddClasses(classes => classes.InNamespaces("QuareVex.Client.Services.Api"))
     .AsSelf()
     .WithScopedLifetime());
 

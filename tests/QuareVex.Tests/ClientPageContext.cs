@@ -1,0 +1,62 @@
+using System.Security.Claims;
+using Bunit;
+using Havit.Blazor.Components.Web;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.DependencyInjection.Extensions;
+using QuareVex.Client;
+using QuareVex.Client.Services;
+using QuareVex.Server;
+using QuareVex.Shared.Config;
+using QuareVex.Shared.Constants.Authentication;
+
+namespace QuareVex.Tests;
+
+/// <summary>
+/// Renders the client's real pages with the client's services, whose HttpClient reaches the host
+/// stand-in in-process, signed in as the seeded system admin.
+/// </summary>
+public class ClientPageContext : BunitContext
+{
+    public WebApplicationFactory<Program> Host { get; } = new();
+
+    public ClientPageContext()
+    {
+        JSInterop.Mode = JSRuntimeMode.Loose;
+        var http = Host.CreateClient();
+        http.PostAsync("/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
+        {
+            ["userId"] = DefaultUsers.SystemAdminUser.Id
+        })).GetAwaiter().GetResult();
+
+        var store = Host.Services.GetRequiredService<Store>();
+        var admin = Account.Principal(store, store.Find("User", DefaultUsers.SystemAdminUser.Id));
+        Services.AddSingleton(http);
+        // bUnit's placeholder authorization gives way to the program's own policies.
+        Services.RemoveAll<IAuthorizationService>();
+        Services.RemoveAll<AuthenticationStateProvider>();
+        Services.AddSingleton<AuthenticationStateProvider>(new SignedIn(admin));
+        Services.AddAuthorizationCore(PolicyConfig.AddPolicies);
+        Services.AddCascadingAuthenticationState();
+        Services.AddScoped<StateContainer>();
+        Services.AddHxServices();
+        Services.AddHxMessenger();
+        Services.AddHxMessageBoxHost();
+        Services.AddTelerikBlazor();
+        Services.SetupComponentServices();
+    }
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing)
+            Host.Dispose();
+        base.Dispose(disposing);
+    }
+
+    private sealed class SignedIn(ClaimsPrincipal user) : AuthenticationStateProvider
+    {
+        public override Task<AuthenticationState> GetAuthenticationStateAsync() => Task.FromResult(new AuthenticationState(user));
+    }
+}
