@@ -30,6 +30,8 @@ public class Store
                 ["id"] = f.Value, ["name"] = Regex.Replace(f.Name, "(?<=[a-z])(?=[A-Z])", " "), ["sortOrder"] = i
             }));
         this["AccountType"].AddRange(Literals(typeof(AccountType)).Select(f => new JsonObject(NodeOptions) { ["id"] = f.Value, ["name"] = f.Value }));
+        this["TicketType"].AddRange(new[] { Shared.Entities.TicketType.DefectStory, Shared.Entities.TicketType.FeatureStory }
+            .Select(t => new JsonObject(NodeOptions) { ["id"] = t.Id, ["name"] = t.Name }));
 
         var admin = new JsonObject(NodeOptions)
         {
