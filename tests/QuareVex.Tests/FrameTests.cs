@@ -1,0 +1,34 @@
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using QuareVex.Client;
+using QuareVex.Client.Components.Global;
+using Xunit;
+
+namespace QuareVex.Tests;
+
+// J28: the consent card shows until the visitor accepts the cookie policy, and stays away once accepted.
+public class FrameTests : BunitContext
+{
+    public FrameTests() => Services.AddScoped<StateContainer>();
+
+    [Fact]
+    public void ConsentCookie_ShowsUntilAcceptedAndRecordsTheAcceptance()
+    {
+        JSInterop.Setup<bool>("GetCookiePolicyAccepted").SetResult(false);
+        var accept = JSInterop.SetupVoid("SetCookiePolicyAccepted").SetVoidResult();
+
+        var card = Render<ConsentCookie>();
+        card.Find("button.accept-policy").Click();
+
+        Assert.Single(accept.Invocations);
+        Assert.Empty(card.Markup.Trim());
+    }
+
+    [Fact]
+    public void ConsentCookie_StaysHiddenOnceAccepted()
+    {
+        JSInterop.Setup<bool>("GetCookiePolicyAccepted").SetResult(true);
+
+        Assert.Empty(Render<ConsentCookie>().Markup.Trim());
+    }
+}
