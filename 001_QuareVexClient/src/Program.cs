@@ -33,6 +33,7 @@ class Program
 
         builder.Services.AddScoped<PersistentAuthenticationStateProvider>();
         builder.Services.AddScoped<IncludeRequestCredentialsMessageHandler>();
+        builder.Services.AddHostSignIn();
 
         builder.Services.AddHttpClient("QuareVex.Server.ServerAPI", client => client.BaseAddress = new Uri(builder.HostEnvironment.BaseAddress))
         .AddHttpMessageHandler<IncludeRequestCredentialsMessageHandler>();
