@@ -31,7 +31,7 @@ class Program
 
         builder.Services.AddScoped<AuthenticationStateProvider, PersistentAuthenticationStateProvider>();
 
-        builder.Services.AddScoped<PersistentAuthenticationStateProvider>();
+        builder.Services.AddScoped(sp => (PersistentAuthenticationStateProvider)sp.GetRequiredService<AuthenticationStateProvider>());
         builder.Services.AddScoped<IncludeRequestCredentialsMessageHandler>();
         builder.Services.AddHostSignIn();
 
@@ -40,12 +40,6 @@ class Program
 
         // Every class in QuareVex.Client.Services is registered as itself with scoped lifetime, so
         // new services there need no explicit registration.
-        builder.Services.Scan(scan => scan
-        .FromCallingAssembly()
-        .AddClasses(classes => classes.InNamespaces("QuareVex.Client.Services"))
-        .AsSelf()
-        .WithScopedLifetime());
-
         builder.Services.SetupComponentServices();
 
         // Only critical log entries reach the browser console.
