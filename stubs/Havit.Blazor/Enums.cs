@@ -14,6 +14,9 @@ public enum TabPanelRenderMode { ActiveTabOnly, AllTabs }
 public enum ValidationMessageMode { Regular, None }
 public enum BindEvent { OnChange, OnInput }
 public enum InputType { Text, Email, Password, Search, Tel, Url }
+public enum LabelType { Regular, Floating }
+public enum TooltipPlacement { Auto, Top, Bottom, Left, Right }
+public enum ModalFullscreen { Disabled, Always, SmallDown, MediumDown, LargeDown, ExtraLargeDown, XxlDown }
 
 internal static class Css
 {

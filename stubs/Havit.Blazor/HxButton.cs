@@ -1,4 +1,4 @@
-// Stand-in for Havit Blazor (not served by any registry): Bootstrap buttons; HxSubmit submits its form (or the form named by FormId).
+// Stand-in for Havit Blazor (not served by any registry): Bootstrap buttons (a spinner while Spinner is set); HxSubmit submits its form (or the form named by FormId).
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
@@ -18,6 +18,7 @@ public class HxButton : ComponentBase
     [Parameter] public ButtonSize? Size { get; set; }
     [Parameter] public string? CssClass { get; set; }
     [Parameter] public string? FormId { get; set; }
+    [Parameter] public bool? Spinner { get; set; }
     [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object>? AdditionalAttributes { get; set; }
 
     protected virtual string Type => "button";
@@ -30,13 +31,19 @@ public class HxButton : ComponentBase
         builder.AddMultipleAttributes(1, AdditionalAttributes);
         builder.AddAttribute(2, "type", Type);
         builder.AddAttribute(3, "class", Css.Join("btn", color, size, CssClass));
-        builder.AddAttribute(4, "disabled", Enabled == false);
+        builder.AddAttribute(4, "disabled", Enabled == false || Spinner == true);
         builder.AddAttribute(5, "form", FormId);
         if (OnClick.HasDelegate)
         {
             builder.AddAttribute(6, "onclick", OnClick);
         }
-        if (Icon != null)
+        if (Spinner == true)
+        {
+            builder.OpenElement(11, "span");
+            builder.AddAttribute(12, "class", "spinner-border spinner-border-sm me-1");
+            builder.CloseElement();
+        }
+        else if (Icon != null)
         {
             builder.OpenElement(7, "i");
             builder.AddAttribute(8, "class", Css.Join(Icon.CssClass, Text != null || ChildContent != null ? "me-1" : null));

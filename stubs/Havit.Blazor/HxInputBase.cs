@@ -18,6 +18,8 @@ public abstract class HxInputBase<TValue> : ComponentBase, IDisposable
     [Parameter] public ValidationMessageMode? ValidationMessageMode { get; set; }
     [Parameter] public string? InputGroupStartText { get; set; }
     [Parameter] public RenderFragment? InputGroupEndTemplate { get; set; }
+    [Parameter] public string? InputGroupEndText { get; set; }
+    [Parameter] public LabelType? LabelType { get; set; }
     [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object>? AdditionalAttributes { get; set; }
     [CascadingParameter] private EditContext? EditContext { get; set; }
 
@@ -58,7 +60,7 @@ public abstract class HxInputBase<TValue> : ComponentBase, IDisposable
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        var group = InputGroupStartText != null || InputGroupEndTemplate != null;
+        var group = InputGroupStartText != null || InputGroupEndTemplate != null || InputGroupEndText != null;
         builder.OpenElement(0, "div");
         builder.AddAttribute(1, "class", CssClass);
         if (Label != null)
@@ -82,6 +84,13 @@ public abstract class HxInputBase<TValue> : ComponentBase, IDisposable
         BuildInput(builder);
         builder.CloseRegion();
         builder.AddContent(12, InputGroupEndTemplate);
+        if (InputGroupEndText != null)
+        {
+            builder.OpenElement(16, "span");
+            builder.AddAttribute(17, "class", "input-group-text");
+            builder.AddContent(18, InputGroupEndText);
+            builder.CloseElement();
+        }
         builder.CloseElement();
         if (ValidationMessageMode != Bootstrap.ValidationMessageMode.None)
         {

@@ -1,4 +1,4 @@
-// Stand-in for Telerik UI for Blazor (not served by any registry): the arguments of a grid's OnRead.
+// Stand-in for Telerik UI for Blazor (not served by any registry): the arguments of a grid's OnRead and OnRowClick.
 using Telerik.DataSource;
 
 namespace Telerik.Blazor.Components;
@@ -10,4 +10,11 @@ public class GridReadEventArgs
     public DataSourceRequest Request { get; }
     public IEnumerable<object>? Data { get; set; }
     public int Total { get; set; }
+}
+
+public class GridRowClickEventArgs
+{
+    public GridRowClickEventArgs(object item) => Item = item;
+
+    public object Item { get; }
 }

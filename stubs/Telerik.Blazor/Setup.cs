@@ -7,6 +7,7 @@ namespace Telerik.Blazor
     public enum GridFilterMode { None, FilterRow, FilterMenu }
     public enum ColumnTextAlign { Left, Center, Right }
     public enum EditorEditMode { Iframe, Div }
+    public enum LoaderPosition { Top, Start, End }
 }
 
 namespace Telerik.Blazor.Components
