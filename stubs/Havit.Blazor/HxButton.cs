@@ -18,6 +18,7 @@ public class HxButton : ComponentBase
     [Parameter] public ButtonSize? Size { get; set; }
     [Parameter] public string? CssClass { get; set; }
     [Parameter] public string? FormId { get; set; }
+    [Parameter] public bool? Spinner { get; set; }
     [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object>? AdditionalAttributes { get; set; }
 
     protected virtual string Type => "button";
@@ -36,7 +37,13 @@ public class HxButton : ComponentBase
         {
             builder.AddAttribute(6, "onclick", OnClick);
         }
-        if (Icon != null)
+        if (Spinner == true)
+        {
+            builder.OpenElement(11, "span");
+            builder.AddAttribute(12, "class", "spinner-border spinner-border-sm me-1");
+            builder.CloseElement();
+        }
+        else if (Icon != null)
         {
             builder.OpenElement(7, "i");
             builder.AddAttribute(8, "class", Css.Join(Icon.CssClass, Text != null || ChildContent != null ? "me-1" : null));

@@ -30,7 +30,7 @@ public record Req(HttpContext Http, Store Store, string Ctrl, string Action, str
         ?? (Body is JsonValue value ? value.ToString() : Body?["id"]?.ToString());
 }
 
-public static class Api
+public static partial class Api
 {
     // Grid reads materialize records into the view model the client reads, so the DataSourceRequest can filter and sort by member.
     private static readonly Dictionary<string, Type> GridTypes = new(StringComparer.OrdinalIgnoreCase)
@@ -97,6 +97,9 @@ public static class Api
         ["Client/IsClientQuickbooksConnected"] = r => Results.Json(r.Store["QuickbooksToken"].Count > 0),
         ["ClientCredentials/RequestText"] = r => r.Store.Find("ClientCredential", r.Id) is { } c ? Results.Text(c["secureText"]?.ToString() ?? "") : Results.NotFound(),
         ["Google/Authorize"] = r => Results.Json(new GoogleAuthResponse { IsAuthorized = true }),
+        ["Profile/GetProfile"] = r => Found(r.Store.Find("User", r.UserId)),
+        ["Profile/Update"] = UpdateProfile,
+        ["IdentityExtensions/SendUserPasswordReset"] = SendPasswordReset,
         ["file/UploadSecureFile"] = Upload,
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),

@@ -15,7 +15,6 @@ using QuareVex.Client.Services.Api.Users;
 using QuareVex.Shared.Constants;
 using QuareVex.Shared.Entities;
 using QuareVex.Shared.Extensions;
-using QuareVex.Shared.Models.Address;
 using QuareVex.Shared.Models.Users;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
