@@ -23,7 +23,8 @@ public class HxButton : ComponentBase
 
     protected virtual string Type => "button";
 
-    protected virtual bool Busy => false;
+    // While true the button shows a spinner and is disabled, so a save in progress is not sent twice.
+    private bool Busy => Spinner == true;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -39,13 +40,7 @@ public class HxButton : ComponentBase
         {
             builder.AddAttribute(6, "onclick", OnClick);
         }
-        if (Spinner == true)
-        {
-            builder.OpenElement(11, "span");
-            builder.AddAttribute(12, "class", "spinner-border spinner-border-sm me-1");
-            builder.CloseElement();
-        }
-        else if (Icon != null)
+        if (Icon != null)
         {
             builder.OpenElement(7, "i");
             builder.AddAttribute(8, "class", Css.Join(Icon.CssClass, Text != null || ChildContent != null ? "me-1" : null));
@@ -63,10 +58,5 @@ public class HxButton : ComponentBase
 
 public class HxSubmit : HxButton
 {
-    // While true the button shows a spinner and is disabled, so a save in progress is not sent twice.
-    [Parameter] public bool? Spinner { get; set; }
-
     protected override string Type => "submit";
-
-    protected override bool Busy => Spinner == true;
 }
