@@ -18,12 +18,11 @@ public class HxButton : ComponentBase
     [Parameter] public ButtonSize? Size { get; set; }
     [Parameter] public string? CssClass { get; set; }
     [Parameter] public string? FormId { get; set; }
+    // While true the button shows a spinner and is disabled, so a save in progress is not sent twice.
     [Parameter] public bool? Spinner { get; set; }
     [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object>? AdditionalAttributes { get; set; }
 
     protected virtual string Type => "button";
-
-    protected virtual bool Busy => false;
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -33,25 +32,19 @@ public class HxButton : ComponentBase
         builder.AddMultipleAttributes(1, AdditionalAttributes);
         builder.AddAttribute(2, "type", Type);
         builder.AddAttribute(3, "class", Css.Join("btn", color, size, CssClass));
-        builder.AddAttribute(4, "disabled", Enabled == false || Busy);
+        builder.AddAttribute(4, "disabled", Enabled == false || Spinner == true);
         builder.AddAttribute(5, "form", FormId);
         if (OnClick.HasDelegate)
         {
             builder.AddAttribute(6, "onclick", OnClick);
         }
-        if (Spinner == true)
-        {
-            builder.OpenElement(11, "span");
-            builder.AddAttribute(12, "class", "spinner-border spinner-border-sm me-1");
-            builder.CloseElement();
-        }
-        else if (Icon != null)
+        if (Icon != null)
         {
             builder.OpenElement(7, "i");
             builder.AddAttribute(8, "class", Css.Join(Icon.CssClass, Text != null || ChildContent != null ? "me-1" : null));
             builder.CloseElement();
         }
-        if (Busy)
+        if (Spinner == true)
         {
             builder.AddMarkupContent(11, "<span class=\"spinner-border spinner-border-sm me-1\"></span>");
         }
@@ -63,10 +56,5 @@ public class HxButton : ComponentBase
 
 public class HxSubmit : HxButton
 {
-    // While true the button shows a spinner and is disabled, so a save in progress is not sent twice.
-    [Parameter] public bool? Spinner { get; set; }
-
     protected override string Type => "submit";
-
-    protected override bool Busy => Spinner == true;
 }
