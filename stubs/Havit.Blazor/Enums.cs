@@ -15,6 +15,8 @@ public enum TabPanelRenderMode { ActiveTabOnly, AllTabs, LazyWithPersistedState 
 public enum ValidationMessageMode { Regular, None }
 public enum BindEvent { OnChange, OnInput }
 public enum InputType { Text, Email, Password, Search, Tel, Url }
+public enum LabelType { Regular, Floating }
+public enum TooltipPlacement { Auto, Top, Bottom, Left, Right }
 
 internal static class Css
 {
