@@ -41,6 +41,7 @@ public static partial class Api
         ["Google/GetClientGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
+        ["Examples_Customer/GetGrid"] = typeof(QuareVex.Shared.Models.Examples.EX_CustomerGridModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -54,12 +55,24 @@ public static partial class Api
         ["Quickbooks/Terms"] = "QuickbooksTerm",
         ["Quickbooks/Invoice"] = "QuickbooksInvoice",
         ["Examples_Support/Request"] = "SupportRequest",
+        ["Examples_Customer/"] = "EX_Customer",
+        ["Examples_Customer/Customers"] = "EX_Customer",
+        ["examples_task/Statuses"] = "EX_TaskStatus",
+        ["examples_invoices/invoice"] = "EX_Invoice",
+        ["examples_invoices/InvoiceItem"] = "EX_InvoiceItem",
+        ["examples_invoices/ActiveInvoiceStatuses"] = "EX_InvoiceStatus",
+        ["examples_invoices/InvoicePaymentMethods"] = "EX_InvoicePaymentMethod",
+        ["examples_invoices/InvoicePayment"] = "EX_InvoicePayment",
+        ["examples_invoices/OrgInvoiceTerms"] = "EX_InvoiceTerm",
+        ["Example_Ach/Ach"] = "EX_AchAuthorization",
     };
 
     // Creates whose answer the client reads as text (the new id).
     private static readonly HashSet<string> TextAnswers = new(StringComparer.OrdinalIgnoreCase)
     {
         "Examples_Support/CreateRequest",
+        "Examples_Customer/Add",
+        "Examples_Customer/Update",
     };
 
     // Fields a view model shows that the posted model names otherwise.
@@ -104,9 +117,21 @@ public static partial class Api
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
         ["Offers/RemoveUpc"] = r => Results.Ok(),
+        ["examples_invoices/getinvoices"] = r => Results.Json(r.Store["EX_Invoice"].Select(i => InvoiceView(r.Store, i))),
+        ["examples_invoices/GetInvoiceViewModel"] = r => r.Store.Find("EX_Invoice", r.Id) is { } invoice ? Results.Json(InvoiceView(r.Store, invoice)) : Results.NotFound(),
+        ["examples_invoices/getinvoicebyid"] = r => Found(r.Store.Find("EX_Invoice", r.Id)),
+        ["examples_invoices/getinvoiceitemsbyinvoiceid"] = r => Results.Json(InvoiceRecords(r.Store, "EX_InvoiceItem", r.Id)),
+        ["examples_invoices/GetInvoicePayments"] = r => Results.Json(InvoiceRecords(r.Store, "EX_InvoicePayment", r.Id)),
+        ["examples_task/GetEX_Tasks"] = r => Results.Json(r.Store["EX_Task"].Select(t => TaskView(r.Store, t))),
+        ["examples_task/GetEX_Task"] = r => r.Store.Find("EX_Task", r.Id) is { } task ? Results.Json(TaskView(r.Store, task)) : Results.NotFound(),
+        ["examples_task/CreateTask"] = SaveTask,
+        ["examples_task/EditTask"] = SaveTask,
+        ["examples_task/UpdateTask"] = SaveTask,
+        ["Examples_Policy/GetActiveVirtualized"] = ActivePolicies,
+        ["Examples_Policy/GetActivePolicyCount"] = r => Results.Json(ActivePolicies(r.Store, r.Http.Request.Query["searchText"]).Count()),
     };
 
-    private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$");
+    private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);
     private static readonly Regex Suffix = new("(Selectors?|Grid(View)?Models?|Grid|(Add)?EditModels?|ViewModels?|DetailsModel|Models?)$");
 
     public static async Task<IResult> Handle(HttpContext http, Store store, string route)
@@ -137,7 +162,7 @@ public static partial class Api
         noun = noun[..^suffix.Length];
         var plural = suffix.EndsWith('s') || Regex.IsMatch(noun, "[^su]s$");
         var collection = Collections.GetValueOrDefault($"{r.Ctrl}/{noun}") ?? Singular(noun.Length > 0 ? noun : r.Ctrl);
-        switch (verb.Groups[1].Value)
+        switch (char.ToUpperInvariant(verb.Groups[1].Value[0]) + verb.Groups[1].Value[1..].ToLowerInvariant())
         {
             case "Get" when r.Action.Contains("Selector"):
                 return Results.Json(Filter(r.Store[collection], Filters(r, collection)).OrderBy(x => (int?)x["sortOrder"]).ThenBy(Store.NameOf)

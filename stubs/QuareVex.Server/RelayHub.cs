@@ -1,10 +1,10 @@
-// Stand-in for the QuareVex server (host): one hub mapped at every /…hub path the client connects to; it relays AddToGroup and the messages clients send to their group.
+// Stand-in for the QuareVex server (host): one hub mapped at every /…hub path the client connects to; it relays AddToGroup and the messages clients send to their group (a task update to the others in it); SendMessage answers the tenant count.
 using Microsoft.AspNetCore.SignalR;
 using QuareVex.Shared.Extensions;
 
 namespace QuareVex.Server;
 
-public class RelayHub : Hub
+public class RelayHub(Store store) : Hub
 {
     public static readonly string[] Paths = ["/tickethub", "/releasehub", "/discussionhub", "/devopshub", "/examplehub", "/storyhub", "/billinghub", "/projectplannerhub", "/sprintreviewhub"];
 
@@ -17,7 +17,15 @@ public class RelayHub : Hub
 
     public Task AddToGroup(string group) => Groups.AddToGroupAsync(Context.ConnectionId, Group(group));
 
-    public Task SendMessage(string message) => Clients.Group(TenantGroup).SendAsync("TenantCount", message);
+    // The examples' hub answers with the number of stored tenants.
+    public Task SendMessage(string message)
+    {
+        int count;
+        lock (store)
+            count = store["Tenant"].Count;
+        return Clients.Caller.SendAsync("TenantCount", count.ToString());
+    }
 
-    public Task SendTaskUpdate(string taskId) => Clients.Group(TenantGroup).SendAsync("TaskUpdateReceived", taskId);
+    // The sender has its own change already; the tenant's other connections reload the task.
+    public Task SendTaskUpdate(string taskId) => Clients.OthersInGroup(TenantGroup).SendAsync("TaskUpdateReceived", taskId);
 }

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using QuareVex.Client.Helpers;
 using QuareVex.Client.Layouts;
 using QuareVex.Client.Services.Api.Examples;
-using QuareVex.Shared.Models.AccountManagement;
 using QuareVex.Shared.Models.Examples;
 using Havit.Blazor.Components.Web.Bootstrap;
 

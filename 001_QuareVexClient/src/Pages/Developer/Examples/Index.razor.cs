@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Services.Implementations;
 using System;
 using System.Collections.Generic;
 using System.Linq;

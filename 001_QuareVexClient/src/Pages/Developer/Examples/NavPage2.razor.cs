@@ -3,7 +3,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Services.Implementations;
 
 namespace QuareVex.Client.Pages.Developer.Examples;
 

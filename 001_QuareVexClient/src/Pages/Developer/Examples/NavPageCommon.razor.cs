@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using QuareVex.Client.Components.Generic.Environment;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Services.Implementations;
 
 namespace QuareVex.Client.Pages.Developer.Examples;
 

@@ -7,17 +7,13 @@ using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.Web.Virtualization;
 
-using SharedTools.ExtensionMethods;
 
 using QuareVex.Client.Services.Api.Examples;
-using QuareVex.Client.Services.Api.Solronix;
 using QuareVex.Shared;
 using QuareVex.Shared.Entities.Examples;
-using QuareVex.Shared.Entities.Reference;
 
 using System.Threading;
 
-using Telerik.Blazor.Components.TextBox;
 
 namespace QuareVex.Client.Pages.Developer.Examples;
 

@@ -1,29 +1,9 @@
-// Stand-in for Telerik Reporting's Blazor report viewer (not served by any registry): takes the viewer's options and shows a placeholder naming the report.
+// Stand-in for Telerik Reporting's Blazor report viewer (not served by any registry): takes the viewer's options and shows the report source it was given (report and parameters); no report is rendered.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using TelerikReportViewer.Blazor.Components;
 
-namespace TelerikReportViewer.Blazor.Components;
-
-public enum EditorType { ListView, ComboBox }
-public enum ScaleMode { FitPage, FitPageWidth, Specific }
-public enum ViewMode { Interactive, PrintPreview }
-
-public class ReportSourceOptions
-{
-    public string? Report { get; set; }
-    public Dictionary<string, object>? Parameters { get; set; }
-}
-
-public class EditorsOptions
-{
-    public EditorType MultiSelect { get; set; }
-    public EditorType SingleSelect { get; set; }
-}
-
-public class ParametersOptions
-{
-    public EditorsOptions? Editors { get; set; }
-}
+namespace Telerik.ReportViewer.Blazor;
 
 public class ReportViewer : ComponentBase
 {
@@ -41,6 +21,18 @@ public class ReportViewer : ComponentBase
         builder.AddAttribute(1, "id", ViewerId);
         builder.AddAttribute(2, "class", "border rounded d-flex align-items-center justify-content-center text-muted");
         builder.AddContent(3, $"Report {ReportSource?.Report} (the Telerik report viewer is not part of this build).");
+        builder.OpenElement(4, "dl");
+        builder.AddAttribute(5, "class", "ms-3 mb-0 small");
+        foreach (var (name, value) in ReportSource?.Parameters ?? new())
+        {
+            builder.OpenElement(6, "dt");
+            builder.AddContent(7, name);
+            builder.CloseElement();
+            builder.OpenElement(8, "dd");
+            builder.AddContent(9, value?.ToString());
+            builder.CloseElement();
+        }
+        builder.CloseElement();
         builder.CloseElement();
     }
 }
