@@ -24,6 +24,7 @@ namespace BlazorAnimate
         [Parameter] public Animation Animation { get; set; } = Animations.In;
         [Parameter] public TimeSpan? Speed { get; set; }
         [Parameter] public TimeSpan Duration { get; set; } = TimeSpan.FromSeconds(0.5);
+        [Parameter] public TimeSpan? Delay { get; set; }
         [Parameter] public bool Visible { get; set; } = true;
         [Parameter] public RenderFragment? ChildContent { get; set; }
 
@@ -34,7 +35,8 @@ namespace BlazorAnimate
             var seconds = (Speed ?? Duration).TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture);
             builder.OpenElement(0, "div");
             builder.AddAttribute(1, "class", "animate-" + Animation.Keyframes);
-            builder.AddAttribute(2, "style", $"animation: {Animation.Keyframes} {seconds}s;");
+            var delay = (Delay ?? TimeSpan.Zero).TotalSeconds.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            builder.AddAttribute(2, "style", $"animation: {Animation.Keyframes} {seconds}s {delay}s both;");
             builder.AddContent(3, ChildContent);
             builder.CloseElement();
         }
