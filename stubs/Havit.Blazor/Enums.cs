@@ -14,6 +14,8 @@ public enum TabPanelRenderMode { ActiveTabOnly, AllTabs }
 public enum ValidationMessageMode { Regular, None }
 public enum BindEvent { OnChange, OnInput }
 public enum InputType { Text, Email, Password, Search, Tel, Url }
+public enum SpinnerSize { Regular, Small }
+public enum TabPanelVariant { Standard, Card }
 
 internal static class Css
 {

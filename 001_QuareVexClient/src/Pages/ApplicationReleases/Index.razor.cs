@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using Microsoft.AspNetCore.SignalR.Client;
-using QuareVex.Client.Components.Generic.ApplicationReleases;
 using QuareVex.Client.Components.Generic.Environment;
 using QuareVex.Client.Extensions;
 using QuareVex.Client.Helpers;
