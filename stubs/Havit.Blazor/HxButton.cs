@@ -51,10 +51,6 @@ public class HxButton : ComponentBase
             builder.AddAttribute(8, "class", Css.Join(Icon.CssClass, Text != null || ChildContent != null ? "me-1" : null));
             builder.CloseElement();
         }
-        if (Busy)
-        {
-            builder.AddMarkupContent(11, "<span class=\"spinner-border spinner-border-sm me-1\"></span>");
-        }
         builder.AddContent(9, Text);
         builder.AddContent(10, ChildContent);
         builder.CloseElement();
@@ -63,10 +59,8 @@ public class HxButton : ComponentBase
 
 public class HxSubmit : HxButton
 {
-    // While true the button shows a spinner and is disabled, so a save in progress is not sent twice.
-    [Parameter] public bool? Spinner { get; set; }
-
     protected override string Type => "submit";
 
+    // While its spinner shows the button is disabled, so a save in progress is not sent twice.
     protected override bool Busy => Spinner == true;
 }
