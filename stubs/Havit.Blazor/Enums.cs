@@ -17,6 +17,8 @@ public enum BindEvent { OnChange, OnInput }
 public enum InputType { Text, Email, Password, Search, Tel, Url }
 public enum SpinnerSize { Regular, Small }
 public enum TabPanelVariant { Standard, Card }
+public enum LabelType { Regular, Floating }
+public enum TooltipPlacement { Auto, Top, Bottom, Left, Right }
 
 internal static class Css
 {

@@ -1,4 +1,4 @@
-// Stand-in for Havit Blazor (not served by any registry): a multi-select dropdown of checkboxes (with a filter box when AllowFiltering), bound to a list of values.
+// Stand-in for Havit Blazor (not served by any registry): a dropdown of checkboxes (with a filter box when AllowFiltering); Value is the list of the checked items' values.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 
@@ -9,9 +9,9 @@ public class HxMultiSelect<TValue, TItem> : HxInputBase<List<TValue>>
     [Parameter] public IEnumerable<TItem>? Data { get; set; }
     [Parameter] public Func<TItem, string>? TextSelector { get; set; }
     [Parameter] public Func<TItem, TValue>? ValueSelector { get; set; }
+    [Parameter] public bool? AutoSort { get; set; }
     [Parameter] public string? EmptyText { get; set; }
     [Parameter] public string? NullDataText { get; set; }
-    [Parameter] public bool? AutoSort { get; set; }
     [Parameter] public bool? AllowFiltering { get; set; }
 
     private bool _open;
@@ -19,63 +19,52 @@ public class HxMultiSelect<TValue, TItem> : HxInputBase<List<TValue>>
 
     private string Text(TItem item) => TextSelector?.Invoke(item) ?? item?.ToString() ?? "";
 
-    private bool IsSelected(TItem item) => Value?.Contains(ValueSelector!(item)) == true;
-
-    private Task ToggleAsync(TItem item)
-    {
-        var value = ValueSelector!(item);
-        var selected = Value?.ToList() ?? new List<TValue>();
-        if (!selected.Remove(value))
-        {
-            selected.Add(value);
-        }
-        return SetValueAsync(selected);
-    }
-
     protected override void BuildInput(RenderTreeBuilder builder)
     {
         var items = Data == null ? new List<TItem>() : (AutoSort != false ? Data.OrderBy(Text) : Data).ToList();
-        var chosen = items.Where(IsSelected).Select(Text).ToList();
+        var selected = items.Where(i => Value?.Contains(ValueSelector!(i)) == true).Select(Text).ToList();
         builder.OpenElement(0, "div");
-        builder.AddAttribute(1, "class", "dropdown");
-        builder.OpenElement(2, "button");
-        builder.AddAttribute(3, "type", "button");
-        builder.AddAttribute(4, "id", InputId);
-        builder.AddAttribute(5, "class", InputCss("form-select text-start text-truncate"));
-        builder.AddAttribute(6, "disabled", Enabled == false || Data == null);
-        builder.AddAttribute(7, "onclick", EventCallback.Factory.Create(this, () => _open = !_open));
-        builder.AddContent(8, Data == null ? NullDataText : chosen.Count == 0 ? EmptyText : string.Join(", ", chosen));
+        builder.AddMultipleAttributes(1, AdditionalAttributes);
+        builder.AddAttribute(2, "class", "dropdown");
+        builder.OpenElement(3, "button");
+        builder.AddAttribute(4, "type", "button");
+        builder.AddAttribute(5, "id", InputId);
+        builder.AddAttribute(6, "class", InputCss("form-select text-start"));
+        builder.AddAttribute(7, "disabled", Enabled == false || Data == null);
+        builder.AddAttribute(8, "onclick", EventCallback.Factory.Create(this, () => _open = !_open));
+        builder.AddContent(9, Data == null ? NullDataText : selected.Count == 0 ? EmptyText : string.Join(", ", selected));
         builder.CloseElement();
         if (_open)
         {
-            builder.OpenElement(9, "div");
-            builder.AddAttribute(10, "class", "dropdown-menu show w-100 p-2 overflow-auto");
-            builder.AddAttribute(11, "style", "max-height: 300px;");
+            builder.OpenElement(10, "ul");
+            builder.AddAttribute(11, "class", "dropdown-menu show w-100");
             if (AllowFiltering == true)
             {
-                builder.OpenElement(12, "input");
-                builder.AddAttribute(13, "class", "form-control form-control-sm mb-2");
-                builder.AddAttribute(14, "placeholder", "Filter");
-                builder.AddAttribute(15, "value", _filter);
-                builder.AddAttribute(16, "oninput", EventCallback.Factory.CreateBinder<string>(this, v => _filter = v ?? "", _filter));
+                builder.OpenElement(21, "li");
+                builder.AddAttribute(22, "class", "px-2 pb-1");
+                builder.OpenElement(23, "input");
+                builder.AddAttribute(24, "class", "form-control form-control-sm");
+                builder.AddAttribute(25, "placeholder", "Filter");
+                builder.AddAttribute(26, "value", _filter);
+                builder.AddAttribute(27, "oninput", EventCallback.Factory.CreateBinder<string>(this, v => _filter = v ?? "", _filter));
+                builder.CloseElement();
                 builder.CloseElement();
             }
             foreach (var item in items.Where(i => Text(i).Contains(_filter, StringComparison.OrdinalIgnoreCase)))
             {
-                var id = InputId + "-" + items.IndexOf(item);
-                builder.OpenElement(17, "div");
-                builder.AddAttribute(18, "class", "form-check");
-                builder.OpenElement(19, "input");
-                builder.AddAttribute(20, "type", "checkbox");
-                builder.AddAttribute(21, "id", id);
-                builder.AddAttribute(22, "class", "form-check-input");
-                builder.AddAttribute(23, "checked", IsSelected(item));
-                builder.AddAttribute(24, "onchange", EventCallback.Factory.Create(this, () => ToggleAsync(item)));
+                var value = ValueSelector!(item);
+                var isChecked = Value?.Contains(value) == true;
+                builder.OpenElement(12, "li");
+                builder.OpenElement(13, "label");
+                builder.AddAttribute(14, "class", "dropdown-item form-check");
+                builder.OpenElement(15, "input");
+                builder.AddAttribute(16, "type", "checkbox");
+                builder.AddAttribute(17, "class", "form-check-input me-2");
+                builder.AddAttribute(18, "checked", isChecked);
+                builder.AddAttribute(19, "onchange", EventCallback.Factory.Create(this, () => SetValueAsync(
+                    isChecked ? Value!.Where(v => !Equals(v, value)).ToList() : (Value ?? new()).Append(value).ToList())));
                 builder.CloseElement();
-                builder.OpenElement(25, "label");
-                builder.AddAttribute(26, "for", id);
-                builder.AddAttribute(27, "class", "form-check-label");
-                builder.AddContent(28, Text(item));
+                builder.AddContent(20, Text(item));
                 builder.CloseElement();
                 builder.CloseElement();
             }
