@@ -14,6 +14,7 @@ using QuareVex.Shared.Models.Environments;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.Google;
 using QuareVex.Shared.Models.Links;
+using QuareVex.Shared.Models.Tenants;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
 
@@ -41,6 +42,7 @@ public static class Api
         ["Google/GetClientGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
+        ["Tenant/GetGrid"] = typeof(TenantGridModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -101,6 +103,9 @@ public static class Api
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
         ["Offers/RemoveUpc"] = r => Results.Ok(),
+        ["Tenant/GetGrid"] = TenantGrid,
+        // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
+        ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$");
@@ -122,10 +127,10 @@ public static class Api
             return Dispatch(req);
     }
 
-    private static IResult Dispatch(Req r)
+    private static IResult Dispatch(Req r) => Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r);
+
+    private static IResult Convention(Req r)
     {
-        if (Special.TryGetValue(r.Key, out var special))
-            return special(r);
         var verb = Verb.Match(r.Action);
         if (!verb.Success)
             return Results.NotFound();
@@ -274,5 +279,13 @@ public static class Api
             ["id"] = id, ["fileName"] = id + Path.GetExtension(r.File.FileName), ["originalFileName"] = r.File.FileName,
             ["contentType"] = r.File.ContentType, ["fileSizeInBytes"] = r.File.Length, ["url"] = $"/api/file/Download/{id}"
         }, r.UserId, r.TenantId));
+    }
+
+    /// <summary>The tenant grid, each tenant counting its active users as its active accounts.</summary>
+    private static IResult TenantGrid(Req r)
+    {
+        foreach (var tenant in r.Store["Tenant"])
+            tenant["numActiveAccounts"] = r.Store["User"].Count(u => u["tenantId"]?.ToString() == Store.Id(tenant) && u["isActive"]?.GetValueKind() != JsonValueKind.False);
+        return Convention(r);
     }
 }

@@ -10,7 +10,7 @@ public static class ApiResponseHelper
     /// Only a 400 reply that carries field errors is written into the form; other replies just
     /// return their extra errors.
     /// </summary>
-    public static List<string> ProcessServerValidation<T>(EditContext editContext, ApiResponse<T> response)
+    public static List<string> ProcessServerValidation<T>(this EditContext editContext, ApiResponse<T> response)
     {
         if (response.HttpResponseMessage.StatusCode == HttpStatusCode.BadRequest
             && response.ModelStateErrors != null

@@ -4,7 +4,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Authorization;
-using QuareVex.Client.Authentication;
 
 namespace QuareVex.Client.Components.TenantIntegrations
 {

@@ -1,14 +1,13 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using QuareVex.Client.Helpers;
+using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Telerik.Blazor.Components;
 using QuareVex.Client.Components.Generic.Environment;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Security;
 using QuareVex.Client.Services.Api.Environment;
 using QuareVex.Shared.Models.Environments;
-using QuareVex.Client.Services.Interfaces;
 using QuareVex.Shared.Extensions;
 
 namespace QuareVex.Client.Pages.Administration.Environments;

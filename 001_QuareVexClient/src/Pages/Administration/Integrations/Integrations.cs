@@ -6,11 +6,8 @@ using QuareVex.Client.Components.Generic;
 using QuareVex.Client.Helpers;
 using QuareVex.Client.Layouts;
 using QuareVex.Client.Services.Api.Tenants;
-using QuareVex.Shared.Models.Administration;
-using QuareVex.Shared.Models.Crm;
 using QuareVex.Shared.Models.TenantIntegrations;
 using Telerik.Blazor.Components;
-using Telerik.Blazor.Components.Common.Breadcrumb.Models;
 
 namespace QuareVex.Client.Pages.Administration.Integrations;
 

@@ -9,17 +9,12 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.JSInterop;
 using QuareVex.Client.Components.Generic;
-using QuareVex.Client.Configuration;
 using QuareVex.Client.Helpers;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Services.Api.Administration.SecurityGroups;
 using QuareVex.Client.Services.Api.Tenants;
-using QuareVex.Shared.Models.Administration;
-using QuareVex.Shared.Models.ApiFilters;
 using QuareVex.Shared.Models.TenantIntegrations;
 using System.Text.Json;
 using Telerik.Blazor.Components;
-using Telerik.Blazor.Components.Common.Breadcrumb.Models;
 using Telerik.SvgIcons;
 
 namespace QuareVex.Client.Pages.Administration.Integrations;

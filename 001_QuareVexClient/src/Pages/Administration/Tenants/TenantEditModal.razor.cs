@@ -14,8 +14,6 @@ using Microsoft.AspNetCore.Components.Routing;
 using Microsoft.AspNetCore.Components.Authorization;
 using Havit.Blazor.Components.Web;
 using Telerik.Blazor.Components;
-using QuareVex.Client.Services.Api.AdministrationConfig;
-using QuareVex.Shared.Models.AdministrationConfig;
 using QuareVex.Client.Components.Generic.Environment;
 
 namespace QuareVex.Client.Pages.Administration.Tenants;
