@@ -23,8 +23,6 @@ public class HxButton : ComponentBase
 
     protected virtual string Type => "button";
 
-    protected virtual bool Busy => false;
-
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
         var color = Color is null or ThemeColor.None ? null : "btn-" + (Outline == true ? "outline-" : "") + Color.Value.Name();
@@ -33,7 +31,7 @@ public class HxButton : ComponentBase
         builder.AddMultipleAttributes(1, AdditionalAttributes);
         builder.AddAttribute(2, "type", Type);
         builder.AddAttribute(3, "class", Css.Join("btn", color, size, CssClass));
-        builder.AddAttribute(4, "disabled", Enabled == false || Busy);
+        builder.AddAttribute(4, "disabled", Enabled == false);
         builder.AddAttribute(5, "form", FormId);
         if (OnClick.HasDelegate)
         {
@@ -51,10 +49,6 @@ public class HxButton : ComponentBase
             builder.AddAttribute(8, "class", Css.Join(Icon.CssClass, Text != null || ChildContent != null ? "me-1" : null));
             builder.CloseElement();
         }
-        if (Busy)
-        {
-            builder.AddMarkupContent(11, "<span class=\"spinner-border spinner-border-sm me-1\"></span>");
-        }
         builder.AddContent(9, Text);
         builder.AddContent(10, ChildContent);
         builder.CloseElement();
@@ -63,10 +57,5 @@ public class HxButton : ComponentBase
 
 public class HxSubmit : HxButton
 {
-    // While true the button shows a spinner and is disabled, so a save in progress is not sent twice.
-    [Parameter] public bool? Spinner { get; set; }
-
     protected override string Type => "submit";
-
-    protected override bool Busy => Spinner == true;
 }
