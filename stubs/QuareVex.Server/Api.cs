@@ -30,7 +30,7 @@ public record Req(HttpContext Http, Store Store, string Ctrl, string Action, str
         ?? (Body is JsonValue value ? value.ToString() : Body?["id"]?.ToString());
 }
 
-public static class Api
+public static partial class Api
 {
     // Grid reads materialize records into the view model the client reads, so the DataSourceRequest can filter and sort by member.
     private static readonly Dictionary<string, Type> GridTypes = new(StringComparer.OrdinalIgnoreCase)
@@ -60,6 +60,7 @@ public static class Api
     private static readonly HashSet<string> TextAnswers = new(StringComparer.OrdinalIgnoreCase)
     {
         "Examples_Support/CreateRequest",
+        "Marketing/CreateEmailTemplate",
     };
 
     // Fields a view model shows that the posted model names otherwise.
@@ -101,6 +102,21 @@ public static class Api
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
         ["Offers/RemoveUpc"] = r => Results.Ok(),
+        ["Marketing/CreateWebContact"] = CreateWebContact,
+        ["Marketing/GetWebContacts"] = r => Results.Json(Filter(r.Store["WebContact"], Filters(r, "WebContact")).OrderByDescending(x => (DateTime?)x["dateCreatedUtc"]).ToList()),
+        ["Marketing/UpdateWebContactStatus"] = UpdateWebContactStatus,
+        ["Marketing/GetEmailTemplates"] = EmailTemplates,
+        ["Marketing/GetEmailTemplateEditModel"] = EmailTemplateEditModel,
+        ["Marketing/UpdateEmailTemplate"] = UpdateEmailTemplate,
+        ["Marketing/CopyEmailTemplate"] = CopyEmailTemplate,
+        ["Marketing/GetEmailTemplateTargets"] = r => Results.Json(OfTemplate(r, "EmailTemplateTarget").ToList()),
+        ["Marketing/GetEmailTemplateAttachments"] = EmailTemplateAttachments,
+        ["Marketing/AddAllClientsToEmailTemplate"] = r => AddTargets(r, "Client"),
+        ["Marketing/AddAllClientContactsToEmailTemplate"] = r => AddTargets(r, "ClientContact"),
+        ["Marketing/AddAllClientUsersToEmailTemplate"] = r => AddTargets(r, "User"),
+        ["Marketing/AddAllWebContactsToEmailTemplate"] = r => AddTargets(r, "WebContact"),
+        ["Marketing/SendEmailCampaign"] = SendEmailCampaign,
+        ["Marketing/SendTestEmail"] = SendTestEmail,
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$");

@@ -20,10 +20,20 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public ColumnTextAlign? TextAlign { get; set; }
     [Parameter] public RenderFragment<object>? Template { get; set; }
     [Parameter] public RenderFragment? HeaderTemplate { get; set; }
+    [Parameter] public RenderFragment<object>? EditorTemplate { get; set; }
+    [Parameter] public bool Editable { get; set; } = true;
+    [Parameter] public string? DisplayFormat { get; set; }
 
     protected override void OnInitialized() => Grid?.Add(this);
 
     public void Dispose() => Grid?.Remove(this);
+}
+
+public class GridCommandEventArgs
+{
+    public GridCommandEventArgs(object item) => Item = item;
+
+    public object Item { get; }
 }
 
 public class GridRowRenderEventArgs

@@ -5,6 +5,8 @@ namespace Telerik.Blazor
 {
     public enum GridSelectionMode { None, Single, Multiple }
     public enum GridFilterMode { None, FilterRow, FilterMenu }
+    public enum GridEditMode { None, Incell, Inline, Popup }
+    public enum GridSelectAllMode { Current, All }
     public enum ColumnTextAlign { Left, Center, Right }
     public enum EditorEditMode { Iframe, Div }
 }

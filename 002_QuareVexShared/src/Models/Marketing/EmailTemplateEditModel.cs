@@ -9,4 +9,5 @@ public class EmailTemplateEditModel
     public string RazorTemplateName { get; set; }
     public bool IsSent { get; set; }
     public DateTime? DateSentUtc { get; set; }
+    public List<EmailTemplateFieldEditModel> Fields { get; set; }
 }
