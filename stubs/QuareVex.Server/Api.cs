@@ -43,6 +43,7 @@ public static partial class Api
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
+        ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -86,7 +87,7 @@ public static partial class Api
             && (DateTime?)s["start"] <= DateTime.UtcNow && DateTime.UtcNow < ((DateTime?)s["end"])?.AddDays(1)) is { } sprint ? Results.Json(sprint) : Results.NoContent(),
         ["DevOps/IsEnabled"] = r => Results.Json(r.Store["TenantIntegration"].Any(t => t["tenantIntegrationTypeId"]?.ToString() == TenantApplicationTypeIds.AzureDevOps
             && t["tenantId"]?.ToString() == r.TenantId && t["isActive"]?.GetValueKind() != JsonValueKind.False)),
-        ["Dashboard/GetTotalActiveReleases"] = r => Results.Text(r.Store["ApplicationRelease"].Count(a => a["isActive"]?.GetValueKind() != JsonValueKind.False).ToString()),
+        ["Dashboard/GetTotalActiveReleases"] = r => Results.Text(r.Store["ApplicationRelease"].Count(a => a["isActive"]?.GetValueKind() != JsonValueKind.False && !Published(a)).ToString()),
         ["Employee/GetUsersSickDays"] = SickDays,
         ["Project/GetUnviewedProjectPostCount"] = r => Results.Json(r.Store["ProjectPost"].Count(p => p["parentPostId"] == null && p["createdById"]?.ToString() != r.UserId
             && !r.Store["ProjectPostEvent"].Any(e => e["projectPostId"]?.ToString() == Store.Id(p) && e["createdById"]?.ToString() == r.UserId))),
@@ -123,6 +124,22 @@ public static partial class Api
         ["Marketing/SendEmailCampaign"] = SendEmailCampaign,
         ["Marketing/SendTestEmail"] = SendTestEmail,
         ["Tenant/GetGrid"] = TenantGrid,
+        ["Application/GetGrid"] = ApplicationGrid,
+        ["Application/GetApplicationFilter"] = ApplicationFilter,
+        ["Application/SaveApplicationFilter"] = SaveApplicationFilter,
+        ["Application/GetWorkItemsFromMissingCommits"] = r => Results.Json(new QuareVex.Shared.Models.ApplicationReleases.ApplicationReleaseWorkItemsModel()),
+        ["ApplicationRelease/GetGrid"] = ReleaseGrid,
+        ["ApplicationRelease/Create"] = SaveRelease,
+        ["ApplicationRelease/Update"] = SaveRelease,
+        ["ApplicationRelease/Delete"] = DeleteRelease,
+        ["ApplicationRelease/GetReleaseWorkItems"] = ReleaseWorkItems,
+        ["ApplicationRelease/GetReleaseBuildInformation"] = ReleaseBuildInformation,
+        ["ApplicationRelease/HasMissingCommits"] = r => Results.Json(r.Store["MissingCommit"].Any(c => c["releaseId"]?.ToString() == r.Id)),
+        ["ApplicationRelease/ReleaseActionDetails"] = ReleaseActionDetails,
+        ["ApplicationRelease/ReleaseActions"] = ReleaseActions,
+        // No merge is ever started here (Azure DevOps is not called), so one may always start.
+        ["DevOps/CanMergeDevelopIntoRelease"] = r => Results.Ok(),
+        ["DevOps/CanMergeDevelopIntoDeployment"] = r => Results.Ok(),
         // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
         ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
     };
