@@ -13,6 +13,7 @@ public enum NavVariant { Standard, Tabs, Pills, Underline }
 public enum TabPanelRenderMode { ActiveTabOnly, AllTabs }
 public enum ValidationMessageMode { Regular, None }
 public enum BindEvent { OnChange, OnInput }
+public enum InputSize { Regular, Small, Large }
 public enum InputType { Text, Email, Password, Search, Tel, Url }
 
 internal static class Css

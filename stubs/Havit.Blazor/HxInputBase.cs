@@ -14,6 +14,8 @@ public abstract class HxInputBase<TValue> : ComponentBase, IDisposable
     [Parameter] public string? Label { get; set; }
     [Parameter] public string? LabelCssClass { get; set; }
     [Parameter] public string? CssClass { get; set; }
+    [Parameter] public string? InputCssClass { get; set; }
+    [Parameter] public InputSize? InputSize { get; set; }
     [Parameter] public bool? Enabled { get; set; }
     [Parameter] public ValidationMessageMode? ValidationMessageMode { get; set; }
     [Parameter] public string? InputGroupStartText { get; set; }
@@ -42,7 +44,8 @@ public abstract class HxInputBase<TValue> : ComponentBase, IDisposable
     private string[] Messages => EditContext != null && ValueExpression != null
         ? EditContext.GetValidationMessages(FieldIdentifier.Create(ValueExpression)).ToArray() : [];
 
-    protected string InputCss(string css) => Css.Join(css, Messages.Length > 0 ? "is-invalid" : null);
+    protected string InputCss(string css) => Css.Join(css, InputSize is { } size && size != Bootstrap.InputSize.Regular ? css.Split(' ')[0] + (size == Bootstrap.InputSize.Small ? "-sm" : "-lg") : null,
+        InputCssClass, Messages.Length > 0 ? "is-invalid" : null);
 
     protected async Task SetValueAsync(TValue value)
     {

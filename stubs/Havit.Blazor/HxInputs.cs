@@ -12,6 +12,10 @@ public class HxInputText : HxInputBase<string>
 
     protected virtual string Element => "input";
 
+    private ElementReference _input;
+
+    public ValueTask FocusAsync() => _input.FocusAsync();
+
     protected override void BuildInput(RenderTreeBuilder builder)
     {
         builder.OpenElement(0, Element);
@@ -27,6 +31,7 @@ public class HxInputText : HxInputBase<string>
         builder.AddAttribute(7, "value", Value);
         builder.AddAttribute(8, BindEvent == BindEvent.OnInput ? "oninput" : "onchange", EventCallback.Factory.CreateBinder<string>(this, SetValueAsync, Value));
         builder.SetUpdatesAttributeName("value");
+        builder.AddElementReferenceCapture(9, r => _input = r);
         builder.CloseElement();
     }
 }
@@ -81,6 +86,7 @@ public class HxSelect<TValue, TItem> : HxInputBase<TValue>
     [Parameter] public string? NullText { get; set; }
     [Parameter] public string? NullDataText { get; set; }
     [Parameter] public bool? AutoSort { get; set; }
+    [Parameter] public string? Placeholder { get; set; }
 
     private List<TItem> _items = new();
 
@@ -103,7 +109,7 @@ public class HxSelect<TValue, TItem> : HxInputBase<TValue>
         {
             builder.OpenElement(7, "option");
             builder.AddAttribute(8, "value", "");
-            builder.AddContent(9, Data == null ? NullDataText : NullText);
+            builder.AddContent(9, Data == null ? NullDataText : NullText ?? Placeholder);
             builder.CloseElement();
         }
         for (var i = 0; i < _items.Count; i++)

@@ -1,4 +1,4 @@
-// Stand-in for Telerik UI for Blazor (not served by any registry): a grid column; it renders nothing itself but registers with its TelerikGrid.
+// Stand-in for Telerik UI for Blazor (not served by any registry): a grid column (and the checkbox column of a selectable grid); it renders nothing itself but registers with its TelerikGrid.
 using Microsoft.AspNetCore.Components;
 
 namespace Telerik.Blazor.Components;
@@ -7,6 +7,9 @@ internal interface IGridColumnOwner
 {
     void Add(GridColumn column);
     void Remove(GridColumn column);
+    void Export(string fileName);
+    string ExportUrl();
+    string? ExportFileName { get; }
 }
 
 public class GridColumn : ComponentBase, IDisposable
@@ -15,11 +18,16 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public string? Field { get; set; }
     [Parameter] public string? Title { get; set; }
     [Parameter] public string? Width { get; set; }
+    [Parameter] public string? HeaderClass { get; set; }
     [Parameter] public bool Filterable { get; set; } = true;
     [Parameter] public bool Locked { get; set; }
     [Parameter] public ColumnTextAlign? TextAlign { get; set; }
     [Parameter] public RenderFragment<object>? Template { get; set; }
     [Parameter] public RenderFragment? HeaderTemplate { get; set; }
+    [Parameter] public RenderFragment<object>? EditorTemplate { get; set; }
+    [Parameter] public RenderFragment? FooterTemplate { get; set; }
+    [Parameter] public RenderFragment<GridGroupTemplateContext>? GroupFooterTemplate { get; set; }
+    [Parameter] public bool Editable { get; set; } = true;
 
     protected override void OnInitialized() => Grid?.Add(this);
 
@@ -32,4 +40,15 @@ public class GridRowRenderEventArgs
 
     public object Item { get; }
     public string? Class { get; set; }
+}
+
+public class GridCheckboxColumn : GridColumn
+{
+    [Parameter] public bool SelectAll { get; set; }
+}
+
+// A grouped grid's footer values; the stand-in grid does not group, so no group footer is shown.
+public class GridGroupTemplateContext
+{
+    public object? Sum { get; set; }
 }

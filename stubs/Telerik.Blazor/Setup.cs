@@ -20,6 +20,8 @@ namespace Telerik.Blazor.Components
     public class TelerikNotification : ComponentBase { }
 
     public class TileLayoutState { }
+
+    public class TelerikTooltip : ComponentBase { }
 }
 
 namespace Microsoft.Extensions.DependencyInjection

@@ -15,7 +15,6 @@ using QuareVex.Client.Services.Api.Projects;
 using QuareVex.Client.Services.Api.Sprints;
 using QuareVex.Client.Services.Api.Storyboard;
 using QuareVex.Client.Services.Api.Users;
-using QuareVex.Client.Services.Api.Users.Models;
 using QuareVex.Shared.Entities;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.Projects;

@@ -10,7 +10,6 @@ namespace QuareVex.Client.Pages.Projects
     using Microsoft.JSInterop;
     using Microsoft.AspNetCore.Authorization;
     using Services.Api.Projects;
-    using Constants;
     using Shared.Models.Google;
     using Services.Api.Google;
 

@@ -278,7 +278,7 @@ public class ProjectPlanner : ComponentBase, IAsyncDisposable
 
     private async Task LoadUsers()
     {
-        _users = await UserService.GetAgilxSelector();
+        _users = await UserService.GetObnoliaSelector();
     }
 
     private async Task LoadProject()

@@ -5,10 +5,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using QuareVex.Client.Layouts;
 using QuareVex.Client.Services.Api.Projects;
-using QuareVex.Client.Services.Api.Storyboards;
-using QuareVex.Shared.Requests.Projects;
-using QuareVex.Shared.Requests.StoryStatuses;
-using QuareVex.Shared.Requests.Storyboards;
 
 // ReSharper disable once CheckNamespace
 namespace QuareVex.Client.Pages.Storyboard;

@@ -149,7 +149,7 @@ public partial class StoryboardStoryEditOffcanvas
     
      private async Task LoadAgilxUsers()
     {
-        _agilxUsers = await UserService.GetAgilxSelector();
+        _agilxUsers = await UserService.GetObnoliaSelector();
     }
 
     private IEnumerable<DropdownItem> _clients;
@@ -350,8 +350,8 @@ public partial class StoryboardStoryEditOffcanvas
                 _storyModel.IsBillable = project.IsBillable;
         }
 
-        _sprintDropdownItems = await SprintService.GetOpenSprintSelectors(_storyModel?.SprintId, take: 3);
-        _sprintCompletedDropdownItems = await SprintService.GetOpenSprintSelectors(_storyModel?.CompletedSprintId, take: 3);
+        _sprintDropdownItems = await SprintService.GetOpenSprintSelectors(_storyModel?.SprintId, numberOfPastSprints: 3);
+        _sprintCompletedDropdownItems = await SprintService.GetOpenSprintSelectors(_storyModel?.CompletedSprintId, numberOfPastSprints: 3);
 
         var allTasks = new List<Task>();
 
@@ -396,7 +396,7 @@ public partial class StoryboardStoryEditOffcanvas
             if (_storyModel.SprintId == null)
             {
                 _storyModel.SprintId = _sprintDropdownItems.Any()
-                    ? _sprintDropdownItems?.FirstOrDefault(m => m.Name.Contains("Current"))?.Value
+                    ? _sprintDropdownItems?.FirstOrDefault(m => m.Name.Contains("Current")).Value
                     : null;
             }
             

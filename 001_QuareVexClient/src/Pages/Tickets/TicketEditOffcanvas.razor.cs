@@ -20,7 +20,6 @@ using QuareVex.Client.SignalR;
 using QuareVex.Shared.Constants;
 using QuareVex.Client.Helpers;
 using QuareVex.Shared.Entities;
-using QuareVex.Shared.Enumerations.Tickets;
 using QuareVex.Shared.Extensions;
 using QuareVex.Shared.Models.Billables;
 using QuareVex.Shared.Models.Generic;
@@ -31,7 +30,6 @@ using Telerik.Blazor.Components;
 using Telerik.Blazor.Components.Editor;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
-using Agilx.Extensions;
 using Microsoft.AspNetCore.Http.Connections.Client;
 using System.Net;
 using System.Net.Http; // REQUIRED FOR HttpMessageHandler
@@ -296,7 +294,7 @@ public partial class TicketEditOffcanvas : ComponentBase, IAsyncDisposable
 
         var agilxUsersTask = Task.Run(async () =>
         {
-            var agilxUsers = await UserService.GetAgilxSelector();
+            var agilxUsers = await UserService.GetObnoliaSelector();
             this._agilxUsers = agilxUsers;
         });
 
