@@ -1,4 +1,4 @@
-// Stand-in for Havit Blazor (not served by any registry): a date input bound to DateTime or DateTime? (also DateOnly).
+// Stand-in for Havit Blazor (not served by any registry): a date input (DateTime or DateTime?) whose picker offers MinDate..MaxDate.
 using System.Globalization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -7,6 +7,11 @@ namespace Havit.Blazor.Components.Web.Bootstrap;
 
 public class HxInputDate<TValue> : HxInputBase<TValue>
 {
+    [Parameter] public DateTime? MinDate { get; set; }
+    [Parameter] public DateTime? MaxDate { get; set; }
+
+    private static string? Format(DateTime? date) => date?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
+
     protected override void BuildInput(RenderTreeBuilder builder)
     {
         builder.OpenElement(0, "input");
@@ -14,20 +19,16 @@ public class HxInputDate<TValue> : HxInputBase<TValue>
         builder.AddAttribute(2, "type", "date");
         builder.AddAttribute(3, "id", InputId);
         builder.AddAttribute(4, "class", InputCss("form-control"));
-        builder.AddAttribute(5, "disabled", Enabled == false);
-        builder.AddAttribute(6, "value", Value switch { DateTime d => d.ToString("yyyy-MM-dd"), DateOnly d => d.ToString("yyyy-MM-dd"), _ => "" });
-        builder.AddAttribute(7, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e => SetValueAsync(Parse(e.Value as string))));
+        builder.AddAttribute(5, "min", Format(MinDate));
+        builder.AddAttribute(6, "max", Format(MaxDate));
+        builder.AddAttribute(7, "disabled", Enabled == false);
+        builder.AddAttribute(8, "value", Format((DateTime?)(object?)Value));
+        builder.AddAttribute(9, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, OnChange));
         builder.SetUpdatesAttributeName("value");
         builder.CloseElement();
     }
 
-    private static TValue Parse(string? text)
-    {
-        if (!DateTime.TryParse(text, CultureInfo.InvariantCulture, out var date))
-        {
-            return default!;
-        }
-        var type = Nullable.GetUnderlyingType(typeof(TValue)) ?? typeof(TValue);
-        return (TValue)(type == typeof(DateOnly) ? DateOnly.FromDateTime(date) : (object)date);
-    }
+    // A blank entry clears the value.
+    private Task OnChange(ChangeEventArgs e) =>
+        SetValueAsync(DateTime.TryParseExact(e.Value as string, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? (TValue)(object)date : default!);
 }

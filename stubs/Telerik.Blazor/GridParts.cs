@@ -17,13 +17,6 @@ namespace Telerik.Blazor.Components
         public object Item { get; }
     }
 
-    public class GridRowClickEventArgs
-    {
-        public GridRowClickEventArgs(object item) => Item = item;
-
-        public object Item { get; }
-    }
-
     // The file name of the grid's export; the export command downloads the grid's rows as CSV.
     public class GridExcelExport : ComponentBase
     {
