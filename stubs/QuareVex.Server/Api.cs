@@ -62,6 +62,7 @@ public static partial class Api
     private static readonly HashSet<string> TextAnswers = new(StringComparer.OrdinalIgnoreCase)
     {
         "Examples_Support/CreateRequest",
+        "Marketing/CreateEmailTemplate",
     };
 
     // Fields a view model shows that the posted model names otherwise.
@@ -106,6 +107,21 @@ public static partial class Api
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
         ["Offers/RemoveUpc"] = r => Results.Ok(),
+        ["Marketing/CreateWebContact"] = CreateWebContact,
+        ["Marketing/GetWebContacts"] = r => Results.Json(Filter(r.Store["WebContact"], Filters(r, "WebContact")).OrderByDescending(x => (DateTime?)x["dateCreatedUtc"]).ToList()),
+        ["Marketing/UpdateWebContactStatus"] = UpdateWebContactStatus,
+        ["Marketing/GetEmailTemplates"] = EmailTemplates,
+        ["Marketing/GetEmailTemplateEditModel"] = EmailTemplateEditModel,
+        ["Marketing/UpdateEmailTemplate"] = UpdateEmailTemplate,
+        ["Marketing/CopyEmailTemplate"] = CopyEmailTemplate,
+        ["Marketing/GetEmailTemplateTargets"] = r => Results.Json(OfTemplate(r, "EmailTemplateTarget").ToList()),
+        ["Marketing/GetEmailTemplateAttachments"] = EmailTemplateAttachments,
+        ["Marketing/AddAllClientsToEmailTemplate"] = r => AddTargets(r, "Client"),
+        ["Marketing/AddAllClientContactsToEmailTemplate"] = r => AddTargets(r, "ClientContact"),
+        ["Marketing/AddAllClientUsersToEmailTemplate"] = r => AddTargets(r, "User"),
+        ["Marketing/AddAllWebContactsToEmailTemplate"] = r => AddTargets(r, "WebContact"),
+        ["Marketing/SendEmailCampaign"] = SendEmailCampaign,
+        ["Marketing/SendTestEmail"] = SendTestEmail,
         ["Tenant/GetGrid"] = TenantGrid,
         // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
         ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),

@@ -1,4 +1,4 @@
-// Stand-in for Telerik UI for Blazor (not served by any registry): a grid column (and the checkbox column of a selectable grid); it renders nothing itself but registers with its TelerikGrid.
+// Stand-in for Telerik UI for Blazor (not served by any registry): a grid column (with an optional footer); it renders nothing itself but registers with its TelerikGrid.
 using Microsoft.AspNetCore.Components;
 
 namespace Telerik.Blazor.Components;
@@ -25,13 +25,21 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public RenderFragment<object>? Template { get; set; }
     [Parameter] public RenderFragment? HeaderTemplate { get; set; }
     [Parameter] public RenderFragment<object>? EditorTemplate { get; set; }
+    [Parameter] public bool Editable { get; set; } = true;
+    [Parameter] public string? DisplayFormat { get; set; }
     [Parameter] public RenderFragment? FooterTemplate { get; set; }
     [Parameter] public RenderFragment<GridGroupTemplateContext>? GroupFooterTemplate { get; set; }
-    [Parameter] public bool Editable { get; set; } = true;
 
     protected override void OnInitialized() => Grid?.Add(this);
 
     public void Dispose() => Grid?.Remove(this);
+}
+
+public class GridCommandEventArgs
+{
+    public GridCommandEventArgs(object item) => Item = item;
+
+    public object Item { get; }
 }
 
 public class GridRowRenderEventArgs
@@ -40,11 +48,6 @@ public class GridRowRenderEventArgs
 
     public object Item { get; }
     public string? Class { get; set; }
-}
-
-public class GridCheckboxColumn : GridColumn
-{
-    [Parameter] public bool SelectAll { get; set; }
 }
 
 // A grouped grid's footer values; the stand-in grid does not group, so no group footer is shown.

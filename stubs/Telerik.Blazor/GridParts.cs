@@ -1,22 +1,14 @@
-// Stand-in for Telerik UI for Blazor (not served by any registry): the grid's event arguments, toolbar command button, export settings and aggregates.
+// Stand-in for Telerik UI for Blazor (not served by any registry): the grid's toolbar command button, export settings and aggregates.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 
 namespace Telerik.Blazor
 {
-    public enum GridEditMode { None, Incell, Inline, Popup }
     public enum GridAggregateType { Sum, Count, Average, Min, Max }
 }
 
 namespace Telerik.Blazor.Components
 {
-    public class GridCommandEventArgs
-    {
-        public GridCommandEventArgs(object item) => Item = item;
-
-        public object Item { get; }
-    }
-
     // The file name of the grid's export; the export command downloads the grid's rows as CSV.
     public class GridExcelExport : ComponentBase
     {
