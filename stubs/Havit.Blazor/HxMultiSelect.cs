@@ -15,7 +15,7 @@ public class HxMultiSelect<TValue, TItem> : HxInputBase<List<TValue>>
     [Parameter] public bool? AllowFiltering { get; set; }
 
     private bool _open;
-    private string? _filter;
+    private string _filter = "";
 
     private string Text(TItem item) => TextSelector?.Invoke(item) ?? item?.ToString() ?? "";
 
@@ -40,14 +40,17 @@ public class HxMultiSelect<TValue, TItem> : HxInputBase<List<TValue>>
             builder.AddAttribute(11, "class", "dropdown-menu show w-100");
             if (AllowFiltering == true)
             {
-                builder.OpenElement(21, "input");
-                builder.AddAttribute(22, "class", "form-control form-control-sm mx-2 mb-1 w-auto");
-                builder.AddAttribute(23, "placeholder", "Filter");
-                builder.AddAttribute(24, "value", _filter);
-                builder.AddAttribute(25, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, e => _filter = e.Value as string));
+                builder.OpenElement(21, "li");
+                builder.AddAttribute(22, "class", "px-2 pb-1");
+                builder.OpenElement(23, "input");
+                builder.AddAttribute(24, "class", "form-control form-control-sm");
+                builder.AddAttribute(25, "placeholder", "Filter");
+                builder.AddAttribute(26, "value", _filter);
+                builder.AddAttribute(27, "oninput", EventCallback.Factory.CreateBinder<string>(this, v => _filter = v ?? "", _filter));
+                builder.CloseElement();
                 builder.CloseElement();
             }
-            foreach (var item in items.Where(i => string.IsNullOrEmpty(_filter) || Text(i).Contains(_filter, StringComparison.OrdinalIgnoreCase)))
+            foreach (var item in items.Where(i => Text(i).Contains(_filter, StringComparison.OrdinalIgnoreCase)))
             {
                 var value = ValueSelector!(item);
                 var isChecked = Value?.Contains(value) == true;
