@@ -10,7 +10,7 @@ public enum OffcanvasPlacement { End, Start, Top, Bottom }
 public enum ToastContainerPosition { TopRight, TopLeft, BottomRight, BottomLeft }
 public enum BadgeType { Regular, RoundedPill }
 public enum NavVariant { Standard, Tabs, Pills, Underline }
-public enum TabPanelRenderMode { ActiveTabOnly, AllTabs }
+public enum TabPanelRenderMode { ActiveTabOnly, AllTabs, DefaultContentOnly }
 public enum ValidationMessageMode { Regular, None }
 public enum BindEvent { OnChange, OnInput }
 public enum InputType { Text, Email, Password, Search, Tel, Url }

@@ -41,6 +41,7 @@ public static class Api
         ["Google/GetClientGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
+        ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
