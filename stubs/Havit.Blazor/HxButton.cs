@@ -18,6 +18,8 @@ public class HxButton : ComponentBase
     [Parameter] public ButtonSize? Size { get; set; }
     [Parameter] public string? CssClass { get; set; }
     [Parameter] public string? FormId { get; set; }
+    // While true the button shows a spinner and is disabled, so a save in progress is not sent twice.
+    [Parameter] public bool? Spinner { get; set; }
     [Parameter(CaptureUnmatchedValues = true)] public Dictionary<string, object>? AdditionalAttributes { get; set; }
 
     protected virtual string Type => "button";
@@ -30,7 +32,7 @@ public class HxButton : ComponentBase
         builder.AddMultipleAttributes(1, AdditionalAttributes);
         builder.AddAttribute(2, "type", Type);
         builder.AddAttribute(3, "class", Css.Join("btn", color, size, CssClass));
-        builder.AddAttribute(4, "disabled", Enabled == false);
+        builder.AddAttribute(4, "disabled", Enabled == false || Spinner == true);
         builder.AddAttribute(5, "form", FormId);
         if (OnClick.HasDelegate)
         {
@@ -41,6 +43,10 @@ public class HxButton : ComponentBase
             builder.OpenElement(7, "i");
             builder.AddAttribute(8, "class", Css.Join(Icon.CssClass, Text != null || ChildContent != null ? "me-1" : null));
             builder.CloseElement();
+        }
+        if (Spinner == true)
+        {
+            builder.AddMarkupContent(11, "<span class=\"spinner-border spinner-border-sm me-1\"></span>");
         }
         builder.AddContent(9, Text);
         builder.AddContent(10, ChildContent);
