@@ -11,9 +11,10 @@ public enum OffcanvasPlacement { End, Start, Top, Bottom }
 public enum ToastContainerPosition { TopRight, TopLeft, BottomRight, BottomLeft }
 public enum BadgeType { Regular, RoundedPill }
 public enum NavVariant { Standard, Tabs, Pills, Underline }
-public enum TabPanelRenderMode { ActiveTabOnly, AllTabs, LazyWithPersistedState }
+public enum TabPanelRenderMode { ActiveTabOnly, AllTabs, LazyWithPersistedState, DefaultContentOnly }
 public enum ValidationMessageMode { Regular, None }
 public enum BindEvent { OnChange, OnInput }
+public enum InputSize { Regular, Small, Large }
 public enum InputType { Text, Email, Password, Search, Tel, Url }
 public enum SpinnerSize { Regular, Small }
 public enum TabPanelVariant { Standard, Card }
