@@ -42,6 +42,7 @@ public static partial class Api
         ["Google/GetClientGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
+        ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
     };
 
