@@ -1,4 +1,4 @@
-// Stand-in for Havit Blazor (not served by any registry): a dropdown of checkboxes; Value is the list of the checked items' values.
+// Stand-in for Havit Blazor (not served by any registry): a dropdown of checkboxes (with a filter box when AllowFiltering); Value is the list of the checked items' values.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 
@@ -12,8 +12,10 @@ public class HxMultiSelect<TValue, TItem> : HxInputBase<List<TValue>>
     [Parameter] public bool? AutoSort { get; set; }
     [Parameter] public string? EmptyText { get; set; }
     [Parameter] public string? NullDataText { get; set; }
+    [Parameter] public bool? AllowFiltering { get; set; }
 
     private bool _open;
+    private string _filter = "";
 
     private string Text(TItem item) => TextSelector?.Invoke(item) ?? item?.ToString() ?? "";
 
@@ -36,7 +38,19 @@ public class HxMultiSelect<TValue, TItem> : HxInputBase<List<TValue>>
         {
             builder.OpenElement(10, "ul");
             builder.AddAttribute(11, "class", "dropdown-menu show w-100");
-            foreach (var item in items)
+            if (AllowFiltering == true)
+            {
+                builder.OpenElement(21, "li");
+                builder.AddAttribute(22, "class", "px-2 pb-1");
+                builder.OpenElement(23, "input");
+                builder.AddAttribute(24, "class", "form-control form-control-sm");
+                builder.AddAttribute(25, "placeholder", "Filter");
+                builder.AddAttribute(26, "value", _filter);
+                builder.AddAttribute(27, "oninput", EventCallback.Factory.CreateBinder<string>(this, v => _filter = v ?? "", _filter));
+                builder.CloseElement();
+                builder.CloseElement();
+            }
+            foreach (var item in items.Where(i => Text(i).Contains(_filter, StringComparison.OrdinalIgnoreCase)))
             {
                 var value = ValueSelector!(item);
                 var isChecked = Value?.Contains(value) == true;

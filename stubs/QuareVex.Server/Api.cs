@@ -14,6 +14,7 @@ using QuareVex.Shared.Models.Environments;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.Google;
 using QuareVex.Shared.Models.Links;
+using QuareVex.Shared.Models.Tenants;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
 
@@ -42,6 +43,9 @@ public static partial class Api
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
         ["Examples_Customer/GetGrid"] = typeof(QuareVex.Shared.Models.Examples.EX_CustomerGridModel),
+        ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
+        ["Tenant/GetGrid"] = typeof(TenantGridModel),
+        ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -73,6 +77,7 @@ public static partial class Api
         "Examples_Support/CreateRequest",
         "Examples_Customer/Add",
         "Examples_Customer/Update",
+        "Marketing/CreateEmailTemplate",
     };
 
     // Fields a view model shows that the posted model names otherwise.
@@ -96,7 +101,7 @@ public static partial class Api
             && (DateTime?)s["start"] <= DateTime.UtcNow && DateTime.UtcNow < ((DateTime?)s["end"])?.AddDays(1)) is { } sprint ? Results.Json(sprint) : Results.NoContent(),
         ["DevOps/IsEnabled"] = r => Results.Json(r.Store["TenantIntegration"].Any(t => t["tenantIntegrationTypeId"]?.ToString() == TenantApplicationTypeIds.AzureDevOps
             && t["tenantId"]?.ToString() == r.TenantId && t["isActive"]?.GetValueKind() != JsonValueKind.False)),
-        ["Dashboard/GetTotalActiveReleases"] = r => Results.Text(r.Store["ApplicationRelease"].Count(a => a["isActive"]?.GetValueKind() != JsonValueKind.False).ToString()),
+        ["Dashboard/GetTotalActiveReleases"] = r => Results.Text(r.Store["ApplicationRelease"].Count(a => a["isActive"]?.GetValueKind() != JsonValueKind.False && !Published(a)).ToString()),
         ["Employee/GetUsersSickDays"] = SickDays,
         ["Project/GetUnviewedProjectPostCount"] = r => Results.Json(r.Store["ProjectPost"].Count(p => p["parentPostId"] == null && p["createdById"]?.ToString() != r.UserId
             && !r.Store["ProjectPostEvent"].Any(e => e["projectPostId"]?.ToString() == Store.Id(p) && e["createdById"]?.ToString() == r.UserId))),
@@ -129,6 +134,40 @@ public static partial class Api
         ["examples_task/UpdateTask"] = SaveTask,
         ["Examples_Policy/GetActiveVirtualized"] = ActivePolicies,
         ["Examples_Policy/GetActivePolicyCount"] = r => Results.Json(ActivePolicies(r.Store, r.Http.Request.Query["searchText"]).Count()),
+        ["Marketing/CreateWebContact"] = CreateWebContact,
+        ["Marketing/GetWebContacts"] = r => Results.Json(Filter(r.Store["WebContact"], Filters(r, "WebContact")).OrderByDescending(x => (DateTime?)x["dateCreatedUtc"]).ToList()),
+        ["Marketing/UpdateWebContactStatus"] = UpdateWebContactStatus,
+        ["Marketing/GetEmailTemplates"] = EmailTemplates,
+        ["Marketing/GetEmailTemplateEditModel"] = EmailTemplateEditModel,
+        ["Marketing/UpdateEmailTemplate"] = UpdateEmailTemplate,
+        ["Marketing/CopyEmailTemplate"] = CopyEmailTemplate,
+        ["Marketing/GetEmailTemplateTargets"] = r => Results.Json(OfTemplate(r, "EmailTemplateTarget").ToList()),
+        ["Marketing/GetEmailTemplateAttachments"] = EmailTemplateAttachments,
+        ["Marketing/AddAllClientsToEmailTemplate"] = r => AddTargets(r, "Client"),
+        ["Marketing/AddAllClientContactsToEmailTemplate"] = r => AddTargets(r, "ClientContact"),
+        ["Marketing/AddAllClientUsersToEmailTemplate"] = r => AddTargets(r, "User"),
+        ["Marketing/AddAllWebContactsToEmailTemplate"] = r => AddTargets(r, "WebContact"),
+        ["Marketing/SendEmailCampaign"] = SendEmailCampaign,
+        ["Marketing/SendTestEmail"] = SendTestEmail,
+        ["Tenant/GetGrid"] = TenantGrid,
+        ["Application/GetGrid"] = ApplicationGrid,
+        ["Application/GetApplicationFilter"] = ApplicationFilter,
+        ["Application/SaveApplicationFilter"] = SaveApplicationFilter,
+        ["Application/GetWorkItemsFromMissingCommits"] = r => Results.Json(new QuareVex.Shared.Models.ApplicationReleases.ApplicationReleaseWorkItemsModel()),
+        ["ApplicationRelease/GetGrid"] = ReleaseGrid,
+        ["ApplicationRelease/Create"] = SaveRelease,
+        ["ApplicationRelease/Update"] = SaveRelease,
+        ["ApplicationRelease/Delete"] = DeleteRelease,
+        ["ApplicationRelease/GetReleaseWorkItems"] = ReleaseWorkItems,
+        ["ApplicationRelease/GetReleaseBuildInformation"] = ReleaseBuildInformation,
+        ["ApplicationRelease/HasMissingCommits"] = r => Results.Json(r.Store["MissingCommit"].Any(c => c["releaseId"]?.ToString() == r.Id)),
+        ["ApplicationRelease/ReleaseActionDetails"] = ReleaseActionDetails,
+        ["ApplicationRelease/ReleaseActions"] = ReleaseActions,
+        // No merge is ever started here (Azure DevOps is not called), so one may always start.
+        ["DevOps/CanMergeDevelopIntoRelease"] = r => Results.Ok(),
+        ["DevOps/CanMergeDevelopIntoDeployment"] = r => Results.Ok(),
+        // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
+        ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);
@@ -150,10 +189,10 @@ public static partial class Api
             return Dispatch(req);
     }
 
-    private static IResult Dispatch(Req r)
+    private static IResult Dispatch(Req r) => Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r);
+
+    private static IResult Convention(Req r)
     {
-        if (Special.TryGetValue(r.Key, out var special))
-            return special(r);
         var verb = Verb.Match(r.Action);
         if (!verb.Success)
             return Results.NotFound();
@@ -302,5 +341,13 @@ public static partial class Api
             ["id"] = id, ["fileName"] = id + Path.GetExtension(r.File.FileName), ["originalFileName"] = r.File.FileName,
             ["contentType"] = r.File.ContentType, ["fileSizeInBytes"] = r.File.Length, ["url"] = $"/api/file/Download/{id}"
         }, r.UserId, r.TenantId));
+    }
+
+    /// <summary>The tenant grid, each tenant counting its active users as its active accounts.</summary>
+    private static IResult TenantGrid(Req r)
+    {
+        foreach (var tenant in r.Store["Tenant"])
+            tenant["numActiveAccounts"] = r.Store["User"].Count(u => u["tenantId"]?.ToString() == Store.Id(tenant) && u["isActive"]?.GetValueKind() != JsonValueKind.False);
+        return Convention(r);
     }
 }

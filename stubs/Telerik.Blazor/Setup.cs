@@ -5,6 +5,8 @@ namespace Telerik.Blazor
 {
     public enum GridSelectionMode { None, Single, Multiple }
     public enum GridFilterMode { None, FilterRow, FilterMenu }
+    public enum GridEditMode { None, Incell, Inline, Popup }
+    public enum GridSelectAllMode { Current, All }
     public enum ColumnTextAlign { Left, Center, Right }
     public enum EditorEditMode { Iframe, Div }
     public enum LoaderPosition { Top, Start, End }
@@ -21,6 +23,8 @@ namespace Telerik.Blazor.Components
     public class TelerikNotification : ComponentBase { }
 
     public class TileLayoutState { }
+
+    public class TelerikTooltip : ComponentBase { }
 }
 
 namespace Microsoft.Extensions.DependencyInjection
