@@ -9,12 +9,12 @@ namespace Telerik.Blazor
     public enum GridSelectAllMode { Current, All }
     public enum ColumnTextAlign { Left, Center, Right }
     public enum EditorEditMode { Iframe, Div }
-    public enum LoaderPosition { Top, Start, End }
 }
 
 namespace Telerik.Blazor.Components
 {
     public enum UploadOperationType { Upload, Remove, Save }
+    public enum LoaderPosition { Top, Start, End }
 }
 
 namespace Telerik.Blazor.Components
