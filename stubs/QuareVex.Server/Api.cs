@@ -30,7 +30,7 @@ public record Req(HttpContext Http, Store Store, string Ctrl, string Action, str
         ?? (Body is JsonValue value ? value.ToString() : Body?["id"]?.ToString());
 }
 
-public static class Api
+public static partial class Api
 {
     // Grid reads materialize records into the view model the client reads, so the DataSourceRequest can filter and sort by member.
     private static readonly Dictionary<string, Type> GridTypes = new(StringComparer.OrdinalIgnoreCase)
@@ -41,6 +41,7 @@ public static class Api
         ["Google/GetClientGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
+        ["Sprint/GetSprintGridModels"] = typeof(QuareVex.Shared.Models.Sprints.SprintGridViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -54,6 +55,7 @@ public static class Api
         ["Quickbooks/Terms"] = "QuickbooksTerm",
         ["Quickbooks/Invoice"] = "QuickbooksInvoice",
         ["Examples_Support/Request"] = "SupportRequest",
+        ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -101,6 +103,12 @@ public static class Api
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
         ["Offers/RemoveUpc"] = r => Results.Ok(),
+        ["Sprint/GetLatestSprint"] = r => r.Store["Sprint"].MaxBy(s => (DateTime?)s["end"]) is { } sprint ? Results.Json(sprint) : Results.NoContent(),
+        ["Sprint/GetOpenSprintSelectors"] = OpenSprintSelectors,
+        ["Sprint/GetRangedSprintSelectors"] = RangedSprintSelectors,
+        ["Sprint/GetSprintFinancials"] = SprintFinancials,
+        ["Sprint/GetSprintsWithFinancialSelector"] = r => Selectors(r.Store["Sprint"].Where(s => r.Store["SprintFinancial"].Any(f => f["sprintId"]?.ToString() == Store.Id(s))).Select(AsSprint)),
+        ["Quickbooks/SyncQbPaymentsWithBillables"] = r => Results.Ok(),
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$");
@@ -177,6 +185,8 @@ public static class Api
                 rows = rows.Where(x => x.Any(p => p.Value is JsonValue v && v.GetValueKind() == JsonValueKind.String && v.ToString().Contains(search, StringComparison.OrdinalIgnoreCase)));
             else if (key.Equals("showInactive", StringComparison.OrdinalIgnoreCase))
                 rows = node?.ToString().Equals("false", StringComparison.OrdinalIgnoreCase) == true ? rows.Where(x => x["isActive"]?.GetValueKind() != JsonValueKind.False) : rows;
+            else if (key.Equals("showClosed", StringComparison.OrdinalIgnoreCase))
+                rows = node?.ToString().Equals("true", StringComparison.OrdinalIgnoreCase) == true ? rows : rows.Where(x => x["isClosed"]?.GetValueKind() != JsonValueKind.True);
             else if (node is JsonValue v && v.GetValueKind() == JsonValueKind.String && v.ToString() is { Length: > 0 } text)
                 rows = rows.Where(x => !x.ContainsKey(key) || string.Equals(x[key]?.ToString(), text, StringComparison.OrdinalIgnoreCase));
             else if (node is JsonArray { Count: > 0 } list && Singular(key) is var one)

@@ -17,6 +17,7 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public string? Width { get; set; }
     [Parameter] public bool Filterable { get; set; } = true;
     [Parameter] public bool Locked { get; set; }
+    [Parameter] public bool Editable { get; set; } = true;
     [Parameter] public ColumnTextAlign? TextAlign { get; set; }
     [Parameter] public RenderFragment<object>? Template { get; set; }
     [Parameter] public RenderFragment? HeaderTemplate { get; set; }

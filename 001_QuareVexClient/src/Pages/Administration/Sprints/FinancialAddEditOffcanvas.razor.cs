@@ -1,4 +1,0 @@
-namespace QuareVex.Client.Pages.Administration.Sprints;
-
-public partial class FinancialAddEditOffcanvas {
-}

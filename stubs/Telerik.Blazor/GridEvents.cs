@@ -1,0 +1,22 @@
+// Stand-in for Telerik UI for Blazor (not served by any registry): the arguments of a grid's row click and edit commands, and its edit modes.
+namespace Telerik.Blazor
+{
+    public enum GridEditMode { None, Incell, Inline, Popup }
+}
+
+namespace Telerik.Blazor.Components
+{
+    public class GridRowClickEventArgs
+    {
+        public GridRowClickEventArgs(object item) => Item = item;
+
+        public object Item { get; }
+    }
+
+    public class GridCommandEventArgs
+    {
+        public GridCommandEventArgs(object item) => Item = item;
+
+        public object Item { get; }
+    }
+}
