@@ -4,16 +4,19 @@ namespace Havit.Blazor.Components.Web.Bootstrap;
 public enum ButtonSize { Regular, Small, Large, ExtraSmall }
 public enum ModalSize { Regular, Small, Large, ExtraLarge }
 public enum ModalBackdrop { True, False, Static }
+public enum ModalFullscreen { Disabled, Always, SmallDown, MediumDown, LargeDown, ExtraLargeDown, ExtraExtraLargeDown }
 public enum OffcanvasSize { Regular, Small, Large }
 public enum OffcanvasBackdrop { True, False, Static }
 public enum OffcanvasPlacement { End, Start, Top, Bottom }
 public enum ToastContainerPosition { TopRight, TopLeft, BottomRight, BottomLeft }
 public enum BadgeType { Regular, RoundedPill }
 public enum NavVariant { Standard, Tabs, Pills, Underline }
-public enum TabPanelRenderMode { ActiveTabOnly, AllTabs }
+public enum TabPanelRenderMode { ActiveTabOnly, AllTabs, LazyWithPersistedState }
 public enum ValidationMessageMode { Regular, None }
 public enum BindEvent { OnChange, OnInput }
 public enum InputType { Text, Email, Password, Search, Tel, Url }
+public enum LabelType { Regular, Floating }
+public enum TooltipPlacement { Auto, Top, Bottom, Left, Right }
 
 internal static class Css
 {

@@ -1,4 +1,4 @@
-// Stand-in for Havit Blazor (not served by any registry): a date input (the browser's date picker) bound to a DateTime or DateTime?.
+// Stand-in for Havit Blazor (not served by any registry): a date input (DateTime or DateTime?) whose picker offers MinDate..MaxDate.
 using System.Globalization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -7,8 +7,10 @@ namespace Havit.Blazor.Components.Web.Bootstrap;
 
 public class HxInputDate<TValue> : HxInputBase<TValue>
 {
-    private Task ChangeAsync(ChangeEventArgs e) =>
-        SetValueAsync(DateTime.TryParseExact(e.Value as string, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? (TValue)(object)date : default!);
+    [Parameter] public DateTime? MinDate { get; set; }
+    [Parameter] public DateTime? MaxDate { get; set; }
+
+    private static string? Format(DateTime? date) => date?.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
 
     protected override void BuildInput(RenderTreeBuilder builder)
     {
@@ -17,10 +19,16 @@ public class HxInputDate<TValue> : HxInputBase<TValue>
         builder.AddAttribute(2, "type", "date");
         builder.AddAttribute(3, "id", InputId);
         builder.AddAttribute(4, "class", InputCss("form-control"));
-        builder.AddAttribute(5, "disabled", Enabled == false);
-        builder.AddAttribute(6, "value", Value is DateTime date ? date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : null);
-        builder.AddAttribute(7, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, ChangeAsync));
+        builder.AddAttribute(5, "min", Format(MinDate));
+        builder.AddAttribute(6, "max", Format(MaxDate));
+        builder.AddAttribute(7, "disabled", Enabled == false);
+        builder.AddAttribute(8, "value", Format((DateTime?)(object?)Value));
+        builder.AddAttribute(9, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, OnChange));
         builder.SetUpdatesAttributeName("value");
         builder.CloseElement();
     }
+
+    // A blank entry clears the value.
+    private Task OnChange(ChangeEventArgs e) =>
+        SetValueAsync(DateTime.TryParseExact(e.Value as string, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date) ? (TValue)(object)date : default!);
 }

@@ -1,4 +1,4 @@
-// Stand-in for Telerik UI for Blazor (not served by any registry): the arguments of a grid's row click and edit commands, and its edit modes.
+// Stand-in for Telerik UI for Blazor (not served by any registry): the arguments of a grid's edit commands, and its edit modes.
 namespace Telerik.Blazor
 {
     public enum GridEditMode { None, Incell, Inline, Popup }
@@ -6,13 +6,6 @@ namespace Telerik.Blazor
 
 namespace Telerik.Blazor.Components
 {
-    public class GridRowClickEventArgs
-    {
-        public GridRowClickEventArgs(object item) => Item = item;
-
-        public object Item { get; }
-    }
-
     public class GridCommandEventArgs
     {
         public GridCommandEventArgs(object item) => Item = item;
