@@ -43,6 +43,7 @@ public static partial class Api
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
         ["Sprint/GetSprintGridModels"] = typeof(QuareVex.Shared.Models.Sprints.SprintGridViewModel),
+        ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
     };
 
