@@ -14,6 +14,7 @@ public enum NavVariant { Standard, Tabs, Pills, Underline }
 public enum TabPanelRenderMode { ActiveTabOnly, AllTabs, LazyWithPersistedState, DefaultContentOnly }
 public enum ValidationMessageMode { Regular, None }
 public enum BindEvent { OnChange, OnInput }
+public enum InputSize { Regular, Small, Large }
 public enum InputType { Text, Email, Password, Search, Tel, Url }
 public enum SpinnerSize { Regular, Small }
 public enum TabPanelVariant { Standard, Card }

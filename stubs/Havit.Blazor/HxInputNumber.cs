@@ -1,4 +1,4 @@
-// Stand-in for Havit Blazor (not served by any registry): a number input for int, decimal or double (nullable or not), rounded to Decimals.
+// Stand-in for Havit Blazor (not served by any registry): a number input for int, decimal or double (nullable or not), rounded to Decimals, with an optional Step, Min and Prefix.
 using System.Globalization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -9,17 +9,27 @@ public class HxInputNumber<TValue> : HxInputBase<TValue>
 {
     [Parameter] public int? Decimals { get; set; }
     [Parameter] public string? Placeholder { get; set; }
+    [Parameter] public decimal? Step { get; set; }
+    [Parameter] public decimal? Min { get; set; }
+    [Parameter] public string? Prefix { get; set; }
 
     private static readonly Type Number = Nullable.GetUnderlyingType(typeof(TValue)) ?? typeof(TValue);
 
     private int Places => Decimals ?? (Number == typeof(int) || Number == typeof(long) ? 0 : 2);
+
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
+    {
+        InputGroupStartText ??= Prefix;
+        base.BuildRenderTree(builder);
+    }
 
     protected override void BuildInput(RenderTreeBuilder builder)
     {
         builder.OpenElement(0, "input");
         builder.AddMultipleAttributes(1, AdditionalAttributes);
         builder.AddAttribute(2, "type", "number");
-        builder.AddAttribute(3, "step", Places == 0 ? "1" : "any");
+        builder.AddAttribute(3, "step", Step > 0 ? Step.Value.ToString(CultureInfo.InvariantCulture) : Places == 0 ? "1" : "any");
+        builder.AddAttribute(4, "min", Min?.ToString(CultureInfo.InvariantCulture));
         builder.AddAttribute(4, "id", InputId);
         builder.AddAttribute(5, "class", InputCss("form-control"));
         builder.AddAttribute(6, "placeholder", Placeholder);
