@@ -42,6 +42,7 @@ public static partial class Api
         ["Google/GetClientGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
+        ["Sprint/GetSprintGridModels"] = typeof(QuareVex.Shared.Models.Sprints.SprintGridViewModel),
         ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
@@ -58,6 +59,7 @@ public static partial class Api
         ["Quickbooks/Terms"] = "QuickbooksTerm",
         ["Quickbooks/Invoice"] = "QuickbooksInvoice",
         ["Examples_Support/Request"] = "SupportRequest",
+        ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -109,6 +111,12 @@ public static partial class Api
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
         ["Offers/RemoveUpc"] = r => Results.Ok(),
+        ["Sprint/GetLatestSprint"] = r => r.Store["Sprint"].MaxBy(s => (DateTime?)s["end"]) is { } sprint ? Results.Json(sprint) : Results.NoContent(),
+        ["Sprint/GetOpenSprintSelectors"] = OpenSprintSelectors,
+        ["Sprint/GetRangedSprintSelectors"] = RangedSprintSelectors,
+        ["Sprint/GetSprintFinancials"] = SprintFinancials,
+        ["Sprint/GetSprintsWithFinancialSelector"] = r => Selectors(r.Store["Sprint"].Where(s => r.Store["SprintFinancial"].Any(f => f["sprintId"]?.ToString() == Store.Id(s))).Select(AsSprint)),
+        ["Quickbooks/SyncQbPaymentsWithBillables"] = r => Results.Ok(),
         ["Marketing/CreateWebContact"] = CreateWebContact,
         ["Marketing/GetWebContacts"] = r => Results.Json(Filter(r.Store["WebContact"], Filters(r, "WebContact")).OrderByDescending(x => (DateTime?)x["dateCreatedUtc"]).ToList()),
         ["Marketing/UpdateWebContactStatus"] = UpdateWebContactStatus,
@@ -219,6 +227,8 @@ public static partial class Api
                 rows = rows.Where(x => x.Any(p => p.Value is JsonValue v && v.GetValueKind() == JsonValueKind.String && v.ToString().Contains(search, StringComparison.OrdinalIgnoreCase)));
             else if (key.Equals("showInactive", StringComparison.OrdinalIgnoreCase))
                 rows = node?.ToString().Equals("false", StringComparison.OrdinalIgnoreCase) == true ? rows.Where(x => x["isActive"]?.GetValueKind() != JsonValueKind.False) : rows;
+            else if (key.Equals("showClosed", StringComparison.OrdinalIgnoreCase))
+                rows = node?.ToString().Equals("true", StringComparison.OrdinalIgnoreCase) == true ? rows : rows.Where(x => x["isClosed"]?.GetValueKind() != JsonValueKind.True);
             else if (node is JsonValue v && v.GetValueKind() == JsonValueKind.String && v.ToString() is { Length: > 0 } text)
                 rows = rows.Where(x => !x.ContainsKey(key) || string.Equals(x[key]?.ToString(), text, StringComparison.OrdinalIgnoreCase));
             else if (node is JsonArray { Count: > 0 } list && Singular(key) is var one)
