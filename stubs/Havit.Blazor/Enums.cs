@@ -11,7 +11,7 @@ public enum OffcanvasPlacement { End, Start, Top, Bottom }
 public enum ToastContainerPosition { TopRight, TopLeft, BottomRight, BottomLeft }
 public enum BadgeType { Regular, RoundedPill }
 public enum NavVariant { Standard, Tabs, Pills, Underline }
-public enum TabPanelRenderMode { ActiveTabOnly, AllTabs, LazyWithPersistedState, DefaultContentOnly }
+public enum TabPanelRenderMode { ActiveTabOnly, AllTabs, LazyWithPersistedState, DefaultContentOnly, InitializedVisible }
 public enum ValidationMessageMode { Regular, None }
 public enum BindEvent { OnChange, OnInput }
 public enum InputSize { Regular, Small, Large }

@@ -1,4 +1,4 @@
-// Stand-in for Telerik UI for Blazor (not served by any registry): the editor's toolbar tools; the textarea editor stand-in lists the tools' names as its toolbar hint.
+// Stand-in for Telerik UI for Blazor (not served by any registry): the editor's toolbar tools and commands; the textarea editor stand-in lists the tools' names as its toolbar hint and shows custom buttons (those with OnClick).
 namespace Telerik.Blazor.Components
 {
     public interface IEditorTool
@@ -9,9 +9,18 @@ namespace Telerik.Blazor.Components
 
 namespace Telerik.Blazor.Components.Editor
 {
-    public abstract class ButtonTool : IEditorTool
+    public class ButtonTool : IEditorTool
     {
-        public virtual string Name => GetType().Name;
+        public virtual string Name => Title ?? GetType().Name;
+        public string? Title { get; set; }
+        public Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs> OnClick { get; set; }
+        public Telerik.SvgIcons.ISvgIcon? Icon { get; set; }
+    }
+
+    public class HtmlCommandArgs(string commandName, string value)
+    {
+        public string CommandName { get; } = commandName;
+        public string Value { get; } = value;
     }
 
     public class EditorButtonGroup : IEditorTool

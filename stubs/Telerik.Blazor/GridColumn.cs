@@ -27,7 +27,7 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public RenderFragment<object>? EditorTemplate { get; set; }
     [Parameter] public bool Editable { get; set; } = true;
     [Parameter] public string? DisplayFormat { get; set; }
-    [Parameter] public RenderFragment? FooterTemplate { get; set; }
+    [Parameter] public RenderFragment<FooterTemplateContext>? FooterTemplate { get; set; }
     [Parameter] public RenderFragment<GridGroupTemplateContext>? GroupFooterTemplate { get; set; }
 
     protected override void OnInitialized() => Grid?.Add(this);
@@ -55,3 +55,5 @@ public class GridGroupTemplateContext
 {
     public object? Sum { get; set; }
 }
+
+public class FooterTemplateContext { }

@@ -1,4 +1,4 @@
-// Stand-in for Telerik UI for Blazor (not served by any registry): which fields a tree level's text and children are read from.
+// Stand-in for Telerik UI for Blazor (not served by any registry): which fields a tree level's text, children, id and parent id are read from.
 using Microsoft.AspNetCore.Components;
 
 namespace Telerik.Blazor.Components;
@@ -9,9 +9,13 @@ public class TreeViewBinding : ComponentBase
     [Parameter] public int? Level { get; set; }
     [Parameter] public string TextField { get; set; } = "Text";
     [Parameter] public string ItemsField { get; set; } = "Items";
+    [Parameter] public string IdField { get; set; } = "Id";
+    [Parameter] public string? ParentIdField { get; set; }
 
     protected override void OnInitialized() => TreeView?.Add(this);
 }
+
+public enum TreeViewCheckBoxMode { None, Single, Multiple }
 
 public class TreeViewExpandEventArgs
 {

@@ -8,7 +8,6 @@ using QuareVex.Client.Components.Generic;
 using QuareVex.Client.Layouts;
 using QuareVex.Client.Services;
 using QuareVex.Client.Services.Api.Content;
-using QuareVex.Shared.Constants.Identity;
 using QuareVex.Shared.Models.Content;
 using QuareVex.Shared.Models.Generic;
 using System.Linq.Expressions;

@@ -5,19 +5,12 @@ using Microsoft.AspNetCore.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using QuareVex.Client.Extensions;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Services.Api.Contacts;
 using QuareVex.Client.Services.Api.Projects;
 using QuareVex.Client.Services.Api.StatementsOfWork;
-using QuareVex.Client.Services.RaygunErrorHandlingService;
 using QuareVex.Shared.Models;
-using QuareVex.Shared.Models.Contacts;
 using QuareVex.Shared.Models.Projects;
-using QuareVex.Shared.Models.Security;
 using QuareVex.Shared.Models.StatementsOfWork;
 using Microsoft.AspNetCore.Authorization;
-using QuareVex.Client.Extensions.Authorization;
-using QuareVex.Shared.Models.Projects.Billings;
-using QuareVex.Shared.Models.Time;
 using System.ComponentModel.DataAnnotations;
 
 namespace QuareVex.Client.Components.StatementsOfWork

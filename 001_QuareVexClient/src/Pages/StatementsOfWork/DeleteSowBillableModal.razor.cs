@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Sections;
 using Microsoft.AspNetCore.Components.Web;
 using QuareVex.Client.Services.Api.Billables;
-using QuareVex.Client.Shared.Toolbar.ToolbarItems;
 using System.Net;
 using Telerik.Blazor.Components;
 

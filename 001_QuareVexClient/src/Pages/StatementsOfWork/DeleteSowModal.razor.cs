@@ -8,7 +8,6 @@ using Microsoft.AspNetCore.Components.Sections;
 using Microsoft.AspNetCore.Components.Web;
 using QuareVex.Client.Layouts;
 using QuareVex.Client.Services.Api.StatementsOfWork;
-using QuareVex.Client.Shared.Toolbar.ToolbarItems;
 using System.Net;
 using Telerik.Blazor.Components;
 using static Microsoft.AspNetCore.Components.Routing.FocusOnNavigate;

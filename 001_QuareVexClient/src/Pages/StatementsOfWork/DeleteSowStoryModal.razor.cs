@@ -10,8 +10,6 @@ using QuareVex.Client.Services.Api.Projects;
 using QuareVex.Client.Services.Api.StatementsOfWork;
 using Task = System.Threading.Tasks.Task;
 using System.Net;
-using AgilxExtensions;
-using AgilxExtensions.Web.Services;
 
 namespace QuareVex.Client.Pages.StatementsOfWork;
 

@@ -1,8 +1,6 @@
 using System.Net;
 using QuareVex.Client.Services.Api;
 using System.Threading.Tasks;
-using QuareVex.Client.Services.Api.Accounts;
-using QuareVex.Client.Services.Api.Accounts.Contacts;
 using QuareVex.Client.Services.Api.Billables;
 using QuareVex.Client.Services.Api.StatementsOfWork;
 using QuareVex.Shared.Entities;
@@ -18,33 +16,23 @@ using System.IO;
 using Telerik.Blazor.Components;
 using Telerik.Blazor;
 using Telerik.Blazor.Components.Editor;
-using QuareVex.Client.Components.Buttons;
 
 namespace QuareVex.Client.Pages.StatementsOfWork;
 
 public partial class Edit : IDisposable
 {
     /// <summary>
-    /// Asks the server for the recalculated totals and copies each one onto the loaded model. Does
-    /// nothing while no statement of work is loaded.
+    /// Recalculates the header totals from the loaded statement of work. Does nothing while no
+    /// statement of work is loaded.
     /// </summary>
     private async Task CalculateSowTotals()
     {
         try
         {
             if (_model is null) return;
-            var calResult = await SowService.CalculateSowTotals(_model.Id);
-            _model.Total = calResult.Total;
-            _model.TotalSalariedCost = calResult.TotalSalariedCost;
-            _model.TotalUnSalariedCost = calResult.TotalUnSalariedCost;
-            _model.UnSalariedLabourRate = calResult.UnSalariedLabourRate;
-            _model.SalariedLabourRate = calResult.SalariedLabourRate;
-            _model.SalariedHoursSum = calResult.SalariedHoursSum;
-            _model.UnSalariedHoursSum = calResult.UnSalariedHoursSum;
-            _model.TotalExpensesAmount = calResult.TotalExpensesAmount;
-            _model.TotalOtherCosts = calResult.TotalOtherCosts;
+            await UpdateComputation();
 
-            // The model is changed in place, so a re-render is requested to show the new totals.
+            // The totals are changed in place, so a re-render is requested to show them.
             StateHasChanged();
         }
         catch (Exception e)

@@ -13,12 +13,8 @@ using QuareVex.Client.Services.Api.Sprints;
 using QuareVex.Client.Services.Api.StatementsOfWork;
 using QuareVex.Client.Services.Api.Utilities;
 using QuareVex.Shared.Entities;
-using QuareVex.Shared.Enumerators.Misc;
-using QuareVex.Shared.Enumerators.StatementsOfWork;
 using QuareVex.Shared.Extensions;
-using QuareVex.Shared.Misc;
 using QuareVex.Shared.Models.Billables;
-using QuareVex.Shared.Models.Databag.Api;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.StatementsOfWork;
 using System.Linq.Expressions;
@@ -38,23 +34,11 @@ namespace QuareVex.Client.Pages.StatementsOfWork
         [Inject]
         private BillablesService BillablesService { get; set; } = default!;
 
-        [Inject]
-        private NavigationManager NavigationManager { get; set; } = default!;
 
-        [Inject]
-        private SprintService SprintService { get; set; } = default!;
 
-        [Inject]
-        private ProjectService ProjectService { get; set; } = default!;
 
-        [Inject]
-        private ClientService ClientService { get; set; } = default!;
 
-        [Inject]
-        private SowService SowService { get; set; } = default!;
 
-        [Inject]
-        private IHxMessengerService MessengerService { get; set; } = default!;
 
         [Inject]
         private StateContainer StateContainer { get; set; } = default!;

@@ -10,26 +10,20 @@ using Microsoft.JSInterop;
 using QuareVex.Client.Components.Content;
 using QuareVex.Client.Layouts;
 using QuareVex.Client.Services.Api.Clients;
-using QuareVex.Client.Services.Api.Contacts;
 using QuareVex.Client.Services.Api.Projects;
 using QuareVex.Client.Services.Api.Sprints;
 using QuareVex.Client.Services.Api.StatementsOfWork;
 using QuareVex.Shared.Entities;
-using QuareVex.Client.Components.ContentQueue;
 using QuareVex.Client.Components.StatementsOfWork;
 using QuareVex.Shared.Enums;
 using QuareVex.Shared.Models.Billables;
 using QuareVex.Shared.Models.Clients;
-using QuareVex.Shared.Models.Comments;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.Projects;
 using QuareVex.Shared.Models.Sprints;
 using QuareVex.Shared.Models.StatementsOfWork;
 using Telerik.Blazor.Components;
-using Telerik.Blazor.Components.Common.Menu;
 using Telerik.Blazor.Components.Editor;
-using Telerik.Blazor.Components.Grid;
-using Telerik.Blazor.Components.Upload;
 using Telerik.SvgIcons;
 
 namespace QuareVex.Client.Pages.StatementsOfWork;
@@ -48,38 +42,23 @@ public partial class Edit : IDisposable
     [Parameter] public string? SowId { get; set; }
 
     private SowEditModel? _model;
-    private List<SowStoryViewModel>? _sowStories;
-    private List<SowStoryViewModel>? _selectedSowStories;
 
-    private List<DropdownItem>? _clients;
-    private List<DropdownItem>? _projects;
-    private List<DropdownItem>? _sprints;
-    private List<SprintEnhancedDropdownModel>? _enhancedSprints;
-    private List<DropdownItem>? _sowStatuses;
-    private List<DropdownItem>? _sowTypes;
     private List<DropdownItem>? _sowEpics;
-    private List<DropdownItem>? _sowBillingTypes;
 
     private TelerikEditor? _descEditor;
 
-    private List<DropdownItem>? _projectEpics;
-    private List<DropdownItem>? _projectEpicStories;
     private string? _selectedProjectEpicId;
-    private List<string>? _selectedProjectEpicStoryIds;
 
     private SowReviewAndSignOffcanvas? _sowReviewAndSignOffcanvas;
 
-    private List<SowEpicViewModel>? _epics;
 
     private DeleteSowModal? _deleteSowModal;
 
     private bool _billingEnabled;
-    private List<SowItemViewModel>? _sowItems;
 
     private bool _projectStoriesEnabled;
     private bool _projectSelectorEnabled;
 
-    private List<BillableViewModel>? _billables;
 
     private SowEpicEditOffcanvas? _sowEpicEditOffcanvas;
     private SowCommentEditOffcanvas? _sowCommentEditOffcanvas;
@@ -99,7 +78,6 @@ public partial class Edit : IDisposable
     [Inject] public IJSRuntime JS { get; set; } = null!;
 
     private string? initiallySelectedTabId;
-    private List<SowCommentViewModel>? _comments;
     private TelerikGrid<SowStoryViewModel>? _storiesGrid;
     private decimal? _totalEstimatedHours;
     private decimal? _totalEstimatedCost;
@@ -657,7 +635,6 @@ public partial class Edit : IDisposable
     private bool _isUploading;
     private TelerikUpload? _upload;
     private List<StatementOfWorkFile>? _addedSowFiles;
-    private List<SowFileGridViewModel>? _sowFileGridViewModels;
 
     private async Task UpdateItem(GridCommandEventArgs args)
     {
@@ -707,10 +684,8 @@ public partial class Edit : IDisposable
         StateHasChanged();        
     }
 
-    private bool _initialLoad;
-    private decimal? _billablesTotal;
     private SowBillableEditOffcanvas? _editBillableOffcanvas;
-    private BillableGridFilterModel? _billingGridFilterModel;
+    private BillableGridFilterModel _billingGridFilterModel = new();
 
     private string? BillingTypeSelectedId
     {

@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Logging;
 using QuareVex.Client.Components.Generic;
 using QuareVex.Client.Components.Generic.Environment;
-using QuareVex.Client.Components.Generic.Loading;
 using QuareVex.Client.Components.StatementsOfWork;
 using QuareVex.Client.Helpers;
 using QuareVex.Client.Layouts;
@@ -743,7 +742,7 @@ public class Index : ComponentBase, IDisposable
 
     #endregion
 
-    private sealed class WebAssemblyRenderModeAttribute : RenderModeAttribute
+    internal sealed class WebAssemblyRenderModeAttribute : RenderModeAttribute
     {
         /// <summary>
         /// The false argument turns off prerendering, so the page renders only in the browser,

@@ -1,11 +1,8 @@
-using Agilx.Extensions;
 using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using QuareVex.Client.Services.Api.StatementsOfWork;
-using QuareVex.Client.Stores;
-using QuareVex.Client.Stores.Actions.StatementsOfWorkPage;
 using QuareVex.Shared.Models.StatementsOfWork;
 using System.Net;
 using System.Net.Http.Json;

@@ -192,7 +192,7 @@ namespace QuareVex.Client.Pages.StatementsOfWork
         {
             // The upload component also raises OnSuccess for remove operations. Only a finished
             // upload creates a statement file record.
-            if (e.Operation == Telerik.Blazor.UploadOperationType.Upload)
+            if (e.Operation == UploadOperationType.Upload)
             {
                 // Parse the response from the file upload
                 var response = System.Text.Json.JsonSerializer.Deserialize<UploadedFile>(e.Request.ResponseText, new System.Text.Json.JsonSerializerOptions()

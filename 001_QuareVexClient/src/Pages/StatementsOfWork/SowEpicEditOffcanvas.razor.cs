@@ -17,7 +17,6 @@ using QuareVex.Shared.Models.StatementsOfWork;
 using Telerik.Blazor.Components;
 using Telerik.SvgIcons;
 using Microsoft.AspNetCore.Authorization;
-using QuareVex.Client.Constants;
 
 // ReSharper disable FormatStringProblem
 

@@ -39,7 +39,7 @@ public partial class SowReviewAndSignOffcanvas : IDisposable
         await base.OnParametersSetAsync();
         // The viewer takes the full width once a signature exists, because the signing form is
         // then not rendered; otherwise it shares the row with the col-md-3 form.
-        _viewerCssClass = Model?.AgilxSignature != null ? "col-md-12" : "col-md-9";
+        _viewerCssClass = Model?.ObnoliaSignature != null ? "col-md-12" : "col-md-9";
     }
 
     public async Task PreviewPdf()
@@ -56,7 +56,7 @@ public partial class SowReviewAndSignOffcanvas : IDisposable
         _pdfLoaderVisible = true;
 
         // initialize all
-        if (Model.AgilxSignature is null)
+        if (Model.ObnoliaSignature is null)
         {
             // A fresh model per preview, so a signature left from an earlier opening is not
             // carried over; the date and IP address are fixed when the panel opens, not when the
