@@ -47,6 +47,7 @@ public static partial class Api
         ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
+        ["Sow/GetSowGridModels"] = typeof(QuareVex.Shared.Models.StatementsOfWork.SowGridViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -71,6 +72,10 @@ public static partial class Api
         ["examples_invoices/OrgInvoiceTerms"] = "EX_InvoiceTerm",
         ["Example_Ach/Ach"] = "EX_AchAuthorization",
         ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
+        ["Sow/Status"] = "StatementOfWorkStatus",
+        ["Sow/Type"] = "StatementOfWorkType",
+        ["Sow/BillingType"] = "StatementOfWorkBillingType",
+        ["Quickbooks/Items"] = "QuickbooksItem",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -80,6 +85,7 @@ public static partial class Api
         "Examples_Customer/Add",
         "Examples_Customer/Update",
         "Marketing/CreateEmailTemplate",
+        "Sow/UpdateSow",
     };
 
     // Fields a view model shows that the posted model names otherwise.
@@ -87,6 +93,7 @@ public static partial class Api
     {
         ["ClientFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById")),
         ["GoogleDoc"] = x => Copy(x, ("dateCreated", "dateCreatedUtc")),
+        ["SowFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById"), ("addedByName", "createdByName")),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -176,6 +183,33 @@ public static partial class Api
         ["DevOps/CanMergeDevelopIntoDeployment"] = r => Results.Ok(),
         // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
         ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
+        ["Sow/CreateSow"] = CreateSow,
+        ["Sow/GetSowFilter"] = GetSowFilter,
+        ["Sow/SaveSowFilter"] = SaveSowFilter,
+        ["Sow/GetSowGridModels"] = SowGrid,
+        ["Sow/GetSowStatusCount"] = SowStatusCount,
+        ["Sow/DeactivateSow"] = r => Set(r, "Sow", "isActive", false),
+        ["Sow/CreateSowByteArray"] = SowPdf,
+        ["Sow/SendSOWEmail"] = r => Results.Json(r.Store.Save("SowEmail", r.Body!.AsObject(), r.UserId, r.TenantId)),
+        ["Sow/AddSowSignature"] = AddSowSignature,
+        ["Sow/CopySowFromModel"] = CopySowFromModel,
+        ["Sow/CreateSowEpic"] = r => SowSave(r, "SowEpic", "epicId"),
+        ["Sow/UpdateSowEpic"] = r => SowSave(r, "SowEpic", "epicId"),
+        ["Sow/DeleteSowEpic"] = DeleteSowEpic,
+        ["Sow/GetSowEpicViewModels"] = r => Results.Json(SowEpicsOf(r, r.Id).Select(e => SowEpicView(r, e)).ToList()),
+        ["Sow/GetSowEpicViewModel"] = r => r.Store.Find("SowEpic", r.Id) is { } epic ? Results.Json(SowEpicView(r, epic)) : Results.NotFound(),
+        ["Sow/GetSowEpicSelectors"] = r => Results.Json(SowEpicsOf(r, r.Id).Select(e => new DropdownItem { Name = Store.NameOf(e)!, Value = Store.Id(e)! })),
+        ["Sow/CreateSowStory"] = r => SowSave(r, "SowStory", "storyId"),
+        ["Sow/UpdateSowStory"] = r => SowSave(r, "SowStory", "storyId"),
+        ["Sow/UpdateSowStoryTableItem"] = r => SowSave(r, "SowStory", "storyId"),
+        ["Sow/UpdateSowStoryHours"] = UpdateSowStoryHours,
+        ["Sow/GetSowStories"] = r => Results.Json(SowStoriesOf(r, "statementOfWorkId", r.Id).Select(s => SowStoryView(r, s)).ToList()),
+        ["Sow/GetSowEpicStories"] = r => Results.Json(SowStoriesOf(r, "statementOfWorkEpicId", r.Id).Select(s => SowStoryView(r, s)).ToList()),
+        ["Sow/GetSowStoryViewModel"] = r => r.Store.Find("SowStory", r.Id) is { } story ? Results.Json(SowStoryView(r, story)) : Results.NotFound(),
+        ["Sow/CreateSowComment"] = r => { r.Body!["userId"] ??= r.UserId; return Convention(r); },
+        ["Sow/GetSowComments"] = SowComments,
+        ["Billable/CreateBillable"] = CreateBillable,
+        ["Billable/UpdateBillable"] = r => SowSave(r, "Billable", "billableId"),
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);
