@@ -90,11 +90,15 @@ public static partial class Api
     private static IEnumerable<JsonObject> SowStoriesOf(Req r, string field, string? id) =>
         r.Store["SowStory"].Where(s => id != null && SowText(s[field]) == id).OrderBy(s => (int?)s["sortOrder"] ?? 0);
 
-    /// <summary>A story as the statement lists it: its epic and project names and the statement's hourly rate.</summary>
+    /// <summary>A story as the statement lists it: its hours (none: 0), its epic and project names and the statement's hourly rate.</summary>
     private static JsonObject SowStoryView(Req r, JsonObject story)
     {
         var view = (JsonObject)story.DeepClone();
-        view["statementOfWorkEpicName"] = view["epicName"] = r.Store.Find("SowEpic", SowText(story["statementOfWorkEpicId"])) is { } epic ? Store.NameOf(epic) : null;
+        view["estimatedHours"] ??= 0;
+        view["actualHours"] ??= 0;
+        var epicName = r.Store.Find("SowEpic", SowText(story["statementOfWorkEpicId"])) is { } epic ? Store.NameOf(epic) : null;
+        view["statementOfWorkEpicName"] = epicName;
+        view["epicName"] = epicName;
         view["projectName"] = r.Store.Find("Project", SowText(story["projectId"])) is { } project ? Store.NameOf(project) : null;
         view["hourlyRate"] = r.Store.Find("Sow", SowText(story["statementOfWorkId"]))?["hourlyRate"]?.DeepClone();
         return view;
