@@ -4,7 +4,9 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using QuareVex.Shared.Constants.StatementsOfWork;
+using QuareVex.Shared.Extensions;
 using QuareVex.Shared.Models.Generic;
+using QuareVex.Shared.Models.Sprints;
 using QuareVex.Shared.Models.StatementsOfWork;
 
 namespace QuareVex.Server;
@@ -177,6 +179,10 @@ public static partial class Api
         sow["selectedStoryIdsJson"] = JsonSerializer.Serialize(selected.Where(storyIds.ContainsKey).Select(id => storyIds[id]));
         return Results.Text(Store.Id(sow)!);
     }
+
+    private static IResult OpenEnhancedSprintSelectors(Req r) =>
+        Results.Json(r.Store["Sprint"].Select(AsSprint).AsQueryable().OpenSprints(true, null, 0).OrderBy(s => s.Start)
+            .Select(s => new SprintEnhancedDropdownModel { Id = s.Id, Name = s.Name, SprintDateRange = $"{s.Start:MM/dd/yyyy} - {s.End:MM/dd/yyyy}" }));
 
     private static IResult CreateBillable(Req r)
     {

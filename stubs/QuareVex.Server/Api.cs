@@ -209,6 +209,7 @@ public static partial class Api
         ["Sow/CreateSowComment"] = r => { r.Body!["userId"] ??= r.UserId; return Convention(r); },
         ["Sow/GetSowComments"] = SowComments,
         ["Billable/CreateBillable"] = CreateBillable,
+        ["Sprint/GetOpenEnhancedSprintSelectors"] = OpenEnhancedSprintSelectors,
         ["Billable/UpdateBillable"] = r => SowSave(r, "Billable", "billableId"),
     };
 
