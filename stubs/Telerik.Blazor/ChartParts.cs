@@ -1,11 +1,12 @@
-// Stand-in for Telerik UI for Blazor (not served by any registry): the parts of a TelerikChart (title, tooltip, legend, series, axes); they render nothing themselves but hand their settings to the chart.
+// Stand-in for Telerik UI for Blazor (not served by any registry): the parts of a TelerikChart (title, tooltip, legend, series with their labels and tooltips, axes); they render nothing themselves but hand their settings to the chart.
 using System.Collections;
 using Microsoft.AspNetCore.Components;
 
 namespace Telerik.Blazor
 {
-    public enum ChartSeriesType { Line }
-    public enum DashType { Solid, LongDash }
+    public enum ChartSeriesType { Line, Donut }
+    public enum DashType { Solid, LongDash, LongDashDot }
+    public enum ChartSeriesLabelsPosition { Center, InsideEnd, OutsideEnd }
     public enum ChartLegendPosition { Bottom, Top }
 }
 
@@ -36,6 +37,7 @@ namespace Telerik.Blazor.Components
     public class ChartLegend : ChartPart
     {
         [Parameter] public ChartLegendPosition? Position { get; set; }
+        [Parameter] public bool? Visible { get; set; }
     }
 
     public class ChartSeriesItems : ChartPart { }
@@ -48,10 +50,29 @@ namespace Telerik.Blazor.Components
         [Parameter] public string? Field { get; set; }
         [Parameter] public double? Width { get; set; }
         [Parameter] public DashType? DashType { get; set; }
+        [Parameter] public string? CategoryField { get; set; }
 
         /// <summary>The Field of each data item, as a number (null where it has none).</summary>
         internal List<double?> Values() => Data?.Cast<object?>().Select(item => item?.GetType().GetProperty(Field ?? "")?.GetValue(item) is IConvertible value
             ? (double?)value.ToDouble(null) : null).ToList() ?? new();
+
+        /// <summary>The CategoryField of each data item.</summary>
+        internal List<string?> Categories() => Data?.Cast<object?>().Select(item => item?.GetType().GetProperty(CategoryField ?? "")?.GetValue(item)?.ToString()).ToList() ?? new();
+    }
+
+    public class ChartSeriesTooltip : ChartPart
+    {
+        [Parameter] public bool? Visible { get; set; }
+        [Parameter] public RenderFragment<object>? Template { get; set; }
+    }
+
+    // Template is a "#= … #" label template: dataItem.X, category, value and percentage (times a number) are filled in.
+    public class ChartSeriesLabels : ChartPart
+    {
+        [Parameter] public ChartSeriesLabelsPosition? Position { get; set; }
+        [Parameter] public bool? Visible { get; set; }
+        [Parameter] public string? Background { get; set; }
+        [Parameter] public string? Template { get; set; }
     }
 
     public class ChartCategoryAxes : ChartPart { }
@@ -71,5 +92,17 @@ namespace Telerik.Blazor.Components
     public class ChartValueAxisLabels : ChartPart
     {
         [Parameter] public string? Format { get; set; }
+    }
+}
+
+namespace Telerik.Blazor.Components.Common.Charts.Series
+{
+    /// <summary>A point of a series as its tooltip template gets it.</summary>
+    public class ChartSeriesPoint
+    {
+        public object? DataItem { get; set; }
+        public string? Category { get; set; }
+        public double Value { get; set; }
+        public double Percentage { get; set; }
     }
 }

@@ -1,0 +1,96 @@
+using System.ComponentModel.DataAnnotations;
+using System.Text.RegularExpressions;
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using QuareVex.Client.Pages.Developer.Examples;
+using QuareVex.Client.Services.Api.Examples;
+using QuareVex.Shared.Entities.Examples;
+using QuareVex.Shared.Models.Examples;
+using Xunit;
+
+namespace QuareVex.Tests;
+
+// J26: the invoice example shows the totals of what was posted for an invoice; the rules its pages rest on.
+public class DeveloperExamplesTests : ClientPageContext
+{
+    private static List<EX_InvoiceItem> Items(string? invoiceId = null) =>
+    [
+        new() { Id = Guid.NewGuid().ToString(), InvoiceId = invoiceId, Description = "Widget", SKU = "W-1", Quantity = 3, UnitPrice = 10, Discount = 5, IsTaxable = true, TaxRate = 8 },
+        new() { Id = Guid.NewGuid().ToString(), InvoiceId = invoiceId, Description = "Support", SKU = "S-1", Quantity = 2, UnitPrice = 50 }
+    ];
+
+    private static EX_InvoicePayment Payment(string? invoiceId = null) =>
+        new() { Id = Guid.NewGuid().ToString(), InvoiceId = invoiceId, Amount = 20, PaymentMethodId = "ex-payment-method-2", Confirmation = "CHK-77", PaymentDateUtc = DateTime.UtcNow };
+
+    [Fact]
+    public async Task Edit_invoice_page_shows_the_totals_of_the_posted_items_and_payment()
+    {
+        var invoices = Services.GetRequiredService<EX_InvoiceService>();
+        var invoice = new EX_Invoice
+        {
+            Id = Guid.NewGuid().ToString(), InvoiceNumber = "INV-1001", InvoiceDate = DateTime.Today, DueDate = DateTime.Today.AddDays(30),
+            CustomerId = Guid.NewGuid().ToString(), InvoiceStatusId = "ex-invoice-status-1"
+        };
+        Assert.True((await invoices.CreateInvoice(invoice)).IsSuccessStatusCode);
+        foreach (var item in Items(invoice.Id))
+            Assert.True((await invoices.CreateInvoiceItem(item)).IsSuccessStatusCode);
+        Assert.True((await invoices.CreateInvoicePayment(Payment(invoice.Id))).IsSuccessStatusCode);
+
+        var page = Render<EditInvoice>(p => p.Add(x => x.InvoiceId, invoice.Id));
+
+        page.WaitForAssertion(() =>
+        {
+            var text = Regex.Replace(string.Concat(page.Nodes.Select(n => n.TextContent)), @"\s+", " ");
+            Assert.Matches(@"SUBTOTAL: \D*130\.00 DISCOUNTS: \(\D*5\.00\) TAX: \D*2\.00 PAYMENTS: \D*20\.00 TOTAL DUE: \D*107\.00", text);
+            Assert.Contains("CHK-77", text);
+        }, TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public void Report_view_model_totals_tax_the_discounted_amount_and_subtract_payments()
+    {
+        var model = new EX_InvoiceReportViewModel { InvoiceItems = Items(), InvoicePayments = [Payment()] };
+
+        Assert.Equal(130m, model.Subtotal);
+        Assert.Equal(5m, model.Discount);
+        Assert.Equal(2m, model.Tax);
+        Assert.Equal(20m, model.Payments);
+        Assert.Equal(107m, model.Total);
+
+        var empty = new EX_InvoiceReportViewModel();
+        Assert.Equal((0m, 0m, 0m, 0m, 0m), (empty.Subtotal, empty.Discount!.Value, empty.Tax, empty.Payments, empty.Total));
+    }
+
+    [Fact]
+    public void Item_amount_is_price_times_quantity_less_the_discount_if_any()
+    {
+        var items = Items();
+        Assert.Equal(25m, items[0].Amount);
+        Assert.Equal(100m, items[1].Amount);
+    }
+
+    [Theory]
+    [InlineData("011000015", true)]
+    [InlineData("123456789", false)]
+    [InlineData("01100001", false)]
+    [InlineData("01100001a", false)]
+    [InlineData(null, false)]
+    public void Ach_routing_number_must_pass_the_checksum(string? routingNumber, bool authentic) =>
+        Assert.Equal(authentic, new AchForm().RoutingNumberIsAuthentic(routingNumber!));
+
+    [Fact]
+    public void Invoice_and_item_annotations_name_what_is_missing()
+    {
+        static IEnumerable<string?> Errors(object model)
+        {
+            var results = new List<ValidationResult>();
+            Validator.TryValidateObject(model, new ValidationContext(model), results, true);
+            return results.Select(r => r.ErrorMessage);
+        }
+
+        Assert.Equal(["Customer is required", "Due Date is required", "Invoice Date is required", "Invoice Number is required", "Select a status"],
+            Errors(new EX_Invoice()).Order());
+        Assert.Equal(["Description is required", "SKU is required"], Errors(new EX_InvoiceItem()));
+        Assert.Empty(Errors(Items()[0]));
+    }
+}
