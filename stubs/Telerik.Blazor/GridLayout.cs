@@ -24,9 +24,13 @@ public abstract class GridLayoutTrack : ComponentBase, IDisposable
             _index = tracks.Count;
             tracks.Add(Size);
         }
-        else
+        else if (tracks[_index] != Size)
         {
             tracks[_index] = Size;
+        }
+        else
+        {
+            return;
         }
         Layout.Changed();
     }

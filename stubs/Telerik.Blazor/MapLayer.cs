@@ -35,9 +35,11 @@ public class MapLayer : ComponentBase, IDisposable
 
     internal T? Read<T>(object item, string? field) => field == null ? default : (T?)item.GetType().GetProperty(field)?.GetValue(item);
 
-    protected override void OnInitialized() => Map?.Layers.Add(this);
-
-    protected override void OnParametersSet() => Map?.Changed();
+    protected override void OnInitialized()
+    {
+        Map?.Layers.Add(this);
+        Map?.Changed();
+    }
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
@@ -65,7 +67,7 @@ public class MapLayerMarkerSettingsTooltip : ComponentBase
     [CascadingParameter] private MapLayer? Layer { get; set; }
     [Parameter] public RenderFragment<MapMarkerTooltipTemplateContext>? Template { get; set; }
 
-    protected override void OnParametersSet()
+    protected override void OnInitialized()
     {
         if (Layer != null)
         {
