@@ -5,9 +5,7 @@ using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Auth;
 using QuareVex.Client.Services.Api.Tasks;
-using QuareVex.Shared.Consts;
 using QuareVex.Shared.Entities;
 
 namespace QuareVex.Client.Pages.Tasks;

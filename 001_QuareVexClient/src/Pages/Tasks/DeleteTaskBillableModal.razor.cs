@@ -4,7 +4,6 @@ using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Auth;
 using QuareVex.Client.Services.Api.Billables;
 
 namespace QuareVex.Client.Pages.Tasks;

@@ -8,6 +8,7 @@ using Microsoft.JSInterop;
 using QuareVex.Client.Services.Api.Billables;
 using QuareVex.Client.Services.Api.Clients;
 using QuareVex.Client.Services.Api.Projects;
+using QuareVex.Client.Services.Api.Quickbooks;
 using QuareVex.Client.Services.Api.Sprints;
 using QuareVex.Client.Services.Api.Tasks;
 using QuareVex.Shared.Entities;
@@ -37,6 +38,9 @@ public partial class EmployeeTaskEditOffcanvas : ComponentBase
     private EmployeeTaskService EmployeeTaskService { get; set; }
 
     [Inject]
+    private QuickbooksService QuickbooksService { get; set; }
+
+    [Inject]
     private IHxMessengerService MessengerService { get; set; }
 
     [Inject]
@@ -59,6 +63,8 @@ public partial class EmployeeTaskEditOffcanvas : ComponentBase
     private IEnumerable<DropdownItem> _clients;
     private IEnumerable<DropdownItem> _projects;
     private IEnumerable<DropdownItem> _sprints;
+    private IEnumerable<DropdownItem> _qbTerms;
+    private IEnumerable<DropdownItem> _qbItems;
     private HxSelect<string, DropdownItem> _projectSelect;
     private List<DropdownItem> _taskStatuses;
     private bool _projectSelectEnabled = false;
@@ -84,7 +90,7 @@ public partial class EmployeeTaskEditOffcanvas : ComponentBase
     {
         // Clients, statuses and open sprints load in parallel; the selects show "Loading..." until
         // their data arrives.
-        await Task.WhenAll(LoadClientsSelectors(), LoadTaskStatusSelector(), LoadOpenSprintSelector());
+        await Task.WhenAll(LoadClientsSelectors(), LoadTaskStatusSelector(), LoadOpenSprintSelector(), LoadQbSelectors());
 
         BuildTaskEditorMenu();
     }
@@ -127,6 +133,13 @@ public partial class EmployeeTaskEditOffcanvas : ComponentBase
     {
         // The arguments null and 0 are passed as given to the sprint service.
         _sprints = await SprintService.GetOpenSprintSelectors(null, 0);
+    }
+
+    // A billable needs a QuickBooks term and item.
+    private async Task LoadQbSelectors()
+    {
+        _qbTerms = await QuickbooksService.GetTermsSelectors(false);
+        _qbItems = await QuickbooksService.GetItemsSelectors(false);
     }
 
     private void BuildTaskEditorMenu()

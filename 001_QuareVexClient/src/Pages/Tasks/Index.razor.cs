@@ -18,7 +18,6 @@ using QuareVex.Shared.Models.EmployeeTasks;
 using QuareVex.Shared.Models.Generic;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
-using Telerik.Blazor.Components.Common;
 
 namespace QuareVex.Client.Pages.Tasks
 {
