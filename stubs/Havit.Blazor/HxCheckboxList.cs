@@ -13,11 +13,11 @@ public class HxCheckboxList<TValue, TItem> : HxInputBase<List<TValue>>
 
     protected override void BuildInput(RenderTreeBuilder builder)
     {
-        foreach (var item in Data ?? [])
+        foreach (var (item, index) in (Data ?? []).Select((item, index) => (item, index)))
         {
             var value = ItemValueSelector!(item);
             var ticked = Value?.Contains(value) == true;
-            var id = InputId + "_" + value;
+            var id = InputId + "_" + index;
             builder.OpenElement(0, "div");
             builder.SetKey(value);
             builder.AddAttribute(1, "class", "form-check");

@@ -43,6 +43,8 @@ public static partial class Api
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
         ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
+        ["User/GetGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
+        ["User/GetClientUsersGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
     };
 
@@ -51,6 +53,8 @@ public static partial class Api
     {
         ["Client/Contact"] = "ClientContact",
         ["Client/ClientUser"] = "User",
+        ["User/ClientUser"] = "User",
+        ["User/ClientUsers"] = "User",
         ["Google/ClientGoogleDoc"] = "GoogleDoc",
         ["Google/ProjectGoogleDoc"] = "GoogleDoc",
         ["Quickbooks/Customer"] = "QuickbooksCustomer",
@@ -63,6 +67,7 @@ public static partial class Api
     private static readonly HashSet<string> TextAnswers = new(StringComparer.OrdinalIgnoreCase)
     {
         "Examples_Support/CreateRequest",
+        "User/Add",
         "Marketing/CreateEmailTemplate",
     };
 
@@ -71,6 +76,7 @@ public static partial class Api
     {
         ["ClientFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById")),
         ["GoogleDoc"] = x => Copy(x, ("dateCreated", "dateCreatedUtc")),
+        ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -104,6 +110,9 @@ public static partial class Api
         ["Profile/GetProfile"] = r => Found(r.Store.Find("User", r.UserId)),
         ["Profile/Update"] = UpdateProfile,
         ["IdentityExtensions/SendUserPasswordReset"] = SendPasswordReset,
+        ["IdentityExtensions/SendUserActivationText"] = r => Results.Ok(),
+        ["User/GetUserPermissions"] = UserPermissions,
+        ["User/UpdateUserPermissions"] = UpdateUserPermissions,
         ["file/UploadSecureFile"] = Upload,
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),

@@ -39,6 +39,8 @@ using QuareVex.Shared.Models.Users;
 
 namespace QuareVex.Client.Pages.Administration.Users
 {
+    using AccountTypes = QuareVex.Shared.Constants.Authentication.AccountTypes;
+
     /// <summary>
     /// Forces browser-only interactive rendering with no server prerender pass; see the nested
     /// attribute class at the bottom of this file.
