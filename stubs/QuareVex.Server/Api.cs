@@ -45,6 +45,8 @@ public static partial class Api
         ["Examples_Customer/GetGrid"] = typeof(QuareVex.Shared.Models.Examples.EX_CustomerGridModel),
         ["Sprint/GetSprintGridModels"] = typeof(QuareVex.Shared.Models.Sprints.SprintGridViewModel),
         ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
+        ["User/GetGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
+        ["User/GetClientUsersGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
     };
@@ -54,10 +56,14 @@ public static partial class Api
     {
         ["Client/Contact"] = "ClientContact",
         ["Client/ClientUser"] = "User",
+        ["User/ClientUser"] = "User",
+        ["User/ClientUsers"] = "User",
         ["Google/ClientGoogleDoc"] = "GoogleDoc",
         ["Google/ProjectGoogleDoc"] = "GoogleDoc",
         ["Quickbooks/Customer"] = "QuickbooksCustomer",
         ["Quickbooks/Terms"] = "QuickbooksTerm",
+        ["Quickbooks/Items"] = "QuickbooksItem",
+        ["EmployeeTask/TaskStatus"] = "EmployeeTaskStatus",
         ["Quickbooks/Invoice"] = "QuickbooksInvoice",
         ["Examples_Support/Request"] = "SupportRequest",
         ["Examples_Customer/"] = "EX_Customer",
@@ -77,6 +83,7 @@ public static partial class Api
     private static readonly HashSet<string> TextAnswers = new(StringComparer.OrdinalIgnoreCase)
     {
         "Examples_Support/CreateRequest",
+        "User/Add",
         "Examples_Customer/Add",
         "Examples_Customer/Update",
         "Marketing/CreateEmailTemplate",
@@ -87,6 +94,7 @@ public static partial class Api
     {
         ["ClientFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById")),
         ["GoogleDoc"] = x => Copy(x, ("dateCreated", "dateCreatedUtc")),
+        ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -120,6 +128,9 @@ public static partial class Api
         ["Profile/GetProfile"] = r => Found(r.Store.Find("User", r.UserId)),
         ["Profile/Update"] = UpdateProfile,
         ["IdentityExtensions/SendUserPasswordReset"] = SendPasswordReset,
+        ["IdentityExtensions/SendUserActivationText"] = r => Results.Ok(),
+        ["User/GetUserPermissions"] = UserPermissions,
+        ["User/UpdateUserPermissions"] = UpdateUserPermissions,
         ["file/UploadSecureFile"] = Upload,
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
@@ -142,6 +153,14 @@ public static partial class Api
         ["Sprint/GetSprintFinancials"] = SprintFinancials,
         ["Sprint/GetSprintsWithFinancialSelector"] = r => Selectors(r.Store["Sprint"].Where(s => r.Store["SprintFinancial"].Any(f => f["sprintId"]?.ToString() == Store.Id(s))).Select(AsSprint)),
         ["Quickbooks/SyncQbPaymentsWithBillables"] = r => Results.Ok(),
+        ["EmployeeTask/CreateEmployeeTask"] = SaveEmployeeTask,
+        ["EmployeeTask/UpdateEmployeeTask"] = SaveEmployeeTask,
+        ["EmployeeTask/GetEmployeeTasksGridModels"] = EmployeeTaskGrid,
+        ["EmployeeTask/SaveEmployeeTasksFilter"] = r => { r.Body!["userId"] = r.UserId; r.Body["id"] = Mine(r, "EmployeeTasksFilter").FirstOrDefault()?["id"]?.DeepClone(); return Results.Json(r.Store.Save("EmployeeTasksFilter", r.Body.AsObject(), r.UserId, r.TenantId)); },
+        ["EmployeeTask/GetEmployeeTasksFilter"] = r => Mine(r, "EmployeeTasksFilter").FirstOrDefault() is { } filter ? Results.Json(filter) : Results.Ok(),
+        ["Billable/CreateBillable"] = SaveBillable,
+        ["Billable/UpdateBillable"] = SaveBillable,
+        ["Billable/GetBillableViewModelsByTaskId"] = r => Results.Json(r.Store["Billable"].Where(b => b["employeeTaskId"]?.ToString() == r.Id).Select(b => View(r.Store, "Billable", b, null)).ToList()),
         ["Marketing/CreateWebContact"] = CreateWebContact,
         ["Marketing/GetWebContacts"] = r => Results.Json(Filter(r.Store["WebContact"], Filters(r, "WebContact")).OrderByDescending(x => (DateTime?)x["dateCreatedUtc"]).ToList()),
         ["Marketing/UpdateWebContactStatus"] = UpdateWebContactStatus,
