@@ -45,6 +45,8 @@ public static partial class Api
         ["Examples_Customer/GetGrid"] = typeof(QuareVex.Shared.Models.Examples.EX_CustomerGridModel),
         ["Sprint/GetSprintGridModels"] = typeof(QuareVex.Shared.Models.Sprints.SprintGridViewModel),
         ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
+        ["User/GetGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
+        ["User/GetClientUsersGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
     };
@@ -54,6 +56,8 @@ public static partial class Api
     {
         ["Client/Contact"] = "ClientContact",
         ["Client/ClientUser"] = "User",
+        ["User/ClientUser"] = "User",
+        ["User/ClientUsers"] = "User",
         ["Google/ClientGoogleDoc"] = "GoogleDoc",
         ["Google/ProjectGoogleDoc"] = "GoogleDoc",
         ["Quickbooks/Customer"] = "QuickbooksCustomer",
@@ -77,6 +81,7 @@ public static partial class Api
     private static readonly HashSet<string> TextAnswers = new(StringComparer.OrdinalIgnoreCase)
     {
         "Examples_Support/CreateRequest",
+        "User/Add",
         "Examples_Customer/Add",
         "Examples_Customer/Update",
         "Marketing/CreateEmailTemplate",
@@ -87,6 +92,7 @@ public static partial class Api
     {
         ["ClientFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById")),
         ["GoogleDoc"] = x => Copy(x, ("dateCreated", "dateCreatedUtc")),
+        ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -120,6 +126,9 @@ public static partial class Api
         ["Profile/GetProfile"] = r => Found(r.Store.Find("User", r.UserId)),
         ["Profile/Update"] = UpdateProfile,
         ["IdentityExtensions/SendUserPasswordReset"] = SendPasswordReset,
+        ["IdentityExtensions/SendUserActivationText"] = r => Results.Ok(),
+        ["User/GetUserPermissions"] = UserPermissions,
+        ["User/UpdateUserPermissions"] = UpdateUserPermissions,
         ["file/UploadSecureFile"] = Upload,
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
