@@ -104,6 +104,8 @@ public static partial class Api
         ["Client/IsClientQuickbooksConnected"] = r => Results.Json(r.Store["QuickbooksToken"].Count > 0),
         ["ClientCredentials/RequestText"] = r => r.Store.Find("ClientCredential", r.Id) is { } c ? Results.Text(c["secureText"]?.ToString() ?? "") : Results.NotFound(),
         ["Google/Authorize"] = r => Results.Json(new GoogleAuthResponse { IsAuthorized = true }),
+        ["Google/GetClientGoogleDocGridViewModels"] = r => FolderDocs(r, "Client"),
+        ["Google/GetProjectGoogleDocGridViewModels"] = r => FolderDocs(r, "Project"),
         ["Profile/GetProfile"] = r => Found(r.Store.Find("User", r.UserId)),
         ["Profile/Update"] = UpdateProfile,
         ["IdentityExtensions/SendUserPasswordReset"] = SendPasswordReset,
