@@ -60,6 +60,9 @@ namespace QuareVex.Client.Pages.Clients
             // Set after the modal opens, so the loader appears while the drive list is fetched.
             _isLoading = true;
             await GetTeamDrives();
+            // Show is called by the parent, not from this component's own UI event, so the loaded
+            // drives are drawn only when this component re-renders.
+            StateHasChanged();
         }
 
         public async Task Hide()
