@@ -42,8 +42,11 @@ public static partial class Api
         ["Google/GetClientGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Google/GetProjectGoogleDocGridViewModels"] = typeof(GoogleFileGridViewModel),
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
+        ["Examples_Customer/GetGrid"] = typeof(QuareVex.Shared.Models.Examples.EX_CustomerGridModel),
         ["Sprint/GetSprintGridModels"] = typeof(QuareVex.Shared.Models.Sprints.SprintGridViewModel),
         ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
+        ["User/GetGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
+        ["User/GetClientUsersGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
     };
@@ -53,12 +56,26 @@ public static partial class Api
     {
         ["Client/Contact"] = "ClientContact",
         ["Client/ClientUser"] = "User",
+        ["User/ClientUser"] = "User",
+        ["User/ClientUsers"] = "User",
         ["Google/ClientGoogleDoc"] = "GoogleDoc",
         ["Google/ProjectGoogleDoc"] = "GoogleDoc",
         ["Quickbooks/Customer"] = "QuickbooksCustomer",
         ["Quickbooks/Terms"] = "QuickbooksTerm",
+        ["Quickbooks/Items"] = "QuickbooksItem",
+        ["EmployeeTask/TaskStatus"] = "EmployeeTaskStatus",
         ["Quickbooks/Invoice"] = "QuickbooksInvoice",
         ["Examples_Support/Request"] = "SupportRequest",
+        ["Examples_Customer/"] = "EX_Customer",
+        ["Examples_Customer/Customers"] = "EX_Customer",
+        ["examples_task/Statuses"] = "EX_TaskStatus",
+        ["examples_invoices/invoice"] = "EX_Invoice",
+        ["examples_invoices/InvoiceItem"] = "EX_InvoiceItem",
+        ["examples_invoices/ActiveInvoiceStatuses"] = "EX_InvoiceStatus",
+        ["examples_invoices/InvoicePaymentMethods"] = "EX_InvoicePaymentMethod",
+        ["examples_invoices/InvoicePayment"] = "EX_InvoicePayment",
+        ["examples_invoices/OrgInvoiceTerms"] = "EX_InvoiceTerm",
+        ["Example_Ach/Ach"] = "EX_AchAuthorization",
         ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
     };
 
@@ -66,6 +83,9 @@ public static partial class Api
     private static readonly HashSet<string> TextAnswers = new(StringComparer.OrdinalIgnoreCase)
     {
         "Examples_Support/CreateRequest",
+        "User/Add",
+        "Examples_Customer/Add",
+        "Examples_Customer/Update",
         "Marketing/CreateEmailTemplate",
     };
 
@@ -74,6 +94,7 @@ public static partial class Api
     {
         ["ClientFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById")),
         ["GoogleDoc"] = x => Copy(x, ("dateCreated", "dateCreatedUtc")),
+        ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -109,16 +130,39 @@ public static partial class Api
         ["Profile/GetProfile"] = r => Found(r.Store.Find("User", r.UserId)),
         ["Profile/Update"] = UpdateProfile,
         ["IdentityExtensions/SendUserPasswordReset"] = SendPasswordReset,
+        ["IdentityExtensions/SendUserActivationText"] = r => Results.Ok(),
+        ["User/GetUserPermissions"] = UserPermissions,
+        ["User/UpdateUserPermissions"] = UpdateUserPermissions,
         ["file/UploadSecureFile"] = Upload,
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
         ["Offers/RemoveUpc"] = r => Results.Ok(),
+        ["examples_invoices/getinvoices"] = r => Results.Json(r.Store["EX_Invoice"].Select(i => InvoiceView(r.Store, i))),
+        ["examples_invoices/GetInvoiceViewModel"] = r => r.Store.Find("EX_Invoice", r.Id) is { } invoice ? Results.Json(InvoiceView(r.Store, invoice)) : Results.NotFound(),
+        ["examples_invoices/getinvoicebyid"] = r => Found(r.Store.Find("EX_Invoice", r.Id)),
+        ["examples_invoices/getinvoiceitemsbyinvoiceid"] = r => Results.Json(InvoiceRecords(r.Store, "EX_InvoiceItem", r.Id)),
+        ["examples_invoices/GetInvoicePayments"] = r => Results.Json(InvoiceRecords(r.Store, "EX_InvoicePayment", r.Id)),
+        ["examples_task/GetEX_Tasks"] = r => Results.Json(r.Store["EX_Task"].Select(t => TaskView(r.Store, t))),
+        ["examples_task/GetEX_Task"] = r => r.Store.Find("EX_Task", r.Id) is { } task ? Results.Json(TaskView(r.Store, task)) : Results.NotFound(),
+        ["examples_task/CreateTask"] = SaveTask,
+        ["examples_task/EditTask"] = SaveTask,
+        ["examples_task/UpdateTask"] = SaveTask,
+        ["Examples_Policy/GetActiveVirtualized"] = ActivePolicies,
+        ["Examples_Policy/GetActivePolicyCount"] = r => Results.Json(ActivePolicies(r.Store, r.Http.Request.Query["searchText"]).Count()),
         ["Sprint/GetLatestSprint"] = r => r.Store["Sprint"].MaxBy(s => (DateTime?)s["end"]) is { } sprint ? Results.Json(sprint) : Results.NoContent(),
         ["Sprint/GetOpenSprintSelectors"] = OpenSprintSelectors,
         ["Sprint/GetRangedSprintSelectors"] = RangedSprintSelectors,
         ["Sprint/GetSprintFinancials"] = SprintFinancials,
         ["Sprint/GetSprintsWithFinancialSelector"] = r => Selectors(r.Store["Sprint"].Where(s => r.Store["SprintFinancial"].Any(f => f["sprintId"]?.ToString() == Store.Id(s))).Select(AsSprint)),
         ["Quickbooks/SyncQbPaymentsWithBillables"] = r => Results.Ok(),
+        ["EmployeeTask/CreateEmployeeTask"] = SaveEmployeeTask,
+        ["EmployeeTask/UpdateEmployeeTask"] = SaveEmployeeTask,
+        ["EmployeeTask/GetEmployeeTasksGridModels"] = EmployeeTaskGrid,
+        ["EmployeeTask/SaveEmployeeTasksFilter"] = r => { r.Body!["userId"] = r.UserId; r.Body["id"] = Mine(r, "EmployeeTasksFilter").FirstOrDefault()?["id"]?.DeepClone(); return Results.Json(r.Store.Save("EmployeeTasksFilter", r.Body.AsObject(), r.UserId, r.TenantId)); },
+        ["EmployeeTask/GetEmployeeTasksFilter"] = r => Mine(r, "EmployeeTasksFilter").FirstOrDefault() is { } filter ? Results.Json(filter) : Results.Ok(),
+        ["Billable/CreateBillable"] = SaveBillable,
+        ["Billable/UpdateBillable"] = SaveBillable,
+        ["Billable/GetBillableViewModelsByTaskId"] = r => Results.Json(r.Store["Billable"].Where(b => b["employeeTaskId"]?.ToString() == r.Id).Select(b => View(r.Store, "Billable", b, null)).ToList()),
         ["Marketing/CreateWebContact"] = CreateWebContact,
         ["Marketing/GetWebContacts"] = r => Results.Json(Filter(r.Store["WebContact"], Filters(r, "WebContact")).OrderByDescending(x => (DateTime?)x["dateCreatedUtc"]).ToList()),
         ["Marketing/UpdateWebContactStatus"] = UpdateWebContactStatus,
@@ -155,7 +199,7 @@ public static partial class Api
         ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
     };
 
-    private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$");
+    private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);
     private static readonly Regex Suffix = new("(Selectors?|Grid(View)?Models?|Grid|(Add)?EditModels?|ViewModels?|DetailsModel|Models?)$");
 
     public static async Task<IResult> Handle(HttpContext http, Store store, string route)
@@ -186,7 +230,7 @@ public static partial class Api
         noun = noun[..^suffix.Length];
         var plural = suffix.EndsWith('s') || Regex.IsMatch(noun, "[^su]s$");
         var collection = Collections.GetValueOrDefault($"{r.Ctrl}/{noun}") ?? Singular(noun.Length > 0 ? noun : r.Ctrl);
-        switch (verb.Groups[1].Value)
+        switch (char.ToUpperInvariant(verb.Groups[1].Value[0]) + verb.Groups[1].Value[1..].ToLowerInvariant())
         {
             case "Get" when r.Action.Contains("Selector"):
                 return Results.Json(Filter(r.Store[collection], Filters(r, collection)).OrderBy(x => (int?)x["sortOrder"]).ThenBy(Store.NameOf)
