@@ -1,4 +1,4 @@
-// Stand-in for the QuareVex server (host): the statement-of-work routes the convention does not answer: numbers, grid rows and status counts, each user's filter, epics with their stories, comments with replies, billables of a statement, signing, copying and the PDF.
+// Stand-in for the QuareVex server (host): the statement-of-work routes the convention does not answer: numbers, grid rows and status counts, each user's filter, epics with their stories, comments with replies, open sprints for the pickers, signing, copying and the PDF.
 using System.Globalization;
 using System.Text;
 using System.Text.Json;
@@ -183,12 +183,6 @@ public static partial class Api
     private static IResult OpenEnhancedSprintSelectors(Req r) =>
         Results.Json(r.Store["Sprint"].Select(AsSprint).AsQueryable().OpenSprints(true, null, 0).OrderBy(s => s.Start)
             .Select(s => new SprintEnhancedDropdownModel { Id = s.Id, Name = s.Name, SprintDateRange = $"{s.Start:MM/dd/yyyy} - {s.End:MM/dd/yyyy}" }));
-
-    private static IResult CreateBillable(Req r)
-    {
-        r.Body!["billableNumber"] = SowNext(r, "Billable", "billableNumber");
-        return SowSave(r, "Billable", "billableId");
-    }
 
     /// <summary>The statement as a one-page PDF (sent as JSON bytes): its heading, epics and stories, items and signature.</summary>
     private static IResult SowPdf(Req r)

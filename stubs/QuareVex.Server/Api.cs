@@ -45,6 +45,9 @@ public static partial class Api
         ["Examples_Customer/GetGrid"] = typeof(QuareVex.Shared.Models.Examples.EX_CustomerGridModel),
         ["Sprint/GetSprintGridModels"] = typeof(QuareVex.Shared.Models.Sprints.SprintGridViewModel),
         ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
+        ["User/GetGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
+        ["User/GetClientUsersGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
+        ["Pto/GetEmployeePtoRequestGridModels"] = typeof(QuareVex.Shared.Models.Pto.EmployeePtoRequestGridViewModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
         ["Sow/GetSowGridModels"] = typeof(QuareVex.Shared.Models.StatementsOfWork.SowGridViewModel),
@@ -55,10 +58,16 @@ public static partial class Api
     {
         ["Client/Contact"] = "ClientContact",
         ["Client/ClientUser"] = "User",
+        ["User/ClientUser"] = "User",
+        ["User/ClientUsers"] = "User",
+        ["Pto/EmployeePtoRequest"] = "PtoRequest",
+        ["Pto/"] = "PtoRequest",
         ["Google/ClientGoogleDoc"] = "GoogleDoc",
         ["Google/ProjectGoogleDoc"] = "GoogleDoc",
         ["Quickbooks/Customer"] = "QuickbooksCustomer",
         ["Quickbooks/Terms"] = "QuickbooksTerm",
+        ["Quickbooks/Items"] = "QuickbooksItem",
+        ["EmployeeTask/TaskStatus"] = "EmployeeTaskStatus",
         ["Quickbooks/Invoice"] = "QuickbooksInvoice",
         ["Examples_Support/Request"] = "SupportRequest",
         ["Examples_Customer/"] = "EX_Customer",
@@ -75,13 +84,13 @@ public static partial class Api
         ["Sow/Status"] = "StatementOfWorkStatus",
         ["Sow/Type"] = "StatementOfWorkType",
         ["Sow/BillingType"] = "StatementOfWorkBillingType",
-        ["Quickbooks/Items"] = "QuickbooksItem",
     };
 
     // Creates whose answer the client reads as text (the new id).
     private static readonly HashSet<string> TextAnswers = new(StringComparer.OrdinalIgnoreCase)
     {
         "Examples_Support/CreateRequest",
+        "User/Add",
         "Examples_Customer/Add",
         "Examples_Customer/Update",
         "Marketing/CreateEmailTemplate",
@@ -93,7 +102,11 @@ public static partial class Api
     {
         ["ClientFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById")),
         ["GoogleDoc"] = x => Copy(x, ("dateCreated", "dateCreatedUtc")),
+<<<<<<< HEAD
         ["SowFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById"), ("addedByName", "createdByName")),
+=======
+        ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
+>>>>>>> main
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -124,9 +137,17 @@ public static partial class Api
         ["Client/IsClientQuickbooksConnected"] = r => Results.Json(r.Store["QuickbooksToken"].Count > 0),
         ["ClientCredentials/RequestText"] = r => r.Store.Find("ClientCredential", r.Id) is { } c ? Results.Text(c["secureText"]?.ToString() ?? "") : Results.NotFound(),
         ["Google/Authorize"] = r => Results.Json(new GoogleAuthResponse { IsAuthorized = true }),
+        ["Google/GetClientGoogleDocGridViewModels"] = r => FolderDocs(r, "Client"),
+        ["Google/GetProjectGoogleDocGridViewModels"] = r => FolderDocs(r, "Project"),
         ["Profile/GetProfile"] = r => Found(r.Store.Find("User", r.UserId)),
         ["Profile/Update"] = UpdateProfile,
         ["IdentityExtensions/SendUserPasswordReset"] = SendPasswordReset,
+        ["IdentityExtensions/SendUserActivationText"] = r => Results.Ok(),
+        ["User/GetUserPermissions"] = UserPermissions,
+        ["User/UpdateUserPermissions"] = UpdateUserPermissions,
+        ["Pto/GetEmployeePtoRequestGridModels"] = PtoRequestGrid,
+        ["Pto/CreatePtoRequest"] = CreatePtoRequest,
+        ["Pto/UpdatePtoRequest"] = UpdatePtoRequest,
         ["file/UploadSecureFile"] = Upload,
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
@@ -149,6 +170,14 @@ public static partial class Api
         ["Sprint/GetSprintFinancials"] = SprintFinancials,
         ["Sprint/GetSprintsWithFinancialSelector"] = r => Selectors(r.Store["Sprint"].Where(s => r.Store["SprintFinancial"].Any(f => f["sprintId"]?.ToString() == Store.Id(s))).Select(AsSprint)),
         ["Quickbooks/SyncQbPaymentsWithBillables"] = r => Results.Ok(),
+        ["EmployeeTask/CreateEmployeeTask"] = SaveEmployeeTask,
+        ["EmployeeTask/UpdateEmployeeTask"] = SaveEmployeeTask,
+        ["EmployeeTask/GetEmployeeTasksGridModels"] = EmployeeTaskGrid,
+        ["EmployeeTask/SaveEmployeeTasksFilter"] = r => { r.Body!["userId"] = r.UserId; r.Body["id"] = Mine(r, "EmployeeTasksFilter").FirstOrDefault()?["id"]?.DeepClone(); return Results.Json(r.Store.Save("EmployeeTasksFilter", r.Body.AsObject(), r.UserId, r.TenantId)); },
+        ["EmployeeTask/GetEmployeeTasksFilter"] = r => Mine(r, "EmployeeTasksFilter").FirstOrDefault() is { } filter ? Results.Json(filter) : Results.Ok(),
+        ["Billable/CreateBillable"] = SaveBillable,
+        ["Billable/UpdateBillable"] = SaveBillable,
+        ["Billable/GetBillableViewModelsByTaskId"] = r => Results.Json(r.Store["Billable"].Where(b => b["employeeTaskId"]?.ToString() == r.Id).Select(b => View(r.Store, "Billable", b, null)).ToList()),
         ["Marketing/CreateWebContact"] = CreateWebContact,
         ["Marketing/GetWebContacts"] = r => Results.Json(Filter(r.Store["WebContact"], Filters(r, "WebContact")).OrderByDescending(x => (DateTime?)x["dateCreatedUtc"]).ToList()),
         ["Marketing/UpdateWebContactStatus"] = UpdateWebContactStatus,
@@ -208,9 +237,7 @@ public static partial class Api
         ["Sow/GetSowStoryViewModel"] = r => r.Store.Find("SowStory", r.Id) is { } story ? Results.Json(SowStoryView(r, story)) : Results.NotFound(),
         ["Sow/CreateSowComment"] = r => { r.Body!["userId"] ??= r.UserId; return Convention(r); },
         ["Sow/GetSowComments"] = SowComments,
-        ["Billable/CreateBillable"] = CreateBillable,
         ["Sprint/GetOpenEnhancedSprintSelectors"] = OpenEnhancedSprintSelectors,
-        ["Billable/UpdateBillable"] = r => SowSave(r, "Billable", "billableId"),
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);
