@@ -27,14 +27,14 @@ public class TeamDrivesPageTests : ClientPageContext
 
     private void Expand(string node, string child)
     {
-        _page.FindAll("li > span").First(s => s.TextContent == node).PreviousElementSibling!.Click();
+        _page.InvokeAsync(() => _page.FindAll("li > span").First(s => s.TextContent == node).PreviousElementSibling!.Click()).Wait();
         _page.WaitForAssertion(() => Assert.Contains(child, _page.FindAll("li li > span").Select(s => s.TextContent)), Wait);
     }
 
     private void Create(string folder, string name, string type)
     {
-        _page.FindAll("li > span").First(s => s.TextContent == folder).Click();
-        _page.Find("input").Change(name);
+        _page.InvokeAsync(() => _page.FindAll("li > span").First(s => s.TextContent == folder).Click()).Wait();
+        _page.WaitForElement("input", Wait).Change(name);
         _page.Find("select").Change(_page.FindAll("option").First(o => o.TextContent == type).GetAttribute("value"));
         _page.FindAll("button").First(b => b.TextContent == "Create").Click();
         _page.WaitForAssertion(() => Assert.Empty(_page.FindAll("li li")), Wait);
@@ -67,7 +67,10 @@ public class TeamDrivesPageTests : ClientPageContext
         Expand("Internal", "HR");
         Create("HR", "Handbook", type);
 
-        var doc = Host.Services.GetRequiredService<Store>()["GoogleDoc"].Single();
-        Assert.Equal(("folder-hr", mimeType), (doc["folderId"]?.ToString(), doc["mimeType"]?.ToString()));
+        _page.WaitForAssertion(() =>
+        {
+            var doc = Host.Services.GetRequiredService<Store>()["GoogleDoc"].Single();
+            Assert.Equal(("folder-hr", mimeType), (doc["folderId"]?.ToString(), doc["mimeType"]?.ToString()));
+        }, Wait);
     }
 }
