@@ -38,6 +38,7 @@ public class HxMultiSelect<TValue, TItem> : HxInputBase<List<TValue>>
         {
             builder.OpenElement(10, "ul");
             builder.AddAttribute(11, "class", "dropdown-menu show w-100");
+            builder.AddAttribute(12, "style", "z-index: 1030;");
             if (AllowFiltering == true)
             {
                 builder.OpenElement(21, "li");

@@ -3,9 +3,9 @@ namespace QuareVex.Shared.Models.Projects;
 public class ProjectPlannerFilterModel
 {
     public string ProjectId { get; set; }
-    public List<string> EpicIdsToDisplay { get; set; }
-    public List<string> SelectedEpicTagIds { get; set; }
-    public List<string> SelectedStoryTagIds { get; set; }
+    public List<string> EpicIdsToDisplay { get; set; } = new();
+    public List<string> SelectedEpicTagIds { get; set; } = new();
+    public List<string> SelectedStoryTagIds { get; set; } = new();
     public bool ShowClosed { get; set; }
     public bool ShowCompletedStories { get; set; }
 }
