@@ -44,8 +44,14 @@ public static partial class Api
         ["Environment/GetGrid"] = typeof(EnvironmentGridViewModel),
         ["Project/GetProjectGridModels"] = typeof(QuareVex.Shared.Models.Projects.ProjectGridViewModel),
         ["Project/GetProjectNoteGridModels"] = typeof(QuareVex.Shared.Models.Projects.ProjectNoteGridViewModel),
+        ["Examples_Customer/GetGrid"] = typeof(QuareVex.Shared.Models.Examples.EX_CustomerGridModel),
+        ["Sprint/GetSprintGridModels"] = typeof(QuareVex.Shared.Models.Sprints.SprintGridViewModel),
         ["AccountType/GetGrid"] = typeof(QuareVex.Shared.Models.AccountTypes.AccountTypeGridViewModel),
+        ["User/GetGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
+        ["User/GetClientUsersGrid"] = typeof(QuareVex.Shared.Models.Users.UserGridModel),
+        ["Pto/GetEmployeePtoRequestGridModels"] = typeof(QuareVex.Shared.Models.Pto.EmployeePtoRequestGridViewModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
+        ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -53,6 +59,10 @@ public static partial class Api
     {
         ["Client/Contact"] = "ClientContact",
         ["Client/ClientUser"] = "User",
+        ["User/ClientUser"] = "User",
+        ["User/ClientUsers"] = "User",
+        ["Pto/EmployeePtoRequest"] = "PtoRequest",
+        ["Pto/"] = "PtoRequest",
         ["Google/ClientGoogleDoc"] = "GoogleDoc",
         ["Google/ProjectGoogleDoc"] = "GoogleDoc",
         ["Project/Type"] = "ProjectType",
@@ -63,14 +73,30 @@ public static partial class Api
         ["Sprint/OpenSprint"] = "Sprint",
         ["Quickbooks/Customer"] = "QuickbooksCustomer",
         ["Quickbooks/Terms"] = "QuickbooksTerm",
+        ["Quickbooks/Items"] = "QuickbooksItem",
+        ["EmployeeTask/TaskStatus"] = "EmployeeTaskStatus",
         ["Quickbooks/Invoice"] = "QuickbooksInvoice",
         ["Examples_Support/Request"] = "SupportRequest",
+        ["Examples_Customer/"] = "EX_Customer",
+        ["Examples_Customer/Customers"] = "EX_Customer",
+        ["examples_task/Statuses"] = "EX_TaskStatus",
+        ["examples_invoices/invoice"] = "EX_Invoice",
+        ["examples_invoices/InvoiceItem"] = "EX_InvoiceItem",
+        ["examples_invoices/ActiveInvoiceStatuses"] = "EX_InvoiceStatus",
+        ["examples_invoices/InvoicePaymentMethods"] = "EX_InvoicePaymentMethod",
+        ["examples_invoices/InvoicePayment"] = "EX_InvoicePayment",
+        ["examples_invoices/OrgInvoiceTerms"] = "EX_InvoiceTerm",
+        ["Example_Ach/Ach"] = "EX_AchAuthorization",
+        ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
     };
 
     // Creates whose answer the client reads as text (the new id).
     private static readonly HashSet<string> TextAnswers = new(StringComparer.OrdinalIgnoreCase)
     {
         "Examples_Support/CreateRequest",
+        "User/Add",
+        "Examples_Customer/Add",
+        "Examples_Customer/Update",
         "Marketing/CreateEmailTemplate",
     };
 
@@ -84,6 +110,7 @@ public static partial class Api
         ["ProjectComment"] = x => Copy(x, ("createdOn", "dateCreatedUtc"), ("createdByUserId", "createdById")),
         ["ProjectStoryComment"] = x => Copy(x, ("createdOn", "dateCreatedUtc"), ("createdByUserId", "createdById")),
         ["ProjectNote"] = x => Copy(x, ("createdDate", "dateCreatedUtc")),
+        ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -100,7 +127,7 @@ public static partial class Api
             && (DateTime?)s["start"] <= DateTime.UtcNow && DateTime.UtcNow < ((DateTime?)s["end"])?.AddDays(1)) is { } sprint ? Results.Json(sprint) : Results.NoContent(),
         ["DevOps/IsEnabled"] = r => Results.Json(r.Store["TenantIntegration"].Any(t => t["tenantIntegrationTypeId"]?.ToString() == TenantApplicationTypeIds.AzureDevOps
             && t["tenantId"]?.ToString() == r.TenantId && t["isActive"]?.GetValueKind() != JsonValueKind.False)),
-        ["Dashboard/GetTotalActiveReleases"] = r => Results.Text(r.Store["ApplicationRelease"].Count(a => a["isActive"]?.GetValueKind() != JsonValueKind.False).ToString()),
+        ["Dashboard/GetTotalActiveReleases"] = r => Results.Text(r.Store["ApplicationRelease"].Count(a => a["isActive"]?.GetValueKind() != JsonValueKind.False && !Published(a)).ToString()),
         ["Employee/GetUsersSickDays"] = SickDays,
         ["Project/GetUnviewedProjectPostCount"] = r => Results.Json(r.Store["ProjectPost"].Count(p => p["parentPostId"] == null && p["createdById"]?.ToString() != r.UserId
             && !r.Store["ProjectPostEvent"].Any(e => e["projectPostId"]?.ToString() == Store.Id(p) && e["createdById"]?.ToString() == r.UserId))),
@@ -155,13 +182,47 @@ public static partial class Api
         ["Tag/CreateEpicTag"] = r => CreateTag(r, "EpicTag"),
         ["Tag/DeleteStoryTags"] = r => DeleteTags(r, "StoryTag", "storyId"),
         ["Tag/DeleteEpicTags"] = r => DeleteTags(r, "EpicTag", "epicId"),
+        ["Google/GetClientGoogleDocGridViewModels"] = r => FolderDocs(r, "Client"),
+        ["Google/GetProjectGoogleDocGridViewModels"] = r => FolderDocs(r, "Project"),
         ["Profile/GetProfile"] = r => Found(r.Store.Find("User", r.UserId)),
         ["Profile/Update"] = UpdateProfile,
         ["IdentityExtensions/SendUserPasswordReset"] = SendPasswordReset,
+        ["IdentityExtensions/SendUserActivationText"] = r => Results.Ok(),
+        ["User/GetUserPermissions"] = UserPermissions,
+        ["User/UpdateUserPermissions"] = UpdateUserPermissions,
+        ["Pto/GetEmployeePtoRequestGridModels"] = PtoRequestGrid,
+        ["Pto/CreatePtoRequest"] = CreatePtoRequest,
+        ["Pto/UpdatePtoRequest"] = UpdatePtoRequest,
         ["file/UploadSecureFile"] = Upload,
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
         ["Offers/RemoveUpc"] = r => Results.Ok(),
+        ["examples_invoices/getinvoices"] = r => Results.Json(r.Store["EX_Invoice"].Select(i => InvoiceView(r.Store, i))),
+        ["examples_invoices/GetInvoiceViewModel"] = r => r.Store.Find("EX_Invoice", r.Id) is { } invoice ? Results.Json(InvoiceView(r.Store, invoice)) : Results.NotFound(),
+        ["examples_invoices/getinvoicebyid"] = r => Found(r.Store.Find("EX_Invoice", r.Id)),
+        ["examples_invoices/getinvoiceitemsbyinvoiceid"] = r => Results.Json(InvoiceRecords(r.Store, "EX_InvoiceItem", r.Id)),
+        ["examples_invoices/GetInvoicePayments"] = r => Results.Json(InvoiceRecords(r.Store, "EX_InvoicePayment", r.Id)),
+        ["examples_task/GetEX_Tasks"] = r => Results.Json(r.Store["EX_Task"].Select(t => TaskView(r.Store, t))),
+        ["examples_task/GetEX_Task"] = r => r.Store.Find("EX_Task", r.Id) is { } task ? Results.Json(TaskView(r.Store, task)) : Results.NotFound(),
+        ["examples_task/CreateTask"] = SaveTask,
+        ["examples_task/EditTask"] = SaveTask,
+        ["examples_task/UpdateTask"] = SaveTask,
+        ["Examples_Policy/GetActiveVirtualized"] = ActivePolicies,
+        ["Examples_Policy/GetActivePolicyCount"] = r => Results.Json(ActivePolicies(r.Store, r.Http.Request.Query["searchText"]).Count()),
+        ["Sprint/GetLatestSprint"] = r => r.Store["Sprint"].MaxBy(s => (DateTime?)s["end"]) is { } sprint ? Results.Json(sprint) : Results.NoContent(),
+        ["Sprint/GetOpenSprintSelectors"] = OpenSprintSelectors,
+        ["Sprint/GetRangedSprintSelectors"] = RangedSprintSelectors,
+        ["Sprint/GetSprintFinancials"] = SprintFinancials,
+        ["Sprint/GetSprintsWithFinancialSelector"] = r => Selectors(r.Store["Sprint"].Where(s => r.Store["SprintFinancial"].Any(f => f["sprintId"]?.ToString() == Store.Id(s))).Select(AsSprint)),
+        ["Quickbooks/SyncQbPaymentsWithBillables"] = r => Results.Ok(),
+        ["EmployeeTask/CreateEmployeeTask"] = SaveEmployeeTask,
+        ["EmployeeTask/UpdateEmployeeTask"] = SaveEmployeeTask,
+        ["EmployeeTask/GetEmployeeTasksGridModels"] = EmployeeTaskGrid,
+        ["EmployeeTask/SaveEmployeeTasksFilter"] = r => { r.Body!["userId"] = r.UserId; r.Body["id"] = Mine(r, "EmployeeTasksFilter").FirstOrDefault()?["id"]?.DeepClone(); return Results.Json(r.Store.Save("EmployeeTasksFilter", r.Body.AsObject(), r.UserId, r.TenantId)); },
+        ["EmployeeTask/GetEmployeeTasksFilter"] = r => Mine(r, "EmployeeTasksFilter").FirstOrDefault() is { } filter ? Results.Json(filter) : Results.Ok(),
+        ["Billable/CreateBillable"] = SaveBillable,
+        ["Billable/UpdateBillable"] = SaveBillable,
+        ["Billable/GetBillableViewModelsByTaskId"] = r => Results.Json(r.Store["Billable"].Where(b => b["employeeTaskId"]?.ToString() == r.Id).Select(b => View(r.Store, "Billable", b, null)).ToList()),
         ["Marketing/CreateWebContact"] = CreateWebContact,
         ["Marketing/GetWebContacts"] = r => Results.Json(Filter(r.Store["WebContact"], Filters(r, "WebContact")).OrderByDescending(x => (DateTime?)x["dateCreatedUtc"]).ToList()),
         ["Marketing/UpdateWebContactStatus"] = UpdateWebContactStatus,
@@ -178,11 +239,27 @@ public static partial class Api
         ["Marketing/SendEmailCampaign"] = SendEmailCampaign,
         ["Marketing/SendTestEmail"] = SendTestEmail,
         ["Tenant/GetGrid"] = TenantGrid,
+        ["Application/GetGrid"] = ApplicationGrid,
+        ["Application/GetApplicationFilter"] = ApplicationFilter,
+        ["Application/SaveApplicationFilter"] = SaveApplicationFilter,
+        ["Application/GetWorkItemsFromMissingCommits"] = r => Results.Json(new QuareVex.Shared.Models.ApplicationReleases.ApplicationReleaseWorkItemsModel()),
+        ["ApplicationRelease/GetGrid"] = ReleaseGrid,
+        ["ApplicationRelease/Create"] = SaveRelease,
+        ["ApplicationRelease/Update"] = SaveRelease,
+        ["ApplicationRelease/Delete"] = DeleteRelease,
+        ["ApplicationRelease/GetReleaseWorkItems"] = ReleaseWorkItems,
+        ["ApplicationRelease/GetReleaseBuildInformation"] = ReleaseBuildInformation,
+        ["ApplicationRelease/HasMissingCommits"] = r => Results.Json(r.Store["MissingCommit"].Any(c => c["releaseId"]?.ToString() == r.Id)),
+        ["ApplicationRelease/ReleaseActionDetails"] = ReleaseActionDetails,
+        ["ApplicationRelease/ReleaseActions"] = ReleaseActions,
+        // No merge is ever started here (Azure DevOps is not called), so one may always start.
+        ["DevOps/CanMergeDevelopIntoRelease"] = r => Results.Ok(),
+        ["DevOps/CanMergeDevelopIntoDeployment"] = r => Results.Ok(),
         // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
         ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
     };
 
-    private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$");
+    private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);
     private static readonly Regex Suffix = new("(Selectors?|Grid(View)?Models?|Grid|(Add)?EditModels?|ViewModels?|DetailsModel|Models?)$");
 
     public static async Task<IResult> Handle(HttpContext http, Store store, string route)
@@ -213,7 +290,7 @@ public static partial class Api
         noun = noun[..^suffix.Length];
         var plural = suffix.EndsWith('s') || Regex.IsMatch(noun, "[^su]s$");
         var collection = Collections.GetValueOrDefault($"{r.Ctrl}/{noun}") ?? Singular(noun.Length > 0 ? noun : r.Ctrl);
-        switch (verb.Groups[1].Value)
+        switch (char.ToUpperInvariant(verb.Groups[1].Value[0]) + verb.Groups[1].Value[1..].ToLowerInvariant())
         {
             case "Get" when r.Action.Contains("Selector"):
                 return Results.Json(Filter(r.Store[collection], Filters(r, collection)).OrderBy(x => (int?)x["sortOrder"]).ThenBy(Store.NameOf)
@@ -256,6 +333,8 @@ public static partial class Api
                 rows = rows.Where(x => x.Any(p => p.Value is JsonValue v && v.GetValueKind() == JsonValueKind.String && v.ToString().Contains(search, StringComparison.OrdinalIgnoreCase)));
             else if (key.Equals("showInactive", StringComparison.OrdinalIgnoreCase))
                 rows = node?.ToString().Equals("false", StringComparison.OrdinalIgnoreCase) == true ? rows.Where(x => x["isActive"]?.GetValueKind() != JsonValueKind.False) : rows;
+            else if (key.Equals("showClosed", StringComparison.OrdinalIgnoreCase))
+                rows = node?.ToString().Equals("true", StringComparison.OrdinalIgnoreCase) == true ? rows : rows.Where(x => x["isClosed"]?.GetValueKind() != JsonValueKind.True);
             else if (node is JsonValue v && v.GetValueKind() == JsonValueKind.String && v.ToString() is { Length: > 0 } text)
                 rows = rows.Where(x => !x.ContainsKey(key) || string.Equals(x[key]?.ToString(), text, StringComparison.OrdinalIgnoreCase));
             else if (node is JsonArray { Count: > 0 } list && Singular(key) is var one)
