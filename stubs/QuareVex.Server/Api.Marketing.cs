@@ -82,11 +82,14 @@ public static partial class Api
     private static void Mail(Req r, JsonObject template, IEnumerable<string?> addresses)
     {
         foreach (var address in addresses)
+        {
+            Mailed(r, address, template["subject"]?.ToString());
             r.Store.Save("EmailCampaignMail", new JsonObject(Store.NodeOptions)
             {
                 ["templateId"] = Store.Id(template), ["to"] = address, ["subject"] = template["subject"]?.DeepClone(), ["fields"] = template["fields"]?.DeepClone(),
                 ["attachmentIds"] = new JsonArray(OfTemplate(r, "EmailTemplateAttachment").Select(a => (JsonNode?)JsonValue.Create(a["azureFileId"]?.ToString())).ToArray())
             }, r.UserId, r.TenantId);
+        }
     }
 
     private static IResult SendEmailCampaign(Req r)

@@ -17,15 +17,12 @@ public static partial class Api
         return Results.Json(true);
     }
 
-    /// <summary>The user named by userId, else the signed-in user, gets a reset mail: kept in the store's SentEmail records.</summary>
+    /// <summary>The user named by userId, else the signed-in user, gets a reset mail: kept as a SendGrid message (Api.SendGrid.cs).</summary>
     private static IResult SendPasswordReset(Req r)
     {
         if (r.Store.Find("User", r.Id ?? r.UserId) is not { } user)
             return Results.NotFound();
-        r.Store.Save("SentEmail", new JsonObject(Store.NodeOptions)
-        {
-            ["userId"] = Store.Id(user), ["to"] = user["email"]?.DeepClone(), ["subject"] = "Reset your password"
-        }, r.UserId, r.TenantId);
+        Mailed(r, user["email"]?.ToString(), "Reset your password");
         return Results.Ok();
     }
 }

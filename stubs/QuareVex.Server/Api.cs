@@ -50,6 +50,7 @@ public static partial class Api
         ["Pto/GetEmployeePtoRequestGridModels"] = typeof(QuareVex.Shared.Models.Pto.EmployeePtoRequestGridViewModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
+        ["SendGrid/GetEvents"] = typeof(QuareVex.Shared.Models.Sendgrid.SendGridEventViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -185,6 +186,8 @@ public static partial class Api
         ["Marketing/SendEmailCampaign"] = SendEmailCampaign,
         ["Marketing/SendTestEmail"] = SendTestEmail,
         ["Tenant/GetGrid"] = TenantGrid,
+        ["SendGrid/GetEvents"] = SendGridEvents,
+        ["SendGrid/GetMessageEvents"] = MessageEvents,
         ["Application/GetGrid"] = ApplicationGrid,
         ["Application/GetApplicationFilter"] = ApplicationFilter,
         ["Application/SaveApplicationFilter"] = SaveApplicationFilter,
