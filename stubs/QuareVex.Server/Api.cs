@@ -53,6 +53,7 @@ public static partial class Api
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
         ["Sow/GetSowGridModels"] = typeof(QuareVex.Shared.Models.StatementsOfWork.SowGridViewModel),
+        ["SendGrid/GetEvents"] = typeof(QuareVex.Shared.Models.Sendgrid.SendGridEventViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -245,6 +246,8 @@ public static partial class Api
         ["Marketing/SendEmailCampaign"] = SendEmailCampaign,
         ["Marketing/SendTestEmail"] = SendTestEmail,
         ["Tenant/GetGrid"] = TenantGrid,
+        ["SendGrid/GetEvents"] = SendGridEvents,
+        ["SendGrid/GetMessageEvents"] = MessageEvents,
         ["Application/GetGrid"] = ApplicationGrid,
         ["Application/GetApplicationFilter"] = ApplicationFilter,
         ["Application/SaveApplicationFilter"] = SaveApplicationFilter,
