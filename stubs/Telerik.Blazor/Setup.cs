@@ -15,6 +15,7 @@ namespace Telerik.Blazor.Components
 {
     public enum UploadOperationType { Upload, Remove, Save }
     public enum LoaderPosition { Top, Start, End }
+    public enum LoaderType { Pulsing, InfiniteSpinner, ConvergingSpinner }
 }
 
 namespace Telerik.Blazor.Components

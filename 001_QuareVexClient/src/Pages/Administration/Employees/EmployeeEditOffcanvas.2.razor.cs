@@ -133,7 +133,7 @@ namespace QuareVex.Client.Pages.Administration.Employees
 
         private async Task LoadAppUsers()
         {
-            _appUsers = await UserService.GetAgilxSelector();
+            _appUsers = await UserService.GetObnoliaSelector();
         }
         private async Task LoadEmployees()
         {
@@ -220,7 +220,7 @@ namespace QuareVex.Client.Pages.Administration.Employees
 
         private async Task CancelSickDayEdit()
         {
-            _sickDayModel = new EmployeeSickDayEditModel();
+            _sickDayModel = new EmployeeSickDayEditModel { CompanyEmployeeId = _employeeModel.Id };
         }
 
         private async Task SaveAndClose()
@@ -281,8 +281,8 @@ namespace QuareVex.Client.Pages.Administration.Employees
 
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                // A fresh model empties the sick-day form for the next entry.
-                _sickDayModel = new EmployeeSickDayEditModel();
+                // A fresh model for this employee empties the sick-day form for the next entry.
+                _sickDayModel = new EmployeeSickDayEditModel { CompanyEmployeeId = _employeeModel.Id };
                 // Rebind calls ReadItems again so the grid shows the change.
                 _grid!.Rebind();
 

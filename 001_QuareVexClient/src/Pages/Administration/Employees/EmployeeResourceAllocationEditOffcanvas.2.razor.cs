@@ -1,24 +1,18 @@
 using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
-using Mindscape.Raygun4Net.NetCore.Common;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Models.Administration.Employees;
-using QuareVex.Client.Models.Administration.Projects;
 using QuareVex.Client.Services.Api.Clients;
 using QuareVex.Client.Services.Api.Employees;
 using QuareVex.Client.Services.Api.Projects;
 using QuareVex.Client.Services.Api.Sprints;
-using QuareVex.Client.Services.HttpClients.Administration.Employees;
-using QuareVex.Client.Services.HttpClients.Administration.Projects;
 using QuareVex.Shared.Models.EmployeeResources;
 using QuareVex.Shared.Models.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Net;
 using Telerik.Blazor.Components;
-using Telerik.Blazor.Components.TreeView;
 
 namespace QuareVex.Client.Pages.Administration.Employees
 {

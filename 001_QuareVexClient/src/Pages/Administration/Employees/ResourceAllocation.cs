@@ -1,28 +1,20 @@
 using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
-using Havit.Data.Entity.Patterns.Repositories;
-using Havit.Data.Entity.Patterns.SoftDeletes;
-using Havit.Extensions.DependencyInjection.Abstractions;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.JSInterop;
 using Plk.Blazor.DragDrop;
 using QuareVex.Shared.Constants;
 using QuareVex.Shared.Entities;
-using QuareVex.Shared.Entities.Employees;
 using QuareVex.Shared.Models.Employees;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.EmployeeResources;
-using Telerik.Blazor.Components.Grid;
-using QuareVex.Client.Services.Api.Currencies;
 using QuareVex.Client.Services.Api.Employees;
-using QuareVex.Shared.Models.Payrolls;
 using QuareVex.Client.Layouts;
 using Telerik.Blazor.Components;
 using QuareVex.Client.Services.Api.Clients;
 using QuareVex.Client.Services.Api.Projects;
 using QuareVex.Client.Services.Api.Sprints;
-using QuareVex.Shared.Models.Enums;
 
 namespace QuareVex.Client.Pages.Administration.Employees;
 
