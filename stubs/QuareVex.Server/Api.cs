@@ -50,6 +50,8 @@ public static partial class Api
         ["Pto/GetEmployeePtoRequestGridModels"] = typeof(QuareVex.Shared.Models.Pto.EmployeePtoRequestGridViewModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
+        ["Employee/GetEmployeeGridModels"] = typeof(QuareVex.Shared.Models.Employees.EmployeeGridViewModel),
+        ["Pto/GetEmployeeSickDayGridModels"] = typeof(QuareVex.Shared.Models.EmployeeSickDays.EmployeeSickDayGridViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -80,6 +82,9 @@ public static partial class Api
         ["examples_invoices/OrgInvoiceTerms"] = "EX_InvoiceTerm",
         ["Example_Ach/Ach"] = "EX_AchAuthorization",
         ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
+        ["User/Obnolia"] = "User",
+        ["EmployeeResource/Resource"] = "EmployeeSprintResource",
+        ["EmployeeResource/ResourceAllocation"] = "EmployeeSprintResourceAllocation",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -98,6 +103,7 @@ public static partial class Api
         ["ClientFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById")),
         ["GoogleDoc"] = x => Copy(x, ("dateCreated", "dateCreatedUtc")),
         ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
+        ["EmployeeSickDay"] = x => Copy(x, ("sickDayDate", "dateOfSickDayUTc"), ("recordedById", "createdById"), ("recordedByName", "createdByName")),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -203,6 +209,17 @@ public static partial class Api
         ["DevOps/CanMergeDevelopIntoDeployment"] = r => Results.Ok(),
         // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
         ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
+        ["Employee/GetEmployeeGridModels"] = EmployeeGrid,
+        ["Employee/GetSelector"] = EmployeeSelector,
+        ["Employee/GetEmployeeViewModels"] = EmployeeViews,
+        ["EmployeeResource/GetEmployeesSelector"] = EmployeeSelector,
+        ["EmployeeResource/CreateResource"] = r => SaveKeyed(r, "EmployeeSprintResource", "resourceId"),
+        ["EmployeeResource/UpdateResource"] = r => SaveKeyed(r, "EmployeeSprintResource", "resourceId"),
+        ["EmployeeResource/CreateResourceAllocation"] = r => SaveKeyed(r, "EmployeeSprintResourceAllocation", "allocationId"),
+        ["EmployeeResource/UpdateResourceAllocation"] = r => SaveKeyed(r, "EmployeeSprintResourceAllocation", "allocationId"),
+        ["EmployeeResource/GetResourceModels"] = ResourceModels,
+        ["EmployeeResource/GetEmployeeSprintStatsModel"] = EmployeeSprintStats,
+        ["Project/GetSelectorByClientIds"] = ProjectsOfClients,
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);

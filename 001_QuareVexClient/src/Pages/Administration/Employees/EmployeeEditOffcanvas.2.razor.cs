@@ -415,8 +415,8 @@ namespace QuareVex.Client.Pages.Administration.Employees
 
         private void RenderBody(RenderTreeBuilder builder, AuthenticationState authContext)
         {
-            // Until the model is loaded, a loader is rendered in place of the form.
-            if (_employeeModel is not null)
+            // Until the model is loaded and its EditContext built, a loader is rendered in place of the form.
+            if (_employeeModel is not null && EditContext?.Model == _employeeModel)
             {
                 builder.OpenComponent<EditForm>(15);
                 // This id is what the footer's "Save & continue" submit button targets through
