@@ -53,6 +53,8 @@ public static partial class Api
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
         ["Sow/GetSowGridModels"] = typeof(QuareVex.Shared.Models.StatementsOfWork.SowGridViewModel),
+        ["Employee/GetEmployeeGridModels"] = typeof(QuareVex.Shared.Models.Employees.EmployeeGridViewModel),
+        ["Pto/GetEmployeeSickDayGridModels"] = typeof(QuareVex.Shared.Models.EmployeeSickDays.EmployeeSickDayGridViewModel),
         ["SendGrid/GetEvents"] = typeof(QuareVex.Shared.Models.Sendgrid.SendGridEventViewModel),
     };
 
@@ -93,6 +95,9 @@ public static partial class Api
         ["Sow/Status"] = "StatementOfWorkStatus",
         ["Sow/Type"] = "StatementOfWorkType",
         ["Sow/BillingType"] = "StatementOfWorkBillingType",
+        ["User/Obnolia"] = "User",
+        ["EmployeeResource/Resource"] = "EmployeeSprintResource",
+        ["EmployeeResource/ResourceAllocation"] = "EmployeeSprintResourceAllocation",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -118,6 +123,7 @@ public static partial class Api
         ["ProjectStoryComment"] = x => Copy(x, ("createdOn", "dateCreatedUtc"), ("createdByUserId", "createdById")),
         ["ProjectNote"] = x => Copy(x, ("createdDate", "dateCreatedUtc")),
         ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
+        ["EmployeeSickDay"] = x => Copy(x, ("sickDayDate", "dateOfSickDayUTc"), ("recordedById", "createdById"), ("recordedByName", "createdByName")),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -292,6 +298,17 @@ public static partial class Api
         ["Sow/CreateSowComment"] = r => { r.Body!["userId"] ??= r.UserId; return Convention(r); },
         ["Sow/GetSowComments"] = SowComments,
         ["Sprint/GetOpenEnhancedSprintSelectors"] = OpenEnhancedSprintSelectors,
+        ["Employee/GetEmployeeGridModels"] = EmployeeGrid,
+        ["Employee/GetSelector"] = EmployeeSelector,
+        ["Employee/GetEmployeeViewModels"] = EmployeeViews,
+        ["EmployeeResource/GetEmployeesSelector"] = EmployeeSelector,
+        ["EmployeeResource/CreateResource"] = r => SaveKeyed(r, "EmployeeSprintResource", "resourceId"),
+        ["EmployeeResource/UpdateResource"] = r => SaveKeyed(r, "EmployeeSprintResource", "resourceId"),
+        ["EmployeeResource/CreateResourceAllocation"] = r => SaveKeyed(r, "EmployeeSprintResourceAllocation", "allocationId"),
+        ["EmployeeResource/UpdateResourceAllocation"] = r => SaveKeyed(r, "EmployeeSprintResourceAllocation", "allocationId"),
+        ["EmployeeResource/GetResourceModels"] = ResourceModels,
+        ["EmployeeResource/GetEmployeeSprintStatsModel"] = EmployeeSprintStats,
+        ["Project/GetSelectorByClientIds"] = ProjectsOfClients,
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);
