@@ -144,6 +144,14 @@ public static partial class Api
             .OrderByDescending(c => (DateTime?)c["dateCreatedUtc"]).Select(View).ToList());
     }
 
+    /// <summary>Nothing is mailed: the mail to each recipient is kept as the SendGrid events page reads it.</summary>
+    private static IResult SendSowEmail(Req r)
+    {
+        foreach (var email in r.Body!["targets"]?.AsArray() ?? [])
+            Mailed(r, email?.ToString(), r.Body["subject"]?.ToString());
+        return Results.Ok();
+    }
+
     /// <summary>A signature is kept, and the statement shows it as the company's (or the client's) signature.</summary>
     private static IResult AddSowSignature(Req r)
     {

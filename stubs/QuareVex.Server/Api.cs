@@ -279,7 +279,7 @@ public static partial class Api
         ["Sow/GetSowStatusCount"] = SowStatusCount,
         ["Sow/DeactivateSow"] = r => Set(r, "Sow", "isActive", false),
         ["Sow/CreateSowByteArray"] = SowPdf,
-        ["Sow/SendSOWEmail"] = r => Results.Json(r.Store.Save("SowEmail", r.Body!.AsObject(), r.UserId, r.TenantId)),
+        ["Sow/SendSOWEmail"] = SendSowEmail,
         ["Sow/AddSowSignature"] = AddSowSignature,
         ["Sow/CopySowFromModel"] = CopySowFromModel,
         ["Sow/CreateSowEpic"] = r => SowSave(r, "SowEpic", "epicId"),
