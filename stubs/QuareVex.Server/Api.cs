@@ -70,6 +70,8 @@ public static partial class Api
         ["Project/Story"] = "ProjectStory",
         ["Project/ProjectEpicStory"] = "ProjectStory",
         ["Project/StoryPriorities"] = "ProjectStoryPriority",
+        ["Storyboard/StoryStatus"] = "ProjectStoryStatus",
+        ["Sprint/AllSprint"] = "Sprint",
         ["Sprint/OpenSprint"] = "Sprint",
         ["Quickbooks/Customer"] = "QuickbooksCustomer",
         ["Quickbooks/Terms"] = "QuickbooksTerm",

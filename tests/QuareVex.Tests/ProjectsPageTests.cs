@@ -1,0 +1,112 @@
+using System.ComponentModel.DataAnnotations;
+using System.Text.Json.Nodes;
+using AngleSharp.Dom;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.DependencyInjection;
+using QuareVex.Client.Pages.Projects;
+using QuareVex.Server;
+using QuareVex.Shared.Constants.Projects;
+using QuareVex.Shared.Models.Projects;
+using ProjectsIndex = QuareVex.Client.Pages.Projects.Index;
+using Xunit;
+
+namespace QuareVex.Tests;
+
+// J4: the project editor saves a project through ProjectService; the projects page lists it; the planner counts and sums its epics' stories.
+public class ProjectsPageTests : ClientPageContext
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    private Store Store => Host.Services.GetRequiredService<Store>();
+
+    private string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
+
+    private static IElement Labelled(IRenderedComponent<Edit> page, string label, string selector) =>
+        page.FindAll("label").First(l => l.TextContent.Trim() == label).ParentElement!.QuerySelector(selector)!;
+
+    [Fact]
+    public void A_project_saved_in_the_editor_is_listed_with_its_client()
+    {
+        Save("Client", """{ "name": "Acme", "isActive": true }""");
+        var edit = Render<Edit>();
+        edit.WaitForAssertion(() => Assert.Contains("Acme", Labelled(edit, "Client", "select").TextContent), Wait);
+
+        Labelled(edit, "Name", "input").Change("Website Rebuild");
+        var client = Labelled(edit, "Client", "select");
+        client.Change(client.QuerySelectorAll("option").First(o => o.TextContent == "Acme").GetAttribute("value"));
+        edit.FindAll("button").First(b => b.TextContent.Trim() == "Save").Click();
+        edit.WaitForAssertion(() => Assert.Single(Store["Project"]), Wait);
+
+        var list = Render<ProjectsIndex>();
+        list.WaitForAssertion(() => Assert.Contains("Website Rebuild", list.Find("table tbody").TextContent), Wait);
+        Assert.Contains("Acme", list.Find("table tbody").TextContent);
+    }
+
+    [Fact]
+    public void The_planner_counts_an_epics_stories_and_sums_their_incomplete_hours()
+    {
+        var project = Save("Project", """{ "name": "Portal", "isActive": true }""");
+        var epic = Save("ProjectEpic", $$"""{ "name": "Login", "projectId": "{{project}}", "displayOrder": 0 }""");
+        foreach (var (name, hours, status) in new[] { ("Sign-in form", 5, ProjectStoryStatusIds.Completed), ("Password reset", 3, ProjectStoryStatusIds.Planned) })
+            Save("ProjectStory", $$"""{ "name": "{{name}}", "epicId": "{{epic}}", "projectId": "{{project}}", "estimatedHours": {{hours}}, "statusId": "{{status}}" }""");
+
+        // The planner's hub connects through the browser's sockets: a listening copy of the host serves it.
+        using var hubHost = new WebApplicationFactory<Program>();
+        hubHost.UseKestrel(0);
+        hubHost.StartServer();
+        Services.AddSingleton<NavigationManager>(new HubNavigation(hubHost.ClientOptions.BaseAddress.ToString()));
+        var planner = Render<ProjectPlanner>(p => p.Add(x => x.ProjectId, project));
+
+        planner.WaitForAssertion(() => Assert.Contains("3 incomplete hours", planner.Markup), Wait);
+        Assert.Contains("0/1", planner.Markup);
+        Assert.DoesNotContain("Sign-in form", planner.Markup);
+
+        var showCompleted = planner.FindAll("label").First(l => l.TextContent == "Show Completed Stories").GetAttribute("for");
+        planner.Find($"#{showCompleted}").Change(true);
+        planner.WaitForAssertion(() => Assert.Contains("5 / 8 hours completed", planner.Markup), Wait);
+        Assert.Contains("1/2", planner.Markup);
+    }
+
+    private sealed class HubNavigation : NavigationManager
+    {
+        public HubNavigation(string baseUri) => Initialize(baseUri, baseUri);
+
+        protected override void NavigateToCore(string uri, NavigationOptions options) => Uri = ToAbsoluteUri(uri).ToString();
+    }
+}
+
+public class ProjectModelsTests
+{
+    [Theory]
+    [InlineData(ProjectStoryPriorityIds.Low, "rgba(179, 217, 169, .8)")]
+    [InlineData(ProjectStoryPriorityIds.Critical, "rgba(217, 65, 46, .8)")]
+    [InlineData(null, "rgba(158, 155, 155, .8)")]
+    public void A_storys_border_takes_the_colour_of_its_priority(string? priorityId, string colour) =>
+        Assert.Equal(colour, new ProjectStoryEditModel { PriorityId = priorityId }.BorderColor);
+
+    [Fact]
+    public void A_sprint_name_is_red_only_once_the_sprint_has_ended()
+    {
+        Assert.Equal("rgba(217, 65, 46, .8)", new ProjectStoryEditModel { SprintEndDate = DateTime.UtcNow.AddDays(-1) }.SprintNameColor);
+        Assert.Equal("", new ProjectStoryEditModel { SprintEndDate = DateTime.UtcNow.AddDays(1) }.SprintNameColor);
+        Assert.Equal("", new ProjectStoryEditModel().SprintNameColor);
+    }
+
+    [Fact]
+    public void A_story_needs_an_epic_a_name_and_a_project()
+    {
+        var story = new ProjectStoryEditModel();
+        var results = new List<ValidationResult>();
+        Validator.TryValidateObject(story, new ValidationContext(story), results, true);
+        Assert.Equal(["Epic is required", "Name is required", "Project is required"], results.Select(r => r.ErrorMessage).Order());
+    }
+
+    [Theory]
+    [InlineData("Sample Admin", "SA")]
+    [InlineData("  Ada   Byron King ", "ABK")]
+    [InlineData(null, null)]
+    public void A_comment_shows_the_initials_of_its_author(string? author, string? initials) =>
+        Assert.Equal(initials, new ProjectCommentViewModel { CreatedBy = author }.CreatedByInitials);
+}
