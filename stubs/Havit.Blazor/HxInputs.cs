@@ -1,6 +1,7 @@
 // Stand-in for Havit Blazor (not served by any registry): text, textarea, checkbox/switch and select inputs on HxInputBase.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
 
 namespace Havit.Blazor.Components.Web.Bootstrap;
 
@@ -13,6 +14,7 @@ public class HxInputText : HxInputBase<string>
     protected virtual string Element => "input";
 
     private ElementReference _input;
+    private string? _typed;
 
     public ValueTask FocusAsync() => _input.FocusAsync();
 
@@ -20,6 +22,20 @@ public class HxInputText : HxInputBase<string>
     {
         builder.OpenElement(0, Element);
         builder.AddMultipleAttributes(1, AdditionalAttributes);
+        // Bound on change, an Enter key handler would read the value before the change event commits it: the typed text is committed first.
+        if (BindEvent == BindEvent.OnChange && AdditionalAttributes?.GetValueOrDefault("onkeydown") is EventCallback<KeyboardEventArgs> onKeyDown)
+        {
+            builder.AddAttribute(10, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, e => _typed = e.Value as string));
+            builder.AddAttribute(11, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, async e =>
+            {
+                if (e.Key == "Enter" && _typed != null)
+                {
+                    await SetValueAsync(_typed);
+                    _typed = null;
+                }
+                await onKeyDown.InvokeAsync(e);
+            }));
+        }
         if (Element == "input")
         {
             builder.AddAttribute(2, "type", Type.ToString().ToLowerInvariant());

@@ -80,6 +80,8 @@ public static partial class Api
         ["examples_invoices/OrgInvoiceTerms"] = "EX_InvoiceTerm",
         ["Example_Ach/Ach"] = "EX_AchAuthorization",
         ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
+        ["TestSuites/Section"] = "TestCaseSection",
+        ["Project/EnhancedDropdown"] = "Project",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -90,6 +92,7 @@ public static partial class Api
         "Examples_Customer/Add",
         "Examples_Customer/Update",
         "Marketing/CreateEmailTemplate",
+        "TestSuites/Add", "TestSuites/Update", "TestSuites/AddSection", "TestSuites/UpdateSection", "TestSuites/AddTestCase", "TestSuites/UpdateTestCase",
     };
 
     // Fields a view model shows that the posted model names otherwise.
@@ -202,6 +205,21 @@ public static partial class Api
         ["DevOps/CanMergeDevelopIntoRelease"] = r => Results.Ok(),
         ["DevOps/CanMergeDevelopIntoDeployment"] = r => Results.Ok(),
         // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
+        ["TestSuites/GetGrid"] = TestSuiteGrid,
+        ["TestSuites/GetTestCase"] = TestCase,
+        ["TestSuites/GetTestCases"] = TestCases,
+        ["TestSuites/UpdateTestCases"] = UpdateTestCaseOrders,
+        ["TestSuites/UpdateTestCaseUserInputPassFail"] = r => SetMyInput(r, "isPassed"),
+        ["TestSuites/UpdateTestCaseUserInputComment"] = r => SetMyInput(r, "comment"),
+        ["TestSuites/CreateTestCaseUserInputFile"] = CreateTestCaseInputFile,
+        ["TestSuites/GetTestCaseUserInputFiles"] = TestCaseInputFiles,
+        ["TestSuites/GetTestCaseFailedInputs"] = r => TestCaseInputs(r, false),
+        ["TestSuites/GetTestCasePassedInputs"] = r => TestCaseInputs(r, true),
+        ["TestSuites/AttachFilesFromInputToStory"] = AttachInputFilesToStory,
+        ["TestSuites/MarkTestSuiteAsComplete"] = MarkTestSuiteComplete,
+        ["TestSuites/Clone"] = CloneTestSuite,
+        ["TestSuites/EmailTestSuite"] = EmailTestSuite,
+        ["User/GetObnoliaSelector"] = CompanyUserSelector,
         ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
     };
 

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using QuareVex.Client.Helpers;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Models;
 using QuareVex.Client.Services.Api.Applications;
 using QuareVex.Client.Services.Api.Clients;
 using QuareVex.Client.Services.Api.Projects;

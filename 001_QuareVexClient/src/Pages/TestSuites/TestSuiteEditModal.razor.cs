@@ -17,7 +17,6 @@ using QuareVex.Client.Services.Api.TestSuites;
 using QuareVex.Client.Services.Api.Users;
 using QuareVex.Shared.Extensions;
 using QuareVex.Shared.Models.Generic;
-using QuareVex.Shared.Models.Shared;
 using QuareVex.Shared.Models.TestSuites;
 using QuareVex.Shared.Models.Users;
 using QuareVex.Shared.Enums;
@@ -226,7 +225,7 @@ namespace QuareVex.Client.Pages.TestSuites
                 await LoadApplicationEnvironments(TestSuiteEditModel.ApplicationId);
             }
             // Must run before LoadWatchList, which merges these users with the client's users.
-            _agilxUsers = await UserService.GetAgilxSelector();
+            _agilxUsers = await UserService.GetObnoliaSelector();
             await LoadWatchList();
 
 

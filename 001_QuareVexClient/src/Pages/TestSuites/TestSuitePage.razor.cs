@@ -1,11 +1,8 @@
 using System.Web;
 using System.Linq.Expressions;
-using QuareVex.Client.BusinessObjects.Static;
-using QuareVex.Client.Components.Custom.Tests;
 using QuareVex.Client.Components.Generic.Environment;
 using QuareVex.Client.Services.Api.TestSuites;
 using QuareVex.Shared.Models.Projects;
-using QuareVex.Shared.Models.Statuses;
 using QuareVex.Shared.Models.TestSuites;
 using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
@@ -15,12 +12,8 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Authorization;
 using QuareVex.Client.Layouts;
 using static System.Runtime.InteropServices.JavaScript.JSType;
-using QuareVex.Client.BusinessObjects;
-using QuareVex.Client.Services.Api.Tests;
-using QuareVex.Shared.Models.Testing;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
-using Telerik.WebReportDesigner.Services.Models;
 
 namespace QuareVex.Client.Pages.TestSuites;
 
