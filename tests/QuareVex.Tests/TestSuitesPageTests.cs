@@ -1,0 +1,85 @@
+using System.ComponentModel.DataAnnotations;
+using System.Text.Json.Nodes;
+using Bunit;
+using Microsoft.AspNetCore.Components.Web;
+using Microsoft.Extensions.DependencyInjection;
+using QuareVex.Client.Pages.TestSuites;
+using QuareVex.Client.Services.Api.TestSuites;
+using QuareVex.Server;
+using QuareVex.Shared.Models.TestSuites;
+using Xunit;
+
+namespace QuareVex.Tests;
+
+// J19: a suite's page quick-adds test cases (typed text, Enter) and counts the passes and fails the users gave, a failed case's row in red.
+public class TestSuitesPageTests : ClientPageContext
+{
+    [Fact]
+    public async Task Quick_added_cases_show_their_passes_and_fails()
+    {
+        var project = Host.Services.GetRequiredService<Store>().Save("Project", new JsonObject { ["name"] = "Acme Portal" }, null, null);
+        var suites = Services.GetRequiredService<TestSuiteService>();
+        var suiteId = (await suites.Add(new TestSuiteEditModel { Name = "Sprint 5 UAT", ProjectId = Store.Id(project) })).Data;
+        await suites.AddSection(new TestCaseSectionEditModel { Name = "Login", TestSuiteId = suiteId });
+
+        var page = Render<TestSuitePage>(p => p.Add(x => x.TestSuiteId, suiteId));
+        foreach (var name in new[] { "User can sign in", "Wrong password is refused" })
+        {
+            page.WaitForAssertion(() => Assert.Contains("Login", page.Markup), TimeSpan.FromSeconds(10));
+            const string input = "input[placeholder='type your test case']";
+            await page.InvokeAsync(() => page.Find(input).Input(name));
+            await page.InvokeAsync(() => page.Find(input).KeyDown(new KeyboardEventArgs { Key = "Enter", Code = "Enter" }));
+            page.WaitForAssertion(() => Assert.Contains(name, page.Find("table tbody").TextContent), TimeSpan.FromSeconds(10));
+        }
+        var cases = (await suites.GetTestCases(suiteId))!.TestCaseSections.Single().TestCases;
+        Assert.Equal(["User can sign in", "Wrong password is refused"], cases.Select(c => c.Name));
+        await suites.UpdateTestCaseUserInputPassFail(new TestCaseUserInputEditModel { TestCaseId = cases[0].Id, IsPassed = true });
+        await suites.UpdateTestCaseUserInputPassFail(new TestCaseUserInputEditModel { TestCaseId = cases[1].Id, IsPassed = false });
+
+        page = Render<TestSuitePage>(p => p.Add(x => x.TestSuiteId, suiteId));
+        page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("table tbody tr").Count), TimeSpan.FromSeconds(10));
+        var rows = page.FindAll("table tbody tr").Select(r => r.QuerySelectorAll("td").Select(td => td.TextContent.Trim()).Skip(1).Take(3).ToList()).ToList();
+        Assert.Equal([["User can sign in", "1", "0"], ["Wrong password is refused", "0", "1"]], rows);
+        Assert.Equal([false, true], page.FindAll("table tbody tr").Select(r => r.ClassList.Contains("bg-danger")));
+    }
+
+    [Fact]
+    public async Task Adding_a_suite_marks_its_unspecified_dates_local()
+    {
+        var model = new TestSuiteEditModel { Name = "Sprint 6 UAT", ProjectId = "p", StartDateUtc = new DateTime(2026, 3, 1), EndDateUtc = new DateTime(2026, 3, 8, 0, 0, 0, DateTimeKind.Utc) };
+
+        Assert.True((await Services.GetRequiredService<TestSuiteService>().Add(model)).HttpResponseMessage.IsSuccessStatusCode);
+
+        Assert.Equal((DateTimeKind.Local, new DateTime(2026, 3, 1)), (model.StartDateUtc!.Value.Kind, model.StartDateUtc.Value));
+        Assert.Equal(DateTimeKind.Utc, model.EndDateUtc!.Value.Kind);
+    }
+}
+
+public class TestSuiteModelsTests
+{
+    private static List<string?> Errors(object model)
+    {
+        var errors = new List<ValidationResult>();
+        Validator.TryValidateObject(model, new ValidationContext(model), errors, true);
+        return errors.Select(e => e.ErrorMessage).ToList();
+    }
+
+    [Fact]
+    public void Suite_NeedsNameAndProject_SectionAndCaseNeedName()
+    {
+        Assert.Equal(["The Name field is required.", "The ProjectId field is required."], Errors(new TestSuiteEditModel()));
+        Assert.Equal(["The Name field is required."], Errors(new TestCaseSectionEditModel()));
+        Assert.Equal(["The Name field is required."], Errors(new TestCaseEditModel()));
+    }
+
+    [Fact]
+    public void ToEntity_PutsUnorderedLast_AndDatesInUtc()
+    {
+        Assert.Equal([int.MaxValue, 3], new[] { 0, 3 }.Select(o => new TestCaseEditModel { Order = o }.ToEntity().Order));
+        Assert.Equal([int.MaxValue, 2], new[] { 0, 2 }.Select(o => new TestCaseSectionEditModel { Order = o }.ToEntity().Order));
+        var local = new DateTime(2026, 3, 1, 9, 0, 0, DateTimeKind.Local);
+        var suite = new TestSuiteEditModel { StartDateUtc = local, EndDateUtc = null }.ToEntity();
+        Assert.Equal((DateTimeKind.Utc, local.ToUniversalTime()), (suite.StartDateUtc!.Value.Kind, suite.StartDateUtc.Value));
+        Assert.Null(suite.EndDateUtc);
+    }
+}
