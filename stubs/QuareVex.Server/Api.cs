@@ -92,17 +92,14 @@ public static partial class Api
         ["examples_invoices/OrgInvoiceTerms"] = "EX_InvoiceTerm",
         ["Example_Ach/Ach"] = "EX_AchAuthorization",
         ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
-<<<<<<< HEAD
         ["TestSuites/Section"] = "TestCaseSection",
         ["Project/EnhancedDropdown"] = "Project",
-=======
         ["Sow/Status"] = "StatementOfWorkStatus",
         ["Sow/Type"] = "StatementOfWorkType",
         ["Sow/BillingType"] = "StatementOfWorkBillingType",
         ["User/Obnolia"] = "User",
         ["EmployeeResource/Resource"] = "EmployeeSprintResource",
         ["EmployeeResource/ResourceAllocation"] = "EmployeeSprintResourceAllocation",
->>>>>>> main
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -113,11 +110,8 @@ public static partial class Api
         "Examples_Customer/Add",
         "Examples_Customer/Update",
         "Marketing/CreateEmailTemplate",
-<<<<<<< HEAD
         "TestSuites/Add", "TestSuites/Update", "TestSuites/AddSection", "TestSuites/UpdateSection", "TestSuites/AddTestCase", "TestSuites/UpdateTestCase",
-=======
         "Sow/UpdateSow",
->>>>>>> main
     };
 
     // Fields a view model shows that the posted model names otherwise.
