@@ -2,7 +2,6 @@
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using QuareVex.Shared.Extensions;
-using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.TestSuites;
 using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
@@ -210,8 +209,4 @@ public static partial class Api
         suite["isVisibleToClient"] = true;
         return Results.Ok();
     }
-
-    /// <summary>The company's users: those of no client.</summary>
-    private static IResult CompanyUserSelector(Req r) => Results.Json(r.Store["User"].Where(u => u["clientId"] == null && u["isActive"]?.GetValueKind() != JsonValueKind.False)
-        .OrderBy(Store.NameOf).Select(u => new DropdownItem { Name = Store.NameOf(u)!, Value = Store.Id(u)! }));
 }

@@ -288,7 +288,6 @@ public static partial class Api
         ["TestSuites/MarkTestSuiteAsComplete"] = MarkTestSuiteComplete,
         ["TestSuites/Clone"] = CloneTestSuite,
         ["TestSuites/EmailTestSuite"] = EmailTestSuite,
-        ["User/GetObnoliaSelector"] = CompanyUserSelector,
         ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
         ["Sow/CreateSow"] = CreateSow,
         ["Sow/GetSowFilter"] = GetSowFilter,
