@@ -143,6 +143,8 @@ public static partial class Api
         ["file/UploadPublicFile"] = Upload,
         ["file/Download"] = r => r.Store.Files.TryGetValue(r.Id ?? "", out var f) ? Results.File(f.Bytes, f.ContentType, f.Name) : Results.NotFound(),
         ["Offers/RemoveUpc"] = r => Results.Ok(),
+        ["Project/GetAllProjectsReportGrid"] = AllProjectsReport,
+        ["Reporting/GetDailyCompletedStories"] = DailyCompletedStories,
         ["examples_invoices/getinvoices"] = r => Results.Json(r.Store["EX_Invoice"].Select(i => InvoiceView(r.Store, i))),
         ["examples_invoices/GetInvoiceViewModel"] = r => r.Store.Find("EX_Invoice", r.Id) is { } invoice ? Results.Json(InvoiceView(r.Store, invoice)) : Results.NotFound(),
         ["examples_invoices/getinvoicebyid"] = r => Found(r.Store.Find("EX_Invoice", r.Id)),

@@ -7,6 +7,7 @@ internal interface IGridColumnOwner
 {
     void Add(GridColumn column);
     void Remove(GridColumn column);
+    void Add(GridAggregate aggregate);
     void Export(string fileName);
     string ExportUrl();
     string? ExportFileName { get; }
@@ -50,7 +51,7 @@ public class GridRowRenderEventArgs
     public string? Class { get; set; }
 }
 
-// A grouped grid's footer values; the stand-in grid does not group, so no group footer is shown.
+// A group footer's values: the group's sum of the column's field, when the grid asks for that aggregate.
 public class GridGroupTemplateContext
 {
     public object? Sum { get; set; }

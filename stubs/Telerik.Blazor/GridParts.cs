@@ -19,10 +19,14 @@ namespace Telerik.Blazor.Components
         protected override void OnParametersSet() => Grid?.Export(FileName ?? "export.csv");
     }
 
+    // An aggregate the grid asks for in its read requests (their results reach GridReadEventArgs.AggregateResults and the groups' footers).
     public class GridAggregate : ComponentBase
     {
+        [CascadingParameter] private IGridColumnOwner? Grid { get; set; }
         [Parameter] public string? Field { get; set; }
         [Parameter] public GridAggregateType Aggregate { get; set; }
+
+        protected override void OnInitialized() => Grid?.Add(this);
     }
 
     // A toolbar command: "ExcelExport" is a download link of the grid's rows.

@@ -10,6 +10,7 @@ public class GridReadEventArgs
     public DataSourceRequest Request { get; }
     public IEnumerable<object>? Data { get; set; }
     public int Total { get; set; }
+    public IEnumerable<AggregateResult>? AggregateResults { get; set; }
 }
 
 public class GridRowClickEventArgs

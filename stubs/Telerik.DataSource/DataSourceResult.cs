@@ -25,6 +25,7 @@ public class AggregateFunctionsGroup
     public IEnumerable Items { get; set; } = new List<object>();
     public bool HasSubgroups { get; set; }
     public int ItemCount { get; set; }
+    public IEnumerable<AggregateResult> AggregateResults { get; set; } = [];
 
     [JsonIgnore]
     public IReadOnlyList<AggregateFunctionsGroup> Subgroups => Items.OfType<AggregateFunctionsGroup>().ToList();

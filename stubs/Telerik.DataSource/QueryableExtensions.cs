@@ -16,7 +16,7 @@ public static class QueryableExtensions
             page = page.Skip((Math.Max(request.Page, 1) - 1) * request.PageSize).Take(request.PageSize);
         return new DataSourceResult
         {
-            Data = Group(page, request.Groups, 0),
+            Data = Group(page, request, 0),
             Total = rows.Count,
             AggregateResults = request.Aggregates.Select(a => Aggregate(rows, a)).ToList()
         };
@@ -80,16 +80,17 @@ public static class QueryableExtensions
         return ordered ?? rows;
     }
 
-    private static List<object> Group(IEnumerable<object> rows, IList<GroupDescriptor> groups, int level) =>
-        level == groups.Count
+    private static List<object> Group(IEnumerable<object> rows, DataSourceRequest request, int level) =>
+        level == request.Groups.Count
             ? rows.ToList()
-            : rows.GroupBy(x => MemberAccess.Get(x, groups[level].Member).Value).Select(g => (object)new AggregateFunctionsGroup
+            : rows.GroupBy(x => MemberAccess.Get(x, request.Groups[level].Member).Value).Select(g => (object)new AggregateFunctionsGroup
             {
                 Key = g.Key,
-                Member = groups[level].Member,
-                HasSubgroups = level + 1 < groups.Count,
+                Member = request.Groups[level].Member,
+                HasSubgroups = level + 1 < request.Groups.Count,
                 ItemCount = g.Count(),
-                Items = Group(g, groups, level + 1)
+                Items = Group(g, request, level + 1),
+                AggregateResults = request.Aggregates.Select(a => Aggregate(g.ToList(), a)).ToList()
             }).ToList();
 
     private static AggregateResult Aggregate(List<object> rows, AggregateDescriptor aggregate)

@@ -18,7 +18,6 @@ using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
 using System.Linq;
 using System.Linq.Expressions;
-using QuareVex.Shared.Services.Api;
 
 namespace QuareVex.Client.Pages.Reporting;
 

@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.SignalR.Client;
-using Telerik.Blazor.Components.Grid;
 using Telerik.SvgIcons;
 using Microsoft.Extensions.Configuration;
 using Microsoft.JSInterop;
@@ -18,7 +17,6 @@ using Telerik.DataSource;
 using Telerik.DataSource.Extensions;
 using Task = System.Threading.Tasks.Task;
 using QuareVex.Client.Services.Api.Reporting;
-using QuareVex.Client.Shared;
 using QuareVex.Shared.Models.Reporting;
 using QuareVex.Client.Layouts;
 
