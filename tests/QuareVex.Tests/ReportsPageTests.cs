@@ -31,6 +31,7 @@ public class ReportsPageTests : ClientPageContext
     {
         var page = Render<AllProjects>();
         page.WaitForAssertion(() => Assert.Equal(rows, page.FindAll("table tbody tr").Count), Wait);
+        page.WaitForAssertion(() => Assert.DoesNotContain("Loading", page.Markup), Wait);
         return page;
     }
 
@@ -69,8 +70,8 @@ public class ReportsPageTests : ClientPageContext
     public void Assigned_user_offers_all_assigned_and_all_unassigned_before_the_users()
     {
         var page = RenderReport(1);
-        var select = page.FindAll("select").Single(s => s.QuerySelectorAll("option").Any(o => o.TextContent == "All Assigned"));
-        Assert.Equal(["All...", "All Assigned", "All Unassigned", DefaultUsers.SystemAdminUser.Name], select.QuerySelectorAll("option").Select(o => o.TextContent));
+        Assert.Equal(["All...", "All Assigned", "All Unassigned", DefaultUsers.SystemAdminUser.Name],
+            page.FindAll("select").First(s => s.TextContent.Contains("All Assigned")).QuerySelectorAll("option").Select(o => o.TextContent));
     }
 
     [Fact]
