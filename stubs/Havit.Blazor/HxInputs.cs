@@ -76,7 +76,7 @@ public class HxSwitch : HxCheckbox
     protected override string CheckCss => "form-check form-switch";
 }
 
-// Options are the items' indexes; the null option shows NullText (NullDataText while Data is null).
+// Options are the items' indexes; the null option (kept when Nullable, by default when TValue takes null) shows NullText (NullDataText while Data is null).
 public class HxSelect<TValue, TItem> : HxInputBase<TValue>
 {
     [Parameter] public IEnumerable<TItem>? Data { get; set; }
@@ -105,7 +105,7 @@ public class HxSelect<TValue, TItem> : HxInputBase<TValue>
         builder.AddAttribute(6, "onchange", EventCallback.Factory.Create<ChangeEventArgs>(this, e =>
             SetValueAsync(int.TryParse(e.Value as string, out var index) ? ValueSelector!(_items[index]) : default!)));
         builder.SetUpdatesAttributeName("value");
-        if (Nullable == true || selected < 0)
+        if ((Nullable ?? default(TValue) == null) || selected < 0)
         {
             builder.OpenElement(7, "option");
             builder.AddAttribute(8, "value", "");
