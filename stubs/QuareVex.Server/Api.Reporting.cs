@@ -2,7 +2,6 @@
 using System.Globalization;
 using System.Text.Json;
 using System.Text.Json.Nodes;
-using QuareVex.Shared.Constants.Authentication;
 using QuareVex.Shared.Models.Reporting;
 
 namespace QuareVex.Server;
@@ -57,8 +56,4 @@ public static partial class Api
             }).ToList()
         }).ToList());
     }
-
-    /// <summary>The active company users (no client).</summary>
-    private static IEnumerable<JsonObject> CompanyUserRecords(Store store) => store["User"].Where(u => Str(u["clientId"]) == null && u["isActive"]?.GetValueKind() != JsonValueKind.False
-        && (u["accountTypes"] as JsonArray)?.Any(a => Str(a) == AccountType.CompanyUser) != false).OrderBy(Store.NameOf);
 }

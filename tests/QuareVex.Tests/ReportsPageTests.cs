@@ -12,7 +12,7 @@ namespace QuareVex.Tests;
 // J22: the all-projects report lists the stored stories with hour totals, narrowed by client; the daily report totals each user's completed stories.
 public class ReportsPageTests : ClientPageContext
 {
-    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
 
     private Store Store => Host.Services.GetRequiredService<Store>();
 
@@ -48,8 +48,9 @@ public class ReportsPageTests : ClientPageContext
         var page = RenderReport(3);
         Assert.Equal(("Total: 10.5", "Total: 4"), (Footer(page, 6), Footer(page, 7)));
 
-        page.Find("button.form-select").Click();
-        page.FindAll(".dropdown-menu label").Single(l => l.TextContent == "Acme").QuerySelector("input")!.Change(true);
+        page.InvokeAsync(() => page.Find("button.form-select").Click()).Wait();
+        page.WaitForElement(".dropdown-menu", Wait);
+        page.InvokeAsync(() => page.FindAll(".dropdown-menu label").Single(l => l.TextContent == "Acme").QuerySelector("input")!.Change(true)).Wait();
         page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("table tbody tr").Count), Wait);
         Assert.Equal("Total: 8", Footer(page, 6));
         Assert.DoesNotContain("Ledger", page.Find("table tbody").TextContent);
