@@ -52,6 +52,9 @@ public static partial class Api
         ["Pto/GetEmployeePtoRequestGridModels"] = typeof(QuareVex.Shared.Models.Pto.EmployeePtoRequestGridViewModel),
         ["Tenant/GetGrid"] = typeof(TenantGridModel),
         ["Application/GetGrid"] = typeof(QuareVex.Shared.Models.Applications.ApplicationGridViewModel),
+        ["Sow/GetSowGridModels"] = typeof(QuareVex.Shared.Models.StatementsOfWork.SowGridViewModel),
+        ["Employee/GetEmployeeGridModels"] = typeof(QuareVex.Shared.Models.Employees.EmployeeGridViewModel),
+        ["Pto/GetEmployeeSickDayGridModels"] = typeof(QuareVex.Shared.Models.EmployeeSickDays.EmployeeSickDayGridViewModel),
         ["SendGrid/GetEvents"] = typeof(QuareVex.Shared.Models.Sendgrid.SendGridEventViewModel),
     };
 
@@ -89,6 +92,12 @@ public static partial class Api
         ["examples_invoices/OrgInvoiceTerms"] = "EX_InvoiceTerm",
         ["Example_Ach/Ach"] = "EX_AchAuthorization",
         ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
+        ["Sow/Status"] = "StatementOfWorkStatus",
+        ["Sow/Type"] = "StatementOfWorkType",
+        ["Sow/BillingType"] = "StatementOfWorkBillingType",
+        ["User/Obnolia"] = "User",
+        ["EmployeeResource/Resource"] = "EmployeeSprintResource",
+        ["EmployeeResource/ResourceAllocation"] = "EmployeeSprintResourceAllocation",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -99,6 +108,7 @@ public static partial class Api
         "Examples_Customer/Add",
         "Examples_Customer/Update",
         "Marketing/CreateEmailTemplate",
+        "Sow/UpdateSow",
     };
 
     // Fields a view model shows that the posted model names otherwise.
@@ -106,12 +116,14 @@ public static partial class Api
     {
         ["ClientFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById")),
         ["GoogleDoc"] = x => Copy(x, ("dateCreated", "dateCreatedUtc")),
+        ["SowFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById"), ("addedByName", "createdByName")),
         ["ProjectFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById"), ("addedByName", "createdByName")),
         ["ProjectStoryFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById"), ("addedByName", "createdByName")),
         ["ProjectComment"] = x => Copy(x, ("createdOn", "dateCreatedUtc"), ("createdByUserId", "createdById")),
         ["ProjectStoryComment"] = x => Copy(x, ("createdOn", "dateCreatedUtc"), ("createdByUserId", "createdById")),
         ["ProjectNote"] = x => Copy(x, ("createdDate", "dateCreatedUtc")),
         ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
+        ["EmployeeSickDay"] = x => Copy(x, ("sickDayDate", "dateOfSickDayUTc"), ("recordedById", "createdById"), ("recordedByName", "createdByName")),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -262,6 +274,43 @@ public static partial class Api
         ["DevOps/CanMergeDevelopIntoDeployment"] = r => Results.Ok(),
         // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
         ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
+        ["Sow/CreateSow"] = CreateSow,
+        ["Sow/GetSowFilter"] = GetSowFilter,
+        ["Sow/SaveSowFilter"] = SaveSowFilter,
+        ["Sow/GetSowGridModels"] = SowGrid,
+        ["Sow/GetSowStatusCount"] = SowStatusCount,
+        ["Sow/DeactivateSow"] = r => Set(r, "Sow", "isActive", false),
+        ["Sow/CreateSowByteArray"] = SowPdf,
+        ["Sow/SendSOWEmail"] = r => Results.Json(r.Store.Save("SowEmail", r.Body!.AsObject(), r.UserId, r.TenantId)),
+        ["Sow/AddSowSignature"] = AddSowSignature,
+        ["Sow/CopySowFromModel"] = CopySowFromModel,
+        ["Sow/CreateSowEpic"] = r => SowSave(r, "SowEpic", "epicId"),
+        ["Sow/UpdateSowEpic"] = r => SowSave(r, "SowEpic", "epicId"),
+        ["Sow/DeleteSowEpic"] = DeleteSowEpic,
+        ["Sow/GetSowEpicViewModels"] = r => Results.Json(SowEpicsOf(r, r.Id).Select(e => SowEpicView(r, e)).ToList()),
+        ["Sow/GetSowEpicViewModel"] = r => r.Store.Find("SowEpic", r.Id) is { } epic ? Results.Json(SowEpicView(r, epic)) : Results.NotFound(),
+        ["Sow/GetSowEpicSelectors"] = r => Results.Json(SowEpicsOf(r, r.Id).Select(e => new DropdownItem { Name = Store.NameOf(e)!, Value = Store.Id(e)! })),
+        ["Sow/CreateSowStory"] = r => SowSave(r, "SowStory", "storyId"),
+        ["Sow/UpdateSowStory"] = r => SowSave(r, "SowStory", "storyId"),
+        ["Sow/UpdateSowStoryTableItem"] = r => SowSave(r, "SowStory", "storyId"),
+        ["Sow/UpdateSowStoryHours"] = UpdateSowStoryHours,
+        ["Sow/GetSowStories"] = r => Results.Json(SowStoriesOf(r, "statementOfWorkId", r.Id).Select(s => SowStoryView(r, s)).ToList()),
+        ["Sow/GetSowEpicStories"] = r => Results.Json(SowStoriesOf(r, "statementOfWorkEpicId", r.Id).Select(s => SowStoryView(r, s)).ToList()),
+        ["Sow/GetSowStoryViewModel"] = r => r.Store.Find("SowStory", r.Id) is { } story ? Results.Json(SowStoryView(r, story)) : Results.NotFound(),
+        ["Sow/CreateSowComment"] = r => { r.Body!["userId"] ??= r.UserId; return Convention(r); },
+        ["Sow/GetSowComments"] = SowComments,
+        ["Sprint/GetOpenEnhancedSprintSelectors"] = OpenEnhancedSprintSelectors,
+        ["Employee/GetEmployeeGridModels"] = EmployeeGrid,
+        ["Employee/GetSelector"] = EmployeeSelector,
+        ["Employee/GetEmployeeViewModels"] = EmployeeViews,
+        ["EmployeeResource/GetEmployeesSelector"] = EmployeeSelector,
+        ["EmployeeResource/CreateResource"] = r => SaveKeyed(r, "EmployeeSprintResource", "resourceId"),
+        ["EmployeeResource/UpdateResource"] = r => SaveKeyed(r, "EmployeeSprintResource", "resourceId"),
+        ["EmployeeResource/CreateResourceAllocation"] = r => SaveKeyed(r, "EmployeeSprintResourceAllocation", "allocationId"),
+        ["EmployeeResource/UpdateResourceAllocation"] = r => SaveKeyed(r, "EmployeeSprintResourceAllocation", "allocationId"),
+        ["EmployeeResource/GetResourceModels"] = ResourceModels,
+        ["EmployeeResource/GetEmployeeSprintStatsModel"] = EmployeeSprintStats,
+        ["Project/GetSelectorByClientIds"] = ProjectsOfClients,
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);
