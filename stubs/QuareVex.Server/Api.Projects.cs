@@ -193,9 +193,12 @@ public static partial class Api
     }
 
     /// <summary>The company users (no client) as a selector.</summary>
-    private static IResult CompanyUsers(Req r) => Results.Json(r.Store["User"].Where(u => Str(u["clientId"]) == null && u["isActive"]?.GetValueKind() != JsonValueKind.False
+    private static IResult CompanyUsers(Req r) => Results.Json(CompanyUserRecords(r.Store).Select(u => new DropdownItem { Name = Store.NameOf(u)!, Value = Store.Id(u)! }));
+
+    /// <summary>The active company users (no client), by name.</summary>
+    private static IEnumerable<JsonObject> CompanyUserRecords(Store store) => store["User"].Where(u => Str(u["clientId"]) == null && u["isActive"]?.GetValueKind() != JsonValueKind.False
             && (u["accountTypes"] as JsonArray)?.Any(a => Str(a) == AccountType.CompanyUser) != false)
-        .OrderBy(Store.NameOf).Select(u => new DropdownItem { Name = Store.NameOf(u)!, Value = Store.Id(u)! }));
+        .OrderBy(Store.NameOf);
 
     /// <summary>Tags are kept once per name; a story or epic tag names its tag.</summary>
     private static IResult CreateTag(Req r, string collection)
