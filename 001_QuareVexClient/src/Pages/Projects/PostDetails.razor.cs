@@ -2,7 +2,7 @@ using System.Linq.Expressions;
 using System.Net;
 using System.Security.Claims;
 using System.Text.Json;
-using Obnolia.Extensions;
+using Agilx.Extensions;
 using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Authorization;
@@ -27,7 +27,6 @@ using QuareVex.Shared.Enums;
 using QuareVex.Shared.Extensions;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.Projects;
-using QuareVex.Shared.Queries;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
 using Telerik.DataSource.Extensions;
@@ -132,23 +131,23 @@ public class PostDetails : ComponentBase, IAsyncDisposable
             {
                 switch (actionModel.Action)
                 {
-                    case DiscussionPostSignalRActionEnum.NewReply:
+                    case DiscussionPostSignalRActionEnum.ReplyCreated:
                         MessengerService.AddInformation($"{actionModel.UserDisplayName} has replied to this post");
                         break;
                     
-                    case DiscussionPostSignalRActionEnum.UpdateReply:
+                    case DiscussionPostSignalRActionEnum.ReplyUpdated:
                         MessengerService.AddInformation($"{actionModel.UserDisplayName} has updated a reply to this post");
                         break;
                     
                         
-                    case DiscussionPostSignalRActionEnum.DeleteReply:
+                    case DiscussionPostSignalRActionEnum.ReplyDeleted:
                         MessengerService.AddError($"{actionModel.UserDisplayName} has deleted a reply to this post");
                         break;
                     
-                    case DiscussionPostSignalRActionEnum.NewFile:
+                    case DiscussionPostSignalRActionEnum.PostFileAdded:
                         MessengerService.AddInformation($"{actionModel.UserDisplayName} has added a file to this post");
                         break;
-                    case DiscussionPostSignalRActionEnum.DeleteFile:
+                    case DiscussionPostSignalRActionEnum.PostFileDeleted:
                         MessengerService.AddError($"{actionModel.UserDisplayName} has deleted a file from this post");
                         break;
                 }
@@ -286,7 +285,7 @@ public class PostDetails : ComponentBase, IAsyncDisposable
         var result = await MessageBoxService.ConfirmAsync("Are you sure you want to open this post?");
         if (result)
         {
-            _model.Status = ProjectPostStatus.Open;
+            _model.Status = ProjectPostStatus.OpenPendingCustomerResponse;
             var response = await ProjectService.UpdateProjectPost(_model);
             if (response.StatusCode == HttpStatusCode.OK)
             {

@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 using QuareVex.Client.Layouts;
 using QuareVex.Client.Services.Api.Clients;
-using QuareVex.Client.Services.Api.Generic;
 using QuareVex.Client.Services.Api.Projects;
 using QuareVex.Client.Services.Api.Users;
 using QuareVex.Shared.Entities;
@@ -17,7 +16,6 @@ using System.Linq.Expressions;
 using System.Net;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
-using static QuareVex.Client.Enums.SharedEnums;
 using Microsoft.AspNetCore.Authorization;
 
 namespace QuareVex.Client.Pages.Projects
@@ -70,7 +68,7 @@ namespace QuareVex.Client.Pages.Projects
             _companyUsers = await UserService.GetObnoliaSelector();
             // A new post always starts Open. When editing, the model comes from the server and may
             // be null; later steps and the form body check for that.
-            _model = modelId == null ? new ProjectPostEditModel { Status = ProjectPostStatus.Open, ParentPostId = parentPostId } : await ProjectService.GetProjectPostEditModelById(modelId);
+            _model = modelId == null ? new ProjectPostEditModel { Status = ProjectPostStatus.OpenPendingCustomerResponse, ParentPostId = parentPostId } : await ProjectService.GetProjectPostEditModelById(modelId);
             // For a reply, the project, client and title come from the parent post. This runs
             // after the model is built, so these values also replace those of an edited post when
             // both ids are passed.

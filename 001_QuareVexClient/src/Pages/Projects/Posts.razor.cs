@@ -23,7 +23,6 @@ using QuareVex.Shared.Enums;
 using QuareVex.Shared.Extensions;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.Projects;
-using QuareVex.Shared.Models.Tasks;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
 
@@ -186,10 +185,10 @@ public class Posts : ComponentBase, IAsyncDisposable
             {
                 switch (actionModel.Action)
                 {
-                    case DiscussionPostSignalRActionEnum.Created:
+                    case DiscussionPostSignalRActionEnum.PostCreated:
                         MessengerService.AddInformation($"{actionModel.UserDisplayName} has created a new post");
                         break;
-                    case DiscussionPostSignalRActionEnum.Deleted:
+                    case DiscussionPostSignalRActionEnum.PostDeleted:
                         MessengerService.AddError($"{actionModel.UserDisplayName} has deleted a post");
                         break;
                 }
@@ -340,7 +339,7 @@ public class Posts : ComponentBase, IAsyncDisposable
 
     private async Task GetAgilxUserSelectors()
     {
-        _agilxUsers = await UserService.GetAgilxSelector();
+        _agilxUsers = await UserService.GetObnoliaSelector();
     }
 
     //Filters

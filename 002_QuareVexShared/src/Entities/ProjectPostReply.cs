@@ -1,0 +1,7 @@
+namespace QuareVex.Shared.Entities
+{
+    public class ProjectPostReply
+    {
+        public string Id { get; set; }
+    }
+}
