@@ -7,6 +7,7 @@ internal interface IGridColumnOwner
 {
     void Add(GridColumn column);
     void Remove(GridColumn column);
+    void Add(GridAggregate aggregate);
     void Export(string fileName);
     string ExportUrl();
     string? ExportFileName { get; }
@@ -27,7 +28,7 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public RenderFragment<object>? EditorTemplate { get; set; }
     [Parameter] public bool Editable { get; set; } = true;
     [Parameter] public string? DisplayFormat { get; set; }
-    [Parameter] public RenderFragment? FooterTemplate { get; set; }
+    [Parameter] public RenderFragment<FooterTemplateContext>? FooterTemplate { get; set; }
     [Parameter] public RenderFragment<GridGroupTemplateContext>? GroupFooterTemplate { get; set; }
 
     protected override void OnInitialized() => Grid?.Add(this);
@@ -50,8 +51,10 @@ public class GridRowRenderEventArgs
     public string? Class { get; set; }
 }
 
-// A grouped grid's footer values; the stand-in grid does not group, so no group footer is shown.
+// A group footer's values: the group's sum of the column's field, when the grid asks for that aggregate.
 public class GridGroupTemplateContext
 {
     public object? Sum { get; set; }
 }
+
+public class FooterTemplateContext { }
