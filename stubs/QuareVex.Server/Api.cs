@@ -77,6 +77,7 @@ public static partial class Api
         ["examples_invoices/OrgInvoiceTerms"] = "EX_InvoiceTerm",
         ["Example_Ach/Ach"] = "EX_AchAuthorization",
         ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
+        ["Billable/RecurringType"] = "BillableRecurrenceType",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -193,6 +194,22 @@ public static partial class Api
         // No merge is ever started here (Azure DevOps is not called), so one may always start.
         ["DevOps/CanMergeDevelopIntoRelease"] = r => Results.Ok(),
         ["DevOps/CanMergeDevelopIntoDeployment"] = r => Results.Ok(),
+        ["Quickbooks/GetAuthorizationUrl"] = QuickbooksAuthorizationUrl,
+        ["Quickbooks/GetBearerToken"] = QuickbooksBearerToken,
+        ["Quickbooks/HasValidAccessToken"] = HasQuickbooksToken,
+        ["Quickbooks/GetCustomerSelectors"] = QuickbooksCustomerSelectors,
+        ["Quickbooks/GetCustomerGridModels"] = QuickbooksCustomerGrid,
+        ["Quickbooks/GetInvoiceGridModels"] = QuickbooksInvoiceGrid,
+        ["Quickbooks/CreateBatchInvoicesFromBillables"] = BatchInvoices,
+        ["Quickbooks/DeleteInvoice"] = DeleteQuickbooksInvoice,
+        ["Quickbooks/EmailInvoiceToClient"] = EmailQuickbooksInvoice,
+        ["Quickbooks/DownloadInvoicePdf"] = InvoicePdf,
+        ["Quickbooks/GetClientFromQuickbooksId"] = r => Found(r.Store["Client"].FirstOrDefault(c => c["quickbooksCustomerId"]?.ToString() == Query(r, "quickbooksCustomerId"))),
+        ["Billable/GetBillableGridModels"] = BillableGrid,
+        ["Billable/GetRecurringBillableGridModels"] = RecurringBillableGrid,
+        ["Billable/CreateBillablesFromRecurring"] = BillablesFromRecurring,
+        ["Sprint/GetOpenEnhancedSprintSelectors"] = OpenEnhancedSprintSelectors,
+        ["Sprint/GetPreviousSprint"] = PreviousSprint,
         // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
         ["DevOpAuthentication/Authorize"] = r => Results.Redirect("/administration/devopsauthorizeresult/" + Guid.NewGuid().ToString("N")),
     };

@@ -27,7 +27,7 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public RenderFragment<object>? EditorTemplate { get; set; }
     [Parameter] public bool Editable { get; set; } = true;
     [Parameter] public string? DisplayFormat { get; set; }
-    [Parameter] public RenderFragment? FooterTemplate { get; set; }
+    [Parameter] public RenderFragment<FooterTemplateContext>? FooterTemplate { get; set; }
     [Parameter] public RenderFragment<GridGroupTemplateContext>? GroupFooterTemplate { get; set; }
 
     protected override void OnInitialized() => Grid?.Add(this);
@@ -50,8 +50,10 @@ public class GridRowRenderEventArgs
     public string? Class { get; set; }
 }
 
-// A grouped grid's footer values; the stand-in grid does not group, so no group footer is shown.
+// A grouped grid's footer values: the sum of the column's values in the group.
 public class GridGroupTemplateContext
 {
-    public object? Sum { get; set; }
+    public decimal? Sum { get; set; }
 }
+
+public class FooterTemplateContext { }

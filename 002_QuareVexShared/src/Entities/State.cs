@@ -10,5 +10,7 @@ namespace QuareVex.Shared.Entities
         public bool IsActive { get; set; }
 
         public string Name { get; set; }
+
+        public string Abbr { get; set; }
     }
 }

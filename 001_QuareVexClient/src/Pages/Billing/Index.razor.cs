@@ -234,7 +234,7 @@ public partial class Index : IDisposable
 
         // The hub connection is set up before any data loads, so hub messages that arrive during
         // the initial load can already be received.
-        await SetupSignalR();
+        await ConfigureHubConnection();
         // _initialLoad stays true for the whole first load and is reset only after all three grids
         // have loaded.
         _initialLoad = true;

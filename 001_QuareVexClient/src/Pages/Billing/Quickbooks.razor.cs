@@ -1,4 +1,10 @@
 using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using Microsoft.JSInterop;
+using QuareVex.Client.Services.Api.Quickbooks;
+using QuareVex.Shared.Extensions;
+using QuareVex.Shared.Models.Quickbooks;
+using Telerik.Blazor.Components;
 
 namespace QuareVex.Client.Pages.Billing;
 

@@ -1,5 +1,8 @@
 using Microsoft.AspNetCore.Authorization;
 using System.Web;
+using Microsoft.AspNetCore.Components;
+using QuareVex.Client.Services.Api.Quickbooks;
+using QuareVex.Shared.Models.Quickbooks;
 
 namespace QuareVex.Client.Pages.Billing;
 

@@ -16,12 +16,10 @@ namespace QuareVex.Client.Pages.Billing
     using Microsoft.AspNetCore.Http;
     using Microsoft.AspNetCore.Http.Connections;
     using Microsoft.AspNetCore.Http.Connections.Client;
-    using Microsoft.EntityFrameworkCore;
     using Microsoft.JSInterop;
     using Blazored.LocalStorage;
     using Havit.Blazor.Components.Web;
     using Havit.Blazor.Components.Web.Bootstrap;
-    using QuareVex.Shared.Content;
     using QuareVex.Shared.Entities;
     using System.Linq.Expressions;
     using System.Net;
@@ -31,7 +29,6 @@ namespace QuareVex.Client.Pages.Billing
     using QuareVex.Client.Layouts;
     using QuareVex.Client.Services.Api.Quickbooks;
     using QuareVex.Client.Services.Api.Utilities;
-    using QuareVex.Shared.Entities.Permits;
     using QuareVex.Shared.Models.Quickbooks;
 
     #pragma warning restore 1591

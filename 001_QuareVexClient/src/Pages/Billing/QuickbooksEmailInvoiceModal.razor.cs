@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using QuareVex.Client.Layouts;
 using QuareVex.Client.Services.Api.Quickbooks;
-using QuareVex.Client.Services.StateContainer;
 using System.Net;
 using System.Linq.Expressions;
 using QuareVex.Shared.Helpers;

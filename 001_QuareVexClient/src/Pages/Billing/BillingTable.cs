@@ -2,7 +2,6 @@
 
 namespace QuareVex.Client.Pages.Billing
 {
-    #line default
     using System;
     using System.Collections.Generic;
     using System.Linq;
@@ -10,251 +9,145 @@ namespace QuareVex.Client.Pages.Billing
     using System.Threading.Tasks;
     using Microsoft.AspNetCore.Components;
 #nullable restore
-#line 1 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using System.Net.Http;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 2 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using System.Text.Json;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 3 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Microsoft.AspNetCore.Authorization;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 4 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Microsoft.AspNetCore.Components.Authorization;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 5 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Microsoft.AspNetCore.Components.Forms;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 6 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Microsoft.AspNetCore.Components.Routing;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 7 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Microsoft.AspNetCore.Components.Web;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 8 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Microsoft.AspNetCore.Components.Web.Virtualization;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 9 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Microsoft.JSInterop;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 10 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 11 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using System.Web;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 12 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using System.Text.Encodings.Web;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 13 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Microsoft.AspNetCore.Components.WebAssembly.Http;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 14 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 22 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using System.ComponentModel;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 23 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Havit.Blazor.Components.Web;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 24 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Havit.Blazor.Components.Web.Bootstrap;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 25 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Telerik.Blazor.Components;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 26 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
-using Telerik.Blazor.Components.ComboBox;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 27 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
-using Telerik.Blazor.Components.DropDownList;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 28 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
-using Telerik.Blazor.Components.Common.DragAndDrop;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 29 "C:\Repositories\QuareVex\QuareVex.Client\_Imports.razor"
 using Telerik.Blazor.Components.Editor;
 
-#line default
-#line hidden
 #nullable disable
     using Microsoft.AspNetCore.Components.Rendering;
     using Microsoft.AspNetCore.Components.Routing;
     using Microsoft.AspNetCore.Components.Web;
 #nullable restore
-#line 12 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using Havit.Blazor.Components.Web.Bootstrap;
 
-#line default
-#line hidden
 #nullable disable
     using Microsoft.AspNetCore.Components;
 #nullable restore
-#line 13 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using Telerik.Blazor.Components;
 
-#line default
-#line hidden
 #nullable disable
     using Telerik.Blazor.Components;
     using Telerik.Blazor;
     using Telerik.DataSource;
 #nullable restore
-#line 15 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using QuareVex.Client.Pages.Tickets;
 
-#line default
-#line hidden
 #nullable disable
     using System.Net;
     using QuareVex.Shared.Extensions;
 #nullable restore
-#line 17 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using Microsoft.AspNetCore.Components.WebAssembly.Authentication;
 
-#line default
-#line hidden
 #nullable disable
-    using Agilx.Extensions;
     using QuareVex.Client.Services;
-    using QuareVex.Shared.Models.Migration;
-    using QuareVex.Shared.Models.Constants;
     using QuareVex.Shared.Models.Generic;
     using Microsoft.AspNetCore.SignalR.Client;
-    using QuareVex.Client.Providers;
 #nullable restore
-#line 10 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using QuareVex.Client.Pages.Projects;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 11 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using QuareVex.Client.Services.Api.Sprints;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 12 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using QuareVex.Client.Services.Api.Projects;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 13 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using QuareVex.Client.Services.Api.Clients;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 15 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using QuareVex.Client.Services.Api.Billables;
 
-#line default
-#line hidden
 #nullable disable
     using QuareVex.Shared.Models.Billables;
 #nullable restore
-#line 9 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using QuareVex.Client.Services.Api.Tickets;
 
-#line default
-#line hidden
 #nullable disable
 #nullable restore
-#line 1 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
 using QuareVex.Shared.Entities;
 
-#line default
-#line hidden
 #nullable disable
     [global::Microsoft.AspNetCore.Components.RouteAttribute("/billing/table")]
     [global::Microsoft.AspNetCore.Components.LayoutAttribute(typeof(global::QuareVex.Client.Layouts.MainLayout))]
@@ -569,7 +462,7 @@ using QuareVex.Shared.Entities;
                                     __builder6.OpenComponent<Havit.Blazor.Components.Web.Bootstrap.HxTooltip>(213);
                                     __builder6.AddComponentParameter(214, "Text", "Edit this story");
                                     __builder6.AddAttribute(215, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder7) => {
-                                        __builder7.OpenComponent<Havit.Blazor.Components.Web.HxIcon>(216);
+                                        __builder7.OpenComponent<Havit.Blazor.Components.Web.Bootstrap.HxIcon>(216);
                                         __builder7.AddComponentParameter(217, "Icon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Havit.Blazor.Components.Web.IconBase>((Havit.Blazor.Components.Web.IconBase)(Havit.Blazor.Components.Web.Bootstrap.BootstrapIcon.PencilFill)));
                                         __builder7.AddComponentParameter(218, "style", "cursor: pointer;margin-left: 10px;");
                                         __builder7.AddComponentParameter(219, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, __e => EditStory(model)));
@@ -581,7 +474,7 @@ using QuareVex.Shared.Entities;
                                         __builder6.OpenComponent<Havit.Blazor.Components.Web.Bootstrap.HxTooltip>(220);
                                         __builder6.AddComponentParameter(221, "Text", "View related ticket");
                                         __builder6.AddAttribute(222, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder7) => {
-                                            __builder7.OpenComponent<Havit.Blazor.Components.Web.HxIcon>(223);
+                                            __builder7.OpenComponent<Havit.Blazor.Components.Web.Bootstrap.HxIcon>(223);
                                             __builder7.AddComponentParameter(224, "Icon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Havit.Blazor.Components.Web.IconBase>((Havit.Blazor.Components.Web.IconBase)(Havit.Blazor.Components.Web.Bootstrap.BootstrapIcon.TicketPerforatedFill)));
                                             __builder7.AddComponentParameter(225, "style", "cursor: pointer;margin-left: 10px;");
                                             __builder7.AddComponentParameter(226, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, __e => ViewTicket(model.TicketId)));
@@ -599,11 +492,8 @@ using QuareVex.Shared.Entities;
                         ));
                         __builder4.AddComponentReferenceCapture(227, (__value) => {
 #nullable restore
-#line 65 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
                          _grid = (Telerik.Blazor.Components.TelerikGrid<QuareVex.Shared.Models.Billables.BillingTableStoryEditModel>)__value;
 
-#line default
-#line hidden
 #nullable disable
                         }
                         );
@@ -620,11 +510,8 @@ using QuareVex.Shared.Entities;
                     __builder3.AddComponentParameter(230, "StorySaved", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback<string>>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, () => LoadStories(true))));
                     __builder3.AddComponentReferenceCapture(231, (__value) => {
 #nullable restore
-#line 126 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
                          _storyEditOffcanvas = (QuareVex.Client.Pages.Projects.ProjectStoryEditOffcanvas)__value;
 
-#line default
-#line hidden
 #nullable disable
                     }
                     );
@@ -635,11 +522,8 @@ using QuareVex.Shared.Entities;
                     __builder3.AddComponentParameter(235, "TicketSaved", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Microsoft.AspNetCore.Components.EventCallback>(Microsoft.AspNetCore.Components.EventCallback.Factory.Create(this, () => LoadStories(true))));
                     __builder3.AddComponentReferenceCapture(236, (__value) => {
 #nullable restore
-#line 127 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
                          _ticketEditOffcanvas = (QuareVex.Client.Pages.Tickets.TicketEditOffcanvas)__value;
 
-#line default
-#line hidden
 #nullable disable
                     }
                     );
@@ -680,7 +564,6 @@ using QuareVex.Shared.Entities;
         }
         #pragma warning restore 1998
 #nullable restore
-#line 136 "C:\Repositories\QuareVex\QuareVex.Client\Pages\Billing\BillingTable.razor"
        
     bool XSmall { get; set; }
 
@@ -719,9 +602,19 @@ using QuareVex.Shared.Entities;
         await Task.WhenAll(
             LoadSprints(),
             LoadStoryStatuses(),
-            LoadStories(true),
-            SetGridGroup()
+            LoadStories(true)
         );
+    }
+
+    // The grid exists once the signed-in view has rendered: group it then, once.
+    private bool _gridGrouped;
+
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        if (_grid is null || _gridGrouped)
+            return;
+        _gridGrouped = true;
+        await SetGridGroup();
     }
 
     private async Task LoadStories(bool showLoading)
@@ -818,8 +711,6 @@ using QuareVex.Shared.Entities;
         });
     }
 
-#line default
-#line hidden
 #nullable disable
         private sealed class __PrivateComponentRenderModeAttribute : global::Microsoft.AspNetCore.Components.RenderModeAttribute
         {

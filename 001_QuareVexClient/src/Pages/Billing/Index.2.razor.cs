@@ -1,7 +1,0 @@
-using System;
-
-namespace QuareVex.Client.Pages.Billing;
-
-public partial class Index : IDisposable
-{
-}
