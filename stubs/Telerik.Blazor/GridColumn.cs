@@ -21,6 +21,8 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public string? HeaderClass { get; set; }
     [Parameter] public bool Filterable { get; set; } = true;
     [Parameter] public bool Locked { get; set; }
+    [Parameter] public bool? Visible { get; set; }
+    [Parameter] public decimal MaxResizableWidth { get; set; }
     [Parameter] public ColumnTextAlign? TextAlign { get; set; }
     [Parameter] public RenderFragment<object>? Template { get; set; }
     [Parameter] public RenderFragment? HeaderTemplate { get; set; }

@@ -28,6 +28,7 @@ namespace QuareVex.Client.Pages.Billing;
 /// </summary>
 [Layout(typeof(MainLayout))]
 [Route("/billing")]
+[RenderModeInteractiveWebAssembly(prerender: false)]
 public partial class Index : IDisposable
 {
     #region Injections

@@ -1,0 +1,60 @@
+using System.Net.Http.Json;
+using System.Text.Json.Nodes;
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using QuareVex.Client.Pages.Billing;
+using QuareVex.Client.Services.Api.Billables;
+using QuareVex.Client.Services.Api.Quickbooks;
+using QuareVex.Server;
+using QuareVex.Shared.Entities;
+using QuareVex.Shared.Models.Billables;
+using QuareVex.Shared.Models.Quickbooks;
+using Xunit;
+
+namespace QuareVex.Tests;
+
+// J10: billables made through the billables service, invoiced as a batch, show as one invoice of their sum on the invoices page.
+public class BillingPageTests : ClientPageContext
+{
+    [Fact]
+    public async Task Batch_invoice_of_two_billables_is_listed_for_their_sum()
+    {
+        var store = Host.Services.GetRequiredService<Store>();
+        var quickbooks = Services.GetRequiredService<QuickbooksService>();
+        await quickbooks.GetBearerToken(new QuickbooksCallbackModel { Code = "code", RealmId = "realm" });
+        await quickbooks.CreateCustomer(new QuickbooksCustomerEditModel { CompanyName = "Acme Corp", GivenName = "Ann", FamilyName = "Lee" });
+        var customerId = Store.Id(store["QuickbooksCustomer"].Single());
+        var client = store.Save("Client", new JsonObject { ["name"] = "Acme", ["quickbooksCustomerId"] = customerId }, null, null);
+        var billables = Services.GetRequiredService<BillablesService>();
+        async Task<string> Add(string name, decimal rate, decimal hours) =>
+            (await (await billables.CreateBillable(new BillableEditModel { Name = name, ClientId = Store.Id(client), Rate = rate, Quantity = hours })).Content.ReadFromJsonAsync<Billable>())!.Id;
+        var ids = new List<string> { await Add("Design work", 150, 10), await Add("Hosting", 300, 1) };
+
+        Assert.True((await quickbooks.CreateBatchInvoicesFromBillables(ids, false, false)).IsSuccessStatusCode);
+        var page = Render<Invoices>();
+
+        page.WaitForAssertion(() => Assert.Contains("Acme Corp", page.Find("table tbody tr").TextContent), TimeSpan.FromSeconds(10));
+        Assert.Single(page.FindAll("table tbody tr"));
+        Assert.Contains(1800m.ToString("C"), page.Find("table tbody tr").TextContent);
+    }
+}
+
+public class QuickbooksModelsTests
+{
+    [Fact]
+    public void Invoice_IsPaidAtZeroBalance_AndOverdueWhenPastDueWithBalance()
+    {
+        Assert.True(new QuickbooksInvoicesGridViewModel { Balance = 0 }.IsPaid);
+        Assert.False(new QuickbooksInvoicesGridViewModel { Balance = 10 }.IsPaid);
+        Assert.True(new QuickbooksInvoicesGridViewModel { Balance = 10, DueDate = DateTime.Now.AddDays(-1) }.IsOverdue);
+        Assert.False(new QuickbooksInvoicesGridViewModel { Balance = 0, DueDate = DateTime.Now.AddDays(-1) }.IsOverdue);
+        Assert.False(new QuickbooksInvoicesGridViewModel { Balance = 10, DueDate = DateTime.Now.AddDays(1) }.IsOverdue);
+    }
+
+    [Fact]
+    public void BatchResponse_ErrorBlob_JoinsTheMessages()
+    {
+        Assert.Null(new QuickbooksBatchInvoiceResponseModel().ErrorBlob);
+        Assert.Equal("No customer, No term", new QuickbooksBatchInvoiceResponseModel { ErrorMessages = ["No customer", "No term"] }.ErrorBlob);
+    }
+}
