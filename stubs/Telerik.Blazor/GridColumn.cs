@@ -22,6 +22,7 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public bool Filterable { get; set; } = true;
     [Parameter] public bool Locked { get; set; }
     [Parameter] public bool? Visible { get; set; }
+    [Parameter] public bool Sortable { get; set; } = true;
     [Parameter] public decimal MaxResizableWidth { get; set; }
     [Parameter] public ColumnTextAlign? TextAlign { get; set; }
     [Parameter] public RenderFragment<object>? Template { get; set; }

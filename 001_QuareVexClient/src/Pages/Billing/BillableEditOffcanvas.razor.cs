@@ -101,7 +101,8 @@ namespace QuareVex.Client.Pages.Billing
 
         private string Title => IsNew ? "New Billable" : "Edit Billable";
 
-        private EditContext EditContext { get; set; }
+        // An empty form until the first billable loads: the form renders as soon as the panel opens.
+        private EditContext EditContext { get; set; } = new(new BillableEditModel());
 
         protected override async Task OnInitializedAsync()
         {
