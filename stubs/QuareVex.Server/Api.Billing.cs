@@ -6,14 +6,11 @@ using Microsoft.AspNetCore.SignalR;
 using QuareVex.Shared.Entities;
 using QuareVex.Shared.Extensions;
 using QuareVex.Shared.Models.Quickbooks;
-using QuareVex.Shared.Models.Sprints;
 
 namespace QuareVex.Server;
 
 public static partial class Api
 {
-    private static string? Query(Req r, string key) => r.Http.Request.Query[key].FirstOrDefault();
-
     private static bool IsTrue(JsonNode? node) => node?.GetValueKind() == JsonValueKind.True || node?.ToString().Equals("true", StringComparison.OrdinalIgnoreCase) == true;
 
     // The authorization lands straight on the page QuickBooks would send the user back to.
@@ -200,12 +197,6 @@ public static partial class Api
         pdf.Append($"trailer\n<< /Size {objects.Length + 1} /Root 1 0 R >>\nstartxref\n{xref}\n%%EOF\n");
         return Encoding.ASCII.GetBytes(pdf.ToString());
     }
-
-    private static IResult OpenEnhancedSprintSelectors(Req r) =>
-        Results.Json(r.Store["Sprint"].Select(AsSprint).AsQueryable().OpenSprints(true).OrderBy(s => s.Start).Select(s => new SprintEnhancedDropdownModel
-        {
-            Id = s.Id, Name = s.Name, SprintDateRange = $"{s.Start:d} - {s.End:d}"
-        }).ToList());
 
     private static IResult PreviousSprint(Req r) =>
         r.Store["Sprint"].Select(AsSprint).Where(s => s.End < DateTime.UtcNow.Date).MaxBy(s => s.End) is { } sprint ? Results.Json(sprint) : Results.NoContent();

@@ -7,6 +7,7 @@ internal interface IGridColumnOwner
 {
     void Add(GridColumn column);
     void Remove(GridColumn column);
+    void Add(GridAggregate aggregate);
     void Export(string fileName);
     string ExportUrl();
     string? ExportFileName { get; }
@@ -22,8 +23,8 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public bool Filterable { get; set; } = true;
     [Parameter] public bool Locked { get; set; }
     [Parameter] public bool? Visible { get; set; }
-    [Parameter] public bool Sortable { get; set; } = true;
     [Parameter] public decimal MaxResizableWidth { get; set; }
+    [Parameter] public bool Sortable { get; set; } = true;
     [Parameter] public ColumnTextAlign? TextAlign { get; set; }
     [Parameter] public RenderFragment<object>? Template { get; set; }
     [Parameter] public RenderFragment? HeaderTemplate { get; set; }
@@ -53,7 +54,7 @@ public class GridRowRenderEventArgs
     public string? Class { get; set; }
 }
 
-// A grouped grid's footer values: the sum of the column's values in the group.
+// A group footer's values: the group's sum of the column's field, when the grid asks for that aggregate.
 public class GridGroupTemplateContext
 {
     public decimal? Sum { get; set; }
