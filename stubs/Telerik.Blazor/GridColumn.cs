@@ -22,6 +22,9 @@ public class GridColumn : ComponentBase, IDisposable
     [Parameter] public string? HeaderClass { get; set; }
     [Parameter] public bool Filterable { get; set; } = true;
     [Parameter] public bool Locked { get; set; }
+    [Parameter] public bool? Visible { get; set; }
+    [Parameter] public decimal MaxResizableWidth { get; set; }
+    [Parameter] public bool Sortable { get; set; } = true;
     [Parameter] public ColumnTextAlign? TextAlign { get; set; }
     [Parameter] public RenderFragment<object>? Template { get; set; }
     [Parameter] public RenderFragment? HeaderTemplate { get; set; }
@@ -54,7 +57,7 @@ public class GridRowRenderEventArgs
 // A group footer's values: the group's sum of the column's field, when the grid asks for that aggregate.
 public class GridGroupTemplateContext
 {
-    public object? Sum { get; set; }
+    public decimal? Sum { get; set; }
 }
 
 public class FooterTemplateContext { }
