@@ -112,7 +112,9 @@ public static partial class Api
             posted["storyNumber"] = r.Store["ProjectStory"].Select(s => (long?)s["storyNumber"] ?? 0).DefaultIfEmpty().Max() + 1;
             posted["projectId"] ??= r.Store.Find("ProjectEpic", Str(posted["epicId"]))?["projectId"]?.DeepClone();
         }
-        return Results.Text(Store.Id(SaveAs(r, "ProjectStory", "epicStoryId")));
+        var storyId = Store.Id(SaveAs(r, "ProjectStory", "epicStoryId"));
+        SetStory(r, storyId);
+        return Results.Text(storyId);
     }
 
     /// <summary>Sets fields of a stored story; a story set Completed is stamped with the date and the sprint it was completed in.</summary>

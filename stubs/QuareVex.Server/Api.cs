@@ -141,6 +141,18 @@ public static partial class Api
         ["DevOps/IsEnabled"] = r => Results.Json(r.Store["TenantIntegration"].Any(t => t["tenantIntegrationTypeId"]?.ToString() == TenantApplicationTypeIds.AzureDevOps
             && t["tenantId"]?.ToString() == r.TenantId && t["isActive"]?.GetValueKind() != JsonValueKind.False)),
         ["Dashboard/GetTotalActiveReleases"] = r => Results.Text(r.Store["ApplicationRelease"].Count(a => a["isActive"]?.GetValueKind() != JsonValueKind.False && !Published(a)).ToString()),
+        ["Dashboard/GetTotalOpenTickets"] = DashOpenTickets,
+        ["Dashboard/GetTotalIncompleteStories"] = r => DashCount(DashStories(r).Where(s => !Completed(s))),
+        ["Dashboard/GetTotalUnassignedStories"] = r => DashCount(DashStories(r).Where(s => !Completed(s) && Str(s["assignedToId"]) == null)),
+        ["Dashboard/GetTotalUnplannedStories"] = r => DashCount(DashStories(r).Where(s => !Completed(s) && Str(s["sprintId"]) == null)),
+        ["Dashboard/GetTotalActiveTests"] = DashActiveTests,
+        ["Dashboard/GetTotalProposals"] = r => DashOfClient(r, "Sow"),
+        ["Dashboard/GetTotalInvoices"] = r => DashOfClient(r, "QuickbooksInvoice"),
+        ["Dashboard/GetUserStoryAssignments"] = r => Results.Json(DashPerUser(r, DashAssigned(r, false))),
+        ["Dashboard/GetUserStoryCompleted"] = r => Results.Json(DashPerUser(r, DashAssigned(r, true))),
+        ["Dashboard/GetUserStoryCompletedOnTime"] = r => Results.Json(DashPerUser(r, DashAssigned(r, true).Where(s => OnTime(r, s)))),
+        ["Dashboard/GetUserStoryAssignmentsByProject"] = DashStoriesByProject,
+        ["Dashboard/GetUserStoryEstimatesByProject"] = DashEstimatesByProject,
         ["Employee/GetUsersSickDays"] = SickDays,
         ["Project/GetUnviewedProjectPostCount"] = r => Results.Json(r.Store["ProjectPost"].Count(p => p["parentPostId"] == null && p["createdById"]?.ToString() != r.UserId
             && !r.Store["ProjectPostEvent"].Any(e => e["projectPostId"]?.ToString() == Store.Id(p) && e["createdById"]?.ToString() == r.UserId))),

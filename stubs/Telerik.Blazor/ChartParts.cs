@@ -4,10 +4,10 @@ using Microsoft.AspNetCore.Components;
 
 namespace Telerik.Blazor
 {
-    public enum ChartSeriesType { Line, Donut }
+    public enum ChartSeriesType { Line, Donut, Column }
     public enum DashType { Solid, LongDash, LongDashDot }
     public enum ChartSeriesLabelsPosition { Center, InsideEnd, OutsideEnd }
-    public enum ChartLegendPosition { Bottom, Top }
+    public enum ChartLegendPosition { Bottom, Top, Right }
 }
 
 namespace Telerik.Blazor.Components
@@ -51,6 +51,7 @@ namespace Telerik.Blazor.Components
         [Parameter] public double? Width { get; set; }
         [Parameter] public DashType? DashType { get; set; }
         [Parameter] public string? CategoryField { get; set; }
+        [Parameter] public string? ExplodeField { get; set; }
 
         /// <summary>The Field of each data item, as a number (null where it has none).</summary>
         internal List<double?> Values() => Data?.Cast<object?>().Select(item => item?.GetType().GetProperty(Field ?? "")?.GetValue(item) is IConvertible value
@@ -63,7 +64,19 @@ namespace Telerik.Blazor.Components
     public class ChartSeriesTooltip : ChartPart
     {
         [Parameter] public bool? Visible { get; set; }
-        [Parameter] public RenderFragment<object>? Template { get; set; }
+        [Parameter] public RenderFragment<ChartSeriesTooltipTemplateContext>? Template { get; set; }
+    }
+
+    /// <summary>What a series tooltip template gets: the data item of the point.</summary>
+    public class ChartSeriesTooltipTemplateContext
+    {
+        public object? DataItem { get; set; }
+    }
+
+    // Column series of one chart are stacked per category when enabled.
+    public class ChartSeriesStack : ChartPart
+    {
+        [Parameter] public bool? Enabled { get; set; }
     }
 
     // Template is a "#= … #" label template: dataItem.X, category, value and percentage (times a number) are filled in.
@@ -98,9 +111,8 @@ namespace Telerik.Blazor.Components
 namespace Telerik.Blazor.Components.Common.Charts.Series
 {
     /// <summary>A point of a series as its tooltip template gets it.</summary>
-    public class ChartSeriesPoint
+    public class ChartSeriesPoint : Telerik.Blazor.Components.ChartSeriesTooltipTemplateContext
     {
-        public object? DataItem { get; set; }
         public string? Category { get; set; }
         public double Value { get; set; }
         public double Percentage { get; set; }
