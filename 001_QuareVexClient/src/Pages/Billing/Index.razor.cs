@@ -28,6 +28,7 @@ namespace QuareVex.Client.Pages.Billing;
 /// </summary>
 [Layout(typeof(MainLayout))]
 [Route("/billing")]
+[RenderModeInteractiveWebAssembly(prerender: false)]
 public partial class Index : IDisposable
 {
     #region Injections
@@ -234,7 +235,7 @@ public partial class Index : IDisposable
 
         // The hub connection is set up before any data loads, so hub messages that arrive during
         // the initial load can already be received.
-        await SetupSignalR();
+        await ConfigureHubConnection();
         // _initialLoad stays true for the whole first load and is reset only after all three grids
         // have loaded.
         _initialLoad = true;
