@@ -97,6 +97,8 @@ namespace QuareVex.Client.Pages.Projects
             // still being fetched.
             _isLoading = false; // The user is now authorised, so we can get the team drives
             _drivesViewModels = await GoogleService.GetTeamDrives();
+            // Show is called by the page, not by an event of this component, so it renders the drives itself.
+            StateHasChanged();
         }
 
         private async void NavigateInNewTab(string? url)
