@@ -80,6 +80,7 @@ public static partial class Api
         ["examples_invoices/OrgInvoiceTerms"] = "EX_InvoiceTerm",
         ["Example_Ach/Ach"] = "EX_AchAuthorization",
         ["Sprint/FinancialStatus"] = "SprintFinancialStatus",
+        ["SprintReview/Status"] = "SprintReviewStatus",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -159,6 +160,20 @@ public static partial class Api
         ["Sprint/GetOpenSprintSelectors"] = OpenSprintSelectors,
         ["Sprint/GetRangedSprintSelectors"] = RangedSprintSelectors,
         ["Sprint/GetSprintFinancials"] = SprintFinancials,
+        ["Sprint/GetAvailableSprintReviewSprintsSelectors"] = AvailableReviewSprints,
+        ["Sprint/GetSprintsWithSprintReviewsSelectors"] = ReviewedSprints,
+        ["SprintReview/GetSprintReviewGridModels"] = SprintReviewGrid,
+        ["SprintReview/GetSprintReviewAddEditModelBySprintId"] = r => r.Store.Find("SprintReview", Ask(r, "sprintReviewId")) is { } review ? Results.Json(View(r.Store, "SprintReview", review, null)) : Results.NotFound(),
+        ["SprintReview/GetSprintReviewDetailsModel"] = r => ReviewDetails(r.Store, Ask(r, "sprintReviewId")) is { } details ? Results.Json(details) : Results.NotFound(),
+        ["SprintReview/CreateSprintReview"] = SaveSprintReview,
+        ["SprintReview/UpdateSprintReview"] = SaveSprintReview,
+        ["SprintReview/Delete"] = r => r.Store.Remove("SprintReview", r.Id) is { } review ? Results.Text(Store.Id(review)) : Results.NotFound(),
+        ["SprintReview/GetSprintReviewFeedbackItems"] = r => Results.Json(FeedbackItems(r.Store, Ask(r, "sprintReviewId"))),
+        ["SprintReview/CreateFeedbackItem"] = SaveFeedbackItem,
+        ["SprintReview/UpdateFeedbackItem"] = SaveFeedbackItem,
+        ["SprintReview/DeleteFeedbackItem"] = DeleteFeedbackItem,
+        ["SprintReview/CreateSprintReviewByteArray"] = SprintReviewPdf,
+        ["SprintReview/EmailSprintReview"] = EmailSprintReview,
         ["Sprint/GetSprintsWithFinancialSelector"] = r => Selectors(r.Store["Sprint"].Where(s => r.Store["SprintFinancial"].Any(f => f["sprintId"]?.ToString() == Store.Id(s))).Select(AsSprint)),
         ["Quickbooks/SyncQbPaymentsWithBillables"] = r => Results.Ok(),
         ["EmployeeTask/CreateEmployeeTask"] = SaveEmployeeTask,

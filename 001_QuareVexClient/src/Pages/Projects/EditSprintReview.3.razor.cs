@@ -20,8 +20,6 @@ using Telerik.DataSource.Extensions;
 
 namespace QuareVex.Client.Pages.Projects
 {
-    [Layout(typeof(MainLayout))]
-    [Route("/projects/EditSprintReview/{sprintreviewid}")]
     public partial class EditSprintReview
     {
         [Inject] private IJSRuntime JS { get; set; }
@@ -58,7 +56,7 @@ namespace QuareVex.Client.Pages.Projects
         /// Takes object so one template can serve grids of any row type; rows that are not
         /// ProjectStoryEditModel become null and render nothing.
         /// </summary>
-        RenderFragment<object> _storyStatusTemplate => context => builder =>
+        static RenderFragment<object> _storyStatusTemplate => context => builder =>
         {
             var story = context as ProjectStoryEditModel;
             // Only these five status ids get a badge colour; any other id, or a null story, maps

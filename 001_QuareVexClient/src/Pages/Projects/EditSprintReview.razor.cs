@@ -1,7 +1,22 @@
+using System.Net;
+using System.Net.Http.Json;
+using Havit.Blazor.Components.Web;
+using Havit.Blazor.Components.Web.Bootstrap;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.SignalR.Client;
+using Microsoft.JSInterop;
+using QuareVex.Client.Pages.Tasks;
+using QuareVex.Client.Pages.Tickets;
+using QuareVex.Client.SignalR;
+using QuareVex.Shared.Entities;
+using QuareVex.Shared.Extensions;
+using QuareVex.Shared.Models.Generic;
+using QuareVex.Shared.Models.SprintReviews;
+using Telerik.Blazor.Components;
+
 namespace QuareVex.Client.Pages.Projects;
 
-[Layout(typeof(MainLayout))]
-[Route("/projects/EditSprintReview/{sprintreviewid}")]
 public partial class EditSprintReview
 {
     [Parameter] public string SprintReviewId { get; set; } = "";

@@ -23,7 +23,6 @@ using System.Net.Http.Json;
 using Telerik.Blazor;
 using Telerik.Blazor.Components;
 using Telerik.Blazor.Components.Editor;
-using QuareVex.Client.Services.Navigation;
 using QuareVex.Shared.Models.Generic;
 
 namespace QuareVex.Client.Pages.Projects
@@ -129,7 +128,7 @@ namespace QuareVex.Client.Pages.Projects
 
         private async Task LoadUsers()
         {
-            _users = await UserService.GetAgilxSelector();
+            _users = await UserService.GetObnoliaSelector();
         }
 
         private async Task LoadSprints()

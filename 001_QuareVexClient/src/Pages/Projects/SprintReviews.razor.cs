@@ -1,3 +1,4 @@
+using System.Net.Http.Json;
 using System.Linq.Expressions;
 using Blazored.LocalStorage;
 using Havit.Blazor.Components.Web;
