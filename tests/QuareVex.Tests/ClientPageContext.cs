@@ -1,6 +1,8 @@
+using System.Net;
 using System.Security.Claims;
 using Bunit;
 using Havit.Blazor.Components.Web;
+using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.Authorization;
@@ -22,9 +24,16 @@ public class ClientPageContext : BunitContext
 {
     public WebApplicationFactory<Program> Host { get; } = new();
 
-    public ClientPageContext()
+    public ClientPageContext() : this(false)
+    {
+    }
+
+    /// <summary>With hubs, the host listens on a loopback port and is the pages' base address, so their hub connections reach it.</summary>
+    protected ClientPageContext(bool hubs)
     {
         JSInterop.Mode = JSRuntimeMode.Loose;
+        if (hubs)
+            Host.UseKestrel(kestrel => kestrel.Listen(IPAddress.Loopback, 0));
         var http = Host.CreateClient();
         http.PostAsync("/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
         {
@@ -46,6 +55,8 @@ public class ClientPageContext : BunitContext
         Services.AddHxMessageBoxHost();
         Services.AddTelerikBlazor();
         Services.SetupComponentServices();
+        if (hubs)
+            Services.AddSingleton<NavigationManager>(new HostNavigation(http.BaseAddress!.ToString()));
     }
 
     protected override void Dispose(bool disposing)
@@ -53,6 +64,13 @@ public class ClientPageContext : BunitContext
         if (disposing)
             Host.Dispose();
         base.Dispose(disposing);
+    }
+
+    private sealed class HostNavigation : NavigationManager
+    {
+        public HostNavigation(string baseUri) => Initialize(baseUri, baseUri);
+
+        protected override void NavigateToCore(string uri, NavigationOptions options) => Uri = ToAbsoluteUri(uri).ToString();
     }
 
     private sealed class SignedIn(ClaimsPrincipal user) : AuthenticationStateProvider

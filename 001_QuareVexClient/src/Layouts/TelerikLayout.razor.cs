@@ -16,6 +16,8 @@ namespace QuareVex.Client.Layouts
     {
         [Parameter]
         public RenderFragment ChildContent { get; set; }
+        [Parameter]
+        public string Class { get; set; }
         [Inject]
         private StateContainer StateContainer { get; set; }
         [Inject]
@@ -27,6 +29,7 @@ namespace QuareVex.Client.Layouts
             // The fragment is wrapped so the root component receives ChildContent as its own child
             // content. A null ChildContent renders an empty root.
             builder.AddAttribute(1, "ChildContent", (RenderFragment)(content => content.AddContent(2, ChildContent)));
+            builder.AddAttribute(3, "Class", Class);
             builder.CloseComponent();
         }
 

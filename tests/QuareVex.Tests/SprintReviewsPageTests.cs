@@ -1,0 +1,118 @@
+using System.ComponentModel.DataAnnotations;
+using System.Text.Json.Nodes;
+using Blazored.LocalStorage;
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using QuareVex.Client.Pages.Projects;
+using QuareVex.Client.Services.Api.SprintReviews;
+using QuareVex.Server;
+using QuareVex.Shared.Constants.Projects;
+using QuareVex.Shared.Constants.SprintReviews;
+using QuareVex.Shared.Models.SprintReviews;
+using Xunit;
+
+namespace QuareVex.Tests;
+
+// J6: a review of a project's sprint, edited on its page: feedback items quick-added, stories chosen and ordered, kept by a reload.
+public class SprintReviewsPageTests : ClientPageContext
+{
+    public SprintReviewsPageTests() : base(hubs: true) => Services.AddBlazoredLocalStorage();
+
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
+
+    private Store Store => Host.Services.GetRequiredService<Store>();
+
+    private SprintReviewService Reviews => Services.GetRequiredService<SprintReviewService>();
+
+    /// <summary>A project with the given stories in its sprint, and a draft review of that sprint.</summary>
+    private async Task<(string ReviewId, List<string> StoryIds)> Review(params string[] stories)
+    {
+        var sprint = Store.Save("Sprint", new JsonObject { ["name"] = "Sprint 1", ["start"] = DateTime.Today.AddDays(-3) }, null, null);
+        var project = Store.Save("Project", new JsonObject { ["name"] = "Website Rebuild" }, null, null);
+        var ids = stories.Select((name, i) => Store.Id(Store.Save("ProjectStory", new JsonObject
+        {
+            ["name"] = name, ["projectId"] = Store.Id(project), ["sprintId"] = Store.Id(sprint), ["statusId"] = ProjectStoryStatusIds.Planned, ["storyNumber"] = i + 1
+        }, null, null))!).ToList();
+        var created = await Reviews.CreateSprintReview(new SprintReviewAddEditModel { ProjectId = Store.Id(project)!, SprintId = Store.Id(sprint)!, StatusId = SprintReviewStatusIds.Draft });
+        return (await created.Content.ReadAsStringAsync(), ids);
+    }
+
+    private IRenderedComponent<EditSprintReview> Open(string reviewId, int rows)
+    {
+        var page = Render<EditSprintReview>(p => p.Add(x => x.SprintReviewId, reviewId));
+        page.WaitForAssertion(() => Assert.Equal(rows, StoryRows(page).Count), Wait);
+        return page;
+    }
+
+    private static List<AngleSharp.Dom.IElement> StoryRows(IRenderedComponent<EditSprintReview> page) =>
+        page.FindAll("tr[draggable]").Where(r => r.TextContent.Contains("Story ")).ToList();
+
+    private static List<(string, bool)> Stories(IRenderedComponent<EditSprintReview> page) =>
+        StoryRows(page).Select(r => (r.TextContent.Split("Story ")[1].Trim()[..1], r.QuerySelector("input[type=checkbox]")!.HasAttribute("checked"))).ToList();
+
+    private static async Task Drag(IRenderedComponent<EditSprintReview> page, int from, int to)
+    {
+        await page.InvokeAsync(() => StoryRows(page)[from].DragStart());
+        await page.InvokeAsync(() => StoryRows(page)[to].Drop());
+    }
+
+    [Fact]
+    public async Task A_quick_added_item_lists_and_a_reload_keeps_the_saved_selection_and_order()
+    {
+        var (reviewId, _) = await Review("Story A", "Story B");
+        var page = Open(reviewId, 2);
+
+        page.Find("#" + page.FindAll("label").First(l => l.TextContent.Contains("quick add")).GetAttribute("for")).Change("Bigger logo");
+        page.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr[draggable]"), r => r.TextContent.Contains("Bigger logo")), Wait);
+
+        StoryRows(page)[0].QuerySelector("input[type=checkbox]")!.Change(false);
+        page.FindAll("button").First(b => b.TextContent.Trim() == "Save").Click();
+        page.WaitForAssertion(() => Assert.NotNull(Store.Find("SprintReview", reviewId)!["selectedStoryIds"]), Wait);
+
+        var again = Open(reviewId, 2);
+        await Drag(again, 0, 1);
+        again.WaitForAssertion(() => Assert.NotNull(Store.Find("SprintReview", reviewId)!["storyIdsInOrder"]), Wait);
+
+        var reloaded = Open(reviewId, 2);
+        Assert.Equal([("B", true), ("A", false)], Stories(reloaded));
+        Assert.Contains("Bigger logo", reloaded.Markup);
+    }
+
+    [Fact]
+    public async Task Without_a_saved_selection_all_stories_are_selected_and_a_saved_order_comes_first()
+    {
+        var (reviewId, ids) = await Review("Story A", "Story B");
+        await Reviews.UpdateSprintReview(new SprintReviewAddEditModel { Id = reviewId, StoryIdsInOrder = [ids[1], ids[0]] });
+
+        Assert.Equal([("B", true), ("A", true)], Stories(Open(reviewId, 2)));
+    }
+
+    [Fact]
+    public async Task A_row_dropped_after_a_lower_row_moves_behind_it()
+    {
+        var (reviewId, _) = await Review("Story A", "Story B", "Story C", "Story D");
+        var page = Open(reviewId, 4);
+
+        await Drag(page, 0, 2);
+
+        page.WaitForAssertion(() => Assert.Equal(["B", "C", "A", "D"], Stories(page).Select(s => s.Item1)), Wait);
+    }
+}
+
+public class SprintReviewModelsTests
+{
+    private static List<string?> Errors(object model)
+    {
+        var errors = new List<ValidationResult>();
+        Validator.TryValidateObject(model, new ValidationContext(model), errors, true);
+        return errors.Select(e => e.ErrorMessage).ToList();
+    }
+
+    [Fact]
+    public void Review_NeedsSprintAndStatus_FeedbackItemNeedsTitle()
+    {
+        Assert.Equal(["Select a sprint", "Select a status"], Errors(new SprintReviewAddEditModel()));
+        Assert.Equal(["Name is required"], Errors(new SprintReviewFeedbackItemEditModel()));
+    }
+}
