@@ -14,16 +14,12 @@ namespace QuareVex.Server;
 
 public static partial class Api
 {
-    private static string? Text(JsonNode? node) => node?.ToString() is { Length: > 0 } text ? text : null;
-
-    private static string? Ask(Req r, string key) => Text(r.Http.Request.Query[key].FirstOrDefault());
-
     /// <summary>The project's sprints that have no review of it yet.</summary>
     private static IResult AvailableReviewSprints(Req r) =>
-        Selectors(r.Store["Sprint"].Where(s => !r.Store["SprintReview"].Any(v => Text(v["projectId"]) == Ask(r, "projectId") && Text(v["sprintId"]) == Store.Id(s))).Select(AsSprint));
+        Selectors(r.Store["Sprint"].Where(s => !r.Store["SprintReview"].Any(v => SowText(v["projectId"]) == SowQuery(r, "projectId") && SowText(v["sprintId"]) == Store.Id(s))).Select(AsSprint));
 
     private static IResult ReviewedSprints(Req r) =>
-        Selectors(r.Store["Sprint"].Where(s => r.Store["SprintReview"].Any(v => Text(v["clientId"]) == Ask(r, "clientId") && Text(v["sprintId"]) == Store.Id(s))).Select(AsSprint));
+        Selectors(r.Store["Sprint"].Where(s => r.Store["SprintReview"].Any(v => SowText(v["clientId"]) == SowQuery(r, "clientId") && SowText(v["sprintId"]) == Store.Id(s))).Select(AsSprint));
 
     /// <summary>A review keeps its project's client; values not posted (null) stay as stored. The answer is the id as text.</summary>
     private static IResult SaveSprintReview(Req r)
@@ -31,7 +27,7 @@ public static partial class Api
         var posted = r.Body!.AsObject();
         foreach (var (key, _) in posted.Where(p => p.Value == null).ToList())
             posted.Remove(key);
-        if (Text(posted["projectId"]) is { } projectId)
+        if (SowText(posted["projectId"]) is { } projectId)
             posted["clientId"] = r.Store.Find("Project", projectId)?["clientId"]?.DeepClone();
         return Results.Text(Store.Id(r.Store.Save("SprintReview", posted, r.UserId, r.TenantId)));
     }
@@ -40,7 +36,7 @@ public static partial class Api
     {
         var view = View(store, "ProjectStory", story, null);
         view["epicStoryId"] = Store.Id(story);
-        view["statusName"] = store.Find("ProjectStoryStatus", Text(story["statusId"])) is { } status ? Store.NameOf(status) : null;
+        view["statusName"] = store.Find("ProjectStoryStatus", SowText(story["statusId"])) is { } status ? Store.NameOf(status) : null;
         return view;
     }
 
@@ -52,17 +48,17 @@ public static partial class Api
         var details = View(store, "SprintReview", review, null).Deserialize<SprintReviewDetailsModel>(Store.Json)!;
         var project = store.Find("Project", details.ProjectId);
         details.ProjectName = project == null ? null! : Store.NameOf(project)!;
-        details.ClientId ??= Text(project?["clientId"])!;
+        details.ClientId ??= SowText(project?["clientId"])!;
         var start = (DateTime?)store.Find("Sprint", details.SprintId)?["start"];
         var next = store["Sprint"].Where(s => (DateTime?)s["start"] > start).MinBy(s => (DateTime?)s["start"]);
         details.NextSprintId = next == null ? null! : Store.Id(next)!;
         details.NextSprintName = next == null ? null! : Store.NameOf(next)!;
-        var stories = store["ProjectStory"].Where(s => Text(s["projectId"]) == details.ProjectId).ToList();
-        details.Stories = stories.Where(s => Text(s["sprintId"]) == details.SprintId || Text(s["statusId"]) != ProjectStoryStatusIds.Completed)
+        var stories = store["ProjectStory"].Where(s => SowText(s["projectId"]) == details.ProjectId).ToList();
+        details.Stories = stories.Where(s => SowText(s["sprintId"]) == details.SprintId || SowText(s["statusId"]) != ProjectStoryStatusIds.Completed)
             .Select(s => ReviewStory(store, s).Deserialize<ProjectStoryEditModel>(Store.Json)!).OrderBy(s => s.StoryNumber).ToList();
-        details.NextSprintStories = stories.Where(s => next != null && Text(s["sprintId"]) == Store.Id(next))
+        details.NextSprintStories = stories.Where(s => next != null && SowText(s["sprintId"]) == Store.Id(next))
             .Select(s => ReviewStory(store, s).Deserialize<ProjectStoryEditModel>(Store.Json)!).ToList();
-        List<T> OfSprint<T>(string collection) => store[collection].Where(x => Text(x["projectId"]) == details.ProjectId && Text(x["sprintId"]) == details.SprintId)
+        List<T> OfSprint<T>(string collection) => store[collection].Where(x => SowText(x["projectId"]) == details.ProjectId && SowText(x["sprintId"]) == details.SprintId)
             .Select(x => x.Deserialize<T>(Store.Json)!).ToList();
         details.Tickets = OfSprint<QuareVex.Shared.Entities.Ticket>("Ticket");
         details.Tasks = OfSprint<QuareVex.Shared.Entities.EmployeeTask>("EmployeeTask");
@@ -71,7 +67,7 @@ public static partial class Api
     }
 
     private static List<QuareVex.Shared.Entities.SprintReviewFeedbackItem> FeedbackItems(Store store, string? reviewId) =>
-        store["SprintReviewFeedbackItem"].Where(f => Text(f["sprintReviewId"]) == reviewId).OrderBy(f => (DateTime?)f["dateCreatedUtc"])
+        store["SprintReviewFeedbackItem"].Where(f => SowText(f["sprintReviewId"]) == reviewId).OrderBy(f => (DateTime?)f["dateCreatedUtc"])
             .Select(f => f.Deserialize<QuareVex.Shared.Entities.SprintReviewFeedbackItem>(Store.Json)!).ToList();
 
     /// <summary>Which ids of a list are shown: those asked for, else those saved as selected, else all.</summary>
@@ -82,8 +78,8 @@ public static partial class Api
     {
         var filter = r.Body!.Deserialize<SprintReviewGridFilterModel>(Store.Json)!;
         bool In(List<string>? ids, string? id) => ids is not { Count: > 0 } || ids.Contains(id!);
-        var rows = r.Store["SprintReview"].Where(v => (filter.ClientId == null || Text(v["clientId"]) == filter.ClientId)
-                && In(filter.ProjectIds, Text(v["projectId"])) && In(filter.SprintIds, Text(v["sprintId"])) && In(filter.StatusIds, Text(v["statusId"])))
+        var rows = r.Store["SprintReview"].Where(v => (filter.ClientId == null || SowText(v["clientId"]) == filter.ClientId)
+                && In(filter.ProjectIds, SowText(v["projectId"])) && In(filter.SprintIds, SowText(v["sprintId"])) && In(filter.StatusIds, SowText(v["statusId"])))
             .Select(v => ReviewDetails(r.Store, Store.Id(v))!).Select(d => new SprintReviewGridViewModel
             {
                 SprintReviewId = d.Id, SprintId = d.SprintId, SprintName = d.SprintName, ProjectId = d.ProjectId, ProjectName = d.ProjectName,
@@ -103,13 +99,13 @@ public static partial class Api
     {
         var posted = r.Body!.AsObject();
         posted["name"] = posted["title"]?.DeepClone();
-        if (posted["createProjectStory"]?.GetValueKind() == JsonValueKind.True && Text(posted["resultingProjectStoryId"]) == null)
+        if (posted["createProjectStory"]?.GetValueKind() == JsonValueKind.True && SowText(posted["resultingProjectStoryId"]) == null)
         {
             var story = r.Store.Save("ProjectStory", new JsonObject(Store.NodeOptions)
             {
-                ["name"] = Text(posted["newProjectStoryTitle"]) ?? Text(posted["title"]), ["epicId"] = Text(posted["newProjectStoryEpicId"]),
-                ["projectId"] = Text(posted["projectId"]), ["clientId"] = r.Store.Find("Project", Text(posted["projectId"]))?["clientId"]?.DeepClone(),
-                ["sprintId"] = Text(posted["newProjectStorySprintId"]), ["assignedToId"] = Text(posted["newProjectStoryAssignedToId"]),
+                ["name"] = SowText(posted["newProjectStoryTitle"]) ?? SowText(posted["title"]), ["epicId"] = SowText(posted["newProjectStoryEpicId"]),
+                ["projectId"] = SowText(posted["projectId"]), ["clientId"] = r.Store.Find("Project", SowText(posted["projectId"]))?["clientId"]?.DeepClone(),
+                ["sprintId"] = SowText(posted["newProjectStorySprintId"]), ["assignedToId"] = SowText(posted["newProjectStoryAssignedToId"]),
                 ["statusId"] = ProjectStoryStatusIds.Planned, ["isActive"] = true,
                 ["storyNumber"] = r.Store["ProjectStory"].Select(s => (long?)s["storyNumber"] ?? 0).DefaultIfEmpty().Max() + 1,
             }, r.UserId, r.TenantId);
@@ -122,10 +118,10 @@ public static partial class Api
 
     private static IResult DeleteFeedbackItem(Req r)
     {
-        if (r.Store.Remove("SprintReviewFeedbackItem", Ask(r, "itemId")) is not { } item)
+        if (r.Store.Remove("SprintReviewFeedbackItem", SowQuery(r, "itemId")) is not { } item)
             return Results.NotFound();
-        if (bool.TryParse(Ask(r, "deleteResultingStory"), out var deleteStory) && deleteStory)
-            r.Store.Remove("ProjectStory", Text(item["resultingProjectStoryId"]));
+        if (bool.TryParse(SowQuery(r, "deleteResultingStory"), out var deleteStory) && deleteStory)
+            r.Store.Remove("ProjectStory", SowText(item["resultingProjectStoryId"]));
         Send(r, "/sprintreviewhub", "FeedbackItemUpdate", item.Deserialize<SprintReviewFeedbackItemEditModel>(Store.Json)!);
         return Results.Ok();
     }
