@@ -462,7 +462,7 @@ using QuareVex.Shared.Entities;
                                     __builder6.OpenComponent<Havit.Blazor.Components.Web.Bootstrap.HxTooltip>(213);
                                     __builder6.AddComponentParameter(214, "Text", "Edit this story");
                                     __builder6.AddAttribute(215, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder7) => {
-                                        __builder7.OpenComponent<Havit.Blazor.Components.Web.Bootstrap.HxIcon>(216);
+                                        __builder7.OpenComponent<Havit.Blazor.Components.Web.HxIcon>(216);
                                         __builder7.AddComponentParameter(217, "Icon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Havit.Blazor.Components.Web.IconBase>((Havit.Blazor.Components.Web.IconBase)(Havit.Blazor.Components.Web.Bootstrap.BootstrapIcon.PencilFill)));
                                         __builder7.AddComponentParameter(218, "style", "cursor: pointer;margin-left: 10px;");
                                         __builder7.AddComponentParameter(219, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, __e => EditStory(model)));
@@ -474,7 +474,7 @@ using QuareVex.Shared.Entities;
                                         __builder6.OpenComponent<Havit.Blazor.Components.Web.Bootstrap.HxTooltip>(220);
                                         __builder6.AddComponentParameter(221, "Text", "View related ticket");
                                         __builder6.AddAttribute(222, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder7) => {
-                                            __builder7.OpenComponent<Havit.Blazor.Components.Web.Bootstrap.HxIcon>(223);
+                                            __builder7.OpenComponent<Havit.Blazor.Components.Web.HxIcon>(223);
                                             __builder7.AddComponentParameter(224, "Icon", Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Havit.Blazor.Components.Web.IconBase>((Havit.Blazor.Components.Web.IconBase)(Havit.Blazor.Components.Web.Bootstrap.BootstrapIcon.TicketPerforatedFill)));
                                             __builder7.AddComponentParameter(225, "style", "cursor: pointer;margin-left: 10px;");
                                             __builder7.AddComponentParameter(226, "onclick", Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, __e => ViewTicket(model.TicketId)));
