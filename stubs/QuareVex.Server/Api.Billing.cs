@@ -96,7 +96,7 @@ public static partial class Api
             {
                 ["id"] = billableId, ["billableId"] = billableId, ["billableNumber"] = r.Store["Billable"].Select(b => (long?)b["billableNumber"] ?? 0).DefaultIfEmpty(0).Max() + 1,
                 ["clientId"] = recurring["clientId"]?.DeepClone(), ["projectId"] = recurring["projectId"]?.DeepClone(), ["sprintId"] = sprintId,
-                ["name"] = recurring["memo"]?.DeepClone(), ["internalNote"] = recurring["internalNote"]?.DeepClone(), ["rate"] = recurring["amount"]?.DeepClone(), ["quantity"] = 1,
+                ["name"] = recurring["memo"]?.DeepClone(), ["internalNote"] = recurring["internalNote"]?.DeepClone(), ["rate"] = recurring["amount"]?.DeepClone(), ["quantity"] = 1m,
                 ["qbItemId"] = recurring["qbItemId"]?.DeepClone(), ["qbTermId"] = recurring["qbTermId"]?.DeepClone(), ["invoiceSeparately"] = recurring["invoiceSeparately"]?.DeepClone(),
                 ["isRecurring"] = true, ["recurrenceTypeId"] = recurring["recurranceTypeId"]?.DeepClone(), ["recurringBillableId"] = id
             }, r.UserId, r.TenantId);
