@@ -46,8 +46,8 @@ public class TeamDrivesPageTests : ClientPageContext
         Assert.Empty(_page.FindAll("input"));
         Expand("Clients", "Acme");
         Expand("Acme", "Contracts");
-        _page.FindAll("li > span").First(s => s.TextContent == "Contracts").Click();
-        Assert.Equal(DateTime.Now.ToString("yyyyMMdd - "), _page.Find("input").GetAttribute("value"));
+        _page.InvokeAsync(() => _page.FindAll("li > span").First(s => s.TextContent == "Contracts").Click()).Wait();
+        Assert.Equal(DateTime.Now.ToString("yyyyMMdd - "), _page.WaitForElement("input", Wait).GetAttribute("value"));
 
         Create("Contracts", "Kickoff notes", "Google Doc");
 
