@@ -56,6 +56,7 @@ public static partial class Api
         ["Employee/GetEmployeeGridModels"] = typeof(QuareVex.Shared.Models.Employees.EmployeeGridViewModel),
         ["Pto/GetEmployeeSickDayGridModels"] = typeof(QuareVex.Shared.Models.EmployeeSickDays.EmployeeSickDayGridViewModel),
         ["SendGrid/GetEvents"] = typeof(QuareVex.Shared.Models.Sendgrid.SendGridEventViewModel),
+        ["Ticket/GetTicketGridModels"] = typeof(QuareVex.Shared.Models.Tickets.TicketGridViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -104,6 +105,7 @@ public static partial class Api
         ["User/Obnolia"] = "User",
         ["EmployeeResource/Resource"] = "EmployeeSprintResource",
         ["EmployeeResource/ResourceAllocation"] = "EmployeeSprintResourceAllocation",
+        ["Ticket/ClientTicket"] = "Ticket",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -133,6 +135,9 @@ public static partial class Api
         ["ProjectNote"] = x => Copy(x, ("createdDate", "dateCreatedUtc")),
         ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
         ["EmployeeSickDay"] = x => Copy(x, ("sickDayDate", "dateOfSickDayUTc"), ("recordedById", "createdById"), ("recordedByName", "createdByName")),
+        ["Ticket"] = x => Copy(x, ("client", "clientName"), ("project", "projectName"), ("type", "typeName"), ("severity", "severityName"), ("status", "statusName"), ("dateCreated", "dateCreatedUtc")),
+        ["TicketComment"] = x => Copy(x, ("createdOn", "dateCreatedUtc"), ("createdByUserId", "createdById")),
+        ["TicketFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById"), ("addedByName", "createdByName")),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -394,6 +399,16 @@ public static partial class Api
         ["EmployeeResource/GetResourceModels"] = ResourceModels,
         ["EmployeeResource/GetEmployeeSprintStatsModel"] = EmployeeSprintStats,
         ["Project/GetSelectorByClientIds"] = ProjectsOfClients,
+        ["Ticket/CreateFromEditModel"] = SaveTicket,
+        ["Ticket/UpdateFromEditModel"] = SaveTicket,
+        ["Ticket/GetTicketEditModelByTicketId"] = r => r.Store.Find("Ticket", r.Id) is { } ticket ? Results.Json(View(r.Store, "Ticket", ticket, null)) : Results.NotFound(),
+        ["Ticket/GetTicketGridModels"] = TicketGrid,
+        ["Ticket/MarkTicketAsRead"] = r => Set(r, "Ticket", "isRead", true),
+        ["Ticket/UpdateIsStarred"] = r => Set(r, "Ticket", "isStarred", bool.TryParse(Query(r, "isStarred"), out var starred) && starred),
+        ["Ticket/ShelveTicket"] = r => ShelveTicket(r, true),
+        ["Ticket/UnshelveTicket"] = r => ShelveTicket(r, false),
+        ["Ticket/Delete"] = r => TicketsChanged(r, Convention(r)),
+        ["Storyboard/GetStoriesGlobalSearchGrid"] = StoriesGlobalSearchGrid,
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);
