@@ -104,6 +104,7 @@ public static partial class Api
         ["User/Obnolia"] = "User",
         ["EmployeeResource/Resource"] = "EmployeeSprintResource",
         ["EmployeeResource/ResourceAllocation"] = "EmployeeSprintResourceAllocation",
+        ["Content/SnippetType"] = "ContentSnippetType",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -169,7 +170,9 @@ public static partial class Api
         ["Utilities/ShareItemToSlackMessage"] = r => Results.Json(r.Store.Save("SlackMessage", r.Body!.AsObject(), r.UserId, r.TenantId)),
         ["Impersonation/StartImpersonation"] = r => r.Store.Find("User", r.Id) is { } user ? SignIn(r, user, r.User.FindFirst(ClaimType.ImpersonatedById)?.Value ?? r.UserId) : Results.NotFound(),
         ["Impersonation/EndImpersonation"] = r => r.Store.Find("User", r.User.FindFirst(ClaimType.ImpersonatedById)?.Value) is { } user ? SignIn(r, user, null) : Results.BadRequest(),
-        ["User/GetSlackUserSelectors"] = r => Results.Json(r.Store["User"].Where(u => u["slackUserId"] != null).Select(u => new { userId = u["slackUserId"]!.ToString(), displayName = Store.NameOf(u) })),
+        ["User/GetSlackUserSelectors"] = r => Results.Json(r.Store["SlackUser"]),
+        ["Content/GetSnippetSelectors"] = r => Results.Json(r.Store["Snippet"].Where(s => r.PathId == null || s["contentSnippetTypeId"]?.ToString() == r.PathId).OrderBy(Store.NameOf)
+            .Select(s => new DropdownItem { Name = Store.NameOf(s)!, Value = Store.Id(s)! })),
         ["Client/GetClientByProjectId"] = r => Found(r.Store.Find("Client", r.Store.Find("Project", r.Id)?["clientId"]?.ToString())),
         ["Client/GetUsersClient"] = r => Found(r.Store.Find("Client", r.Store.Find("User", r.UserId)?["clientId"]?.ToString())),
         ["Client/IsClientQuickbooksConnected"] = r => Results.Json(r.Store["QuickbooksToken"].Count > 0),

@@ -1,4 +1,4 @@
-// Stand-in for Telerik UI for Blazor (not served by any registry): the editor's toolbar tools and commands; the textarea editor stand-in lists the tools' names as its toolbar hint and shows custom buttons (those with OnClick).
+// Stand-in for Telerik UI for Blazor (not served by any registry): the editor's toolbar tools and commands; the textarea editor stand-in draws them as its toolbar, each named by its title or its spaced type name.
 namespace Telerik.Blazor.Components
 {
     public interface IEditorTool
@@ -11,7 +11,7 @@ namespace Telerik.Blazor.Components.Editor
 {
     public class ButtonTool : IEditorTool
     {
-        public virtual string Name => Title ?? GetType().Name;
+        public virtual string Name => Title ?? System.Text.RegularExpressions.Regex.Replace(GetType().Name, "(?<=[a-z])(?=[A-Z])", " ");
         public string? Title { get; set; }
         public Microsoft.AspNetCore.Components.EventCallback<Microsoft.AspNetCore.Components.Web.MouseEventArgs> OnClick { get; set; }
         public Telerik.SvgIcons.ISvgIcon? Icon { get; set; }
