@@ -56,12 +56,12 @@ public class TicketsPageTests : ClientPageContext
     /// <summary>Adds a comment on the comments tab; the comment form sits inside the ticket form, so its submit is raised on the form itself.</summary>
     private static async Task AddComment(IRenderedComponent<TicketEditOffcanvas> editor, string text, bool isInternal)
     {
-        editor.FindAll("button.nav-link").First(b => b.TextContent.StartsWith("Comments")).Click();
+        await editor.InvokeAsync(() => editor.FindAll("button.nav-link").First(b => b.TextContent.StartsWith("Comments")).Click());
         if (!editor.FindAll("textarea").Any())
-            editor.FindAll("button.accordion-button").First(b => b.TextContent.Contains("Add Comment")).Click();
-        editor.Find("textarea").Change(text);
+            await editor.InvokeAsync(() => editor.FindAll("button.accordion-button").First(b => b.TextContent.Contains("Add Comment")).Click());
+        await editor.InvokeAsync(() => editor.Find("textarea").Change(text));
         if (isInternal)
-            Labelled(editor, "Internal Comment", "input").Change(true);
+            await editor.InvokeAsync(() => Labelled(editor, "Internal Comment", "input").Change(true));
         var form = editor.FindComponents<EditForm>().Single(f => f.Instance.Model is TicketCommentEditModel).Instance;
         await editor.InvokeAsync(() => form.OnValidSubmit.InvokeAsync(form.EditContext));
     }
@@ -77,11 +77,13 @@ public class TicketsPageTests : ClientPageContext
 
         Labelled(editor, "Name", "input").Change("Cannot log in");
         Choose(Labelled(editor, "Client", "select"), "Acme");
-        editor.WaitForAssertion(() => Assert.Contains("Portal", Labelled(editor, "Project", "select").TextContent), Wait);
+        editor.WaitForAssertion(() => Assert.False(Labelled(editor, "Project", "select").HasAttribute("disabled")), Wait);
         Choose(Labelled(editor, "Project", "select"), "Portal");
         Choose(Labelled(editor, "Type", "select"), "Bug");
         editor.Find("form#EditForm").Submit();
         editor.WaitForAssertion(() => Assert.Contains("Edit Ticket #1", editor.Markup), Wait);
+        // The saved ticket is reloaded into a new form; the comment goes in once that is shown.
+        editor.WaitForAssertion(() => Assert.Equal(1, editor.FindComponents<EditForm>().Select(f => f.Instance.EditContext?.Model).OfType<TicketEditModel>().Single().TicketNumber), Wait);
 
         await AddComment(editor, "Reproduced on Chrome", false);
         editor.WaitForAssertion(() => Assert.Contains("Comments (1)", editor.Markup), Wait);
