@@ -186,12 +186,12 @@ public static partial class Api
         ["Project/GetProjectEpics"] = ProjectEpics,
         ["Project/CreateProjectEpic"] = r => Results.Json(SaveAs(r, "ProjectEpic", "epicId")),
         ["Project/UpdateProjectEpic"] = r => Results.Json(SaveAs(r, "ProjectEpic", "epicId")),
-        ["Project/CreateProjectEpicStory"] = SaveStory,
-        ["Project/UpdateProjectStory"] = SaveStory,
+        ["Project/CreateProjectEpicStory"] = r => StoryMessage(r, SaveStory, "StoryCreated"),
+        ["Project/UpdateProjectStory"] = r => StoryMessage(r, SaveStory, "StoryUpdate"),
         ["Project/GetStoryEditModelById"] = r => Results.Json(r.Store.Find("ProjectStory", Query(r, "storyId")) is { } story ? StoryView(r.Store, story) : null),
         ["Project/GetProjectEpicStories"] = r => Results.Json(StoriesOf(r, "epicId", Query(r, "epicId")).Select(s => StoryView(r.Store, s)).ToList()),
         ["Project/UpdateProjectStoryEpic"] = r => SetStory(r, Str(r.Body?["storyId"]), ("epicId", r.Body?["epicId"])),
-        ["Project/UpdateProjectStoryStatus"] = r => SetStory(r, Str(r.Body?["storyId"]), ("statusId", r.Body?["statusId"])),
+        ["Project/UpdateProjectStoryStatus"] = r => StoryMessage(r, r => SetStory(r, Str(r.Body?["storyId"]), ("statusId", r.Body?["statusId"])), "StoryUpdate"),
         ["Project/UpdateStoryIsStarred"] = r => SetStory(r, Query(r, "storyId"), ("isStarred", bool.TryParse(Query(r, "isStarred"), out var starred) ? starred : null)),
         ["Project/UpdateStoryGeneralPriority"] = r => SetStory(r, Query(r, "storyId"), ("generalPriority", int.TryParse(Query(r, "priority"), out var priority) ? priority : null)),
         ["Project/AssignStoryToUser"] = r => SetStory(r, Query(r, "storyId"), ("assignedToId", Query(r, "userId"))),
@@ -394,6 +394,11 @@ public static partial class Api
         ["EmployeeResource/GetResourceModels"] = ResourceModels,
         ["EmployeeResource/GetEmployeeSprintStatsModel"] = EmployeeSprintStats,
         ["Project/GetSelectorByClientIds"] = ProjectsOfClients,
+        ["Project/DeleteStory"] = r => StoryMessage(r, Convention, "StoryDeleted"),
+        ["Storyboard/GetStoryboardStories"] = StoryboardStories,
+        ["Storyboard/GetStoryStatusCount"] = StoryStatusCount,
+        ["Storyboard/GetStoryboardFilter"] = r => GetFilter(r, "StoryboardFilter"),
+        ["Storyboard/SaveStoryboardFilter"] = SaveStoryboardFilter,
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);

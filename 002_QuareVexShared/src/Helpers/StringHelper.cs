@@ -8,7 +8,7 @@ namespace QuareVex.Shared.Helpers
         /// Takes the first character of each space-separated word, so "ann lee  ross" gives "ALR";
         /// repeated spaces produce empty words, which are skipped.
         /// </summary>
-        public static string GetUserInitials(string fullName)
+        public static string GetUserInitials(this string fullName)
         {
             if (string.IsNullOrEmpty(fullName))
                 return string.Empty;

@@ -20,7 +20,6 @@ using Havit.Blazor.Components.Web.Bootstrap;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Extensions;
 using QuareVex.Client.Services;
-using QuareVex.Client.Components.Layout;
 using QuareVex.Client.Modals;
 using System.Net;
 

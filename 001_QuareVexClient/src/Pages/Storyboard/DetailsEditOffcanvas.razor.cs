@@ -4,9 +4,6 @@ using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.JSInterop;
-using QuareVex.Client.Components.Applications;
-using QuareVex.Client.Components.DevOps;
-using QuareVex.Client.Components.Environments;
 using QuareVex.Client.Components.Generic;
 using QuareVex.Client.Helpers;
 using QuareVex.Client.Services.Api.Applications;
@@ -20,9 +17,7 @@ using QuareVex.Shared.Models.Clients;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.Links;
 using QuareVex.Shared.Models.Projects;
-using QuareVex.Shared.Models.Roadmap;
-using CurrentUserInfo = QuareVex.Shared.Models.Membership.CurrentUserInfo;
-using StateContainer = QuareVex.Client.Services.StateService.StateContainer;
+using StateContainer = QuareVex.Client.StateContainer;
 
 namespace QuareVex.Client.Pages.Storyboard;
 

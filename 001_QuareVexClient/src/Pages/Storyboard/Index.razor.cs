@@ -9,7 +9,6 @@ using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.SignalR.Client;
 using Plk.Blazor.DragDrop;
 using Telerik.Blazor.Components;
-using QuareVex.Client.Components.Components.Offcanvases;
 using QuareVex.Client.Components.Generic;
 using QuareVex.Client.Components.Generic.Environment;
 using QuareVex.Client.Components.Storyboard;
@@ -20,7 +19,6 @@ using QuareVex.Client.Services.Api.Sprints;
 using QuareVex.Client.Services.Api.Storyboard;
 using QuareVex.Client.Services.Api.Tasks;
 using QuareVex.Client.Services.Api.Users;
-using QuareVex.Client.Services.Shared;
 using QuareVex.Client.SignalR;
 using QuareVex.Shared.Entities;
 using QuareVex.Shared.Extensions;
@@ -29,7 +27,6 @@ using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.Projects;
 using QuareVex.Shared.Models.Sprints;
 using QuareVex.Shared.Models.Storyboard;
-using QuareVex.Shared.Models.Tasks;
 using QuareVex.Shared.Models.Users;
 using Microsoft.AspNetCore.Components;
 namespace QuareVex.Client.Pages.Storyboard;
@@ -220,7 +217,7 @@ public class  Index : ComponentBase, IAsyncDisposable
 
     private async Task LoadUsers()
     {
-        _userDropdownItems = await UserService.GetAgilxSelector();
+        _userDropdownItems = await UserService.GetObnoliaSelector();
     }
 
     private async Task LoadProjects()
@@ -356,14 +353,14 @@ public class  Index : ComponentBase, IAsyncDisposable
 
     private async Task EditStory(string tabName, ProjectStoryEditModel storyModel)
     {
-        await _storyEditOffcanvas.AddEditAsync(tabName, storyModel?.EpicStoryId,StatusId:null, ProjectId:null, ClientId:null, SprintId:null, AssignedToId: null, ProjectIds:null, ClientIds: null, Status:null, Priority:null);
+        await _storyEditOffcanvas.AddEditAsync(tabName, storyModel?.EpicStoryId, statusId: null, projectId: null, sprintId: null, assignedToUserId: null);
     }
 
     private async Task AddStory(string storyStatusId)
     {
         // The new story gets the current sprint filter and the first selected assignee and project
         // as its defaults. Either default is null if nothing is selected.
-        await _storyEditOffcanvas.AddEditAsync(null, null, storyStatusId, ProjectId:null, ClientId: null, SprintId:SprintId, AssignedToIds.FirstOrDefault(), ProjectIds.FirstOrDefault(), ClientIds: null, Status:null, Priority:null);
+        await _storyEditOffcanvas.AddEditAsync(null, null, storyStatusId, sprintId: SprintId, assignedToUserId: AssignedToIds.FirstOrDefault(), projectId: ProjectIds.FirstOrDefault());
     }
 
     /// <summary>
@@ -448,7 +445,7 @@ public class  Index : ComponentBase, IAsyncDisposable
     private async Task NewStorForProject(string projectId, string storyStatusId)
     {
         // Same as AddStory, but fixed to the project whose header icon was clicked.
-        await _storyEditOffcanvas.AddEditAsync(null, null, storyStatusId, ProjectId: null, ClientId: null, SprintId: SprintId, AssignedToIds.FirstOrDefault(), ProjectIds: projectId, ClientIds: null, Status: null, Priority: null);
+        await _storyEditOffcanvas.AddEditAsync(null, null, storyStatusId, sprintId: SprintId, assignedToUserId: AssignedToIds.FirstOrDefault(), projectId: projectId);
 
     }
 

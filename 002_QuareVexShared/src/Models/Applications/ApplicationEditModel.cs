@@ -1,3 +1,5 @@
+using QuareVex.Shared.Models.ApplicationReleases;
+
 namespace QuareVex.Shared.Models.Applications;
 
 public class ApplicationEditModel
@@ -12,4 +14,5 @@ public class ApplicationEditModel
     public string SlackChannelIdForReleaseAlerts { get; set; }
     public string SlackChannelIdForBuildEvents { get; set; }
     public string SlackChannelIdForPullRequestEvents { get; set; }
+    public List<ApplicationReleaseDeploymentEnvironmentViewModel> Environments { get; set; } = new();
 }
