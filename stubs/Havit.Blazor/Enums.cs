@@ -2,7 +2,7 @@
 namespace Havit.Blazor.Components.Web.Bootstrap;
 
 public enum ButtonSize { Regular, Small, Large, ExtraSmall }
-public enum ModalSize { Regular, Small, Large, ExtraLarge }
+public enum ModalSize { Regular, Small, Large, ExtraLarge, Default }
 public enum ModalBackdrop { True, False, Static }
 public enum ModalFullscreen { Disabled, Always, SmallDown, MediumDown, LargeDown, ExtraLargeDown, ExtraExtraLargeDown }
 public enum OffcanvasSize { Regular, Small, Large }

@@ -43,8 +43,8 @@ public static class HxMessageBoxServiceExtensions
     public static Task<MessageBoxButtons> ShowAsync(this IHxMessageBoxService service, string? title, string? text, MessageBoxButtons buttons = MessageBoxButtons.Ok, MessageBoxButtons? primaryButton = null, string? customButtonText = null)
         => service.ShowAsync(new MessageBoxRequest { Title = title, Text = text, Buttons = buttons, PrimaryButton = primaryButton, CustomButtonText = customButtonText });
 
-    public static async Task<bool> ConfirmAsync(this IHxMessageBoxService service, string? title, string? text)
-        => await service.ShowAsync(title, text, MessageBoxButtons.OkCancel) == MessageBoxButtons.Ok;
+    public static async Task<bool> ConfirmAsync(this IHxMessageBoxService service, string? title, string? message)
+        => await service.ShowAsync(title, message, MessageBoxButtons.OkCancel) == MessageBoxButtons.Ok;
 
     public static Task<bool> ConfirmAsync(this IHxMessageBoxService service, string? text) => service.ConfirmAsync(null, text);
 }

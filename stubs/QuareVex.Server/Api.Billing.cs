@@ -166,7 +166,8 @@ public static partial class Api
 
     private static IResult InvoicePdf(Req r)
     {
-        if (r.Store.Find("QuickbooksInvoice", Query(r, "invoiceId")) is not { } invoice)
+        // A customer user gets only its client's invoices.
+        if (r.Store.Find("QuickbooksInvoice", Query(r, "invoiceId")) is not { } invoice || ClientOf(r) is { } clientId && Str(invoice["clientId"]) != clientId)
             return Results.NotFound();
         return Results.Json(Pdf($"Invoice {invoice["docNumber"]}", $"Customer: {invoice["customerName"]}", $"Sprint: {invoice["sprintName"]}",
             $"Amount: {(decimal?)invoice["amount"]:C}", $"Balance: {(decimal?)invoice["balance"]:C}", $"Due: {(DateTime?)invoice["dueDate"]:d}"));

@@ -336,6 +336,7 @@ public static partial class Api
         ["Quickbooks/DeleteInvoice"] = DeleteQuickbooksInvoice,
         ["Quickbooks/EmailInvoiceToClient"] = EmailQuickbooksInvoice,
         ["Quickbooks/DownloadInvoicePdf"] = InvoicePdf,
+        ["Quickbooks/GetClientInvoiceGridModels"] = ClientInvoices,
         ["Quickbooks/GetClientFromQuickbooksId"] = r => Found(r.Store["Client"].FirstOrDefault(c => c["quickbooksCustomerId"]?.ToString() == Query(r, "quickbooksCustomerId"))),
         ["Billable/GetBillableGridModels"] = BillableGrid,
         ["Billable/GetRecurringBillableGridModels"] = RecurringBillableGrid,
@@ -415,7 +416,8 @@ public static partial class Api
             return Dispatch(req);
     }
 
-    private static IResult Dispatch(Req r) => Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r);
+    private static IResult Dispatch(Req r) => IsCustomer(r) && CustomerRoutes.TryGetValue(r.Key, out var customer) ? customer(r)
+        : Notify(r, Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r));
 
     private static IResult Convention(Req r)
     {

@@ -30,3 +30,12 @@ window.SetCookiePolicyAccepted = () => {
 
 window.GetCookiePolicyAccepted = () =>
     document.cookie.split('; ').includes('CookiePolicyAccepted=true');
+
+// The customer proposals page's signature form shows the signer's IP address.
+window.getIpAddress = () => {
+    return fetch('https://jsonip.com/')
+        .then((response) => response.json())
+        .then((data) => {
+            return data.ip
+        })
+};

@@ -5,14 +5,11 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.Logging;
 using QuareVex.Client.Helpers;
-using QuareVex.Client.Models;
 using QuareVex.Client.Services.Api.Customer;
 using QuareVex.Shared.Models.Clients;
-using QuareVex.Shared.Models.Statuses;
 using QuareVex.Shared.Models.StatementsOfWork;
 using Telerik.Blazor.Components;
 using Telerik.Blazor.Components.Editor;
-using QuareVex.Client.Components.Modals;
 using QuareVex.Client.Layouts;
 using QuareVex.Shared.Extensions;
 using System.Collections;
@@ -21,8 +18,6 @@ using System.Runtime.CompilerServices;
 using QuareVex.Shared.Models;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.Projects;
-using QuareVex.Client.Models.Modals;
-using QuareVex.Shared.Tenancy;
 
 namespace QuareVex.Client.Pages.Customer.Proposals;
 

@@ -6,7 +6,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Http.Connections.Client;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.JSInterop;
-using QuareVex.Client.Components.FileManagers;
 using QuareVex.Client.Layouts;
 using QuareVex.Client.Services.Api.Customer;
 using QuareVex.Client.Services.Api.Users;
