@@ -19,6 +19,7 @@ public abstract class HxInputBase<TValue> : ComponentBase, IDisposable
     [Parameter] public bool? Enabled { get; set; }
     [Parameter] public ValidationMessageMode? ValidationMessageMode { get; set; }
     [Parameter] public string? InputGroupStartText { get; set; }
+    [Parameter] public RenderFragment? InputGroupStartTemplate { get; set; }
     [Parameter] public RenderFragment? InputGroupEndTemplate { get; set; }
     [Parameter] public string? InputGroupEndText { get; set; }
     [Parameter] public LabelType? LabelType { get; set; }
@@ -63,7 +64,7 @@ public abstract class HxInputBase<TValue> : ComponentBase, IDisposable
 
     protected override void BuildRenderTree(RenderTreeBuilder builder)
     {
-        var group = InputGroupStartText != null || InputGroupEndTemplate != null || InputGroupEndText != null;
+        var group = InputGroupStartText != null || InputGroupStartTemplate != null || InputGroupEndTemplate != null || InputGroupEndText != null;
         builder.OpenElement(0, "div");
         builder.AddAttribute(1, "class", CssClass);
         if (Label != null)
@@ -83,6 +84,7 @@ public abstract class HxInputBase<TValue> : ComponentBase, IDisposable
             builder.AddContent(10, InputGroupStartText);
             builder.CloseElement();
         }
+        builder.AddContent(19, InputGroupStartTemplate);
         builder.OpenRegion(11);
         BuildInput(builder);
         builder.CloseRegion();

@@ -394,6 +394,13 @@ public static partial class Api
         ["EmployeeResource/GetResourceModels"] = ResourceModels,
         ["EmployeeResource/GetEmployeeSprintStatsModel"] = EmployeeSprintStats,
         ["Project/GetSelectorByClientIds"] = ProjectsOfClients,
+        ["Storyboard/GetStoriesGlobalSearchGrid"] = StoriesGlobalSearch,
+        ["Storyboard/GetStoryCommentsGlobalSearch"] = StoryCommentsGlobalSearch,
+        ["Storyboard/GetStoryFilesGlobalSearch"] = StoryFilesGlobalSearch,
+        ["Storyboard/GetStoryTodosGlobalSearch"] = StoryTodosGlobalSearch,
+        ["Ticket/GetTicketsGlobalSearchGrid"] = TicketsGlobalSearch,
+        ["Ticket/GetTicketCommentsGlobalSearch"] = TicketCommentsGlobalSearch,
+        ["Ticket/GetTicketFilesGlobalSearch"] = TicketFilesGlobalSearch,
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);

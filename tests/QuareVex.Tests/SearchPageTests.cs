@@ -1,0 +1,81 @@
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using QuareVex.Client.Pages.Search;
+using QuareVex.Server;
+using QuareVex.Shared.Models.Projects;
+using QuareVex.Shared.Models.Storyboard;
+using Telerik.DataSource;
+using Xunit;
+
+namespace QuareVex.Tests;
+
+// J21: the search page lists the stories, comments and checklist items that hold the search text.
+public class SearchPageTests : ClientPageContext
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    private Store Store => Host.Services.GetRequiredService<Store>();
+
+    private string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
+
+    [Fact]
+    public void A_search_lists_the_stories_comments_and_checklist_items_that_hold_its_text()
+    {
+        var client = Save("Client", """{ "name": "Acme", "isActive": true }""");
+        var project = Save("Project", $$"""{ "name": "Portal", "clientId": "{{client}}", "isActive": true }""");
+        string Story(string name, string description, string toDo = "") => Save("ProjectStory",
+            $$"""{ "name": "{{name}}", "description": "{{description}}", "projectId": "{{project}}", "toDos": [ { "name": "{{toDo}}" } ] }""");
+        Story("Invoice export", "");
+        Story("Login page", "links to the invoice list");
+        var signup = Story("Signup", "", "Check invoice rounding");
+        Save("ProjectStoryComment", $$"""{ "storyId": "{{signup}}", "comment": "invoice totals are wrong" }""");
+        Save("ProjectStoryComment", $$"""{ "storyId": "{{signup}}", "comment": "looks fine" }""");
+
+        var page = Render<SearchPage>();
+        page.WaitForAssertion(() => Assert.Contains("Signup", page.Find("table").TextContent), Wait);
+        page.Find("input[placeholder^='Number, Name']").Change("invoice");
+
+        page.WaitForAssertion(() => Assert.DoesNotContain("Signup", page.Find("table").TextContent), Wait);
+        Assert.Contains("Invoice export", page.Find("table").TextContent);
+        Assert.Contains("Login page", page.Find("table").TextContent);
+        Assert.Contains("Acme", page.Find("table").TextContent);
+        page.WaitForAssertion(() => Assert.Contains("invoice totals are wrong", page.Markup), Wait);
+        Assert.Contains("Check invoice rounding", page.Markup);
+        Assert.DoesNotContain("looks fine", page.Markup);
+    }
+}
+
+public class SearchModelsTests
+{
+    [Theory]
+    [InlineData("Sample Admin", "SA")]
+    [InlineData(" Ada  Byron ", "AB")]
+    [InlineData(null, null)]
+    public void A_story_comment_shows_the_initials_of_its_author(string? author, string? initials) =>
+        Assert.Equal(initials, new ProjectStoryCommentViewModel { CreatedBy = author }.CreatedByInitials);
+
+    [Fact]
+    public void A_search_filter_keeps_its_grid_request_through_json()
+    {
+        var filter = new StoryboardGlobalSearchFilterModel
+        {
+            SearchText = "invoice",
+            ClientIds = ["c1"],
+            DataSourceRequest = new DataSourceRequest
+            {
+                Page = 2, PageSize = 100,
+                Sorts = [new SortDescriptor { Member = "Name", SortDirection = ListSortDirection.Descending }],
+                Filters = [new FilterDescriptor { Member = "ClientName", Operator = FilterOperator.Contains, Value = "Acme" }]
+            }
+        };
+
+        var read = JsonSerializer.Deserialize<StoryboardGlobalSearchFilterModel>(JsonSerializer.Serialize(filter, JsonSerializerOptions.Web), JsonSerializerOptions.Web)!;
+
+        Assert.Equal(("invoice", "c1", 2, 100), (read.SearchText, read.ClientIds.Single(), read.DataSourceRequest.Page, read.DataSourceRequest.PageSize));
+        Assert.Equal(("Name", ListSortDirection.Descending), (read.DataSourceRequest.Sorts[0].Member, read.DataSourceRequest.Sorts[0].SortDirection));
+        var descriptor = Assert.IsType<FilterDescriptor>(Assert.Single(read.DataSourceRequest.Filters));
+        Assert.Equal(("ClientName", FilterOperator.Contains, "Acme"), (descriptor.Member, descriptor.Operator, descriptor.Value?.ToString()));
+    }
+}
