@@ -194,12 +194,12 @@ public static partial class Api
         ["Project/GetProjectEpics"] = ProjectEpics,
         ["Project/CreateProjectEpic"] = r => Results.Json(SaveAs(r, "ProjectEpic", "epicId")),
         ["Project/UpdateProjectEpic"] = r => Results.Json(SaveAs(r, "ProjectEpic", "epicId")),
-        ["Project/CreateProjectEpicStory"] = SaveStory,
-        ["Project/UpdateProjectStory"] = SaveStory,
+        ["Project/CreateProjectEpicStory"] = r => StoryMessage(r, SaveStory, "StoryCreated"),
+        ["Project/UpdateProjectStory"] = r => StoryMessage(r, SaveStory, "StoryUpdate"),
         ["Project/GetStoryEditModelById"] = r => Results.Json(r.Store.Find("ProjectStory", Query(r, "storyId")) is { } story ? StoryView(r.Store, story) : null),
         ["Project/GetProjectEpicStories"] = r => Results.Json(StoriesOf(r, "epicId", Query(r, "epicId")).Select(s => StoryView(r.Store, s)).ToList()),
         ["Project/UpdateProjectStoryEpic"] = r => SetStory(r, Str(r.Body?["storyId"]), ("epicId", r.Body?["epicId"])),
-        ["Project/UpdateProjectStoryStatus"] = r => SetStory(r, Str(r.Body?["storyId"]), ("statusId", r.Body?["statusId"])),
+        ["Project/UpdateProjectStoryStatus"] = r => StoryMessage(r, r => SetStory(r, Str(r.Body?["storyId"]), ("statusId", r.Body?["statusId"])), "StoryUpdate"),
         ["Project/UpdateStoryIsStarred"] = r => SetStory(r, Query(r, "storyId"), ("isStarred", bool.TryParse(Query(r, "isStarred"), out var starred) ? starred : null)),
         ["Project/UpdateStoryGeneralPriority"] = r => SetStory(r, Query(r, "storyId"), ("generalPriority", int.TryParse(Query(r, "priority"), out var priority) ? priority : null)),
         ["Project/AssignStoryToUser"] = r => SetStory(r, Query(r, "storyId"), ("assignedToId", Query(r, "userId"))),
@@ -344,6 +344,7 @@ public static partial class Api
         ["Quickbooks/DeleteInvoice"] = DeleteQuickbooksInvoice,
         ["Quickbooks/EmailInvoiceToClient"] = EmailQuickbooksInvoice,
         ["Quickbooks/DownloadInvoicePdf"] = InvoicePdf,
+        ["Quickbooks/GetClientInvoiceGridModels"] = ClientInvoices,
         ["Quickbooks/GetClientFromQuickbooksId"] = r => Found(r.Store["Client"].FirstOrDefault(c => c["quickbooksCustomerId"]?.ToString() == Query(r, "quickbooksCustomerId"))),
         ["Billable/GetBillableGridModels"] = BillableGrid,
         ["Billable/GetRecurringBillableGridModels"] = RecurringBillableGrid,
@@ -411,7 +412,18 @@ public static partial class Api
         ["Ticket/ShelveTicket"] = r => ShelveTicket(r, true),
         ["Ticket/UnshelveTicket"] = r => ShelveTicket(r, false),
         ["Ticket/Delete"] = r => TicketsChanged(r, Convention(r)),
-        ["Storyboard/GetStoriesGlobalSearchGrid"] = StoriesGlobalSearchGrid,
+        ["Project/DeleteStory"] = r => StoryMessage(r, Convention, "StoryDeleted"),
+        ["Storyboard/GetStoryboardStories"] = StoryboardStories,
+        ["Storyboard/GetStoryStatusCount"] = StoryStatusCount,
+        ["Storyboard/GetStoryboardFilter"] = r => GetFilter(r, "StoryboardFilter"),
+        ["Storyboard/SaveStoryboardFilter"] = SaveStoryboardFilter,
+        ["Storyboard/GetStoriesGlobalSearchGrid"] = StoriesGlobalSearch,
+        ["Storyboard/GetStoryCommentsGlobalSearch"] = StoryCommentsGlobalSearch,
+        ["Storyboard/GetStoryFilesGlobalSearch"] = StoryFilesGlobalSearch,
+        ["Storyboard/GetStoryTodosGlobalSearch"] = StoryTodosGlobalSearch,
+        ["Ticket/GetTicketsGlobalSearchGrid"] = TicketsGlobalSearch,
+        ["Ticket/GetTicketCommentsGlobalSearch"] = TicketCommentsGlobalSearch,
+        ["Ticket/GetTicketFilesGlobalSearch"] = TicketFilesGlobalSearch,
     };
 
     private static readonly Regex Verb = new("^(Get|Create|Add|Save|Update|Delete|Remove)(.*)$", RegexOptions.IgnoreCase);
@@ -433,7 +445,8 @@ public static partial class Api
             return Dispatch(req);
     }
 
-    private static IResult Dispatch(Req r) => Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r);
+    private static IResult Dispatch(Req r) => IsCustomer(r) && CustomerRoutes.TryGetValue(r.Key, out var customer) ? customer(r)
+        : Notify(r, Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r));
 
     private static IResult Convention(Req r)
     {
