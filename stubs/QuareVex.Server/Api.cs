@@ -196,7 +196,7 @@ public static partial class Api
         ["Project/UpdateProjectEpic"] = r => Results.Json(SaveAs(r, "ProjectEpic", "epicId")),
         ["Project/CreateProjectEpicStory"] = r => StoryMessage(r, SaveStory, "StoryCreated"),
         ["Project/UpdateProjectStory"] = r => StoryMessage(r, SaveStory, "StoryUpdate"),
-        ["Project/GetStoryEditModelById"] = r => Results.Json(r.Store.Find("ProjectStory", Query(r, "storyId")) is { } story ? StoryView(r.Store, story) : null),
+        ["Project/GetStoryEditModelById"] = r => r.Store.Find("ProjectStory", Query(r, "storyId")) is { } story ? Results.Json(StoryView(r.Store, story)) : Results.Text("null", "application/json"),
         ["Project/GetProjectEpicStories"] = r => Results.Json(StoriesOf(r, "epicId", Query(r, "epicId")).Select(s => StoryView(r.Store, s)).ToList()),
         ["Project/UpdateProjectStoryEpic"] = r => SetStory(r, Str(r.Body?["storyId"]), ("epicId", r.Body?["epicId"])),
         ["Project/UpdateProjectStoryStatus"] = r => StoryMessage(r, r => SetStory(r, Str(r.Body?["storyId"]), ("statusId", r.Body?["statusId"])), "StoryUpdate"),
