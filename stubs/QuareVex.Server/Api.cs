@@ -174,7 +174,8 @@ public static partial class Api
         ["Content/GetSnippetSelectors"] = r => Results.Json(r.Store["Snippet"].Where(s => r.PathId == null || s["contentSnippetTypeId"]?.ToString() == r.PathId).OrderBy(Store.NameOf)
             .Select(s => new DropdownItem { Name = Store.NameOf(s)!, Value = Store.Id(s)! })),
         ["Client/GetClientByProjectId"] = r => Found(r.Store.Find("Client", r.Store.Find("Project", r.Id)?["clientId"]?.ToString())),
-        ["Client/GetUsersClient"] = r => Found(r.Store.Find("Client", r.Store.Find("User", r.UserId)?["clientId"]?.ToString())),
+        // A company user has no client: null, as the customer dashboard loads it before sending such a user on.
+        ["Client/GetUsersClient"] = r => Results.Json(r.Store.Find("Client", r.Store.Find("User", r.UserId)?["clientId"]?.ToString())),
         ["Client/IsClientQuickbooksConnected"] = r => Results.Json(r.Store["QuickbooksToken"].Count > 0),
         ["ClientCredentials/RequestText"] = r => r.Store.Find("ClientCredential", r.Id) is { } c ? Results.Text(c["secureText"]?.ToString() ?? "") : Results.NotFound(),
         ["Google/Authorize"] = r => Results.Json(new GoogleAuthResponse { IsAuthorized = true }),
