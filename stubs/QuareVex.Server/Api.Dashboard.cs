@@ -36,7 +36,7 @@ public static partial class Api
         var sprints = r.Store["Sprint"].Where(s => (DateTime?)s["start"] != null).OrderBy(s => (DateTime?)s["start"]).ToList();
         var current = sprints.FirstOrDefault(s => (DateTime?)s["start"] <= now && now < ((DateTime?)s["end"])?.AddDays(1));
         var before = (DateTime?)current?["start"] ?? now;
-        return Store.Id((filter == DashboardFilterOptions.ThisSprint ? current : sprints.LastOrDefault(s => ((DateTime?)s["end"])?.AddDays(1) <= before))!);
+        return (filter == DashboardFilterOptions.ThisSprint ? current : sprints.LastOrDefault(s => ((DateTime?)s["end"])?.AddDays(1) <= before)) is { } sprint ? Store.Id(sprint) : null;
     }
 
     /// <summary>The stories the filterOption keeps: sprint options by the story's sprint, year options by the completion (or creation) date.</summary>

@@ -180,7 +180,7 @@ public static partial class Api
             .Select(s => new DropdownItem { Name = Store.NameOf(s)!, Value = Store.Id(s)! })),
         ["Client/GetClientByProjectId"] = r => Found(r.Store.Find("Client", r.Store.Find("Project", r.Id)?["clientId"]?.ToString())),
         // A company user has no client: null, as the customer dashboard loads it before sending such a user on.
-        ["Client/GetUsersClient"] = r => Results.Json(r.Store.Find("Client", r.Store.Find("User", r.UserId)?["clientId"]?.ToString())),
+        ["Client/GetUsersClient"] = r => r.Store.Find("Client", r.Store.Find("User", r.UserId)?["clientId"]?.ToString()) is { } client ? Results.Json(client) : Results.Text("null", "application/json"),
         ["Client/IsClientQuickbooksConnected"] = r => Results.Json(r.Store["QuickbooksToken"].Count > 0),
         ["ClientCredentials/RequestText"] = r => r.Store.Find("ClientCredential", r.Id) is { } c ? Results.Text(c["secureText"]?.ToString() ?? "") : Results.NotFound(),
         ["Google/Authorize"] = r => Results.Json(new GoogleAuthResponse { IsAuthorized = true }),

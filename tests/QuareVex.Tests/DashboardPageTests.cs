@@ -44,6 +44,18 @@ public class DashboardPageTests : ClientPageContext
     }
 
     [Fact]
+    public void Dashboard_with_no_sprint_yet_counts_and_charts_nothing_for_this_sprint()
+    {
+        Save("ProjectStory", $$"""{ "name": "Login", "projectId": "{{Save("Project", """{ "name": "Portal" }""")}}", "assignedToId": "{{DefaultUsers.SystemAdminUser.Id}}" }""");
+
+        var page = Render<DashboardPage>();
+
+        page.WaitForAssertion(() => Assert.Equal("1", Card(page, "Incomplete Stories")), Wait);
+        page.WaitForAssertion(() => Assert.Contains("Stories To Complete By Project", page.Markup), Wait);
+        Assert.DoesNotContain("Sample Admin - 1", page.Markup);
+    }
+
+    [Fact]
     public void Customer_dashboard_shows_its_client_and_active_tests()
     {
         var acme = Save("Client", """{ "name": "Acme" }""");
