@@ -49,7 +49,7 @@ namespace QuareVex.Client.Pages.Customer.Proposals
         private HxOffcanvas _pdfOffcanvas;
         public TelerikPdfViewer _pdfViewer { get; set; }
         private TelerikSignature _signature { get; set; }
-        private SowSignatureEditModel _signatureModel;
+        private SowSignatureEditModel _signatureModel = new();
 
         private bool _pdfLoaderVisible { get; set; }
         private bool _showSignature = false;
