@@ -56,6 +56,7 @@ public static partial class Api
         ["Employee/GetEmployeeGridModels"] = typeof(QuareVex.Shared.Models.Employees.EmployeeGridViewModel),
         ["Pto/GetEmployeeSickDayGridModels"] = typeof(QuareVex.Shared.Models.EmployeeSickDays.EmployeeSickDayGridViewModel),
         ["SendGrid/GetEvents"] = typeof(QuareVex.Shared.Models.Sendgrid.SendGridEventViewModel),
+        ["Ticket/GetTicketGridModels"] = typeof(QuareVex.Shared.Models.Tickets.TicketGridViewModel),
     };
 
     // "Controller/Noun" → collection, where the noun in the action does not name the collection.
@@ -104,6 +105,7 @@ public static partial class Api
         ["User/Obnolia"] = "User",
         ["EmployeeResource/Resource"] = "EmployeeSprintResource",
         ["EmployeeResource/ResourceAllocation"] = "EmployeeSprintResourceAllocation",
+        ["Ticket/ClientTicket"] = "Ticket",
         ["Content/SnippetType"] = "ContentSnippetType",
     };
 
@@ -134,6 +136,9 @@ public static partial class Api
         ["ProjectNote"] = x => Copy(x, ("createdDate", "dateCreatedUtc")),
         ["User"] = x => x["accountTypes"] ??= new JsonArray(x["accountType"]?.DeepClone()),
         ["EmployeeSickDay"] = x => Copy(x, ("sickDayDate", "dateOfSickDayUTc"), ("recordedById", "createdById"), ("recordedByName", "createdByName")),
+        ["Ticket"] = x => Copy(x, ("client", "clientName"), ("project", "projectName"), ("type", "typeName"), ("severity", "severityName"), ("status", "statusName"), ("dateCreated", "dateCreatedUtc")),
+        ["TicketComment"] = x => Copy(x, ("createdOn", "dateCreatedUtc"), ("createdByUserId", "createdById")),
+        ["TicketFile"] = x => Copy(x, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById"), ("addedByName", "createdByName")),
     };
 
     private static readonly Dictionary<string, Func<Req, IResult>> Special = new(StringComparer.OrdinalIgnoreCase)
@@ -189,12 +194,12 @@ public static partial class Api
         ["Project/GetProjectEpics"] = ProjectEpics,
         ["Project/CreateProjectEpic"] = r => Results.Json(SaveAs(r, "ProjectEpic", "epicId")),
         ["Project/UpdateProjectEpic"] = r => Results.Json(SaveAs(r, "ProjectEpic", "epicId")),
-        ["Project/CreateProjectEpicStory"] = SaveStory,
-        ["Project/UpdateProjectStory"] = SaveStory,
+        ["Project/CreateProjectEpicStory"] = r => StoryMessage(r, SaveStory, "StoryCreated"),
+        ["Project/UpdateProjectStory"] = r => StoryMessage(r, SaveStory, "StoryUpdate"),
         ["Project/GetStoryEditModelById"] = r => Results.Json(r.Store.Find("ProjectStory", Query(r, "storyId")) is { } story ? StoryView(r.Store, story) : null),
         ["Project/GetProjectEpicStories"] = r => Results.Json(StoriesOf(r, "epicId", Query(r, "epicId")).Select(s => StoryView(r.Store, s)).ToList()),
         ["Project/UpdateProjectStoryEpic"] = r => SetStory(r, Str(r.Body?["storyId"]), ("epicId", r.Body?["epicId"])),
-        ["Project/UpdateProjectStoryStatus"] = r => SetStory(r, Str(r.Body?["storyId"]), ("statusId", r.Body?["statusId"])),
+        ["Project/UpdateProjectStoryStatus"] = r => StoryMessage(r, r => SetStory(r, Str(r.Body?["storyId"]), ("statusId", r.Body?["statusId"])), "StoryUpdate"),
         ["Project/UpdateStoryIsStarred"] = r => SetStory(r, Query(r, "storyId"), ("isStarred", bool.TryParse(Query(r, "isStarred"), out var starred) ? starred : null)),
         ["Project/UpdateStoryGeneralPriority"] = r => SetStory(r, Query(r, "storyId"), ("generalPriority", int.TryParse(Query(r, "priority"), out var priority) ? priority : null)),
         ["Project/AssignStoryToUser"] = r => SetStory(r, Query(r, "storyId"), ("assignedToId", Query(r, "userId"))),
@@ -398,6 +403,20 @@ public static partial class Api
         ["EmployeeResource/GetResourceModels"] = ResourceModels,
         ["EmployeeResource/GetEmployeeSprintStatsModel"] = EmployeeSprintStats,
         ["Project/GetSelectorByClientIds"] = ProjectsOfClients,
+        ["Ticket/CreateFromEditModel"] = SaveTicket,
+        ["Ticket/UpdateFromEditModel"] = SaveTicket,
+        ["Ticket/GetTicketEditModelByTicketId"] = r => r.Store.Find("Ticket", r.Id) is { } ticket ? Results.Json(View(r.Store, "Ticket", ticket, null)) : Results.NotFound(),
+        ["Ticket/GetTicketGridModels"] = TicketGrid,
+        ["Ticket/MarkTicketAsRead"] = r => Set(r, "Ticket", "isRead", true),
+        ["Ticket/UpdateIsStarred"] = r => Set(r, "Ticket", "isStarred", bool.TryParse(Query(r, "isStarred"), out var starred) && starred),
+        ["Ticket/ShelveTicket"] = r => ShelveTicket(r, true),
+        ["Ticket/UnshelveTicket"] = r => ShelveTicket(r, false),
+        ["Ticket/Delete"] = r => TicketsChanged(r, Convention(r)),
+        ["Project/DeleteStory"] = r => StoryMessage(r, Convention, "StoryDeleted"),
+        ["Storyboard/GetStoryboardStories"] = StoryboardStories,
+        ["Storyboard/GetStoryStatusCount"] = StoryStatusCount,
+        ["Storyboard/GetStoryboardFilter"] = r => GetFilter(r, "StoryboardFilter"),
+        ["Storyboard/SaveStoryboardFilter"] = SaveStoryboardFilter,
         ["Storyboard/GetStoriesGlobalSearchGrid"] = StoriesGlobalSearch,
         ["Storyboard/GetStoryCommentsGlobalSearch"] = StoryCommentsGlobalSearch,
         ["Storyboard/GetStoryFilesGlobalSearch"] = StoryFilesGlobalSearch,
