@@ -26,11 +26,19 @@ public class TicketsPageTests : ClientPageContext
 
     private Store Store => Host.Services.GetRequiredService<Store>();
 
+    // The editor's hub connection is closed before the host stops, which would otherwise wait for it.
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing)
+            DisposeComponentsAsync().GetAwaiter().GetResult();
+        base.Dispose(disposing);
+    }
+
     private string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
 
     /// <summary>
     /// The editor loads its parts in Task.Run and renders from there, as the browser's single-threaded
-    /// WebAssembly runtime allows; the test renderer's dispatcher is made to allow it too.
+    /// WebAssembly runtime allows; the test renderer's dispatcher is made to allow that too.
     /// </summary>
     private IRenderedComponent<TicketEditOffcanvas> RenderEditor()
     {
@@ -38,9 +46,10 @@ public class TicketsPageTests : ClientPageContext
         return Render<TicketEditOffcanvas>(p => p.Add(x => x.CanOpenStories, true));
     }
 
+    /// <summary>Renders asked for from a pool thread outside any context (the editor's Task.Run loads) go ahead there; the rest keeps to the renderer's context.</summary>
     private sealed class AnyThreadDispatcher(Dispatcher inner) : Dispatcher
     {
-        public override bool CheckAccess() => true;
+        public override bool CheckAccess() => inner.CheckAccess() || Thread.CurrentThread.IsThreadPoolThread && SynchronizationContext.Current == null;
         public override Task InvokeAsync(Action workItem) => inner.InvokeAsync(workItem);
         public override Task InvokeAsync(Func<Task> workItem) => inner.InvokeAsync(workItem);
         public override Task<TResult> InvokeAsync<TResult>(Func<TResult> workItem) => inner.InvokeAsync(workItem);
