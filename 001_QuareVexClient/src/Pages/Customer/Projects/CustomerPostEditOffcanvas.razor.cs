@@ -10,17 +10,11 @@ using System.Net;
 using System.Security.Claims;
 using Telerik.Blazor.Components;
 using QuareVex.Shared.Entities;
-using static QuareVex.Shared.Constants.Roles;
 using QuareVex.Shared.Constants;
-using QuareVex.Shared.Mailer;
 using QuareVex.Shared.Models.Generic;
 using QuareVex.Shared.Models.Users;
-using QuareVex.Shared.Models.AdminUsers;
-using QuareVex.Shared.Models.Organizations;
 using QuareVex.Shared.Models.Customers.Projects;
-using QuareVex.Shared.Models.AgencySettings;
 using QuareVex.Client.Services;
-using QuareVex.Client.Services.Api.Admin;
 using QuareVex.Client.Services.Api.Customer;
 
 namespace QuareVex.Client.Pages.Customer.Projects {

@@ -7,7 +7,6 @@ using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.SignalR.Client;
 using QuareVex.Client.Helpers;
 using QuareVex.Client.Layouts;
-using QuareVex.Client.Pages.Admin.Projects.Discussions.Components;
 using QuareVex.Client.Services.Api.Customer;
 using QuareVex.Client.Services.Api.Users;
 using QuareVex.Client.SignalR;
@@ -104,10 +103,10 @@ public partial class Discussion : IAsyncDisposable
             {
                 switch (actionModel.Action)
                 {
-                    case DiscussionPostSignalRActionEnum.Created:
+                    case DiscussionPostSignalRActionEnum.PostCreated:
                         MessengerService.AddInformation($"{actionModel.UserDisplayName} has created a new post");
                         break;
-                    case DiscussionPostSignalRActionEnum.Deleted:
+                    case DiscussionPostSignalRActionEnum.PostDeleted:
                         MessengerService.AddError($"{actionModel.UserDisplayName} has deleted a post");
                         break;
                 }

@@ -2,7 +2,7 @@ using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
-using QuareVex.Client.Components.Customer.Projects;
+using QuareVex.Client.Components.Customers.Projects;
 using QuareVex.Client.Components.Generic;
 using QuareVex.Client.Layouts;
 using QuareVex.Client.Services.Api.Customer;

@@ -1,4 +1,4 @@
-using Obnolia.Extensions;
+using Agilx.Extensions;
 using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Mindscape.Raygun4Net;
@@ -10,10 +10,8 @@ using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.AspNetCore.Components.Web;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.JSInterop;
-using QuareVex.Client.Domain.Enums;
 using QuareVex.Client.Extensions;
 using QuareVex.Client.Helpers;
-using QuareVex.Client.Pages.Common.Feedback;
 using QuareVex.Client.Services.Api;
 using QuareVex.Client.Services.Api.Clients;
 using QuareVex.Client.Services.Api.Customer;
@@ -139,19 +137,19 @@ public class PostDetails : ComponentBase, IAsyncDisposable
             {
                 switch (actionModel.Action)
                 {
-                    case DiscussionPostSignalRActionEnum.AddReply:
+                    case DiscussionPostSignalRActionEnum.ReplyCreated:
                         MessengerService.AddInformation($"{actionModel.UserDisplayName} has replied to this post");
                         break;
-                    case DiscussionPostSignalRActionEnum.UpdateReply:
+                    case DiscussionPostSignalRActionEnum.ReplyUpdated:
                         MessengerService.AddInformation($"{actionModel.UserDisplayName} has updated a reply to this post");
                         break;
-                    case DiscussionPostSignalRActionEnum.DeleteReply:
+                    case DiscussionPostSignalRActionEnum.ReplyDeleted:
                         MessengerService.AddError($"{actionModel.UserDisplayName} has deleted a reply to this post");
                         break;
-                    case DiscussionPostSignalRActionEnum.AddFile:
+                    case DiscussionPostSignalRActionEnum.PostFileAdded:
                         MessengerService.AddInformation($"{actionModel.UserDisplayName} has added a file to this post");
                         break;
-                    case DiscussionPostSignalRActionEnum.FileDeleted:
+                    case DiscussionPostSignalRActionEnum.PostFileDeleted:
                         MessengerService.AddError($"{actionModel.UserDisplayName} has deleted a file from this post");
                         break;
                 }
