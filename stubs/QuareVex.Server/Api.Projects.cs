@@ -63,6 +63,7 @@ public static partial class Api
             ["dateCreatedUtc"] = project["dateCreatedUtc"]?.DeepClone(), ["clientId"] = Str(project["clientId"]), ["clientName"] = NameIn(r, "Client", project["clientId"]),
             ["slackChannelName"] = Str(project["slackChannelName"]), ["googleDriveFolderId"] = Str(project["googleDriveFolderId"]),
             ["estimatedNumberOfSprints"] = project["estimatedNumberOfSprints"]?.DeepClone(),
+            ["typeId"] = Str(project["projectTypeId"]),
             ["startingSprintName"] = NameIn(r, "Sprint", project["startingSprintId"]), ["endingSprintName"] = NameIn(r, "Sprint", project["endingSprintId"]),
         });
     }
@@ -74,6 +75,7 @@ public static partial class Api
         var id = Store.Id(story);
         string? Name(string collection, string field) => store.Find(collection, Str(story[field])) is { } x ? Store.NameOf(x) : null;
         view["epicStoryId"] = id;
+        view["storyId"] = id;
         view["createdByName"] = Name("User", "createdById");
         view["assignedToName"] = Name("User", "assignedToId");
         view["sprintName"] = Name("Sprint", "sprintId");

@@ -11,5 +11,7 @@ public enum ProjectPostStatus
 	// Indicates the project post is open and awaiting further action from the company
     OpenPendingCompanyResponse,
 	// Indicates the project post is closed and no further actions should be taken from either the customer or the company
-    Closed
+    Closed,
+	// A customer's new post: published to the company, which answers next
+    Published = OpenPendingCompanyResponse
 }
