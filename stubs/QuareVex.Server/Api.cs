@@ -104,6 +104,7 @@ public static partial class Api
         ["User/Obnolia"] = "User",
         ["EmployeeResource/Resource"] = "EmployeeSprintResource",
         ["EmployeeResource/ResourceAllocation"] = "EmployeeSprintResourceAllocation",
+        ["Content/SnippetType"] = "ContentSnippetType",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -169,7 +170,9 @@ public static partial class Api
         ["Utilities/ShareItemToSlackMessage"] = r => Results.Json(r.Store.Save("SlackMessage", r.Body!.AsObject(), r.UserId, r.TenantId)),
         ["Impersonation/StartImpersonation"] = r => r.Store.Find("User", r.Id) is { } user ? SignIn(r, user, r.User.FindFirst(ClaimType.ImpersonatedById)?.Value ?? r.UserId) : Results.NotFound(),
         ["Impersonation/EndImpersonation"] = r => r.Store.Find("User", r.User.FindFirst(ClaimType.ImpersonatedById)?.Value) is { } user ? SignIn(r, user, null) : Results.BadRequest(),
-        ["User/GetSlackUserSelectors"] = r => Results.Json(r.Store["User"].Where(u => u["slackUserId"] != null).Select(u => new { userId = u["slackUserId"]!.ToString(), displayName = Store.NameOf(u) })),
+        ["User/GetSlackUserSelectors"] = r => Results.Json(r.Store["SlackUser"]),
+        ["Content/GetSnippetSelectors"] = r => Results.Json(r.Store["Snippet"].Where(s => r.PathId == null || s["contentSnippetTypeId"]?.ToString() == r.PathId).OrderBy(Store.NameOf)
+            .Select(s => new DropdownItem { Name = Store.NameOf(s)!, Value = Store.Id(s)! })),
         ["Client/GetClientByProjectId"] = r => Found(r.Store.Find("Client", r.Store.Find("Project", r.Id)?["clientId"]?.ToString())),
         ["Client/GetUsersClient"] = r => Found(r.Store.Find("Client", r.Store.Find("User", r.UserId)?["clientId"]?.ToString())),
         ["Client/IsClientQuickbooksConnected"] = r => Results.Json(r.Store["QuickbooksToken"].Count > 0),
@@ -336,6 +339,7 @@ public static partial class Api
         ["Quickbooks/DeleteInvoice"] = DeleteQuickbooksInvoice,
         ["Quickbooks/EmailInvoiceToClient"] = EmailQuickbooksInvoice,
         ["Quickbooks/DownloadInvoicePdf"] = InvoicePdf,
+        ["Quickbooks/GetClientInvoiceGridModels"] = ClientInvoices,
         ["Quickbooks/GetClientFromQuickbooksId"] = r => Found(r.Store["Client"].FirstOrDefault(c => c["quickbooksCustomerId"]?.ToString() == Query(r, "quickbooksCustomerId"))),
         ["Billable/GetBillableGridModels"] = BillableGrid,
         ["Billable/GetRecurringBillableGridModels"] = RecurringBillableGrid,
@@ -415,7 +419,8 @@ public static partial class Api
             return Dispatch(req);
     }
 
-    private static IResult Dispatch(Req r) => Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r);
+    private static IResult Dispatch(Req r) => IsCustomer(r) && (CustomerRoutes.TryGetValue(r.Key, out var customer) || CustomerProjectRoutes.TryGetValue(r.Key, out customer)) ? customer(r)
+        : Notify(r, Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r));
 
     private static IResult Convention(Req r)
     {
