@@ -34,7 +34,7 @@ public class CustomerProjectsTests : ClientPageContext
         var page = Render<CustomerProjects>();
         page.WaitForAssertion(() => page.FindAll("button").First(b => b.TextContent.Contains("New Project")).Click(), Wait);
         page.WaitForAssertion(() => page.Find(".offcanvas.show input").Change("Portal Revamp"), Wait);
-        page.FindAll(".offcanvas.show button").Last(b => b.TextContent.Trim() == "Save").Click();
+        page.Find(".offcanvas.show form").Submit();
 
         page.WaitForAssertion(() => Assert.Equal(["Portal Revamp"], page.FindAll(".flex-wrap h5").Select(h => h.TextContent.Trim())), Wait);
     }
