@@ -93,6 +93,6 @@ public class ReportsPageTests : ClientPageContext
         Assert.Contains("No Completed Stories", page.FindAll(".card").Single(c => c.TextContent.Contains("Dev One")).TextContent);
 
         page.Find("input[type=checkbox]").Change(false);
-        Assert.DoesNotContain("Dev One", page.Markup);
+        page.WaitForAssertion(() => Assert.DoesNotContain("Dev One", page.Markup), Wait);
     }
 }

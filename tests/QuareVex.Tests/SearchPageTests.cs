@@ -41,9 +41,9 @@ public class SearchPageTests : ClientPageContext
         Assert.Contains("Invoice export", page.Find("table").TextContent);
         Assert.Contains("Login page", page.Find("table").TextContent);
         Assert.Contains("Acme", page.Find("table").TextContent);
-        page.WaitForAssertion(() => Assert.Contains("invoice totals are wrong", page.Markup), Wait);
+        page.WaitForAssertion(() => Assert.DoesNotContain("looks fine", page.Markup), Wait);
+        Assert.Contains("invoice totals are wrong", page.Markup);
         Assert.Contains("Check invoice rounding", page.Markup);
-        Assert.DoesNotContain("looks fine", page.Markup);
     }
 }
 
