@@ -34,7 +34,8 @@ public class SearchPageTests : ClientPageContext
         Save("ProjectStoryComment", $$"""{ "storyId": "{{signup}}", "comment": "looks fine" }""");
 
         var page = Render<SearchPage>();
-        page.WaitForAssertion(() => Assert.Contains("Signup", page.Find("table").TextContent), Wait);
+        // Both grids and the cards have had their first read before the search text is typed.
+        page.WaitForAssertion(() => Assert.True(page.Find("table").TextContent.Contains("Signup") && page.Markup.Contains("No Tickets matching") && page.Markup.Contains("looks fine")), Wait);
         page.Find("input[placeholder^='Number, Name']").Change("invoice");
 
         page.WaitForAssertion(() => Assert.DoesNotContain("Signup", page.Find("table").TextContent), Wait);
