@@ -446,7 +446,7 @@ public static partial class Api
             return Dispatch(req);
     }
 
-    private static IResult Dispatch(Req r) => IsCustomer(r) && CustomerRoutes.TryGetValue(r.Key, out var customer) ? customer(r)
+    private static IResult Dispatch(Req r) => IsCustomer(r) && (CustomerRoutes.TryGetValue(r.Key, out var customer) || CustomerProjectRoutes.TryGetValue(r.Key, out customer)) ? customer(r)
         : Notify(r, Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r));
 
     private static IResult Convention(Req r)
