@@ -21,7 +21,7 @@ public class SearchPageTests : ClientPageContext
     private string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
 
     [Fact]
-    public void A_search_lists_the_stories_comments_and_checklist_items_that_hold_its_text()
+    public async Task A_search_lists_the_stories_comments_and_checklist_items_that_hold_its_text()
     {
         var client = Save("Client", """{ "name": "Acme", "isActive": true }""");
         var project = Save("Project", $$"""{ "name": "Portal", "clientId": "{{client}}", "isActive": true }""");
@@ -36,7 +36,7 @@ public class SearchPageTests : ClientPageContext
         var page = Render<SearchPage>();
         // Both grids and the cards have had their first read before the search text is typed.
         page.WaitForAssertion(() => Assert.True(page.Find("table").TextContent.Contains("Signup") && page.Markup.Contains("No Tickets matching") && page.Markup.Contains("looks fine")), Wait);
-        page.Find("input[placeholder^='Number, Name']").Change("invoice");
+        await page.InvokeAsync(() => page.Find("input[placeholder^='Number, Name']").Change("invoice"));
 
         page.WaitForAssertion(() => Assert.DoesNotContain("Signup", page.Find("table").TextContent), Wait);
         Assert.Contains("Invoice export", page.Find("table").TextContent);
