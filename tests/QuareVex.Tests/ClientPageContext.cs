@@ -5,6 +5,7 @@ using Havit.Blazor.Components.Web;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.Mvc.Testing.Handlers;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
@@ -34,7 +35,7 @@ public class ClientPageContext : BunitContext
         JSInterop.Mode = JSRuntimeMode.Loose;
         if (hubs)
             Host.UseKestrel(kestrel => kestrel.Listen(IPAddress.Loopback, 0));
-        var http = Host.CreateClient();
+        var http = Host.CreateDefaultClient(new RedirectHandler(), new CookieContainerHandler(), new BrowserFetch());
         http.PostAsync("/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
         {
             ["userId"] = DefaultUsers.SystemAdminUser.Id
@@ -64,6 +65,17 @@ public class ClientPageContext : BunitContext
         if (disposing)
             Host.Dispose();
         base.Dispose(disposing);
+    }
+
+    /// <summary>Answers never arrive within the call that sends the request, as with the browser's fetch; an in-process answer otherwise could, and the page would render its next step early.</summary>
+    private sealed class BrowserFetch : DelegatingHandler
+    {
+        protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            var response = await base.SendAsync(request, cancellationToken);
+            await Task.Yield();
+            return response;
+        }
     }
 
     private sealed class HostNavigation : NavigationManager
