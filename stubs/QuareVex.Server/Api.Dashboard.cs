@@ -10,9 +10,7 @@ namespace QuareVex.Server;
 public static partial class Api
 {
     /// <summary>The signed-in user's client (a customer user), or null for a company user who sees every client's records.</summary>
-    private static string? DashClient(Req r) => Str(r.Store.Find("User", r.UserId)?["clientId"]);
-
-    private static bool OfDashClient(Req r, JsonNode? projectId) => DashClient(r) is not { } clientId || Str(r.Store.Find("Project", Str(projectId))?["clientId"]) == clientId;
+    private static bool OfDashClient(Req r, JsonNode? projectId) => ClientOf(r) is not { } clientId || Str(r.Store.Find("Project", Str(projectId))?["clientId"]) == clientId;
 
     private static IResult DashCount(IEnumerable<JsonObject> records) => Results.Text(records.Count().ToString());
 
@@ -20,14 +18,14 @@ public static partial class Api
 
     private static IEnumerable<JsonObject> DashStories(Req r) => r.Store["ProjectStory"].Where(s => s["isActive"]?.GetValueKind() != JsonValueKind.False && OfDashClient(r, s["projectId"]));
 
-    private static IResult DashOpenTickets(Req r) => DashCount(r.Store["Ticket"].Where(t => (DashClient(r) is not { } clientId || Str(t["clientId"]) == clientId)
+    private static IResult DashOpenTickets(Req r) => DashCount(r.Store["Ticket"].Where(t => (ClientOf(r) is not { } clientId || Str(t["clientId"]) == clientId)
         && Str(t["statusId"] ?? t["ticketStatusId"]) is not (TicketStatusIds.Closed or TicketStatusIds.Shelved)));
 
     private static IResult DashActiveTests(Req r) => DashCount(r.Store["TestSuite"].Where(t => t["isVisibleToClient"]?.GetValueKind() == JsonValueKind.True
         && t["isClosed"]?.GetValueKind() != JsonValueKind.True && OfDashClient(r, t["projectId"])));
 
     private static IResult DashOfClient(Req r, string collection) => DashCount(r.Store[collection].Where(x => x["isActive"]?.GetValueKind() != JsonValueKind.False
-        && (DashClient(r) is not { } clientId || Str(x["clientId"]) == clientId)));
+        && (ClientOf(r) is not { } clientId || Str(x["clientId"]) == clientId)));
 
     /// <summary>The sprint the filter names: the one running now, or the last one that ended before it.</summary>
     private static string? DashSprint(Req r, DashboardFilterOptions filter)

@@ -11,7 +11,7 @@ public static partial class Api
     /// <summary>A stored story as a report row, with its client (its project's), project, epic, sprint, status and assignee names.</summary>
     private static AllProjectsGridModel ReportRow(Req r, JsonObject story)
     {
-        var clientId = Str(story["clientId"]) ?? Str(r.Store.Find("Project", Str(story["projectId"]))?["clientId"]);
+        var clientId = ClientOfRecord(r.Store, story);
         return new AllProjectsGridModel
         {
             Id = Store.Id(story)!, Name = Str(story["name"])!, DateCreatedUtc = (DateTime?)story["dateCreatedUtc"] ?? default, DateCompletedUtc = (DateTime?)story["dateCompletedUtc"],

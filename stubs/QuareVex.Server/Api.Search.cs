@@ -15,20 +15,18 @@ public static partial class Api
     private static bool Holds(Req r, params JsonNode?[] values) =>
         Str(r.Body?["searchText"]) is not { } search || values.Any(v => Str(v)?.Contains(search, StringComparison.OrdinalIgnoreCase) == true);
 
-    private static string? ClientIdOf(Req r, JsonObject x) => Str(x["clientId"]) ?? Str(r.Store.Find("Project", Str(x["projectId"]))?["clientId"]);
-
     /// <summary>The stories or tickets within the posted ClientIds, ProjectIds and SprintIds (an empty list narrows nothing); a record naming no client has its project's.</summary>
     private static IEnumerable<JsonObject> InScope(Req r, string collection)
     {
         bool In(string key, string? value) => r.Body?[key] is not JsonArray { Count: > 0 } list || list.Any(x => Str(x) == value);
-        return r.Store[collection].Where(x => In("clientIds", ClientIdOf(r, x)) && In("projectIds", Str(x["projectId"])) && In("sprintIds", Str(x["sprintId"])));
+        return r.Store[collection].Where(x => In("clientIds", ClientOfRecord(r.Store, x)) && In("projectIds", Str(x["projectId"])) && In("sprintIds", Str(x["sprintId"])));
     }
 
     /// <summary>A story or ticket as a search row: its id, number, name, and its client, project, sprint and status names.</summary>
     private static JsonObject SearchRow(Req r, string collection, JsonObject x)
     {
         var row = collection == "ProjectStory" ? StoryView(r.Store, x) : View(r.Store, collection, x, null);
-        row["clientName"] = NameIn(r, "Client", ClientIdOf(r, x));
+        row["clientName"] = NameIn(r, "Client", ClientOfRecord(r.Store, x));
         row["projectName"] = NameIn(r, "Project", x["projectId"]);
         row["sprintName"] = NameIn(r, "Sprint", x["sprintId"]);
         row["statusName"] = NameIn(r, collection == "ProjectStory" ? "ProjectStoryStatus" : "TicketStatus", x["statusId"]);

@@ -180,7 +180,7 @@ public static partial class Api
             .Select(s => new DropdownItem { Name = Store.NameOf(s)!, Value = Store.Id(s)! })),
         ["Client/GetClientByProjectId"] = r => Found(r.Store.Find("Client", r.Store.Find("Project", r.Id)?["clientId"]?.ToString())),
         // A company user has no client: null, as the customer dashboard loads it before sending such a user on.
-        ["Client/GetUsersClient"] = r => r.Store.Find("Client", r.Store.Find("User", r.UserId)?["clientId"]?.ToString()) is { } client ? Results.Json(client) : Results.Text("null", "application/json"),
+        ["Client/GetUsersClient"] = r => r.Store.Find("Client", ClientOf(r)) is { } client ? Results.Json(client) : Results.Text("null", "application/json"),
         ["Client/IsClientQuickbooksConnected"] = r => Results.Json(r.Store["QuickbooksToken"].Count > 0),
         ["ClientCredentials/RequestText"] = r => r.Store.Find("ClientCredential", r.Id) is { } c ? Results.Text(c["secureText"]?.ToString() ?? "") : Results.NotFound(),
         ["Google/Authorize"] = r => Results.Json(new GoogleAuthResponse { IsAuthorized = true }),
@@ -560,7 +560,7 @@ public static partial class Api
     /// <summary>Counts of the tickets by status; a customer user counts the tickets of its client.</summary>
     private static IResult TicketCount(Req r)
     {
-        var clientId = r.Store.Find("User", r.UserId)?["clientId"]?.ToString();
+        var clientId = ClientOf(r);
         var tickets = r.Store["Ticket"].Where(t => clientId == null || t["clientId"]?.ToString() == clientId).ToList();
         int Count(params string[] statusIds) => tickets.Count(t => statusIds.Contains((t["statusId"] ?? t["ticketStatusId"])?.ToString()));
         return Results.Json(new QuareVex.Shared.Models.Tickets.TicketCountModel
