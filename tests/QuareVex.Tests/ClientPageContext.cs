@@ -1,5 +1,6 @@
 using System.Net;
 using System.Security.Claims;
+using System.Text.Json.Nodes;
 using Bunit;
 using Havit.Blazor.Components.Web;
 using Microsoft.AspNetCore.Components;
@@ -59,6 +60,11 @@ public class ClientPageContext : BunitContext
         if (hubs)
             Services.AddSingleton<NavigationManager>(new HostNavigation(http.BaseAddress!.ToString()));
     }
+
+    protected Store Store => Host.Services.GetRequiredService<Store>();
+
+    /// <summary>Stores a record as the pages would find it; answers its id.</summary>
+    protected string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
 
     protected override void Dispose(bool disposing)
     {

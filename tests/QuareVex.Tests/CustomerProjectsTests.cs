@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using System.Security.Claims;
-using System.Text.Json.Nodes;
 using Bunit;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.Extensions.DependencyInjection;
@@ -16,10 +15,6 @@ namespace QuareVex.Tests;
 public class CustomerProjectsTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-
-    private Store Store => Host.Services.GetRequiredService<Store>();
-
-    private string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
 
     [Fact]
     public void Projects_page_creates_a_project_and_lists_only_the_clients_projects()

@@ -1,5 +1,4 @@
 using System.Security.Claims;
-using System.Text.Json.Nodes;
 using Agilx.Extensions;
 using Bunit;
 using Microsoft.AspNetCore.Components.Authorization;
@@ -18,10 +17,6 @@ namespace QuareVex.Tests;
 public class DashboardPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-
-    private Store Store => Host.Services.GetRequiredService<Store>();
-
-    private string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
 
     private static string Card(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> page, string label) =>
         page.FindAll(".card-body").First(c => c.TextContent.Contains(label)).QuerySelector(".fs-1")!.TextContent.Trim();

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using System.Text.Json.Nodes;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
@@ -18,10 +17,6 @@ namespace QuareVex.Tests;
 public class ProjectsPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
-
-    private Store Store => Host.Services.GetRequiredService<Store>();
-
-    private string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
 
     private static IElement Labelled(IRenderedComponent<Edit> page, string label, string selector) =>
         page.FindAll("label").First(l => l.TextContent.Trim() == label).ParentElement!.QuerySelector(selector)!;

@@ -1,8 +1,5 @@
-using System.Text.Json.Nodes;
 using Bunit;
-using Microsoft.Extensions.DependencyInjection;
 using QuareVex.Client.Pages.Reporting;
-using QuareVex.Server;
 using QuareVex.Shared.Constants.Authentication;
 using QuareVex.Shared.Constants.Projects;
 using Xunit;
@@ -13,10 +10,6 @@ namespace QuareVex.Tests;
 public class ReportsPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
-
-    private Store Store => Host.Services.GetRequiredService<Store>();
-
-    private string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
 
     private string Project(string client, string project) =>
         Save("Project", $$"""{ "name": "{{project}}", "clientId": "{{Save("Client", $$"""{ "name": "{{client}}" }""")}}" }""");

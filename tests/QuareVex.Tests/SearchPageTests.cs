@@ -1,9 +1,6 @@
 using System.Text.Json;
-using System.Text.Json.Nodes;
 using Bunit;
-using Microsoft.Extensions.DependencyInjection;
 using QuareVex.Client.Pages.Search;
-using QuareVex.Server;
 using QuareVex.Shared.Models.Projects;
 using QuareVex.Shared.Models.Storyboard;
 using Telerik.DataSource;
@@ -15,10 +12,6 @@ namespace QuareVex.Tests;
 public class SearchPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
-
-    private Store Store => Host.Services.GetRequiredService<Store>();
-
-    private string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
 
     [Fact]
     public async Task A_search_lists_the_stories_comments_and_checklist_items_that_hold_its_text()

@@ -17,8 +17,6 @@ public class SnippetEditOffcanvasTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
-    private Store Store => Host.Services.GetRequiredService<Store>();
-
     private static AngleSharp.Dom.IElement Field(IRenderedComponent<Microsoft.AspNetCore.Components.IComponent> page, string label) =>
         page.Find("#" + page.FindAll("label").First(l => l.TextContent.Trim() == label).GetAttribute("for"));
 

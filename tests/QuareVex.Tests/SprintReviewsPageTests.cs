@@ -20,8 +20,6 @@ public class SprintReviewsPageTests : ClientPageContext
 
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
 
-    private Store Store => Host.Services.GetRequiredService<Store>();
-
     private SprintReviewService Reviews => Services.GetRequiredService<SprintReviewService>();
 
     /// <summary>A project with the given stories in its sprint, and a draft review of that sprint.</summary>

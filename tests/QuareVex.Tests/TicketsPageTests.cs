@@ -1,13 +1,10 @@
 using System.ComponentModel.DataAnnotations;
 using System.Reflection;
-using System.Text.Json.Nodes;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
-using Microsoft.Extensions.DependencyInjection;
 using QuareVex.Client.Pages.Tickets;
-using QuareVex.Server;
 using QuareVex.Shared.Constants.Tickets;
 using QuareVex.Shared.Models.Tickets;
 using Xunit;
@@ -24,8 +21,6 @@ public class TicketsPageTests : ClientPageContext
     {
     }
 
-    private Store Store => Host.Services.GetRequiredService<Store>();
-
     // The editor's hub connection is closed before the host stops, which would otherwise wait for it.
     protected override void Dispose(bool disposing)
     {
@@ -33,8 +28,6 @@ public class TicketsPageTests : ClientPageContext
             DisposeComponentsAsync().GetAwaiter().GetResult();
         base.Dispose(disposing);
     }
-
-    private string Save(string collection, string json) => Store.Id(Store.Save(collection, JsonNode.Parse(json)!.AsObject(), null, null))!;
 
     /// <summary>
     /// The editor loads its parts in Task.Run and renders from there, as the browser's single-threaded

@@ -25,8 +25,6 @@ public class UsersPageTests : ClientPageContext
 {
     private IRenderedComponent<UserGridPage> _page;
 
-    private Store Store => Host.Services.GetRequiredService<Store>();
-
     private string TenantId => Store.Id(Store["Tenant"][0]);
 
     private Task Click(Func<IElement> find) => _page.InvokeAsync(() => find().ClickAsync(new MouseEventArgs()));
