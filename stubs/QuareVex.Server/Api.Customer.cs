@@ -135,10 +135,11 @@ public static partial class Api
         return view;
     }
 
-    /// <summary>After a company route: a ticket comment that is not internal goes to the ticket client's pages on /tickethub.</summary>
-    private static IResult Notify(Req r, IResult result)
+    /// <summary>A company ticket comment that is not internal also goes to the ticket client's pages on /tickethub.</summary>
+    private static IResult CompanyTicketComment(Req r)
     {
-        if (!IsCustomer(r) && r.Key.Equals("Ticket/CreateTicketComment", StringComparison.OrdinalIgnoreCase) && r.Store["TicketComment"].LastOrDefault() is { } comment
+        var result = Convention(r);
+        if (r.Store["TicketComment"].LastOrDefault() is { } comment
             && !IsTrue(comment["isInternal"]) && r.Store.Find("Ticket", Str(comment["ticketId"])) is { } ticket)
             _ = r.Http.RequestServices.GetRequiredService<IHubContext<RelayHub>>().Clients.Group($"/tickethub:{ClientOfRecord(r.Store, ticket)}")
                 .SendAsync("NewTicketCommentForClient", TicketCommentView(r.Store, comment).Deserialize<TicketCommentViewModel>(Store.Json));

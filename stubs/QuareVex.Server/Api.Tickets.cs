@@ -1,6 +1,5 @@
 // Stand-in for the QuareVex server (host): the ticket routes the convention does not answer: numbered creates, tickets read with their names, the grid with story and comment counts, read, starred and shelved changes, and the unread count sent on /tickethub when tickets change.
 using System.Text.Json.Nodes;
-using Microsoft.AspNetCore.SignalR;
 using QuareVex.Shared.Constants.Tickets;
 
 namespace QuareVex.Server;
@@ -44,7 +43,7 @@ public static partial class Api
     private static IResult TicketsChanged(Req r, IResult result)
     {
         var unread = r.Store["Ticket"].Count(t => Str(t["statusId"] ?? t["ticketStatusId"]) == TicketStatusIds.New);
-        _ = r.Http.RequestServices.GetRequiredService<IHubContext<RelayHub>>().Clients.Group($"/tickethub:{r.TenantId}").SendAsync("CompanyUnreadTicketCount", unread);
+        Send(r, "/tickethub", "CompanyUnreadTicketCount", unread);
         return result;
     }
 }

@@ -406,6 +406,7 @@ public static partial class Api
         ["Project/GetSelectorByClientIds"] = ProjectsOfClients,
         ["Ticket/CreateFromEditModel"] = SaveTicket,
         ["Ticket/UpdateFromEditModel"] = SaveTicket,
+        ["Ticket/CreateTicketComment"] = CompanyTicketComment,
         ["Ticket/GetTicketEditModelByTicketId"] = r => r.Store.Find("Ticket", r.Id) is { } ticket ? Results.Json(View(r.Store, "Ticket", ticket, null)) : Results.NotFound(),
         ["Ticket/GetTicketGridModels"] = TicketGrid,
         ["Ticket/MarkTicketAsRead"] = r => Set(r, "Ticket", "isRead", true),
@@ -447,7 +448,7 @@ public static partial class Api
     }
 
     private static IResult Dispatch(Req r) => IsCustomer(r) && (CustomerRoutes.TryGetValue(r.Key, out var customer) || CustomerProjectRoutes.TryGetValue(r.Key, out customer)) ? customer(r)
-        : Notify(r, Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r));
+        : Special.TryGetValue(r.Key, out var special) ? special(r) : Convention(r);
 
     private static IResult Convention(Req r)
     {
