@@ -84,13 +84,12 @@ public static partial class Api
     {
         if (ClientTicket(r, r.Id) is not { } ticket)
             return Results.NotFound();
-        string? Name(string collection, JsonNode? id) => r.Store.Find(collection, Str(id)) is { } x ? Store.NameOf(x) : null;
         return Results.Json(new JsonObject
         {
             ["ticketId"] = Store.Id(ticket), ["ticketNumber"] = ticket["ticketNumber"]?.DeepClone(), ["name"] = ticket["name"]?.DeepClone(),
-            ["description"] = ticket["description"]?.DeepClone(), ["projectName"] = Name("Project", ticket["projectId"]),
-            ["status"] = Name("TicketStatus", ticket["statusId"] ?? ticket["ticketStatusId"]), ["type"] = Name("TicketType", ticket["typeId"]),
-            ["assignedTo"] = Name("User", ticket["assignedToId"]), ["createdBy"] = Name("User", ticket["createdById"]), ["createdDate"] = ticket["dateCreatedUtc"]?.DeepClone()
+            ["description"] = ticket["description"]?.DeepClone(), ["projectName"] = NameIn(r, "Project", ticket["projectId"]),
+            ["status"] = NameIn(r, "TicketStatus", ticket["statusId"] ?? ticket["ticketStatusId"]), ["type"] = NameIn(r, "TicketType", ticket["typeId"]),
+            ["assignedTo"] = NameIn(r, "User", ticket["assignedToId"]), ["createdBy"] = NameIn(r, "User", ticket["createdById"]), ["createdDate"] = ticket["dateCreatedUtc"]?.DeepClone()
         });
     }
 
@@ -103,7 +102,7 @@ public static partial class Api
         posted["clientId"] = ClientOf(r);
         if (Str(posted["id"]) == null)
         {
-            posted["ticketNumber"] = r.Store["Ticket"].Select(t => (long?)t["ticketNumber"] ?? 0).DefaultIfEmpty().Max() + 1;
+            posted["ticketNumber"] = NextTicketNumber(r);
             posted["statusId"] ??= TicketStatusIds.New;
         }
         return Results.Json(r.Store.Save("Ticket", posted, r.UserId, r.TenantId));

@@ -11,10 +11,12 @@ public static partial class Api
     {
         var posted = r.Body!.AsObject();
         if (Str(posted["id"]) == null)
-            posted["ticketNumber"] = r.Store["Ticket"].Select(t => (long?)t["ticketNumber"] ?? 0).DefaultIfEmpty().Max() + 1;
+            posted["ticketNumber"] = NextTicketNumber(r);
         var ticket = r.Store.Save("Ticket", posted, r.UserId, r.TenantId);
         return TicketsChanged(r, Results.Json(View(r.Store, "Ticket", ticket, null)));
     }
+
+    private static long NextTicketNumber(Req r) => r.Store["Ticket"].Select(t => (long?)t["ticketNumber"] ?? 0).DefaultIfEmpty().Max() + 1;
 
     /// <summary>The ticket rows with the number of their stories and comments.</summary>
     private static IResult TicketGrid(Req r)
