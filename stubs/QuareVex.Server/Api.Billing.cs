@@ -68,7 +68,7 @@ public static partial class Api
         {
             var view = View(r.Store, "Billable", b, null);
             view["isQuickbooksConfigured"] = r.Store.Find("Client", b["clientId"]?.ToString())?["quickbooksCustomerId"]?.ToString() is { Length: > 0 };
-            view["recurrenceTypeName"] = r.Store.Find("BillableRecurrenceType", b["recurrenceTypeId"]?.ToString()) is { } type ? Store.NameOf(type) : null;
+            view["recurrenceTypeName"] = r.Store.NameOf("BillableRecurrenceType", b["recurrenceTypeId"]?.ToString());
             return view;
         }).ToList());
     }
@@ -76,7 +76,7 @@ public static partial class Api
     private static IResult RecurringBillableGrid(Req r) => Results.Json(r.Store["RecurringBillable"].Select(b =>
     {
         var view = View(r.Store, "RecurringBillable", b, null);
-        string? NameIn(string collection, string key) => r.Store.Find(collection, b[key]?.ToString()) is { } x ? Store.NameOf(x) : null;
+        string? NameIn(string collection, string key) => r.Store.NameOf(collection, b[key]?.ToString());
         view["startingSprintName"] = NameIn("Sprint", "startingSprintId");
         view["lastBilledSprintName"] = NameIn("Sprint", "lastBilledSprintId");
         view["recurranceTypeName"] = NameIn("BillableRecurrenceType", "recurranceTypeId");
@@ -123,7 +123,7 @@ public static partial class Api
             {
                 ["docNumber"] = number, ["customerId"] = Store.Id(customer), ["customerName"] = customer["companyName"]?.DeepClone(), ["clientId"] = group.Key,
                 ["amount"] = total, ["balance"] = total, ["dueDate"] = DateTime.UtcNow.Date.AddDays(30),
-                ["sprintName"] = r.Store.Find("Sprint", group.First()["sprintId"]?.ToString()) is { } sprint ? Store.NameOf(sprint) : null
+                ["sprintName"] = r.Store.NameOf("Sprint", group.First()["sprintId"]?.ToString())
             }, r.UserId, r.TenantId);
             invoice["trnId"] = Store.Id(invoice);
             foreach (var billable in group)

@@ -121,7 +121,7 @@ public static partial class Api
     {
         var view = (JsonObject)comment.DeepClone();
         view["createdByUserId"] ??= comment["createdById"]?.DeepClone();
-        view["createdBy"] ??= store.Find("User", Str(view["createdByUserId"])) is { } user ? Store.NameOf(user) : null;
+        view["createdBy"] ??= store.NameOf("User", Str(view["createdByUserId"]));
         view["createdOn"] ??= comment["dateCreatedUtc"]?.DeepClone();
         return view;
     }
@@ -130,7 +130,7 @@ public static partial class Api
     {
         var view = (JsonObject)file.DeepClone();
         Copy(view, ("name", "originalFileName"), ("fileSize", "fileSizeInBytes"), ("createdDate", "dateCreatedUtc"), ("addedById", "createdById"));
-        view["addedByName"] = store.Find("User", Str(file["createdById"])) is { } user ? Store.NameOf(user) : null;
+        view["addedByName"] = store.NameOf("User", Str(file["createdById"]));
         return view;
     }
 

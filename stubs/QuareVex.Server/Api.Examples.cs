@@ -35,7 +35,7 @@ public static partial class Api
     {
         var view = (JsonObject)task.DeepClone();
         view["statusName"] = store.Find("EX_TaskStatus", task["statusId"]?.ToString())?["name"]?.DeepClone();
-        view["assignedToName"] = store.Find("User", task["assignedToId"]?.ToString()) is { } user ? Store.NameOf(user) : null;
+        view["assignedToName"] = store.NameOf("User", task["assignedToId"]?.ToString());
         return view;
     }
 

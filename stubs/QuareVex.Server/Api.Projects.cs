@@ -34,7 +34,7 @@ public static partial class Api
         return r.Store.Save(collection, posted, r.UserId, r.TenantId);
     }
 
-    private static string? NameIn(Req r, string collection, JsonNode? id) => r.Store.Find(collection, Str(id)) is { } x ? Store.NameOf(x) : null;
+    private static string? NameIn(Req r, string collection, JsonNode? id) => r.Store.NameOf(collection, Str(id));
 
     /// <summary>The project rows with the names and type the grid shows.</summary>
     private static IResult ProjectGrid(Req r)
@@ -73,7 +73,7 @@ public static partial class Api
     {
         var view = (JsonObject)story.DeepClone();
         var id = Store.Id(story);
-        string? Name(string collection, string field) => store.Find(collection, Str(story[field])) is { } x ? Store.NameOf(x) : null;
+        string? Name(string collection, string field) => store.NameOf(collection, Str(story[field]));
         view["epicStoryId"] = id;
         view["storyId"] = id;
         view["createdByName"] = Name("User", "createdById");

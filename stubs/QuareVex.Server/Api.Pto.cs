@@ -22,7 +22,7 @@ public static partial class Api
         if (r.Body is not JsonObject posted)
             return Results.BadRequest();
         posted["employeeUserId"] = r.UserId;
-        posted["employeeName"] = r.Store.Find("User", r.UserId) is { } user ? Store.NameOf(user) : null;
+        posted["employeeName"] = r.Store.NameOf("User", r.UserId);
         posted["dateSubmitted"] = DateTime.UtcNow;
         return Convention(r);
     }
@@ -36,7 +36,7 @@ public static partial class Api
         if (On(posted["isApproved"]) && !On(stored["isApproved"]) || On(posted["isDenied"]) && !On(stored["isDenied"]))
         {
             posted["approvedOrDeniedById"] = r.UserId;
-            posted["approvedOrDeniedByName"] = r.Store.Find("User", r.UserId) is { } user ? Store.NameOf(user) : null;
+            posted["approvedOrDeniedByName"] = r.Store.NameOf("User", r.UserId);
         }
         return Convention(r);
     }

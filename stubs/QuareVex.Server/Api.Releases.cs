@@ -83,7 +83,7 @@ public static partial class Api
         {
             Notes = release["notes"]?.ToString(),
             TestSuiteId = testSuiteId,
-            TestSuiteName = r.Store.Find("TestSuite", testSuiteId) is { } suite ? Store.NameOf(suite) : null
+            TestSuiteName = r.Store.NameOf("TestSuite", testSuiteId)
         });
     }
 

@@ -19,7 +19,7 @@ public static partial class Api
         return r.Store.Save("SendGridEvent", new JsonObject(Store.NodeOptions)
         {
             ["email"] = email, ["subject"] = subject, ["eventType"] = "Processed", ["isActive"] = true,
-            ["initiatedByUserId"] = r.UserId, ["initiatedByUserName"] = r.Store.Find("User", r.UserId) is { } user ? Store.NameOf(user) : null,
+            ["initiatedByUserId"] = r.UserId, ["initiatedByUserName"] = r.Store.NameOf("User", r.UserId),
             ["messageId"] = Guid.NewGuid().ToString("N"), ["internalEventId"] = Guid.NewGuid().ToString(),
             ["timestamp"] = DateTime.UtcNow, ["dateCreatedUtc"] = DateTime.UtcNow, ["tenantId"] = r.TenantId,
             ["gravatarUrl"] = $"https://www.gravatar.com/avatar/{hash}?d=identicon"

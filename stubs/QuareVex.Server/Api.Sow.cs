@@ -66,9 +66,9 @@ public static partial class Api
             var billables = r.Store["Billable"].Where(b => SowText(b["sowId"]) == Store.Id(sow)).ToList();
             sow["sowId"] = Store.Id(sow);
             sow["sowName"] = SowText(sow["title"]);
-            sow["statusName"] = r.Store.Find("StatementOfWorkStatus", SowText(sow["statusId"])) is { } status ? Store.NameOf(status) : null;
-            sow["typeName"] = r.Store.Find("StatementOfWorkType", SowText(sow["typeId"])) is { } type ? Store.NameOf(type) : null;
-            sow["startingSprintName"] = r.Store.Find("Sprint", SowText(sow["startingSprintId"])) is { } sprint ? Store.NameOf(sprint) : null;
+            sow["statusName"] = r.Store.NameOf("StatementOfWorkStatus", SowText(sow["statusId"]));
+            sow["typeName"] = r.Store.NameOf("StatementOfWorkType", SowText(sow["typeId"]));
+            sow["startingSprintName"] = r.Store.NameOf("Sprint", SowText(sow["startingSprintId"]));
             sow["billablesInvoiced"] = billables.Count(b => b["isInvoiced"]?.GetValueKind() == JsonValueKind.True);
             sow["totalBillables"] = billables.Count;
         }
@@ -98,10 +98,10 @@ public static partial class Api
         var view = (JsonObject)story.DeepClone();
         view["estimatedHours"] ??= 0;
         view["actualHours"] ??= 0;
-        var epicName = r.Store.Find("SowEpic", SowText(story["statementOfWorkEpicId"])) is { } epic ? Store.NameOf(epic) : null;
+        var epicName = r.Store.NameOf("SowEpic", SowText(story["statementOfWorkEpicId"]));
         view["statementOfWorkEpicName"] = epicName;
         view["epicName"] = epicName;
-        view["projectName"] = r.Store.Find("Project", SowText(story["projectId"])) is { } project ? Store.NameOf(project) : null;
+        view["projectName"] = r.Store.NameOf("Project", SowText(story["projectId"]));
         view["hourlyRate"] = r.Store.Find("Sow", SowText(story["statementOfWorkId"]))?["hourlyRate"]?.DeepClone();
         return view;
     }
@@ -135,7 +135,7 @@ public static partial class Api
         {
             var view = (JsonObject)comment.DeepClone();
             view["userId"] ??= comment["createdById"]?.DeepClone();
-            view["userName"] = r.Store.Find("User", SowText(view["userId"])) is { } user ? Store.NameOf(user) : null;
+            view["userName"] = r.Store.NameOf("User", SowText(view["userId"]));
             view["dateCreated"] ??= comment["dateCreatedUtc"]?.DeepClone();
             view["replies"] = new JsonArray(r.Store["SowComment"].Where(c => SowText(c["parentCommentId"]) == Store.Id(comment)).Select(c => (JsonNode)View(c)).ToArray());
             return view;
@@ -197,7 +197,7 @@ public static partial class Api
     {
         if (r.Store.Find("Sow", r.Id) is not { } sow)
             return Results.NotFound();
-        string? Name(string collection, JsonNode? id) => r.Store.Find(collection, SowText(id)) is { } x ? Store.NameOf(x) : null;
+        string? Name(string collection, JsonNode? id) => r.Store.NameOf(collection, SowText(id));
         var lines = new List<string> { $"Statement of Work #{sow["sowNumber"]} - {sow["title"]}", $"Client: {Name("Client", sow["clientId"])}", $"Project: {Name("Project", sow["projectId"])}", "" };
         foreach (var epic in SowEpicsOf(r, Store.Id(sow)))
         {

@@ -36,7 +36,7 @@ public static partial class Api
     {
         var view = View(store, "ProjectStory", story, null);
         view["epicStoryId"] = Store.Id(story);
-        view["statusName"] = store.Find("ProjectStoryStatus", SowText(story["statusId"])) is { } status ? Store.NameOf(status) : null;
+        view["statusName"] = store.NameOf("ProjectStoryStatus", SowText(story["statusId"]));
         return view;
     }
 
@@ -83,12 +83,12 @@ public static partial class Api
             .Select(v => ReviewDetails(r.Store, Store.Id(v))!).Select(d => new SprintReviewGridViewModel
             {
                 SprintReviewId = d.Id, SprintId = d.SprintId, SprintName = d.SprintName, ProjectId = d.ProjectId, ProjectName = d.ProjectName,
-                ClientName = r.Store.Find("Client", d.ClientId) is { } client ? Store.NameOf(client)! : null!,
+                ClientName = r.Store.NameOf("Client", d.ClientId)!,
                 NumberOfStories = Shown(d.Stories, x => x.EpicStoryId, null, d.SelectedStoryIds).Count(),
                 NumberOfTickets = Shown(d.Tickets, x => x.Id, null, d.SelectedTicketIds).Count(),
                 NumberOfTasks = Shown(d.Tasks, x => x.Id, null, d.SelectedTaskIds).Count(),
                 NumberOfFeedbackItems = Shown(d.FeedbackItems, x => x.Id, null, d.SelectedFeedbackIds).Count(),
-                StatusId = d.StatusId, StatusName = r.Store.Find("SprintReviewStatus", d.StatusId) is { } status ? Store.NameOf(status)! : null!
+                StatusId = d.StatusId, StatusName = r.Store.NameOf("SprintReviewStatus", d.StatusId)!
             }).ToList();
         var request = filter.DataSourceRequest ?? new DataSourceRequest();
         return Results.Json(rows.ToDataSourceResult(request).ToTelerikDataServerResult<object>(request));

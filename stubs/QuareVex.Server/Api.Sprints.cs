@@ -32,7 +32,7 @@ public static partial class Api
         {
             var view = View(r.Store, "SprintFinancial", f, null);
             var sprintId = f["sprintId"]?.ToString();
-            view["financialStatusName"] = r.Store.Find("SprintFinancialStatus", f["financialStatusId"]?.ToString()) is { } status ? Store.NameOf(status) : null;
+            view["financialStatusName"] = r.Store.NameOf("SprintFinancialStatus", f["financialStatusId"]?.ToString());
             var billables = r.Store["Billable"].Where(b => b["sprintId"]?.ToString() == sprintId).ToList();
             decimal? Sum(string? flag) => billables.Where(b => flag == null || b[flag]?.GetValueKind() == JsonValueKind.True).Select(b => ((decimal?)b["rate"] ?? 0) * ((decimal?)b["quantity"] ?? 0))
                 .Aggregate((decimal?)null, (sum, total) => (sum ?? 0) + total);

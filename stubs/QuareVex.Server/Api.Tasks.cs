@@ -29,7 +29,7 @@ public static partial class Api
         var rows = Filter(tasks, filter).Select(t =>
         {
             var view = View(r.Store, "EmployeeTask", t, null);
-            view["taskStatusName"] = r.Store.Find("EmployeeTaskStatus", t["taskStatusId"]?.ToString()) is { } status ? Store.NameOf(status) : null;
+            view["taskStatusName"] = r.Store.NameOf("EmployeeTaskStatus", t["taskStatusId"]?.ToString());
             return view.Deserialize<EmployeeTaskViewModel>(Store.Json)!;
         }).ToList();
         var request = filter["dataSourceRequest"].Deserialize<DataSourceRequest>(Store.Json)!;

@@ -92,6 +92,9 @@ public class Store
     }
 
     /// <summary>The display name of a record: Name, FullName, Title, first and last name, or Email.</summary>
+    /// <summary>The name of the record with that id, or null when there is none.</summary>
+    public string? NameOf(string collection, string? id) => Find(collection, id) is { } record ? NameOf(record) : null;
+
     public static string? NameOf(JsonObject record) =>
         (record["name"] ?? record["fullName"] ?? record["title"])?.ToString()
         ?? (record["firstName"] != null ? $"{record["firstName"]} {record["lastName"]}" : record["email"]?.ToString());
