@@ -1,6 +1,7 @@
 // Stand-in for Havit Blazor (not served by any registry): a dropdown of checkboxes (with a filter box when AllowFiltering); Value is the list of the checked items' values.
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
+using Microsoft.AspNetCore.Components.Web;
 
 namespace Havit.Blazor.Components.Web.Bootstrap;
 
@@ -26,6 +27,7 @@ public class HxMultiSelect<TValue, TItem> : HxInputBase<List<TValue>>
         builder.OpenElement(0, "div");
         builder.AddMultipleAttributes(1, AdditionalAttributes);
         builder.AddAttribute(2, "class", "dropdown");
+        builder.AddAttribute(28, "onkeydown", EventCallback.Factory.Create<KeyboardEventArgs>(this, e => _open &= e.Key != "Escape"));
         builder.OpenElement(3, "button");
         builder.AddAttribute(4, "type", "button");
         builder.AddAttribute(5, "id", InputId);
@@ -36,8 +38,9 @@ public class HxMultiSelect<TValue, TItem> : HxInputBase<List<TValue>>
         builder.CloseElement();
         if (_open)
         {
+            // Not Bootstrap's dropdown-menu: its Escape/arrow-key handler looks for a data-bs-toggle button this list has none of.
             builder.OpenElement(10, "ul");
-            builder.AddAttribute(11, "class", "dropdown-menu show w-100");
+            builder.AddAttribute(11, "class", "list-unstyled position-absolute w-100 bg-body border rounded shadow-sm py-1");
             builder.AddAttribute(12, "style", "z-index: 1030;");
             if (AllowFiltering == true)
             {
@@ -57,7 +60,7 @@ public class HxMultiSelect<TValue, TItem> : HxInputBase<List<TValue>>
                 var isChecked = Value?.Contains(value) == true;
                 builder.OpenElement(12, "li");
                 builder.OpenElement(13, "label");
-                builder.AddAttribute(14, "class", "dropdown-item form-check");
+                builder.AddAttribute(14, "class", "dropdown-item form-check px-4");
                 builder.OpenElement(15, "input");
                 builder.AddAttribute(16, "type", "checkbox");
                 builder.AddAttribute(17, "class", "form-check-input me-2");

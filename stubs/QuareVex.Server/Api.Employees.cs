@@ -43,11 +43,11 @@ public static partial class Api
         return Results.Json(saved);
     }
 
-    /// <summary>The resources of the posted sprints and employees (none: all), with their sprint, employee and allocations.</summary>
+    /// <summary>The resources of the posted sprints and employees (none: all), with their sprint, employee and allocations (those on the posted clients' projects; none: all).</summary>
     private static IResult ResourceModels(Req r)
     {
         List<string?>? Ids(string key) => (r.Body?[key] as JsonArray)?.Select(id => id?.ToString()).ToList();
-        var (sprintIds, employeeIds) = (Ids("sprintIds"), Ids("employeeIds"));
+        var (sprintIds, employeeIds, clientIds) = (Ids("sprintIds"), Ids("employeeIds"), Ids("clientIds"));
         return Results.Json(r.Store["EmployeeSprintResource"]
             .Where(x => (sprintIds is not { Count: > 0 } || sprintIds.Contains(x["sprintId"]?.ToString())) && (employeeIds is not { Count: > 0 } || employeeIds.Contains(x["employeeId"]?.ToString())))
             .Select(x =>
@@ -56,7 +56,8 @@ public static partial class Api
                 var employee = r.Store.Find("Employee", x["employeeId"]?.ToString());
                 view["employeeName"] = employee == null ? null : EmployeeName(employee);
                 view["appUserId"] = employee?["appUserId"]?.DeepClone();
-                view["resourceAllocations"] = new JsonArray(r.Store["EmployeeSprintResourceAllocation"].Where(a => a["employeeSprintResourceId"]?.ToString() == Store.Id(x))
+                view["resourceAllocations"] = new JsonArray(r.Store["EmployeeSprintResourceAllocation"].Where(a => a["employeeSprintResourceId"]?.ToString() == Store.Id(x)
+                    && (clientIds is not { Count: > 0 } || clientIds.Contains(ClientOfRecord(r.Store, a))))
                     .Select(a => (JsonNode)View(r.Store, "EmployeeSprintResourceAllocation", a, null)).ToArray());
                 return view;
             }).ToList());

@@ -119,9 +119,10 @@ namespace QuareVex.Client.Pages.Billing
             // requests run.
             await _offcanvas.ShowAsync();
             await LoadDataAsync(billableId);
-            // The EditContext is built only after loading so that it wraps the model just loaded.
-            // Building it earlier would tie validation to the null or previous model.
+            // The EditContext is built only after loading so that it wraps the model just loaded,
+            // and the panel renders again so the form validates through it.
             EditContext = new EditContext(_billableModel);
+            StateHasChanged();
         }
 
         protected async Task LoadDataAsync(string billableId = null)

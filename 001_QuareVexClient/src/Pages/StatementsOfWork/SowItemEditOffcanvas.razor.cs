@@ -52,6 +52,7 @@ namespace QuareVex.Client.Pages.StatementsOfWork
                 _model = await SowService.GetSowItemEditModel(itemId);
             }
             _isLoading = false;
+            StateHasChanged();
         }
 
         public async Task Save()

@@ -151,9 +151,7 @@ public partial class ResourceAllocation
     }
 
     /// <summary>
-    /// A client change reloads only the project options, not the resource data. The grid still
-    /// reflects the previous client filter until a sprint, employee or project change, or OnFilter,
-    /// calls LoadData.
+    /// A client change reloads the project options and the resource data.
     /// </summary>
     private async Task SelectedClientsChanged(List<string> args)
     {
@@ -163,6 +161,7 @@ public partial class ResourceAllocation
         // If the chosen clients have no projects, the project selector is disabled. This assumes
         // the selector call never returns null.
         _projectSelectorEnabled = _projects.ToList().Count > 0;
+        await LoadData();
     }
 
     private async Task SelectedProjectsChanged(List<string> args)
