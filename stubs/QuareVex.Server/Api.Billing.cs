@@ -1,8 +1,9 @@
-// Stand-in for the QuareVex server (host): the billing and QuickBooks routes the convention does not answer. QuickBooks is never called: the connection, customers, invoices, their mails and PDFs live in the store.
+// Stand-in for the QuareVex server (host): the billing and QuickBooks routes the convention does not answer (support stories and the billing table among them). QuickBooks is never called: the connection, customers, invoices, their mails and PDFs live in the store.
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.SignalR;
+using QuareVex.Shared.Constants.Projects;
 using QuareVex.Shared.Entities;
 using QuareVex.Shared.Extensions;
 using QuareVex.Shared.Models.Quickbooks;
@@ -105,6 +106,60 @@ public static partial class Api
         }
         return Results.Ok();
     }
+
+    /// <summary>A story as the support tab and the billing table list it: its names, its client's hourly rate, and the billable made for it (billed hours: the story's billable hours, else its billables').</summary>
+    private static JsonObject BillableStoryRow(Req r, JsonObject story)
+    {
+        var billables = r.Store["Billable"].Where(b => Str(b["projectStoryId"]) == Store.Id(story)).ToList();
+        var clientId = ClientOfRecord(r.Store, story);
+        var sprintId = story["completedSprintId"] ?? story["sprintId"];
+        return new JsonObject(Store.NodeOptions)
+        {
+            ["storyId"] = Store.Id(story), ["storyNumber"] = story["storyNumber"]?.DeepClone(), ["storyName"] = Str(story["name"]), ["ticketId"] = Str(story["ticketId"]),
+            ["storyStatusId"] = Str(story["statusId"]), ["storyStatus"] = NameIn(r, "ProjectStoryStatus", story["statusId"]),
+            ["projectId"] = Str(story["projectId"]), ["projectName"] = NameIn(r, "Project", story["projectId"]), ["epicId"] = Str(story["epicId"]), ["epicName"] = NameIn(r, "ProjectEpic", story["epicId"]),
+            ["sprintId"] = Str(sprintId), ["completedSprintId"] = Str(sprintId), ["completedSprintName"] = NameIn(r, "Sprint", sprintId),
+            ["clientId"] = clientId, ["clientName"] = r.Store.NameOf("Client", clientId), ["clientHourlyRate"] = r.Store.Find("Client", clientId)?["hourlyRate"]?.DeepClone(),
+            ["assignedToId"] = Str(story["assignedToId"]), ["assignedToName"] = NameIn(r, "User", story["assignedToId"]), ["estimatedHours"] = story["estimatedHours"]?.DeepClone(),
+            ["billableHours"] = story["billableHours"]?.DeepClone() ?? (billables.Count > 0 ? billables.Sum(b => (decimal?)b["quantity"] ?? 0) : null),
+            ["billableId"] = billables.Select(Store.Id).FirstOrDefault(), ["createdById"] = Str(billables.FirstOrDefault()?["createdById"]),
+            ["createdByName"] = NameIn(r, "User", billables.FirstOrDefault()?["createdById"])
+        };
+    }
+
+    /// <summary>The support stories (stories attached to a ticket) of the chosen clients, projects and sprints: billed ones only with ShowBilled, completed ones only with OnlyShowCompletedStories; unbilled hours are the estimate.</summary>
+    private static IResult BillableStoryGrid(Req r)
+    {
+        var filter = r.Body!.AsObject();
+        var rows = r.Store["ProjectStory"].Where(s => Str(s["ticketId"]) != null && (!IsTrue(filter["onlyShowCompletedStories"]) || Str(s["statusId"]) == ProjectStoryStatusIds.Completed))
+            .Select(s => BillableStoryRow(r, s)).Where(s => IsTrue(filter["showBilled"]) || s["billableId"] == null);
+        return Results.Json(Filter(rows, filter.Where(f => f.Key is "searchText" or "clientIds" or "projectIds" or "sprintIds")).Select(s =>
+        {
+            s["billableHours"] ??= s["estimatedHours"]?.DeepClone();
+            return s;
+        }).ToList());
+    }
+
+    /// <summary>One billable per chosen support story in the chosen sprint, for its hours at its client's rate; the story then counts as billed.</summary>
+    private static IResult BillablesFromSupport(Req r)
+    {
+        foreach (var row in r.Body!["supportStorys"] as JsonArray ?? [])
+            SaveBillable(r with
+            {
+                Body = new JsonObject(Store.NodeOptions)
+                {
+                    ["name"] = Str(row?["storyName"]), ["clientId"] = Str(row?["clientId"]), ["projectId"] = Str(row?["projectId"]), ["projectEpicId"] = Str(row?["epicId"]),
+                    ["projectStoryId"] = Str(row?["storyId"]), ["ticketId"] = Str(r.Store.Find("ProjectStory", Str(row?["storyId"]))?["ticketId"]), ["sprintId"] = Str(r.Body["sprintId"]),
+                    ["rate"] = row?["clientHourlyRate"]?.DeepClone(), ["quantity"] = row?["billableHours"]?.DeepClone()
+                }
+            });
+        return Results.Ok();
+    }
+
+    /// <summary>The stories of the sprint (of the status, when one is chosen; with billable hours only, when asked) with their hours and billables.</summary>
+    private static IResult BillingTableStories(Req r) => Results.Json(r.Store["ProjectStory"].Select(s => BillableStoryRow(r, s))
+        .Where(s => Str(s["sprintId"]) == Str(r.Body!["sprintId"]) && (Str(r.Body["storyStatusId"]) is not { } status || Str(s["storyStatusId"]) == status)
+            && (!IsTrue(r.Body["onlyBillableStories"]) || (decimal?)s["billableHours"] > 0)).ToList());
 
     /// <summary>One invoice per client for the sum of its selected billables, numbered on from the last; each is pushed to the user's billing hub group.</summary>
     private static IResult BatchInvoices(Req r)

@@ -144,11 +144,13 @@ public static partial class Api
             .OrderByDescending(c => (DateTime?)c["dateCreatedUtc"]).Select(View).ToList());
     }
 
-    /// <summary>Nothing is mailed: the mail to each recipient is kept as the SendGrid events page reads it.</summary>
+    /// <summary>Nothing is mailed: the mail to each recipient is kept as the SendGrid events page reads it; the statement becomes Submitted.</summary>
     private static IResult SendSowEmail(Req r)
     {
         foreach (var email in r.Body!["targets"]?.AsArray() ?? [])
             Mailed(r, email?.ToString(), r.Body["subject"]?.ToString());
+        if (r.Store.Find("Sow", SowText(r.Body["sowId"])) is { } sow)
+            sow["statusId"] = StatementOfWorkStatusIds.Submitted;
         return Results.Ok();
     }
 
