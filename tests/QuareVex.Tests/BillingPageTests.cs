@@ -1,4 +1,5 @@
 using System.Net.Http.Json;
+using System.Text.Json;
 using System.Text.Json.Nodes;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
@@ -6,6 +7,7 @@ using QuareVex.Client.Pages.Billing;
 using QuareVex.Client.Services.Api.Billables;
 using QuareVex.Client.Services.Api.Quickbooks;
 using QuareVex.Server;
+using QuareVex.Shared.Constants.Projects;
 using QuareVex.Shared.Entities;
 using QuareVex.Shared.Models.Billables;
 using QuareVex.Shared.Models.Quickbooks;
@@ -36,6 +38,47 @@ public class BillingPageTests : ClientPageContext
         page.WaitForAssertion(() => Assert.Contains("Acme Corp", page.Find("table tbody tr").TextContent), TimeSpan.FromSeconds(10));
         Assert.Single(page.FindAll("table tbody tr"));
         Assert.Contains(1800m.ToString("C"), page.Find("table tbody tr").TextContent);
+    }
+}
+
+// J10: of a ticket's story and a plain story of the current sprint, the Support tab lists the ticket's story at its client's rate, and the billing table lists both.
+public class BillingSupportTests : ClientPageContext
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    // The billables page connects to /billinghub.
+    public BillingSupportTests() : base(true)
+    {
+    }
+
+    // The page's hub connection is closed before the host stops, which would otherwise wait for it.
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing)
+            DisposeComponentsAsync().GetAwaiter().GetResult();
+        base.Dispose(disposing);
+    }
+
+    [Fact]
+    public async Task Support_tab_and_billing_table_list_the_sprints_stories()
+    {
+        var sprint = Save("Sprint", $$"""{"name": "2026-1", "start": "{{DateTime.UtcNow.AddDays(-1):s}}", "end": "{{DateTime.UtcNow.AddDays(7):s}}"}""");
+        var client = Save("Client", """{"name": "Harbor Foods", "hourlyRate": 150}""");
+        var ticket = Save("Ticket", """{"name": "Scanner offline"}""");
+        string Story(string name, int hours, string? ticketId) => Save("ProjectStory", $$"""
+            {"name": "{{name}}", "clientId": "{{client}}", "sprintId": "{{sprint}}", "statusId": "{{ProjectStoryStatusIds.Completed}}", "estimatedHours": {{hours}}, "ticketId": {{JsonSerializer.Serialize(ticketId)}}}
+            """);
+        Story("Reset scanners", 3, ticket);
+        Story("Dock map", 5, null);
+
+        var billing = Render<QuareVex.Client.Pages.Billing.Index>();
+        billing.WaitForAssertion(() => Assert.Contains("Support (1)", billing.Find(".nav").TextContent), Wait);
+        await billing.InvokeAsync(() => billing.FindAll("button.nav-link").Single(b => b.TextContent.StartsWith("Support")).Click());
+        billing.WaitForAssertion(() => Assert.Contains(450m.ToString("C"), billing.Find(".tab-pane.active tbody tr").TextContent), Wait);
+        Assert.Contains("Reset scanners", billing.Find(".tab-pane.active tbody tr").TextContent);
+        var table = Render<BillingTable>();
+        table.WaitForAssertion(() => Assert.Contains("Dock map", table.Find("table tbody").TextContent), Wait);
+        Assert.Contains("Reset scanners", table.Find("table tbody").TextContent);
     }
 }
 
