@@ -51,14 +51,6 @@ public class BillingSupportTests : ClientPageContext
     {
     }
 
-    // The page's hub connection is closed before the host stops, which would otherwise wait for it.
-    protected override void Dispose(bool disposing)
-    {
-        if (disposing)
-            DisposeComponentsAsync().GetAwaiter().GetResult();
-        base.Dispose(disposing);
-    }
-
     [Fact]
     public async Task Support_tab_and_billing_table_list_the_sprints_stories()
     {

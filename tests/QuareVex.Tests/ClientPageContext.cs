@@ -26,6 +26,8 @@ public class ClientPageContext : BunitContext
 {
     public WebApplicationFactory<Program> Host { get; } = new();
 
+    private readonly bool _hubs;
+
     public ClientPageContext() : this(false)
     {
     }
@@ -33,6 +35,7 @@ public class ClientPageContext : BunitContext
     /// <summary>With hubs, the host listens on a loopback port and is the pages' base address, so their hub connections reach it.</summary>
     protected ClientPageContext(bool hubs)
     {
+        _hubs = hubs;
         JSInterop.Mode = JSRuntimeMode.Loose;
         if (hubs)
             Host.UseKestrel(kestrel => kestrel.Listen(IPAddress.Loopback, 0));
@@ -68,6 +71,9 @@ public class ClientPageContext : BunitContext
 
     protected override void Dispose(bool disposing)
     {
+        // The pages' hub connections are closed before the host stops, which would otherwise wait for them.
+        if (disposing && _hubs)
+            DisposeComponentsAsync().GetAwaiter().GetResult();
         if (disposing)
             Host.Dispose();
         base.Dispose(disposing);

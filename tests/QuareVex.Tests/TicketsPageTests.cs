@@ -21,14 +21,6 @@ public class TicketsPageTests : ClientPageContext
     {
     }
 
-    // The editor's hub connection is closed before the host stops, which would otherwise wait for it.
-    protected override void Dispose(bool disposing)
-    {
-        if (disposing)
-            DisposeComponentsAsync().GetAwaiter().GetResult();
-        base.Dispose(disposing);
-    }
-
     /// <summary>
     /// The editor loads its parts in Task.Run and renders from there, as the browser's single-threaded
     /// WebAssembly runtime allows; the test renderer's dispatcher is made to allow that too.
