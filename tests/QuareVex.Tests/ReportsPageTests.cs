@@ -42,8 +42,8 @@ public class ReportsPageTests : ClientPageContext
         Assert.Equal(("Total: 10.5", "Total: 4"), (Footer(page, 6), Footer(page, 7)));
 
         page.InvokeAsync(() => page.Find("button.form-select").Click()).Wait();
-        page.WaitForElement(".dropdown-menu", Wait);
-        page.InvokeAsync(() => page.FindAll(".dropdown-menu label").Single(l => l.TextContent == "Acme").QuerySelector("input")!.Change(true)).Wait();
+        page.WaitForElement("label.dropdown-item", Wait);
+        page.InvokeAsync(() => page.FindAll("label.dropdown-item").Single(l => l.TextContent == "Acme").QuerySelector("input")!.Change(true)).Wait();
         page.WaitForAssertion(() => Assert.Equal(2, page.FindAll("table tbody tr").Count), Wait);
         Assert.Equal("Total: 8", Footer(page, 6));
         Assert.DoesNotContain("Ledger", page.Find("table tbody").TextContent);
