@@ -88,6 +88,8 @@ public static partial class Api
         view["hasDescription"] = Str(story["description"]) != null;
         view["hasComments"] = store["ProjectStoryComment"].Any(c => Str(c["storyId"]) == id);
         view["hasFiles"] = store["ProjectStoryFile"].Any(f => Str(f["storyId"]) == id);
+        view["hasToDos"] = story["toDos"] is JsonArray { Count: > 0 };
+        view["projectStoryLogs"] = new JsonArray(store["ProjectStoryLog"].Where(l => Str(l["storyId"]) == id).Reverse().Select(l => (JsonNode)View(store, "ProjectStoryLog", l, null)).ToArray());
         view["tags"] = new JsonArray(store["StoryTag"].Where(t => Str(t["storyId"]) == id).Select(t => (JsonNode)t.DeepClone()).ToArray());
         return view;
     }
@@ -105,7 +107,7 @@ public static partial class Api
             return view;
         }));
 
-    /// <summary>A new story takes the next story number and its epic's project; the answer is the story id as text.</summary>
+    /// <summary>A new story takes the next story number, its epic's project and the project's client; the save is logged (and a change of status as a move). The answer is the story id as text.</summary>
     private static IResult SaveStory(Req r)
     {
         var posted = r.Body!.AsObject();
@@ -113,19 +115,38 @@ public static partial class Api
         {
             posted["storyNumber"] = r.Store["ProjectStory"].Select(s => (long?)s["storyNumber"] ?? 0).DefaultIfEmpty().Max() + 1;
             posted["projectId"] ??= r.Store.Find("ProjectEpic", Str(posted["epicId"]))?["projectId"]?.DeepClone();
+            posted["clientId"] ??= r.Store.Find("Project", Str(posted["projectId"]))?["clientId"]?.DeepClone();
         }
-        var storyId = Store.Id(SaveAs(r, "ProjectStory", "epicStoryId"));
-        SetStory(r, storyId);
-        return Results.Text(storyId);
+        var stored = r.Store.Find("ProjectStory", Str(posted["epicStoryId"]));
+        var statusId = Str(stored?["statusId"]);
+        var story = SaveAs(r, "ProjectStory", "epicStoryId");
+        LogStory(r, Store.Id(story), stored == null ? "created this story" : "updated this story");
+        if (stored != null)
+            LogStoryMove(r, story, statusId);
+        SetStory(r, Store.Id(story));
+        return Results.Text(Store.Id(story));
     }
 
-    /// <summary>Sets fields of a stored story; a story set Completed is stamped with the date and the sprint it was completed in.</summary>
+    /// <summary>Keeps a line of the story's history, by the signed-in user, dated now.</summary>
+    private static void LogStory(Req r, string? storyId, string message) =>
+        r.Store.Save("ProjectStoryLog", new JsonObject(Store.NodeOptions) { ["storyId"] = storyId, ["message"] = message }, r.UserId, r.TenantId);
+
+    /// <summary>Logs the story's move when its status is no longer the one it had.</summary>
+    private static void LogStoryMove(Req r, JsonObject story, string? statusIdBefore)
+    {
+        if (Str(story["statusId"]) is { } statusId && statusId != statusIdBefore)
+            LogStory(r, Store.Id(story), $"moved this story to {NameIn(r, "ProjectStoryStatus", statusId)}");
+    }
+
+    /// <summary>Sets fields of a stored story, logging a change of status as a move; a story set Completed is stamped with the date and the sprint it was completed in.</summary>
     private static IResult SetStory(Req r, string? storyId, params (string Field, JsonNode? Value)[] fields)
     {
         if (r.Store.Find("ProjectStory", storyId) is not { } story)
             return Results.NotFound();
+        var statusId = Str(story["statusId"]);
         foreach (var (field, value) in fields.Where(f => f.Value != null))
             story[field] = value!.DeepClone();
+        LogStoryMove(r, story, statusId);
         if (Str(story["statusId"]) == ProjectStoryStatusIds.Completed && story["dateCompletedUtc"] == null)
         {
             story["dateCompletedUtc"] = DateTime.UtcNow;
@@ -166,8 +187,11 @@ public static partial class Api
     {
         var row = r.Body!;
         if (Str(row["storyId"]) is { } storyId)
+        {
+            LogStory(r, storyId, "updated this story");
             return SetStory(r, storyId, ("name", row["storyName"]), ("epicId", row["epicId"]), ("statusId", row["statusId"]), ("sprintId", row["sprintId"]),
                 ("assignedToId", row["assignedToId"]), ("estimatedHours", row["estimatedHours"]), ("actualHours", row["actualHours"]));
+        }
         var epic = r.Store.Find("ProjectEpic", Str(row["epicId"]));
         var project = r.Store.Find("Project", Str(epic?["projectId"]));
         return SaveStory(r with

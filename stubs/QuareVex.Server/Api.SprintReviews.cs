@@ -110,6 +110,7 @@ public static partial class Api
                 ["storyNumber"] = r.Store["ProjectStory"].Select(s => (long?)s["storyNumber"] ?? 0).DefaultIfEmpty().Max() + 1,
             }, r.UserId, r.TenantId);
             posted["resultingProjectStoryId"] = Store.Id(story);
+            LogStory(r, Store.Id(story), "created this story");
         }
         var item = r.Store.Save("SprintReviewFeedbackItem", posted, r.UserId, r.TenantId);
         Send(r, "/sprintreviewhub", "FeedbackItemUpdate", item.Deserialize<SprintReviewFeedbackItemEditModel>(Store.Json)!);

@@ -19,14 +19,7 @@ public static partial class Api
         bool In(List<string>? ids, JsonNode? id) => ids is not { Count: > 0 } || ids.Contains(Str(id)!);
         return Results.Json(SprintStories(r, f.SprintId).Where(s => In(f.ProjectIds, s["projectId"]) && In(f.AssignedToIds, s["assignedToId"]) && In(f.StatusIds, s["statusId"])
                 && (f.CompletedAge == null || Str(s["statusId"]) != ProjectStoryStatusIds.Completed || (DateTime?)s["dateCompletedUtc"] >= DateTime.UtcNow.AddDays(-f.CompletedAge.Value)))
-            .Select(s => StoryboardView(r.Store, s)).ToList());
-    }
-
-    private static JsonObject StoryboardView(Store store, JsonObject story)
-    {
-        var view = StoryView(store, story);
-        view["hasToDos"] = story["toDos"] is JsonArray { Count: > 0 };
-        return view;
+            .Select(s => StoryView(r.Store, s)).ToList());
     }
 
     /// <summary>The number of the sprint's stories in each status (the sprint id is the posted JSON string).</summary>
@@ -48,7 +41,7 @@ public static partial class Api
         var deletedId = method == "StoryDeleted" ? r.Id : null;
         var result = handle(r);
         var storyId = Str((r.Body as JsonObject)?["epicStoryId"]) ?? Str((r.Body as JsonObject)?["storyId"]);
-        object? message = (object?)deletedId ?? (r.Store.Find("ProjectStory", storyId) is { } story ? StoryboardView(r.Store, story) : null);
+        object? message = (object?)deletedId ?? (r.Store.Find("ProjectStory", storyId) is { } story ? StoryView(r.Store, story) : null);
         if (message != null && result is not IStatusCodeHttpResult { StatusCode: >= 400 })
             foreach (var hub in new[] { "/storyhub", "/projectplannerhub" })
                 Send(r, hub, method, message);

@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using AngleSharp.Dom;
 using Bunit;
+using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
@@ -13,7 +14,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J4: the project editor saves a project through ProjectService; the projects page lists it; the planner counts and sums its epics' stories.
+// J4: the project editor saves a project through ProjectService; the projects page lists it; the planner counts and sums its epics' stories and drops an epic deleted in its editor.
 public class ProjectsPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
@@ -47,11 +48,7 @@ public class ProjectsPageTests : ClientPageContext
         foreach (var (name, hours, status) in new[] { ("Sign-in form", 5, ProjectStoryStatusIds.Completed), ("Password reset", 3, ProjectStoryStatusIds.Planned) })
             Save("ProjectStory", $$"""{ "name": "{{name}}", "epicId": "{{epic}}", "projectId": "{{project}}", "estimatedHours": {{hours}}, "statusId": "{{status}}" }""");
 
-        // The planner's hub connects through the browser's sockets: a listening copy of the host serves it.
-        using var hubHost = new WebApplicationFactory<Program>();
-        hubHost.UseKestrel(0);
-        hubHost.StartServer();
-        Services.AddSingleton<NavigationManager>(new HubNavigation(hubHost.ClientOptions.BaseAddress.ToString()));
+        using var hubHost = HubHost();
         var planner = Render<ProjectPlanner>(p => p.Add(x => x.ProjectId, project));
 
         planner.WaitForAssertion(() => Assert.Contains("3 incomplete hours", planner.Markup), Wait);
@@ -62,6 +59,36 @@ public class ProjectsPageTests : ClientPageContext
         planner.Find($"#{showCompleted}").Change(true);
         planner.WaitForAssertion(() => Assert.Contains("5 / 8 hours completed", planner.Markup), Wait);
         Assert.Contains("1/2", planner.Markup);
+    }
+
+    [Fact]
+    public async Task An_epic_deleted_in_its_editor_leaves_the_planner_at_once()
+    {
+        var project = Save("Project", """{ "name": "Dock Portal", "isActive": true }""");
+        foreach (var (name, order) in new[] { ("Intake", 0), ("Scratch", 1) })
+            Save("ProjectEpic", $$"""{ "name": "{{name}}", "projectId": "{{project}}", "displayOrder": {{order}} }""");
+        using var hubHost = HubHost();
+        var box = Render<HxMessageBoxHost>();
+        var planner = Render<ProjectPlanner>(p => p.Add(x => x.ProjectId, project));
+        planner.WaitForAssertion(() => Assert.Contains(planner.FindAll("h5"), h => h.TextContent == "Scratch"), Wait);
+
+        await planner.InvokeAsync(() => planner.FindAll("h5").First(h => h.TextContent == "Scratch").NextElementSibling!.QuerySelector("span[title='Edit Epic'] i")!.Click());
+        planner.WaitForAssertion(() => Assert.Contains(planner.FindAll("input"), i => i.GetAttribute("value") == "Scratch"), Wait);
+        await planner.InvokeAsync(() => planner.FindAll("button").First(b => b.TextContent.Trim() == "Delete").Click());
+        box.WaitForAssertion(() => box.FindAll("button").First(b => b.TextContent.Trim() == "OK").Click(), Wait);
+
+        planner.WaitForAssertion(() => Assert.DoesNotContain(planner.FindAll("h5"), h => h.TextContent == "Scratch"), Wait);
+        Assert.Contains(planner.FindAll("h5"), h => h.TextContent == "Intake");
+    }
+
+    /// <summary>The planner's hub connects through the browser's sockets: a listening copy of the host serves it.</summary>
+    private WebApplicationFactory<Program> HubHost()
+    {
+        var hubHost = new WebApplicationFactory<Program>();
+        hubHost.UseKestrel(0);
+        hubHost.StartServer();
+        Services.AddSingleton<NavigationManager>(new HubNavigation(hubHost.ClientOptions.BaseAddress.ToString()));
+        return hubHost;
     }
 
     private sealed class HubNavigation : NavigationManager

@@ -318,6 +318,7 @@ public class ProjectPlanner : ComponentBase, IAsyncDisposable
         }
         else
         {
+            _projectEpics.RemoveAll(x => epics.All(e => e.EpicId != x.EpicId));
             foreach (var epic in epics)
             {
                 var existingEpic = _projectEpics.FirstOrDefault(x => x.EpicId == epic.EpicId);
@@ -356,8 +357,8 @@ public class ProjectPlanner : ComponentBase, IAsyncDisposable
     /// <summary>
     /// Mutates the cached lists in place: closed epics are dropped from _projectEpics and completed
     /// stories are stripped from each epic's Stories. Turning a switch back on restores them only
-    /// because LoadEpics re-reads from the server, adds epics it no longer holds and replaces each
-    /// Stories list.
+    /// because LoadEpics re-reads from the server, adds epics it no longer holds, drops those the
+    /// server no longer returns and replaces each Stories list.
     /// </summary>
     private void UpdateEpicsListRules()
     {
