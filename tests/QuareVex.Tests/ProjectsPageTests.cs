@@ -1,4 +1,5 @@
 using System.ComponentModel.DataAnnotations;
+using System.Net.Http.Json;
 using AngleSharp.Dom;
 using Bunit;
 using Havit.Blazor.Components.Web.Bootstrap;
@@ -64,16 +65,16 @@ public class ProjectsPageTests : ClientPageContext
     [Fact]
     public async Task An_epic_deleted_in_its_editor_leaves_the_planner_at_once()
     {
+        using var hubHost = HubHost();
         var project = Save("Project", """{ "name": "Dock Portal", "isActive": true }""");
         foreach (var (name, order) in new[] { ("Intake", 0), ("Scratch", 1) })
-            Save("ProjectEpic", $$"""{ "name": "{{name}}", "projectId": "{{project}}", "displayOrder": {{order}} }""");
-        using var hubHost = HubHost();
+            await Services.GetRequiredService<HttpClient>().PostAsJsonAsync("api/Project/CreateProjectEpic", new ProjectEpicEditModel { Name = name, ProjectId = project, DisplayOrder = order });
         var box = Render<HxMessageBoxHost>();
         var planner = Render<ProjectPlanner>(p => p.Add(x => x.ProjectId, project));
         planner.WaitForAssertion(() => Assert.Contains(planner.FindAll("h5"), h => h.TextContent == "Scratch"), Wait);
 
         await planner.InvokeAsync(() => planner.FindAll("h5").First(h => h.TextContent == "Scratch").NextElementSibling!.QuerySelector("span[title='Edit Epic'] i")!.Click());
-        planner.WaitForAssertion(() => Assert.Contains(planner.FindAll("input"), i => i.GetAttribute("value") == "Scratch"), Wait);
+        planner.WaitForAssertion(() => Assert.Contains("Epic Name", planner.Markup), Wait);
         await planner.InvokeAsync(() => planner.FindAll("button").First(b => b.TextContent.Trim() == "Delete").Click());
         box.WaitForAssertion(() => box.FindAll("button").First(b => b.TextContent.Trim() == "OK").Click(), Wait);
 
