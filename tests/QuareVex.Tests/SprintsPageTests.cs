@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.Text.Json.Nodes;
 using Bunit;
+using Havit.Blazor.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using QuareVex.Server;
 using QuareVex.Shared.Models.Sprints;
@@ -26,6 +27,8 @@ public class SprintsPageTests : ClientPageContext
     [Fact]
     public void Creating_the_first_sprint_proposes_the_next_one_from_its_end()
     {
+        var messages = new List<string>();
+        Services.GetRequiredService<IHxMessengerService>().OnMessage += message => messages.Add(message.Text!);
         var page = Render<SprintsIndex>();
         page.WaitForAssertion(() => Assert.Contains("No records available", page.Markup), Wait);
         var start = DateTime.Today.AddDays(-3);
@@ -35,6 +38,7 @@ public class SprintsPageTests : ClientPageContext
         page.FindAll(".offcanvas.show input")[2].Change(Day(end));
         page.FindAll(".offcanvas.show button").Last(b => b.TextContent.Trim() == "Save").Click();
         page.WaitForAssertion(() => Assert.Contains($"{DateTime.Now.Year}-1", page.Find("table tbody").TextContent), Wait);
+        page.WaitForAssertion(() => Assert.Equal(["Sprint created successfully."], messages), Wait);
 
         var next = OpenNewSprint(page, $"{end.Year}-2");
         Assert.Equal((Day(end), Day(end.AddDays(14))), (next[1].GetAttribute("value"), next[2].GetAttribute("value")));

@@ -96,9 +96,10 @@ namespace QuareVex.Client.Pages.Administration.Sprints
             _saving = true;
             if (_sprintModel is not null)
             {
-                // IsNew is read before the call, so the choice between Create and Update is based
-                // on the model as it was loaded.
-                ApiResponse<Sprint> response = IsNew
+                // IsNew is read before the call, so the choice between Create and Update, and the
+                // success message, are based on the model as it was loaded (Create sets its Id).
+                bool isNew = IsNew;
+                ApiResponse<Sprint> response = isNew
                     ? await SprintService.Create(_sprintModel)
                     : await SprintService.Update(_sprintModel);
                 // On success the panel is hidden before the parent is notified, so the parent can
@@ -107,9 +108,7 @@ namespace QuareVex.Client.Pages.Administration.Sprints
                 {
                     await _editOffcanvas.HideAsync();
                     await OffcanvasClosed.InvokeAsync();
-                    // IsNew is checked again here. The success message depends on whether the
-                    // model still has no Id after the save.
-                    MessengerService.AddInformation(IsNew ? "Sprint created successfully." : "Sprint updated successfully.");
+                    MessengerService.AddInformation(isNew ? "Sprint created successfully." : "Sprint updated successfully.");
                 }
                 else
                 {
