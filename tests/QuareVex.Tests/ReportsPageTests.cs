@@ -61,6 +61,20 @@ public class ReportsPageTests : ClientPageContext
     }
 
     [Fact]
+    public void Dates_that_match_no_story_give_totals_of_zero()
+    {
+        var portal = Project("Acme", "Portal");
+        Story(portal, "Login", "3", "3", completed: DateTime.Now);
+        Story(portal, "Signup", "5", "4", completed: DateTime.Now);
+
+        var page = RenderReport(2);
+        Assert.Equal(("Total: 8", "Total: 7"), (Footer(page, 6), Footer(page, 7)));
+        page.InvokeAsync(() => page.Find("input[type=date]").Change(DateTime.Today.AddDays(1).ToString("yyyy-MM-dd"))).Wait();
+        page.WaitForAssertion(() => Assert.Contains("No records available", page.Find("table tbody").TextContent), Wait);
+        Assert.Equal(("Total: 0", "Total: 0"), (Footer(page, 6), Footer(page, 7)));
+    }
+
+    [Fact]
     public void Assigned_user_offers_all_assigned_and_all_unassigned_before_the_users()
     {
         var page = RenderReport(1);

@@ -258,10 +258,10 @@ public partial class AllProjects : ComponentBase, IAsyncDisposable
         args.Total = gridData.Total;
         args.AggregateResults = gridData.AggregateResults;
 
-        // Footer totals cover the whole filtered list, not just the current page. On an empty
-        // result the previous totals are left unchanged rather than reset to zero. For example,
-        // rows of 2.5, null and 4 estimated hours give a total of 6.5.
-        if (CurrentGridData != null && CurrentGridData.Count > 0)
+        // Footer totals cover the whole filtered list, not just the current page, and an empty
+        // result gives totals of zero. For example, rows of 2.5, null and 4 estimated hours give a
+        // total of 6.5.
+        if (CurrentGridData != null)
         {
             _totalEstimatedHours = CurrentGridData.Sum(x => x.EstimatedHours ?? decimal.Zero);
             _totalAdjustedHours = CurrentGridData.Sum(x => x.ActualHours ?? decimal.Zero);
