@@ -64,9 +64,10 @@ public class ProjectFileUploadOffcanvas : ComponentBase
 
     public async Task ShowAsync(string? ticketId = null)
     {
-        // Only the error list is reset when the panel opens. Files collected earlier stay in the
-        // list.
+        // Opening starts a new set of files, so files saved (or cancelled) earlier are not created
+        // again.
         _additionalErrors.Clear();
+        _addedProjectFiles.Clear();
         await _uploadOffcanvas.ShowAsync();
     }
 

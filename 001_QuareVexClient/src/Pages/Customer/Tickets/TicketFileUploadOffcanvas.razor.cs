@@ -52,10 +52,11 @@ public partial class TicketFileUploadOffcanvas
 
     public async Task ShowAsync(string? ticketId = null)
     {
-        // Reopening clears the flags and errors left from the previous session.
+        // Reopening clears the flags, errors and files left from the previous session.
         _saving = false;
         _isUploading = false;
         _additionalErrors.Clear();
+        _addedTicketFiles.Clear();
         await _uploadOffcanvas.ShowAsync();
     }
 
