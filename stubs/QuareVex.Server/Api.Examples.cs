@@ -1,4 +1,4 @@
-// Stand-in for the QuareVex server (host): the developer examples' routes that join records (invoices with their customer, status, items and payments; tasks with their status and assignee) or page them (policies).
+// Stand-in for the QuareVex server (host): the developer examples' routes that join records (invoices with their customer, status, items and payments; tasks with their status and assignee) or page them (policies), and the routing-number lookup of the ACH example.
 using System.Text.Json.Nodes;
 
 namespace QuareVex.Server;
@@ -42,6 +42,19 @@ public static partial class Api
     /// <summary>Creates, edits and status changes of a task keep what is posted and answer the task as the board shows it.</summary>
     private static IResult SaveTask(Req r) =>
         r.Body is JsonObject posted ? Results.Json(TaskView(r.Store, r.Store.Save("EX_Task", posted, r.UserId, r.TenantId))) : Results.BadRequest();
+
+    /// <summary>The routing-number lookup the ACH example calls (an outside service): code 200 with the bank of a number in seed.json, 404 and a message otherwise.</summary>
+    private static IResult RoutingNumberLookup(Req r)
+    {
+        var number = Query(r, "rn");
+        if (r.Store.Find("RoutingNumber", number) is not { } bank)
+            return Results.Json(new JsonObject { ["code"] = 404, ["message"] = "not found", ["rn"] = number });
+        var found = (JsonObject)bank.DeepClone();
+        found["code"] = 200;
+        found["message"] = "OK";
+        found["rn"] = number;
+        return Results.Json(found);
+    }
 
     /// <summary>The active policies matching searchText, from startIndex, numPolicies of them.</summary>
     private static IResult ActivePolicies(Req r)

@@ -17,11 +17,14 @@ public static partial class Api
 
     private static IEnumerable<JsonObject> Deployments(JsonObject release) => release["deployments"]?.AsArray().OfType<JsonObject>() ?? [];
 
-    /// <summary>Applications, each with a release while an unpublished release deploys it.</summary>
+    /// <summary>Applications, each with a release while an unpublished release deploys it, and with commits while develop has some not yet published.</summary>
     private static IResult ApplicationGrid(Req r)
     {
         foreach (var application in r.Store["Application"])
+        {
+            application["hasCommits"] = UnpublishedCommits(r.Store, Store.Id(application)).Any();
             application["hasRelease"] = r.Store["ApplicationRelease"].Any(a => !Published(a) && Deployments(a).Any(d => d["applicationId"]?.ToString() == Store.Id(application)));
+        }
         return Convention(r);
     }
 

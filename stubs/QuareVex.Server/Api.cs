@@ -107,6 +107,10 @@ public static partial class Api
         ["EmployeeResource/ResourceAllocation"] = "EmployeeSprintResourceAllocation",
         ["Ticket/ClientTicket"] = "Ticket",
         ["Content/SnippetType"] = "ContentSnippetType",
+        ["DevOps/TeamProjects"] = "DevOpsTeamProject",
+        ["DevOps/Repositories"] = "DevOpsRepository",
+        ["DevOps/Pipelines"] = "DevOpsPipeline",
+        ["DevOps/Users"] = "DevOpsUser",
     };
 
     // Creates whose answer the client reads as text (the new id).
@@ -252,6 +256,7 @@ public static partial class Api
         ["examples_task/CreateTask"] = SaveTask,
         ["examples_task/EditTask"] = SaveTask,
         ["examples_task/UpdateTask"] = SaveTask,
+        ["RoutingNumber/Lookup"] = RoutingNumberLookup,
         ["Examples_Policy/GetActiveVirtualized"] = ActivePolicies,
         ["Examples_Policy/GetActivePolicyCount"] = r => Results.Json(ActivePolicies(r.Store, r.Http.Request.Query["searchText"]).Count()),
         ["Sprint/GetLatestSprint"] = r => r.Store["Sprint"].MaxBy(s => (DateTime?)s["end"]) is { } sprint ? Results.Json(sprint) : Results.NoContent(),
@@ -329,12 +334,17 @@ public static partial class Api
         ["ApplicationRelease/Delete"] = DeleteRelease,
         ["ApplicationRelease/GetReleaseWorkItems"] = ReleaseWorkItems,
         ["ApplicationRelease/GetReleaseBuildInformation"] = ReleaseBuildInformation,
-        ["ApplicationRelease/HasMissingCommits"] = r => Results.Json(r.Store["MissingCommit"].Any(c => c["releaseId"]?.ToString() == r.Id)),
+        ["ApplicationRelease/HasMissingCommits"] = r => Results.Json(ReleaseDeployments(r.Store, r.Id).Any(d => MissingCommits(r.Store, d).Any())),
+        ["ApplicationRelease/GetCommitsGrid"] = r => ReleaseCommitGrid(r, true),
+        ["ApplicationRelease/GetMissingCommitsGrid"] = r => ReleaseCommitGrid(r, false),
+        ["Application/GetMissingCommitsGrid"] = ApplicationCommitGrid,
         ["ApplicationRelease/ReleaseActionDetails"] = ReleaseActionDetails,
         ["ApplicationRelease/ReleaseActions"] = ReleaseActions,
-        // No merge is ever started here (Azure DevOps is not called), so one may always start.
+        // A merge is done at once here (Azure DevOps is not called), so none is ever in progress and one may always start.
         ["DevOps/CanMergeDevelopIntoRelease"] = r => Results.Ok(),
         ["DevOps/CanMergeDevelopIntoDeployment"] = r => Results.Ok(),
+        ["DevOps/MergeDevelopIntoRelease"] = r => r.Store.Find("ApplicationRelease", r.Id) is { } release ? MergeDevelop(r, Deployments(release).ToList()) : Results.NotFound(),
+        ["DevOps/MergeDevelopIntoDeployment"] = r => DeploymentOf(r.Store, r.Id) is { } deployment ? MergeDevelop(r, [deployment]) : Results.NotFound(),
         ["Quickbooks/GetAuthorizationUrl"] = QuickbooksAuthorizationUrl,
         ["Quickbooks/GetBearerToken"] = QuickbooksBearerToken,
         ["Quickbooks/HasValidAccessToken"] = HasQuickbooksToken,

@@ -8,6 +8,7 @@ using QuareVex.Client.Services.Api.Clients;
 using QuareVex.Shared.Models.ApplicationReleases;
 using QuareVex.Shared.Models.Applications;
 using QuareVex.Shared.Models.Clients;
+using Telerik.DataSource;
 using ApplicationsIndex = QuareVex.Client.Pages.Application.Index;
 using Xunit;
 
@@ -36,6 +37,24 @@ public class ApplicationsPageTests : ClientPageContext
         page.FindAll("button").First(b => b.TextContent == "Clear").Click();
 
         page.WaitForAssertion(() => Assert.Single(page.FindAll("[title='View Release'] i.text-success")), TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public async Task A_deployment_misses_its_repositorys_develop_commits_until_merged()
+    {
+        var application = new ApplicationEditModel { Name = "Dock Web", IsActive = true, DevOpsTeamProjectId = "tp-harbor", DevOpsRepositoryId = "repo-dock-web" };
+        await Services.GetRequiredService<ApplicationService>().Create(application);
+        var releases = Services.GetRequiredService<ApplicationReleaseService>();
+        var release = new ApplicationReleaseEditModel { Name = "Winter Release", Deployments = [new ApplicationReleaseDeploymentEditModel { ApplicationId = application.Id, DeploymentType = "Release" }] };
+        await releases.Create(release);
+        var filter = new ApplicationReleaseCommitsGridFilterModel { ReleaseId = release.Id, DataSourceRequest = new DataSourceRequest() };
+        Assert.True(await releases.HasMissingCommits(release.Id));
+        Assert.Equal(3, (await releases.GetMissingCommitsGrid(filter)).TotalItemCount);
+
+        await Services.GetRequiredService<DevOpsService>().MergeDevelopIntoDeployment((await releases.GetById(release.Id)).Deployments[0].Id);
+
+        Assert.False(await releases.HasMissingCommits(release.Id));
+        Assert.Equal((0, 3), ((await releases.GetMissingCommitsGrid(filter)).TotalItemCount, (await releases.GetCommitsGrid(filter)).TotalItemCount));
     }
 }
 
