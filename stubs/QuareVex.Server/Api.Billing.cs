@@ -3,6 +3,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.SignalR;
+using QuareVex.Shared.Constants.UserNotifications;
 using QuareVex.Shared.Entities;
 using QuareVex.Shared.Extensions;
 using QuareVex.Shared.Models.Quickbooks;
@@ -126,6 +127,7 @@ public static partial class Api
                 ["sprintName"] = r.Store.NameOf("Sprint", group.First()["sprintId"]?.ToString())
             }, r.UserId, r.TenantId);
             invoice["trnId"] = Store.Id(invoice);
+            Notify(r, invoice, ActionTypes.Invoices);
             foreach (var billable in group)
             {
                 billable["quickbooksInvoiceId"] = number;

@@ -3,6 +3,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.SignalR;
 using QuareVex.Shared.Constants.Tickets;
+using QuareVex.Shared.Constants.UserNotifications;
 using QuareVex.Shared.Models.Quickbooks;
 using QuareVex.Shared.Models.Tickets;
 
@@ -100,12 +101,16 @@ public static partial class Api
         if (Str(posted["id"]) is { } id && ClientTicket(r, id) == null)
             return Results.NotFound();
         posted["clientId"] = ClientOf(r);
-        if (Str(posted["id"]) == null)
+        var created = Str(posted["id"]) == null;
+        if (created)
         {
             posted["ticketNumber"] = NextTicketNumber(r);
             posted["statusId"] ??= TicketStatusIds.New;
         }
-        return Results.Json(r.Store.Save("Ticket", posted, r.UserId, r.TenantId));
+        var ticket = r.Store.Save("Ticket", posted, r.UserId, r.TenantId);
+        if (created)
+            Notify(r, ticket, ActionTypes.Tickets);
+        return Results.Json(ticket);
     }
 
     private static IResult SaveCustomerTicketComment(Req r)

@@ -1,6 +1,7 @@
 // Stand-in for the QuareVex server (host): the customer portal's project routes (api/customer/Project/…): the client's projects (a customer user's new project is customer-created, the only kind its planner edits), their files, comments, epics and stories, and the discussion posts, read from what the company pages write, for the signed-in customer user's client only. The other customer project routes fall through to the company routes of the same key; posts are announced as the company's are (PostUpdated on /discussionhub), replies and files to the post's group.
 using System.Text.Json.Nodes;
 using QuareVex.Shared.Constants.Projects;
+using QuareVex.Shared.Constants.UserNotifications;
 using QuareVex.Shared.Models.Customers.Projects;
 using QuareVex.Shared.Models.Generic;
 
@@ -62,6 +63,7 @@ public static partial class Api
             saved["projectTypeId"] = ProjectTypeIds.CustomerCreated;
             saved["tenantId"] = r.TenantId;
             saved["isActive"] = true;
+            Notify(r, saved, ActionTypes.Projects);
         }
         return Results.Json(saved);
     }

@@ -1,6 +1,7 @@
 // Stand-in for the QuareVex server (host): the ticket routes the convention does not answer: numbered creates, tickets read with their names, the grid with story and comment counts, read, starred and shelved changes, and the unread count sent on /tickethub when tickets change.
 using System.Text.Json.Nodes;
 using QuareVex.Shared.Constants.Tickets;
+using QuareVex.Shared.Constants.UserNotifications;
 
 namespace QuareVex.Server;
 
@@ -10,9 +11,12 @@ public static partial class Api
     private static IResult SaveTicket(Req r)
     {
         var posted = r.Body!.AsObject();
-        if (Str(posted["id"]) == null)
+        var created = Str(posted["id"]) == null;
+        if (created)
             posted["ticketNumber"] = NextTicketNumber(r);
         var ticket = r.Store.Save("Ticket", posted, r.UserId, r.TenantId);
+        if (created)
+            Notify(r, ticket, ActionTypes.Tickets);
         return TicketsChanged(r, Results.Json(View(r.Store, "Ticket", ticket, null)));
     }
 

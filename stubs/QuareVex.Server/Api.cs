@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 using QuareVex.Shared.Constants.Authentication;
 using QuareVex.Shared.Constants.TenantIntegrations;
 using QuareVex.Shared.Constants.Tickets;
+using QuareVex.Shared.Constants.UserNotifications;
 using QuareVex.Shared.Extensions;
 using QuareVex.Shared.Models.ClientCredentials;
 using QuareVex.Shared.Models.Clients;
@@ -178,6 +179,8 @@ public static partial class Api
         ["User/GetSlackUserSelectors"] = r => Results.Json(r.Store["SlackUser"]),
         ["Content/GetSnippetSelectors"] = r => Results.Json(r.Store["Snippet"].Where(s => r.PathId == null || s["contentSnippetTypeId"]?.ToString() == r.PathId).OrderBy(Store.NameOf)
             .Select(s => new DropdownItem { Name = Store.NameOf(s)!, Value = Store.Id(s)! })),
+        ["Client/Create"] = r => Created(r, "Client", ActionTypes.Clients),
+        ["Project/Create"] = r => Created(r, "Project", ActionTypes.Projects),
         ["Client/GetClientByProjectId"] = r => Found(r.Store.Find("Client", r.Store.Find("Project", r.Id)?["clientId"]?.ToString())),
         // A company user has no client: null, as the customer dashboard loads it before sending such a user on.
         ["Client/GetUsersClient"] = r => r.Store.Find("Client", ClientOf(r)) is { } client ? Results.Json(client) : Results.Text("null", "application/json"),
