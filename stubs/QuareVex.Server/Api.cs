@@ -367,6 +367,7 @@ public static partial class Api
         ["Billable/CreateBillablesFromSupport"] = BillablesFromSupport,
         ["Billable/GetBillingTableStories"] = BillingTableStories,
         ["Billable/UpdateBillingTableStory"] = r => SetStory(r, Str(r.Body?["storyId"]), ("estimatedHours", r.Body?["estimatedHours"]), ("billableHours", r.Body?["billableHours"])),
+        ["Billable/UpdateSupportStoryBillableHours"] = r => SetStory(r, Str(r.Body?["storyId"]), ("billableHours", r.Body?["billableHours"])),
         ["Sprint/GetPreviousSprint"] = PreviousSprint,
         // Azure is not called: the DevOps authorization hands a fresh stand-in value to the page that shows it.
         ["TestSuites/GetGrid"] = TestSuiteGrid,
