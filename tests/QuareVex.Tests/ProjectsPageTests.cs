@@ -3,11 +3,8 @@ using System.Net.Http.Json;
 using AngleSharp.Dom;
 using Bunit;
 using Havit.Blazor.Components.Web.Bootstrap;
-using Microsoft.AspNetCore.Components;
-using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using QuareVex.Client.Pages.Projects;
-using QuareVex.Server;
 using QuareVex.Shared.Constants.Projects;
 using QuareVex.Shared.Models.Projects;
 using ProjectsIndex = QuareVex.Client.Pages.Projects.Index;
@@ -19,6 +16,11 @@ namespace QuareVex.Tests;
 public class ProjectsPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);
+
+    // The planner connects to /projectplannerhub.
+    public ProjectsPageTests() : base(true)
+    {
+    }
 
     private static IElement Labelled(IRenderedComponent<Edit> page, string label, string selector) =>
         page.FindAll("label").First(l => l.TextContent.Trim() == label).ParentElement!.QuerySelector(selector)!;
@@ -49,7 +51,6 @@ public class ProjectsPageTests : ClientPageContext
         foreach (var (name, hours, status) in new[] { ("Sign-in form", 5, ProjectStoryStatusIds.Completed), ("Password reset", 3, ProjectStoryStatusIds.Planned) })
             Save("ProjectStory", $$"""{ "name": "{{name}}", "epicId": "{{epic}}", "projectId": "{{project}}", "estimatedHours": {{hours}}, "statusId": "{{status}}" }""");
 
-        using var hubHost = HubHost();
         var planner = Render<ProjectPlanner>(p => p.Add(x => x.ProjectId, project));
 
         planner.WaitForAssertion(() => Assert.Contains("3 incomplete hours", planner.Markup), Wait);
@@ -65,7 +66,6 @@ public class ProjectsPageTests : ClientPageContext
     [Fact]
     public async Task An_epic_deleted_in_its_editor_leaves_the_planner_at_once()
     {
-        using var hubHost = HubHost();
         var project = Save("Project", """{ "name": "Dock Portal", "isActive": true }""");
         foreach (var (name, order) in new[] { ("Intake", 0), ("Scratch", 1) })
             await Services.GetRequiredService<HttpClient>().PostAsJsonAsync("api/Project/CreateProjectEpic", new ProjectEpicEditModel { Name = name, ProjectId = project, DisplayOrder = order });
@@ -80,23 +80,6 @@ public class ProjectsPageTests : ClientPageContext
 
         planner.WaitForAssertion(() => Assert.DoesNotContain(planner.FindAll("h5"), h => h.TextContent == "Scratch"), Wait);
         Assert.Contains(planner.FindAll("h5"), h => h.TextContent == "Intake");
-    }
-
-    /// <summary>The planner's hub connects through the browser's sockets: a listening copy of the host serves it.</summary>
-    private WebApplicationFactory<Program> HubHost()
-    {
-        var hubHost = new WebApplicationFactory<Program>();
-        hubHost.UseKestrel(0);
-        hubHost.StartServer();
-        Services.AddSingleton<NavigationManager>(new HubNavigation(hubHost.ClientOptions.BaseAddress.ToString()));
-        return hubHost;
-    }
-
-    private sealed class HubNavigation : NavigationManager
-    {
-        public HubNavigation(string baseUri) => Initialize(baseUri, baseUri);
-
-        protected override void NavigateToCore(string uri, NavigationOptions options) => Uri = ToAbsoluteUri(uri).ToString();
     }
 }
 
