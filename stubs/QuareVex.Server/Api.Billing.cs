@@ -61,7 +61,7 @@ public static partial class Api
         return Grid(r, Filter(invoices, filter.Where(f => f.Key is "searchText" or "clientIds")), typeof(QuickbooksInvoicesGridViewModel));
     }
 
-    /// <summary>The billables matching the filter (invoiced ones only with ShowInvoiced), with names and whether their client has a QuickBooks customer.</summary>
+    /// <summary>The billables matching the filter (invoiced ones only with ShowInvoiced), with names, story and ticket numbers and whether their client has a QuickBooks customer.</summary>
     private static IResult BillableGrid(Req r)
     {
         var filter = r.Body!.AsObject();
@@ -71,6 +71,8 @@ public static partial class Api
             var view = View(r.Store, "Billable", b, null);
             view["isQuickbooksConfigured"] = r.Store.Find("Client", b["clientId"]?.ToString())?["quickbooksCustomerId"]?.ToString() is { Length: > 0 };
             view["recurrenceTypeName"] = r.Store.NameOf("BillableRecurrenceType", b["recurrenceTypeId"]?.ToString());
+            view["projectStoryNumber"] = r.Store.Find("ProjectStory", Str(b["projectStoryId"]))?["storyNumber"]?.DeepClone();
+            view["ticketNumber"] = r.Store.Find("Ticket", Str(b["ticketId"]))?["ticketNumber"]?.DeepClone();
             return view;
         }).ToList());
     }

@@ -43,11 +43,11 @@ public static partial class Api
         return Results.Json(saved);
     }
 
-    /// <summary>The resources of the posted sprints and employees (none: all), with their sprint, employee and allocations (those on the posted clients' projects; none: all).</summary>
+    /// <summary>The resources of the posted sprints and employees (none: all), with their sprint, employee and allocations (those on the posted clients and projects; none: all).</summary>
     private static IResult ResourceModels(Req r)
     {
         List<string?>? Ids(string key) => (r.Body?[key] as JsonArray)?.Select(id => id?.ToString()).ToList();
-        var (sprintIds, employeeIds, clientIds) = (Ids("sprintIds"), Ids("employeeIds"), Ids("clientIds"));
+        var (sprintIds, employeeIds, clientIds, projectIds) = (Ids("sprintIds"), Ids("employeeIds"), Ids("clientIds"), Ids("projectIds"));
         return Results.Json(r.Store["EmployeeSprintResource"]
             .Where(x => (sprintIds is not { Count: > 0 } || sprintIds.Contains(x["sprintId"]?.ToString())) && (employeeIds is not { Count: > 0 } || employeeIds.Contains(x["employeeId"]?.ToString())))
             .Select(x =>
@@ -57,7 +57,8 @@ public static partial class Api
                 view["employeeName"] = employee == null ? null : EmployeeName(employee);
                 view["appUserId"] = employee?["appUserId"]?.DeepClone();
                 view["resourceAllocations"] = new JsonArray(r.Store["EmployeeSprintResourceAllocation"].Where(a => a["employeeSprintResourceId"]?.ToString() == Store.Id(x)
-                    && (clientIds is not { Count: > 0 } || clientIds.Contains(ClientOfRecord(r.Store, a))))
+                    && (clientIds is not { Count: > 0 } || clientIds.Contains(ClientOfRecord(r.Store, a)))
+                    && (projectIds is not { Count: > 0 } || projectIds.Contains(a["projectId"]?.ToString())))
                     .Select(a => (JsonNode)View(r.Store, "EmployeeSprintResourceAllocation", a, null)).ToArray());
                 return view;
             }).ToList());

@@ -49,8 +49,6 @@ Account.Map(app);
 app.Map("/api/{**route}", Api.Handle).DisableAntiforgery();
 foreach (var path in RelayHub.Paths)
     app.MapHub<RelayHub>(path);
-// Paths no page claims: the router's not-found content inside the layout.
-app.MapFallback(() => new RazorComponentResult<App> { StatusCode = StatusCodes.Status404NotFound });
 
 app.Run();
 

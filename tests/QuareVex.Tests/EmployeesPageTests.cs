@@ -5,6 +5,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
 using QuareVex.Client.Components.Employees;
+using QuareVex.Client.Pages.Administration.Employees;
 using QuareVex.Shared.Entities;
 using QuareVex.Shared.Models.EmployeeResources;
 using QuareVex.Shared.Models.Employees;
@@ -64,6 +65,40 @@ public class EmployeesPageTests : ClientPageContext
         var card = Render<EmployeeResourceComponent>(p => p.Add(c => c.Model, model));
         Assert.Contains(colour, card.Find(".progress-bar").ClassList);
         Assert.Contains($"{allocated}/40", card.Markup);
+    }
+}
+
+// J15: the resource allocation page narrowed to a project shows, on each card, only the hours allocated to that project.
+public class ResourceAllocationPageTests : ClientPageContext
+{
+    private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
+
+    [Fact]
+    public async Task Project_filter_keeps_only_the_allocations_on_the_chosen_project()
+    {
+        var client = Save("Client", """{"name": "Cedar Clinic"}""");
+        var intake = Save("Project", $$"""{"name": "Intake", "clientId": "{{client}}"}""");
+        var portal = Save("Project", $$"""{"name": "Patient Portal", "clientId": "{{client}}"}""");
+        var employee = Save("Employee", """{"firstName": "Dana", "lastName": "Cruz"}""");
+        var sprint = Save("Sprint", $$"""{"name": "2026-1", "start": "{{DateTime.UtcNow.AddDays(-1):s}}", "end": "{{DateTime.UtcNow.AddDays(7):s}}"}""");
+        var resource = Save("EmployeeSprintResource", $$"""{"employeeId": "{{employee}}", "sprintId": "{{sprint}}", "resourceHoursAvailable": 40}""");
+        Save("EmployeeSprintResourceAllocation", $$"""{"employeeSprintResourceId": "{{resource}}", "projectId": "{{intake}}", "resourceHoursAllocated": 10}""");
+        Save("EmployeeSprintResourceAllocation", $$"""{"employeeSprintResourceId": "{{resource}}", "projectId": "{{portal}}", "resourceHoursAllocated": 6}""");
+        var page = Render<ResourceAllocation>();
+        page.WaitForAssertion(() => Assert.Contains("16/40", page.Markup), Wait);
+
+        async Task Choose(string filter, string item)
+        {
+            page.WaitForAssertion(() => Assert.False(Menu(filter).HasAttribute("disabled")), Wait);
+            await page.InvokeAsync(() => Menu(filter).Click());
+            await page.InvokeAsync(() => page.FindAll("label.form-check").Single(l => l.TextContent.Trim() == item).QuerySelector("input")!.Change(true));
+        }
+        IElement Menu(string filter) => page.Find("#" + page.FindAll("label").First(l => l.TextContent.Trim() == filter).GetAttribute("for"));
+        await Choose("Clients", "Cedar Clinic");
+        await Choose("Projects", "Intake");
+
+        page.WaitForAssertion(() => Assert.Contains("10/40", page.FindComponent<EmployeeResourceComponent>().Markup), Wait);
+        Assert.DoesNotContain("Patient Portal", page.FindComponent<EmployeeResourceComponent>().Markup);
     }
 }
 

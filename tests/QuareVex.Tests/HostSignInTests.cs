@@ -14,7 +14,7 @@ using Xunit;
 namespace QuareVex.Tests;
 
 // J1: through the host stand-in in-process, unsigned visitors are sent to sign-in and a signed-in
-// System Admin gets pages whose persisted UserInfo carries the claims PolicyConfig checks.
+// System Admin gets pages, also the not-found one, whose persisted UserInfo carries the claims PolicyConfig checks.
 public class HostSignInTests : IClassFixture<WebApplicationFactory<Program>>
 {
     private readonly WebApplicationFactory<Program> _factory;
@@ -32,8 +32,10 @@ public class HostSignInTests : IClassFixture<WebApplicationFactory<Program>>
         Assert.StartsWith("/Account/Login", response.Headers.Location!.OriginalString);
     }
 
-    [Fact]
-    public async Task Signed_in_system_admin_page_persists_the_claims_the_policies_check()
+    [Theory]
+    [InlineData("/counter")]
+    [InlineData("/no-such-page")]
+    public async Task Signed_in_system_admin_page_persists_the_claims_the_policies_check(string path)
     {
         var client = _factory.CreateClient();
         await client.PostAsync("/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string>
@@ -41,7 +43,7 @@ public class HostSignInTests : IClassFixture<WebApplicationFactory<Program>>
             ["userId"] = DefaultUsers.SystemAdminUser.Id, ["returnUrl"] = "/counter"
         }));
 
-        var page = await client.GetStringAsync("/counter");
+        var page = await client.GetStringAsync(path);
 
         var state = Regex.Match(page, "<!--Blazor-WebAssembly-Component-State:(.*?)-->").Groups[1].Value;
         var entries = JsonSerializer.Deserialize<Dictionary<string, byte[]>>(Convert.FromBase64String(state));
