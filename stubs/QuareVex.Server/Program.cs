@@ -4,7 +4,6 @@ using Havit.Blazor.Components.Web;
 using Microsoft.AspNetCore.Authentication.Cookies;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
-using Microsoft.AspNetCore.Http.HttpResults;
 using QuareVex.Client;
 using QuareVex.Server;
 using QuareVex.Shared.Config;
