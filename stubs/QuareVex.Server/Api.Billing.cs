@@ -1,4 +1,5 @@
 // Stand-in for the QuareVex server (host): the billing and QuickBooks routes the convention does not answer (support stories and the billing table among them). QuickBooks is never called: the connection, customers, invoices, their mails and PDFs live in the store.
+using System.Globalization;
 using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
@@ -229,8 +230,11 @@ public static partial class Api
         if (r.Store.Find("QuickbooksInvoice", Query(r, "invoiceId")) is not { } invoice || ClientOf(r) is { } clientId && Str(invoice["clientId"]) != clientId)
             return Results.NotFound();
         return Results.Json(Pdf($"Invoice {invoice["docNumber"]}", $"Customer: {invoice["customerName"]}", $"Sprint: {invoice["sprintName"]}",
-            $"Amount: {(decimal?)invoice["amount"]:C}", $"Balance: {(decimal?)invoice["balance"]:C}", $"Due: {(DateTime?)invoice["dueDate"]:d}"));
+            string.Create(Dollars, $"Amount: {(decimal?)invoice["amount"]:C}"), string.Create(Dollars, $"Balance: {(decimal?)invoice["balance"]:C}"), $"Due: {(DateTime?)invoice["dueDate"]:d}"));
     }
+
+    // The PDF shows amounts in dollars, as the pages do, whatever the host's culture.
+    private static readonly NumberFormatInfo Dollars = new() { CurrencySymbol = "$" };
 
     /// <summary>A one-page PDF showing the lines.</summary>
     private static byte[] Pdf(params string[] lines)

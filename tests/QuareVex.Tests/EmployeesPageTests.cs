@@ -74,7 +74,7 @@ public class ResourceAllocationPageTests : ClientPageContext
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
 
     [Fact]
-    public async Task Project_filter_keeps_only_the_allocations_on_the_chosen_project()
+    public async Task Project_filter_keeps_only_the_allocations_on_the_chosen_project_until_its_client_is_unticked()
     {
         var client = Save("Client", """{"name": "Cedar Clinic"}""");
         var intake = Save("Project", $$"""{"name": "Intake", "clientId": "{{client}}"}""");
@@ -99,6 +99,11 @@ public class ResourceAllocationPageTests : ClientPageContext
 
         page.WaitForAssertion(() => Assert.Contains("10/40", page.FindComponent<EmployeeResourceComponent>().Markup), Wait);
         Assert.DoesNotContain("Patient Portal", page.FindComponent<EmployeeResourceComponent>().Markup);
+
+        // The clients menu is still open.
+        await page.InvokeAsync(() => page.FindAll("label.form-check").Single(l => l.TextContent.Trim() == "Cedar Clinic").QuerySelector("input")!.Change(false));
+        page.WaitForAssertion(() => Assert.Contains("Patient Portal", page.FindComponent<EmployeeResourceComponent>().Markup), Wait);
+        page.WaitForAssertion(() => Assert.Contains("16/40", page.Markup), Wait);
     }
 }
 

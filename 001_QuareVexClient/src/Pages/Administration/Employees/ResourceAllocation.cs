@@ -158,6 +158,9 @@ public partial class ResourceAllocation
         _clientIdsToDisplay = args;
         Filter.ClientIds = args;
         await GetProjectSelectors(args);
+        // Only the chosen projects that the new clients still offer stay chosen.
+        _projectIdsToDisplay = _projectIdsToDisplay?.Where(id => _projects.Any(x => x.Value == id)).ToList();
+        Filter.ProjectIds = _projectIdsToDisplay;
         // If the chosen clients have no projects, the project selector is disabled. This assumes
         // the selector call never returns null.
         _projectSelectorEnabled = _projects.ToList().Count > 0;
