@@ -91,8 +91,9 @@ public class ResourceAllocationPageTests : ClientPageContext
         {
             page.WaitForAssertion(() => Assert.False(Menu(filter).HasAttribute("disabled")), Wait);
             await page.InvokeAsync(() => Menu(filter).Click());
-            await page.InvokeAsync(() => page.FindAll("label.form-check").Single(l => l.TextContent.Trim() == item).QuerySelector("input")!.Change(true));
+            await Tick(item, true);
         }
+        Task Tick(string item, bool ticked) => page.InvokeAsync(() => page.FindAll("label.form-check").Single(l => l.TextContent.Trim() == item).QuerySelector("input")!.Change(ticked));
         IElement Menu(string filter) => page.Find("#" + page.FindAll("label").First(l => l.TextContent.Trim() == filter).GetAttribute("for"));
         await Choose("Clients", "Cedar Clinic");
         await Choose("Projects", "Intake");
@@ -101,7 +102,7 @@ public class ResourceAllocationPageTests : ClientPageContext
         Assert.DoesNotContain("Patient Portal", page.FindComponent<EmployeeResourceComponent>().Markup);
 
         // The clients menu is still open.
-        await page.InvokeAsync(() => page.FindAll("label.form-check").Single(l => l.TextContent.Trim() == "Cedar Clinic").QuerySelector("input")!.Change(false));
+        await Tick("Cedar Clinic", false);
         page.WaitForAssertion(() => Assert.Contains("Patient Portal", page.FindComponent<EmployeeResourceComponent>().Markup), Wait);
         page.WaitForAssertion(() => Assert.Contains("16/40", page.Markup), Wait);
     }
