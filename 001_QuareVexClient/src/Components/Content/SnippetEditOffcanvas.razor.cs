@@ -178,13 +178,13 @@ public class SnippetEditOffcanvas : ComponentBase
 
         // Choosing an existing snippet replaces the whole model, including any unsaved edits to
         // the current one.
-        _editModel = await ContentService.GetSnippetEditModel(arg);
+        _editModel = (arg != null ? await ContentService.GetSnippetEditModel(arg) : null) ?? new SnippetEditModel { ContentSnippetTypeId = _editModel.ContentSnippetTypeId };
     }
 
     private async Task OnSnippetTypeChanged(string arg)
     {
         _editModel.ContentSnippetTypeId = arg;
-        await LoadSnippets();
+        await LoadSnippets(arg);
     }
 
     private void BuildEditorMenu()
