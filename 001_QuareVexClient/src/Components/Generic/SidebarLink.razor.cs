@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Threading.Tasks;
@@ -15,8 +16,8 @@ using QuareVex.Shared.Extensions;
 namespace QuareVex.Client.Components.Generic
 {	
 	/// <summary>
-	/// Sidebar entry that navigates on click and marks itself active when the current address
-	/// contains Url.
+	/// Sidebar entry that navigates on click and marks itself active when the current path is Url
+	/// or a page under it.
 	/// </summary>
 	[RenderModeInteractiveWebAssembly(Prerender = false)]
 	public class SidebarLink : ComponentBase
@@ -52,9 +53,13 @@ namespace QuareVex.Client.Components.Generic
 			// render even if the page already matches.
 			NavigationManager.LocationChanged += (a, b) =>
 			{
-				// A substring test: "/a" also matches "/abc", and an empty Url matches every
-				// address.
-				ShouldBeHighlighted = NavigationManager.Uri.Contains(Url);
+				// Compares the base-relative path (without query or fragment) with Url, ignoring
+				// leading and trailing slashes: Url itself and the pages under it match, so "/a"
+				// matches "/a/1" but not "/abc", and a root Url matches the root only.
+				var currentPath = NavigationManager.ToBaseRelativePath(NavigationManager.Uri).Split('?', '#')[0].Trim('/');
+				var url = (Url ?? string.Empty).Trim('/');
+				ShouldBeHighlighted = string.Equals(currentPath, url, StringComparison.Ordinal)
+					|| (url.Length > 0 && currentPath.StartsWith(url + "/", StringComparison.Ordinal));
 				StateHasChanged();
 			};
 		}
