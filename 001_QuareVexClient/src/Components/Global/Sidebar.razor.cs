@@ -89,17 +89,23 @@ namespace QuareVex.Client.Components.Global
 
         private async Task LoadData()
         {
-            // All six loads run concurrently, so a failure in any one faults the whole wait and
-            // OnInitializedAsync never reaches the line that clears _isLoading; the footer then
-            // keeps hiding the sprint line.
-            await Task.WhenAll(
-                LoadCurrentSprint(),
-                LoadDevOpsEnabled(),
-                LoadReleaseCount(),
-                LoadSickDays(),
-                LoadUnviewedPostCount(),
-                InitializeConnections()
-            );
+            // All six loads run concurrently; a failure in any one is logged so the others still
+            // show their data and OnInitializedAsync still clears _isLoading.
+            try
+            {
+                await Task.WhenAll(
+                    LoadCurrentSprint(),
+                    LoadDevOpsEnabled(),
+                    LoadReleaseCount(),
+                    LoadSickDays(),
+                    LoadUnviewedPostCount(),
+                    InitializeConnections()
+                );
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine($"---Sidebar load failed: {ex.Message}");
+            }
         }
 
         private async Task LoadCurrentSprint()
