@@ -81,6 +81,11 @@ namespace QuareVex.Client.Components.Links
             // Load before showing so the panel opens with the new model already bound, never with
             // the previous one.
             await LoadDataAsync(linkId);
+            if (_model == null)
+            {
+                MessengerService.AddError($"Link could not be loaded");
+                return;
+            }
             await _offcanvas.ShowAsync();
         }
 
@@ -93,8 +98,8 @@ namespace QuareVex.Client.Components.Links
 
             if (linkId != null)
             {
-                // A null result from the service is kept as null. The form then has no model, and
-                // Save returns early.
+                // A null result from the service is kept as null. AddEditAsync then does not open
+                // the panel.
                 _model = await LinkService.GetLinkEditModel(linkId) ?? null!;
             }
             else
