@@ -1,3 +1,4 @@
+using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -28,6 +29,8 @@ public class EmployeeGoogleDriveModal : ComponentBase
     private StateContainer? StateContainer { get; set; }
     [Inject]
     private IAuthorizationService AuthService { get; set; }
+    [Inject]
+    private IHxMessengerService MessengerService { get; set; }
     #endregion
 
     [Parameter] public string EmployeeId { get; set; }
@@ -35,6 +38,8 @@ public class EmployeeGoogleDriveModal : ComponentBase
     [Parameter] public EventCallback OnCloseClicked { get; set; }
     public HxModal _modal;
     public bool _isLoading = false;
+    private int _openCount;
+    private int _signInTabOpenCount;
     public TelerikTreeView? _tree { get; set; }
     public List<GoogleDriveItemViewmodel> _drivesViewModels { get; set; }
     public string _selectedFolderId { get; set; }
@@ -47,6 +52,7 @@ public class EmployeeGoogleDriveModal : ComponentBase
         // session.
         _selectedFolderId = null;
         _selectedFolderName = null;
+        _openCount++;
         // The modal opens before loading starts so the loader can appear while Google is queried.
         await _modal.ShowAsync();
         _isLoading = true;
@@ -55,32 +61,46 @@ public class EmployeeGoogleDriveModal : ComponentBase
 
     public async Task Hide()
     {
+        _openCount++;
         await _modal.HideAsync();
     }
 
     async Task GetTeamDrives()
     {
+        var openCount = _openCount;
         // Get URI to redirect to
         GoogleAuthResponse authResponse = await GoogleService.Authorize();
 
-        // On error this returns without clearing _isLoading or changing the loaded drive list.
+        // On error this clears _isLoading, shows an error and returns without changing the loaded
+        // drive list.
         if (authResponse.Error != null)
         {
+            _isLoading = false;
+            MessengerService.AddError("Google Drive authorization failed.");
             return;
         }
         // If not authorized, redirect to Google auth URI
         // otherwise, continue with the team drive request
         if (!authResponse.IsAuthorized && authResponse.RedirectUri != null)
         {
-            // Sign-in opens in a new tab so this dialog keeps its state and can keep polling.
-            NavigateInNewTab(authResponse.RedirectUri);
+            // Sign-in opens in a new tab, once per opening, so this dialog keeps its state and can
+            // keep polling.
+            if (_signInTabOpenCount != openCount)
+            {
+                NavigateInNewTab(authResponse.RedirectUri);
+                _signInTabOpenCount = openCount;
+            }
 
             _isLoading = true;
             // Wait 5 seconds
             await Task.Delay(5000);
             // Checks again every five seconds while the user signs in on the other tab. It repeats
-            // until Authorize reports authorized or an error, and the loader stays visible the
-            // whole time.
+            // until Authorize reports authorized or an error, or the dialog is closed, and the
+            // loader stays visible the whole time.
+            if (openCount != _openCount)
+            {
+                return;
+            }
             await GetTeamDrives();
             return;
         }
@@ -136,8 +156,9 @@ public class EmployeeGoogleDriveModal : ComponentBase
                     // If teamGoogleDrive is not null, add each item to the drives subitems
                     if (teamGoogleDrive != null)
                     {
-                        // Fetched folders are added to whatever SubItems already holds. If
+                        // Fetched folders replace whatever SubItems already holds. If
                         // SubItems is null, nothing is added.
+                        drivesViewModel.SubItems?.Clear();
                         drivesViewModel.SubItems?.AddRange(teamGoogleDrive);
                     }
                 }
@@ -151,8 +172,9 @@ public class EmployeeGoogleDriveModal : ComponentBase
                     // If teamGoogleDriveSubFolders is not null, add each item to the current folders subitems
                     if (teamGoogleDriveSubFolders != null)
                     {
-                        // Same rule as for drives: results are added to the existing SubItems, and
+                        // Same rule as for drives: results replace the existing SubItems, and
                         // a null SubItems list gets nothing.
+                        drivesViewModel.SubItems?.Clear();
                         drivesViewModel.SubItems?.AddRange(teamGoogleDriveSubFolders);
                     }
                 }
