@@ -46,6 +46,7 @@ public partial class ResourceAllocation
     private EmployeeResourceFilterModel Filter { get; set; } = new();
 
     private List<EmployeeSprintResourceViewModel> _employeeSprintResourceModels;
+    private int _loadDataVersion;
 
     private EmployeeResourceEditOffcanvas _editOffcanvas;
 
@@ -58,7 +59,7 @@ public partial class ResourceAllocation
     private async Task LoadSelectorData()
     {
         // The three loads run concurrently. Sprint and employee loads each call LoadData, so
-        // resources can be fetched twice and the last one to finish sets the models. The page
+        // resources can be fetched twice and the most recently started fetch sets the models. The page
         // stays on the loader until employees, sprints and clients are all non-null.
         await Task.WhenAll(
             GetSprintSelectors(), 
@@ -79,7 +80,10 @@ public partial class ResourceAllocation
             ProjectIds = _projectIdsToDisplay
         };
 
-        _employeeSprintResourceModels = await EmployeeResourceService.GetResourceModels(filter);
+        var version = ++_loadDataVersion;
+        var models = await EmployeeResourceService.GetResourceModels(filter);
+        if (version == _loadDataVersion)
+            _employeeSprintResourceModels = models;
     }
 
     private async Task GetSprintSelectors()
