@@ -150,6 +150,9 @@ namespace QuareVex.Client.Pages.Administration.Users
             }
 
             // default permissions
+            if (UserEditModel.Id == null)
+                UserEditModel.Permissions = new List<string>();
+
             if (UserEditModel.Permissions.Any() != true && this._accountTypeModel.PermissionsDefaulted != null)
             {
                 this._accountTypeModel.PermissionsDefaulted.ForEach(p =>
@@ -311,6 +314,8 @@ namespace QuareVex.Client.Pages.Administration.Users
             }
             else
             {
+                this._perms.Clear();
+                this._accountTypeModel = new();
                 await LoadAllowedLists(UserEditModel.ClientId);
             }
 
