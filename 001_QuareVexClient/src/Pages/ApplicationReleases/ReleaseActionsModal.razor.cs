@@ -192,6 +192,7 @@ public class ReleaseActionsModal : ComponentBase
             await _releaseActionsModal.HideAsync();
         }
         
+        ReleaseActionsModel.CancelRelease = false;
         _saving = false;
     }
 
