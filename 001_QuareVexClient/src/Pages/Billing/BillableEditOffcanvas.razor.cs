@@ -87,6 +87,8 @@ namespace QuareVex.Client.Pages.Billing
         private bool _isLoading;
 
         private bool _saving;
+
+        private bool _saveSucceeded;
         
         private TelerikUpload _upload;
         private List<BillableFileViewModel> _billableFiles;
@@ -221,6 +223,8 @@ namespace QuareVex.Client.Pages.Billing
                 return;
             }
             _saving = true;
+            _saveSucceeded = false;
+            _additionalErrors.Clear();
 
             HttpResponseMessage result;
             if (IsNew)
@@ -240,10 +244,19 @@ namespace QuareVex.Client.Pages.Billing
                 // BillableId, appear. A non-null BillableId enables the Attachments tab.
                 _billableModel = await BillablesService.GetBillableEditModelById(billableResult.Id);
                 MessengerService.AddInformation(IsNew ? "Billable added successfully" : "Billable updated successfully");
+                _saveSucceeded = true;
             }
             else
             {
-                var errors = await result.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                Dictionary<string, List<string>> errors = null;
+                try
+                {
+                    errors = await result.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                }
+                catch (Exception)
+                {
+                    MessengerService.AddError(IsNew ? "Unable to add billable" : "Unable to update billable");
+                }
                 if (errors != null)
                 {
                     foreach (var pair in errors)
@@ -268,6 +281,10 @@ namespace QuareVex.Client.Pages.Billing
             if (EditContext.Validate())
             {
                 await Save();
+                if (!_saveSucceeded)
+                {
+                    return;
+                }
                 // Here the parent is notified before the panel hides. HandleCloseClick does the
                 // same two steps in the opposite order.
                 await OffcanvasClosed.InvokeAsync();
@@ -473,9 +490,9 @@ namespace QuareVex.Client.Pages.Billing
         {
             _qbItemSelectEnabled = false;
             _qbItems = await QuickbooksService.GetItemsSelectors(forceRefresh);
-            // If the item list comes back null, the load is repeated with forceRefresh set to
-            // true.
-            if (_qbItems == null)
+            // If the item list comes back null without a forced refresh, the load is repeated
+            // once with forceRefresh set to true.
+            if (_qbItems == null && !forceRefresh)
             {
                 await LoadQbItems(true);
             }
