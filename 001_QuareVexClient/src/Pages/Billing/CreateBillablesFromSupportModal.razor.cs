@@ -95,9 +95,9 @@ public class CreateBillablesFromSupportModal : ComponentBase
         }
         else
         {
-            // Any status other than 200 OK throws, with the response body as the message, and the
+            // Any status other than 200 OK shows the response body as an error message, and the
             // dialog stays open.
-            throw new Exception(await response.Content.ReadAsStringAsync());
+            MessengerService.AddError(await response.Content.ReadAsStringAsync());
         }
 
         _isBusy = false;
