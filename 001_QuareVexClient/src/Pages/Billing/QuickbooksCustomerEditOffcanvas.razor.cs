@@ -431,6 +431,13 @@ namespace QuareVex.Client.Pages.Billing
                                     formBuilder.CloseElement();
                                 }));
                                 cardBuilder.CloseComponent();
+                                foreach (var error in _additionalErrors)
+                                {
+                                    cardBuilder.OpenElement(167, "div");
+                                    cardBuilder.AddAttribute(168, "class", "text-danger small mt-2");
+                                    cardBuilder.AddContent(169, error);
+                                    cardBuilder.CloseElement();
+                                }
                             }
                         }));
                         bodyBuilder.CloseComponent();
