@@ -111,7 +111,7 @@ namespace QuareVex.Client.Pages.Billing
         {
             if (InvoiceId == null) return;
             var client = await QuickbooksService.GetClientFromQuickbooksId(quickbooksCustomerId);
-            if (client != null)
+            if (client != null && !string.IsNullOrEmpty(client.ContactEmail))
             {
                 _clientEmail = client.ContactEmail;
                 // The button is enabled without the regex check used on edits, so whatever e-mail
