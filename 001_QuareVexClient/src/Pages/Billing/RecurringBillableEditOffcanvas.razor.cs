@@ -194,9 +194,10 @@ public partial class RecurringBillableEditOffcanvas
     private async Task OnClientChanged(string arg)
     {
         _billableModel.ClientId = arg;
+        _billableModel.ProjectId = null;
 
-        // Picking a client reloads projects but does not reset ProjectId, so a project from the
-        // previous client can remain set.
+        // Picking a client reloads projects and resets ProjectId, so no project from the
+        // previous client remains set.
         _projects = await ProjectService.GetSelectorByClientId(arg);
         _projectSelectEnabled = _projects != null && _projects.Any();
     }
