@@ -64,7 +64,7 @@ public partial class Index : ComponentBase, IDisposable
 
     private ClientEditViewModel _client = default!;
 
-    protected override async void OnParametersSet()
+    protected override async Task OnParametersSetAsync()
     {
         _client = await ClientService.GetClientById(ClientId);
     }
@@ -100,6 +100,7 @@ public partial class Index : ComponentBase, IDisposable
         var filter = new ClientCredentialsGridFilterModel
         {
             SearchText = SearchText,
+            ShowInactive = Filter.ShowInactive,
             DataSourceRequest = args.Request,
             ClientId = ClientId
         };
