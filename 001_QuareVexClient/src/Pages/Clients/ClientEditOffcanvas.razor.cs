@@ -78,6 +78,7 @@ namespace QuareVex.Client.Pages.Clients
         private bool IsNew = false;
 
         private bool _saving = false;
+        private bool _saveSucceeded = false;
 
         private int _fileUploadProgressValue;
         private bool _isUploading;
@@ -132,6 +133,7 @@ namespace QuareVex.Client.Pages.Clients
             // message below must still say whether the client was created or updated.
             var isNew = IsNew;
             var response = IsNew ? await ClientService.Create(_clientModel) : await ClientService.Update(_clientModel);
+            _saveSucceeded = response.HttpResponseMessage.IsSuccessStatusCode;
             if (response.HttpResponseMessage.IsSuccessStatusCode)
             {
                 var client = response.Data;
@@ -179,6 +181,7 @@ namespace QuareVex.Client.Pages.Clients
         public async Task AddEditAsync(string clientId = null)
         {
             _additionalErrors.Clear();
+            _addedClientFiles.Clear();
 
             // Setting the model to null drops the previous client's form, so it is not shown while
             // the next one loads.
@@ -354,6 +357,8 @@ namespace QuareVex.Client.Pages.Clients
             if (EditContext.Validate())
             {
                 await OnValidSubmit();
+                if (!_saveSucceeded)
+                    return;
 
                 await _editOffcanvas.HideAsync();
                 await OffcanvasClosed.InvokeAsync();
