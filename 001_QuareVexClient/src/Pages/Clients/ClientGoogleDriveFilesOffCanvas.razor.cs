@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
@@ -21,6 +22,7 @@ public partial class ClientGoogleDriveFilesOffCanvas : ComponentBase
     [Inject] private GoogleService GoogleService { get; set; }
     [Inject] private StateContainer StateContainer { get; set; }
     [Inject] private IAuthorizationService AuthService { get; set; }
+    [Inject] private IHxMessengerService MessengerService { get; set; }
 
     private HxOffcanvas? _offCanvas;
     private TelerikGrid<GoogleFileGridViewModel>? _grid;
@@ -85,10 +87,11 @@ public partial class ClientGoogleDriveFilesOffCanvas : ComponentBase
         _loadingText = "Creating Document...";
         _isLoading = true;
         var authResponse = await GoogleService.Authorize();
-        // On an authorization error the method returns with _isLoading still true, so the loader
-        // stays visible.
+        // On an authorization error the method clears the loader, shows an error and returns.
         if (authResponse.Error != null)
         {
+            _isLoading = false;
+            MessengerService.AddError("Google Drive authorization failed.");
             return;
         }
 
@@ -96,10 +99,10 @@ public partial class ClientGoogleDriveFilesOffCanvas : ComponentBase
         {
             NavigateInNewTab(authResponse.RedirectUri);
             _isLoading = true;
-            // Blocks the thread for 5 seconds, which is meant to give the user time to sign in on
+            // Waits 5 seconds without blocking the thread, which is meant to give the user time to sign in on
             // the new tab before the retry. Create then calls itself again, so it keeps retrying
             // until the provider reports authorized or returns an error.
-            Thread.Sleep(5000);
+            await Task.Delay(5000);
             await Create();
             return;
         }
