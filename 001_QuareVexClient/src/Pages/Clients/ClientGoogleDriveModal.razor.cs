@@ -36,6 +36,8 @@ namespace QuareVex.Client.Pages.Clients
         /// </summary>
         public HxModal _modal;
         public bool _isLoading;
+        private int _openCount;
+        private int _signInTabOpenCount;
         public TelerikTreeView _tree { get; set; }
         public List<GoogleDriveItemViewmodel> _drivesViewModels { get; set; }
         public string? _selectedFolderId { get; set; }
@@ -57,6 +59,7 @@ namespace QuareVex.Client.Pages.Clients
             _selectedFolderId = null;
             _selectedFolderName = null;
             await _modal.ShowAsync();
+            _openCount++;
             // Set after the modal opens, so the loader appears while the drive list is fetched.
             _isLoading = true;
             await GetTeamDrives();
@@ -67,33 +70,43 @@ namespace QuareVex.Client.Pages.Clients
 
         public async Task Hide()
         {
+            _openCount++;
             await _modal.HideAsync();
         }
 
         /// <summary>
-        /// Loops until the drive service reports the user as authorized: every pass opens a sign-in
-        /// tab, waits 5 seconds and retries. There is no retry limit, so a user who never signs in
-        /// keeps the loop running and keeps getting new tabs.
+        /// Loops until the drive service reports the user as authorized: the first pass opens a
+        /// sign-in tab, and every pass waits 5 seconds and retries while the modal stays open.
         /// </summary>
         private async Task GetTeamDrives()
         {
+            var openCount = _openCount;
             var authorized = await GoogleService.Authorize();
-            // On an authorization error the method returns without clearing _isLoading, so the
-            // loader stays visible.
+            // On an authorization error the loader is cleared and an error message is shown.
             if (authorized.Error != null)
             {
+                _isLoading = false;
+                MessengerService.AddError("Google Drive authorization failed.");
                 return;
             }
 
             // Not authorized but no redirect URI falls through to the drive fetch below.
             if (!authorized.IsAuthorized && authorized.RedirectUri != null)
             {
-                NavigateInNewTab(authorized.RedirectUri);
+                if (_signInTabOpenCount != openCount)
+                {
+                    NavigateInNewTab(authorized.RedirectUri);
+                    _signInTabOpenCount = openCount;
+                }
                 _isLoading = true;
 
                 // Gives the user time to finish signing in within the new tab before authorization
                 // is checked again.
                 await Task.Delay(5000);
+                if (openCount != _openCount)
+                {
+                    return;
+                }
                 await GetTeamDrives();
                 return;
             }
@@ -135,8 +148,8 @@ namespace QuareVex.Client.Pages.Clients
         }
 
         /// <summary>
-        /// Children are fetched on every expand and appended to SubItems, so collapsing and
-        /// reopening a node adds its children again. When SubItems is null nothing is added and the
+        /// Children are fetched on every expand and replace the contents of SubItems. When SubItems
+        /// is null nothing is added and the
         /// fetched list is thrown away.
         /// </summary>
         async Task OnExpand(TreeViewExpandEventArgs args)
@@ -154,6 +167,7 @@ namespace QuareVex.Client.Pages.Clients
                         if (subFolders != null)
                         {
 
+                            drivesViewModel.SubItems?.Clear();
                             drivesViewModel.SubItems?.AddRange(subFolders);
                         }
                     }
@@ -162,6 +176,7 @@ namespace QuareVex.Client.Pages.Clients
                         var drives = await GoogleService.GetTeamFolderSubFolders(drivesViewModel.Id);
                         if (drives != null)
                         {
+                            drivesViewModel.SubItems?.Clear();
                             drivesViewModel.SubItems?.AddRange(drives);
                         }
                     }
