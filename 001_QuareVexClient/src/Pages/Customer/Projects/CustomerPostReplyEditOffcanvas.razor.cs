@@ -61,6 +61,15 @@ public partial class CustomerPostReplyEditOffcanvas
             _parentPost = await CustomerProjectService.GetProjectPostEditModelById(_model.ProjectPostId);
         }
         
+        if (_model?.Id != null)
+        {
+            await LoadPostFiles();
+        }
+        else
+        {
+            _files = new();
+        }
+
         _loading = false;
     }
 
