@@ -59,6 +59,7 @@ public partial class Discussion : IAsyncDisposable
     private List<string> _projectIdsToDisplay;
 
     HubConnection _hubConnection;
+    private bool _disposed;
 
     public bool IsConnected => _hubConnection?.State == HubConnectionState.Connected;
 
@@ -72,6 +73,11 @@ public partial class Discussion : IAsyncDisposable
     {
         var authState = (await AuthState);
         var user = authState.User;
+
+        if (_disposed)
+        {
+            return;
+        }
 
         var builder = new HubConnectionBuilder();
 
@@ -269,6 +275,7 @@ public partial class Discussion : IAsyncDisposable
     /// </summary>
     public async ValueTask DisposeAsync()
     {
+        _disposed = true;
         if (_hubConnection != null)
         {
             await _hubConnection.DisposeAsync();
