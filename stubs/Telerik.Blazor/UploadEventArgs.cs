@@ -20,10 +20,16 @@ public class UploadProgressEventArgs
     public int Progress { get; set; }
 }
 
+public class UploadFileInfo
+{
+    public string Id { get; set; } = "";
+}
+
 public class UploadSuccessEventArgs
 {
     public UploadOperationType Operation { get; set; }
     public UploadHttpRequest Request { get; set; } = new();
+    public List<UploadFileInfo> Files { get; set; } = new();
 }
 
 public class UploadErrorEventArgs

@@ -29,6 +29,7 @@ public class ProjectFileUploadOffcanvas : ComponentBase
     [Inject] private IAuthorizationService AuthService { get; set; } = null!;
     private HxOffcanvas _uploadOffcanvas = null!;
     private readonly List<ProjectFile> _addedProjectFiles = [];
+    private readonly Dictionary<string, ProjectFile> _uploadedFileIds = new();
     private readonly List<string> _additionalErrors = [];
     private bool _saving;
 
@@ -98,7 +99,8 @@ public class ProjectFileUploadOffcanvas : ComponentBase
             // A JSON body of null deserializes to null. In that case nothing is added, but the
             // flags below are still reset.
             if (uploadedFile != null)
-                _addedProjectFiles.Add(new ProjectFile
+            {
+                var projectFile = new ProjectFile
                 {
                     FileName = uploadedFile.FileName,
                     ContentType = uploadedFile.ContentType,
@@ -107,7 +109,17 @@ public class ProjectFileUploadOffcanvas : ComponentBase
                     OriginalFolderName = uploadedFile.OriginalFolderName,
                     Url = uploadedFile.Url,
                     AzureFileId = uploadedFile.Id
-                });
+                };
+                _addedProjectFiles.Add(projectFile);
+                foreach (var file in e.Files)
+                    _uploadedFileIds[file.Id] = projectFile;
+            }
+        }
+        else if (e.Operation == UploadOperationType.Remove)
+        {
+            foreach (var file in e.Files)
+                if (_uploadedFileIds.Remove(file.Id, out var removedFile))
+                    _addedProjectFiles.Remove(removedFile);
         }
 
         // With Multiple set to false there is one success per selection. Resetting to 0 here makes
