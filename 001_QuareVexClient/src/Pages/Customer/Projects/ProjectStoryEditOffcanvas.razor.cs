@@ -40,11 +40,13 @@ public class ProjectStoryEditOffcanvas : ComponentBase
     private List<CustomerProjectStoryCommentViewModel>? _comments;
 	private List<string> _additionalErrors = new();
 	private List<ProjectStoryFile> _addedStoryFiles = new();
+	private Dictionary<string, ProjectStoryFile> _uploadedFileIds = new();
 	private ProjectStoryCommentDeleteModal _deleteCommentModal = null!;
 	private ProjectStoryFileDeleteModal _deleteFileModal = null!;
 	public bool shouldsubmit { get; set; } = false;
 	public bool entersubmit { get; set; } = false;
 	private bool _formIsDirty;
+	private bool _saveSucceeded;
 
     private string Title
     {
@@ -125,6 +127,7 @@ public class ProjectStoryEditOffcanvas : ComponentBase
     public async Task AddEditAsync(string projectId, string epicId, string? storyId = null)
     {
         _additionalErrors.Clear();
+        _addedStoryFiles.Clear();
         _storyModel = null;
         _storyFiles = null;
         _comments = null;
@@ -231,6 +234,7 @@ public class ProjectStoryEditOffcanvas : ComponentBase
 		    response = await CustomerProjectService.UpdateProjectEpicStory(_storyModel);
 	    }
 
+	    _saveSucceeded = response.StatusCode == HttpStatusCode.OK;
 	    if (response.StatusCode == HttpStatusCode.OK)
 	    {
 		    var storyId = await response.Content.ReadAsStringAsync();
@@ -255,6 +259,7 @@ public class ProjectStoryEditOffcanvas : ComponentBase
 	    }
 	    else
 	    {
+		    _additionalErrors.Clear();
 		    var errors =
 			    await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
 
@@ -263,6 +268,9 @@ public class ProjectStoryEditOffcanvas : ComponentBase
 			    {
 				    _additionalErrors.AddRange(error.Value);
 			    }
+
+		    if (_additionalErrors.Count > 0)
+			    MessengerService.AddError(string.Join(System.Environment.NewLine, _additionalErrors));
 	    }
     }
 
@@ -287,10 +295,9 @@ public class ProjectStoryEditOffcanvas : ComponentBase
         {
             shouldsubmit = true;
             await Save();
-            await _offcanvas.HideAsync();
-            if (_offcanvas is not null)
+            if (_offcanvas is not null && _saveSucceeded)
             {
-                await _offcanvas.ShowAsync();
+                await _offcanvas.HideAsync();
             }
         }
     }
@@ -306,6 +313,9 @@ public class ProjectStoryEditOffcanvas : ComponentBase
 		{
 			case UploadOperationType.Remove:
 			{
+				foreach (var file in e.Files)
+					if (_uploadedFileIds.Remove(file.Id, out var removedFile))
+						_addedStoryFiles.Remove(removedFile);
 				break;
 			}
 			default:
@@ -317,7 +327,7 @@ public class ProjectStoryEditOffcanvas : ComponentBase
 
 				if (response is not null)
 				{
-					_addedStoryFiles.Add(new ProjectStoryFile()
+					var storyFile = new ProjectStoryFile()
 					{
 						FileName = response.FileName,
 						ContentType = response.ContentType,
@@ -326,7 +336,10 @@ public class ProjectStoryEditOffcanvas : ComponentBase
 						OriginalFolderName = response.OriginalFolderName,
 						Url = response.Url,
 						AzureFileId = response.Id
-					});
+					};
+					_addedStoryFiles.Add(storyFile);
+					foreach (var file in e.Files)
+						_uploadedFileIds[file.Id] = storyFile;
 				}
 				break;
 			}
