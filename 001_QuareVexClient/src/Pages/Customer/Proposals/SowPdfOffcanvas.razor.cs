@@ -103,10 +103,10 @@ namespace QuareVex.Client.Pages.Customer.Proposals
             }
             else
             {
-                // The error body is expected to deserialize as an Exception. If it doesn't, only
-                // the generic text is shown.
-                Exception? ex = await pdfResponse.Content.ReadFromJsonAsync<Exception>();
-                MessengerService.AddError("Error loading PDF. " + ex?.Message);
+                // The error body is read as plain text and appended to the fixed prefix. An empty
+                // body leaves just the prefix.
+                string errorMessage = await pdfResponse.Content.ReadAsStringAsync();
+                MessengerService.AddError("Error loading PDF. " + errorMessage);
             }
             // The loader is hidden and rendered before the signature pad appears. The pad
             // therefore only renders once the PDF step has finished, whether it succeeded or
