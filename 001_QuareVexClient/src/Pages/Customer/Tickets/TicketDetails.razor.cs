@@ -52,6 +52,7 @@ public partial class TicketDetails : IAsyncDisposable
     private List<TicketCommentViewModel> _comments = new List<TicketCommentViewModel>();
     private ElementReference _commentArea;
     private HubConnection? _hubConnection;
+    private bool _layoutStateLoaded;
 
     [Inject]
     public IJSRuntime JS { get; set; }
@@ -144,9 +145,10 @@ public partial class TicketDetails : IAsyncDisposable
 
     protected override async Task OnAfterRenderAsync(bool firstRender)
     {
-        if (_tileLayout == null)
+        if (_tileLayout == null || _layoutStateLoaded)
             return;
 
+        _layoutStateLoaded = true;
         var userSetting = await UserSettingsService.GetUserSetting();
         if (userSetting?.TicketDetailsGridLayout != null)
         {
