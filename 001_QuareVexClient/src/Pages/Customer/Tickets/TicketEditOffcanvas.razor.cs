@@ -181,6 +181,7 @@ public partial class TicketEditOffcanvas
 		// Reset state
 		_saving = false;
 		_additionalErrors.Clear();
+		_addedTicketFiles.Clear();
 		
 		// Open Offcanvas
 		await _editOffcanvas.ShowAsync();
