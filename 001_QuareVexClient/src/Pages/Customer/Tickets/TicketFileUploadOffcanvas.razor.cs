@@ -36,15 +36,28 @@ public partial class TicketFileUploadOffcanvas
         
         _saving = true;
         StateHasChanged();
-        foreach (var ticketFile in _addedTicketFiles)
+        try
         {
-            // Each file is stamped with the current TicketId only at save time, not when it is
-            // uploaded.
-            ticketFile.TicketId = TicketId;
-            await CustomerTicketService.CreateTicketFile(ticketFile);
+            foreach (var ticketFile in _addedTicketFiles.ToList())
+            {
+                // Each file is stamped with the current TicketId only at save time, not when it is
+                // uploaded.
+                ticketFile.TicketId = TicketId;
+                if (!(await CustomerTicketService.CreateTicketFile(ticketFile)).IsSuccessStatusCode)
+                {
+                    // The panel stays open with the files not yet created, for another try.
+                    MessengerService.AddError("An error has occurred. Please try again.");
+                    return;
+                }
+                _addedTicketFiles.Remove(ticketFile);
+            }
+        }
+        finally
+        {
+            _saving = false;
+            StateHasChanged();
         }
 
-        _saving = false;
         await _uploadOffcanvas.HideAsync();
         await OffcanvasClosed.InvokeAsync();
         MessengerService.AddInformation("File(s) added successfully");
