@@ -118,8 +118,8 @@ public class DocumentationPage : ComponentBase
     private const string UiControlsSection = """
         <h5>UI Controls</h5>
         <p class="mb-1 text-muted">3rd Party Blazor Control Libraries</p>
-        <div><a href="https://docs.telerik.com/blazor-ui/components/grid/overview" target="_blank" class="stretched-link">Telerik</a></div>
-        <div><a href="https://havit.blazor.eu/" target="_blank" class="stretched-link">Havit</a></div>
+        <div><a href="https://docs.telerik.com/blazor-ui/components/grid/overview" target="_blank">Telerik</a></div>
+        <div><a href="https://havit.blazor.eu/" target="_blank">Havit</a></div>
         """;
 
     private const string ThemeSection = """
@@ -133,13 +133,13 @@ public class DocumentationPage : ComponentBase
         <h5>Services</h5>
         <p class="mb-1 text-muted">3rd Party services we integrate with</p>
 
-        <div><a href="https://docs.sendgrid.com/api-reference/how-to-use-the-sendgrid-v3-api/authentication" target="_blank" class="stretched-link">SendGrid</a>
+        <div><a href="https://docs.sendgrid.com/api-reference/how-to-use-the-sendgrid-v3-api/authentication" target="_blank">SendGrid</a>
             - Email
         </div>
-        <div><a href="https://www.twilio.com/docs" target="_blank" class="stretched-link">Twilio</a>
+        <div><a href="https://www.twilio.com/docs" target="_blank">Twilio</a>
             - SMS
         </div>
-        <div><a href="https://stripe.com/docs" target="_blank" class="stretched-link">Stripe</a>
+        <div><a href="https://stripe.com/docs" target="_blank">Stripe</a>
             - Payment Processing
         </div>
         """;
