@@ -97,11 +97,9 @@ public class EditInvoice : ComponentBase
 
         // The form is bound to the Invoice object itself, so edits change
         // _invoiceViewModel.Invoice directly and nothing is copied back on save. A new EditContext
-        // is made on every rebuild. The handler below is attached to that new context, and the
+        // is made on every rebuild. The field handler is attached to that new context, and the
         // EditForm picks up the new instance on the next render.
-        invoiceContext = new EditContext(_invoiceViewModel.Invoice);
-
-        invoiceContext.OnFieldChanged += EditContext_OnFieldChanged;
+        ResetInvoiceContext();
     }
 
     private async Task LoadCustomers()
@@ -194,6 +192,7 @@ public class EditInvoice : ComponentBase
         {
             _invoiceViewModel = await InvoicesService.GetInvoiceViewModel(InvoiceId);
             _invoiceItems = await InvoicesService.GetInvoiceItemsByInvoiceId(InvoiceId);
+            ResetInvoiceContext();
 
             MessengerService.AddInformation("Invoice item added successfully");
         }
@@ -247,6 +246,7 @@ public class EditInvoice : ComponentBase
             // total all change when an item goes away.
             _invoiceViewModel = await InvoicesService.GetInvoiceViewModel(InvoiceId);
             _invoiceItems = await InvoicesService.GetInvoiceItemsByInvoiceId(InvoiceId);
+            ResetInvoiceContext();
 
             MessengerService.AddInformation("Invoice item deleted successfully");
         }
@@ -260,6 +260,15 @@ public class EditInvoice : ComponentBase
         _invoiceItemToDelete = null;
 
         await HandleDeleteItemHideClick();
+    }
+
+    private void ResetInvoiceContext()
+    {
+        if (_invoiceViewModel is null)
+            return;
+
+        invoiceContext = new EditContext(_invoiceViewModel.Invoice);
+        invoiceContext.OnFieldChanged += EditContext_OnFieldChanged;
     }
 
     private async Task ViewInvoiceReport(string invoiceId)
@@ -380,6 +389,7 @@ public class EditInvoice : ComponentBase
         {
             _invoiceViewModel = await InvoicesService.GetInvoiceViewModel(InvoiceId);
             _invoicePayments = await InvoicesService.GetInvoicePayments(InvoiceId);
+            ResetInvoiceContext();
 
             MessengerService.AddInformation("Invoice payment deleted successfully");
         }
@@ -1122,10 +1132,10 @@ public class EditInvoice : ComponentBase
                 form.AddAttribute(446, "class", "col-md");
                 form.OpenComponent<HxInputDate<DateTime>>(447);
                 form.AddComponentParameter(448, "Label", "Date");
-                // The date picker writes straight into PaymentDateUtc with no time-zone
-                // conversion. The table later shows it through ToLocalTime.
-                form.AddComponentParameter(449, "Value", _newPayment.PaymentDateUtc);
-                form.AddComponentParameter(450, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => _newPayment.PaymentDateUtc = value));
+                // The date picker shows local time and its value is converted to UTC before it is
+                // stored in PaymentDateUtc. The table later shows it through ToLocalTime.
+                form.AddComponentParameter(449, "Value", _newPayment.PaymentDateUtc.ToLocalTime());
+                form.AddComponentParameter(450, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => _newPayment.PaymentDateUtc = DateTime.SpecifyKind(value, DateTimeKind.Local).ToUniversalTime()));
                 form.AddComponentParameter(451, "ValueExpression", (Expression<Func<DateTime>>)(() => _newPayment.PaymentDateUtc));
                 form.CloseComponent();
                 form.CloseElement();
