@@ -101,9 +101,10 @@ public class TeamDrives : ComponentBase
                     var subFolders = await GoogleService.GetTeamDriveFolders(item.Id);
                     if (subFolders != null)
                     {
-                        // Children are appended to the existing list, so expanding the same node
-                        // again adds the same folders a second time; if SubItems is null nothing
-                        // is added and the node stays empty.
+                        // Children replace the existing list, so expanding the same node again
+                        // shows each folder once; if SubItems is null nothing is added and the
+                        // node stays empty.
+                        item.SubItems?.Clear();
                         item.SubItems?.AddRange(subFolders);
                     }
                 }
@@ -112,6 +113,7 @@ public class TeamDrives : ComponentBase
                     var subFolders = await GoogleService.GetTeamFolderSubFolders(item.Id);
                     if (subFolders != null)
                     {
+                        item.SubItems?.Clear();
                         item.SubItems?.AddRange(subFolders);
                     }
                 }
