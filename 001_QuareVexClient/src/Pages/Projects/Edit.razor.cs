@@ -80,6 +80,7 @@ public partial class Edit : ComponentBase
     private bool _canViewBillables;
     private bool _saving = false;
     private bool _loading = false;
+    private bool _saveSucceeded = false;
 
     private ProjectGoogleDriveModal _googleDriveModal;
 
@@ -220,6 +221,7 @@ public partial class Edit : ComponentBase
     private async Task OnValidSubmit(EditContext editContext)
     {
         _saving = true;
+        _saveSucceeded = false;
 
         if (this._projectModel is not null)
         {
@@ -234,6 +236,7 @@ public partial class Edit : ComponentBase
                 IsNew = false;
                 _projectModel.Id = apiResponse.Data?.Id;
                 ProjectId = _projectModel.Id;
+                _saveSucceeded = true;
             }
             else
             {
@@ -264,7 +267,10 @@ public partial class Edit : ComponentBase
         {
             await OnValidSubmit(EditContext);
 
-            await HandleCloseClick();
+            if (_saveSucceeded)
+            {
+                await HandleCloseClick();
+            }
         }
     }
 
