@@ -102,14 +102,13 @@ public partial class EditSprintReview
             .WithAutomaticReconnect()
             .Build();
 
-        // The payload is ignored and the whole feedback list is fetched again. Items in the new
-        // list carry whatever IsSelected the service returns, because the saved selection is not
-        // reapplied here. StateHasChanged is needed because the callback runs outside a Blazor UI
-        // event.
+        // The payload is ignored and the whole feedback list is fetched again, keeping the
+        // selection and order on screen (this page's own quick add is heard here too).
+        // StateHasChanged is needed because the callback runs outside a Blazor UI event.
         _hubConnection.On<SprintReviewFeedbackItemEditModel>("FeedbackItemUpdate",
             async (SprintReviewFeedbackItemEditModel feedbackItem) =>
             {
-                _model.FeedbackItems = await SprintReviewService.GetSprintReviewFeedbackItems(SprintReviewId);
+                await ReloadFeedbackItems();
                 StateHasChanged();
             });
 
@@ -290,6 +289,23 @@ public partial class EditSprintReview
     }
 
     /// <summary>
+    /// Fetches the feedback items again, keeping the selection and order on screen when the fetch
+    /// returns; items not on screen before come last, unselected.
+    /// </summary>
+    private async Task ReloadFeedbackItems()
+    {
+        var feedbackItems = await SprintReviewService.GetSprintReviewFeedbackItems(SprintReviewId);
+        var shown = _model.FeedbackItems ?? new List<SprintReviewFeedbackItem>();
+        foreach (var item in feedbackItems)
+        {
+            var previous = shown.FirstOrDefault(m => m.Id == item.Id);
+            item.IsSelected = previous?.IsSelected ?? false;
+            item.SprintReviewOrder = previous != null ? shown.IndexOf(previous) : shown.Count;
+        }
+        _model.FeedbackItems = feedbackItems.OrderBy(m => m.SprintReviewOrder).ThenBy(m => m.DateCreatedUtc).ToList();
+    }
+
+    /// <summary>
     /// The list is reloaded from the server instead of adding the new item locally.
     /// </summary>
     private async Task HandleFeedbackItemAdded()
@@ -426,10 +442,10 @@ public partial class EditSprintReview
             // reloaded.
             var newFeedbackItem = feedbackItem!;
             
-            // The list is fetched again rather than appended to, so it matches the server's order
-            // and contents. The lookup that follows assumes the new item is in the reloaded list.
-            _model.FeedbackItems =
-                await SprintReviewService.GetSprintReviewFeedbackItems(SprintReviewId);
+            // The list is fetched again rather than appended to, so it matches the server's
+            // contents; the current selection and order are kept. The lookup that follows assumes
+            // the new item is in the reloaded list.
+            await ReloadFeedbackItems();
             
             // Clear the input field
             _quickAddFeedbackItemModel = new SprintReviewFeedbackItemEditModel
