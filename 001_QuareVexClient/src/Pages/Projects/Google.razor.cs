@@ -60,6 +60,8 @@ public partial class Google : ComponentBase, IDisposable
     private GoogleDocCreateModel? _createModel;
 
     private bool _showNewFileForm = false;
+    private bool _consentTabOpened = false;
+    private bool _disposed = false;
     protected override async Task OnInitializedAsync()
     {
         await base.OnInitializedAsync();
@@ -111,10 +113,12 @@ public partial class Google : ComponentBase, IDisposable
         _isLoading = true;
         var authReponse = await GoogleService.Authorize();
 
-        // On an authorisation error the method returns with _isLoading still true, so the loader
-        // stays visible.
+        // On an authorisation error the loader is cleared and the error is shown before returning.
         if (authReponse.Error is not null)
         {
+            _consentTabOpened = false;
+            _isLoading = false;
+            MessengerService.AddError("Google Drive authorization failed.");
             return;
         }
         
@@ -122,14 +126,21 @@ public partial class Google : ComponentBase, IDisposable
         // a new tab so this page keeps its state.
         if (!authReponse.IsAuthorized && authReponse.RedirectUri is not null)
         {
-            NavigateInNewTab(authReponse.RedirectUri);
+            if (!_consentTabOpened)
+            {
+                NavigateInNewTab(authReponse.RedirectUri);
+                _consentTabOpened = true;
+            }
             _isLoading = true;
             // The page shows the loader again while the authorisation tab is open; the recursive
-            // call repeats this step until the drive reports authorised or an error is returned.
-            Thread.Sleep(5000);
+            // call repeats this step until the drive reports authorised, an error is returned or
+            // the page is disposed.
+            await Task.Delay(5000);
+            if (_disposed) return;
             await Create();
             return;
         }
+        _consentTabOpened = false;
         
         
         var response = await GoogleService.CreateGoogleDoc(_createModel);
@@ -163,6 +174,7 @@ public partial class Google : ComponentBase, IDisposable
     
     public void Dispose()
     {
+        _disposed = true;
     }
 
     #region Filtering
