@@ -166,6 +166,11 @@ namespace QuareVex.Client.Pages.Projects
             if (clientId == null) return;
             // This handler is the client selector's ValueChanged, so it must store the value
             // itself; the selector does not write to the model.
+            if (_model.ClientId != clientId)
+            {
+                _model.ProjectId = null;
+                _model.AssignedClientUserIds = new List<string>();
+            }
             _model.ClientId = clientId;
             _projects = await ProjectService.GetSelectorByClientId(clientId);
             _clientUsers = await ClientService.GetClientUserSelector(clientId);
@@ -267,8 +272,8 @@ namespace QuareVex.Client.Pages.Projects
             builder.AddComponentParameter(17, "AutoSort", false);
             builder.AddComponentParameter(18, "Value", _model.ClientId);
             builder.AddComponentParameter(19, "ValueExpression", (Expression<Func<string>>)(() => _model.ClientId));
-            // Changing the client reloads the project and client-user lists. The project and user
-            // values already chosen are kept.
+            // Changing the client reloads the project and client-user lists. The project and client
+            // user values already chosen are cleared when the client differs.
             builder.AddComponentParameter(20, "ValueChanged", EventCallback.Factory.Create<string>(this, ClientSelected));
             builder.AddComponentParameter(21, "TextSelector", (Func<DropdownItem, string>)(p => p.Name));
             builder.AddComponentParameter(22, "ValueSelector", (Func<DropdownItem, string>)(p => p.Value));
