@@ -103,8 +103,21 @@ public partial class PowerTable : ComponentBase, IDisposable
     protected override async Task OnParametersSetAsync()
     {
         Filter.ProjectId = ProjectId;
+        if (_loadedProjectId is not null && _loadedProjectId != ProjectId)
+        {
+            Filter = await ProjectService.GetProjectPowerTableFilter(ProjectId!) ?? new ProjectPowerTableFilterModel();
+            Filter.ProjectId = ProjectId;
+            _projectModel = await ProjectService.GetProjectDetailsModel(ProjectId!);
+            _epics = await LoadEpics(ProjectId!);
+            _selectedStories = null;
+            _grid?.SelectedItems = Enumerable.Empty<ProjectPowerTableGridViewModel>();
+            _grid?.Rebind();
+        }
+        _loadedProjectId = ProjectId;
         await base.OnParametersSetAsync();
     }
+
+    private string? _loadedProjectId;
 
     /// <summary>
     /// Filter must be loaded before the selectors and before the first grid read. The project model
@@ -293,12 +306,17 @@ public partial class PowerTable : ComponentBase, IDisposable
         args.Total = dsr.Total;
 
         // The footer totals cover every story the filter returns, not just the current page or
-        // group. If the result is empty, the totals are not reset, so the previous totals stay on
-        // screen. For example, stories with estimates 4, null and 6 give a total of 10.
+        // group. If the result is empty, the totals are reset to zero. For example, stories with
+        // estimates 4, null and 6 give a total of 10.
         if (stories is { Count: > 0 })
         {
             _totalEstimatedHours = stories.Sum(x => x.EstimatedHours ?? 0);
             _totalAdjustedHours = stories.Sum(x => x.ActualHours ?? 0);
+        }
+        else
+        {
+            _totalEstimatedHours = 0;
+            _totalAdjustedHours = 0;
         }
 
         _initialLoad = false;
