@@ -130,8 +130,8 @@ namespace QuareVex.Client.Pages.Projects
         }
 
         /// <summary>
-        /// Children are fetched on each expand and appended, so expanding the same node again adds
-        /// the results again. Drives and folders use different service calls.
+        /// Children are fetched on each expand and replace the node's previous children. Drives and
+        /// folders use different service calls.
         /// </summary>
         async Task OnExpand(TreeViewExpandEventArgs args)
         {
@@ -148,6 +148,7 @@ namespace QuareVex.Client.Pages.Projects
                         if (subItems != null)
                         {
                             // Nothing is added when SubItems is null, so that node stays empty.
+                            drivesViewModel?.SubItems?.Clear();
                             drivesViewModel?.SubItems?.AddRange(subItems);
                         }
                     }
@@ -157,6 +158,7 @@ namespace QuareVex.Client.Pages.Projects
 
                         if (subItems != null)
                         {
+                            drivesViewModel?.SubItems?.Clear();
                             drivesViewModel?.SubItems?.AddRange(subItems);
                         }
                     }
