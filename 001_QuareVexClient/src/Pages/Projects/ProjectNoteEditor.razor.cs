@@ -72,7 +72,16 @@ namespace QuareVex.Client.Pages.Projects
             {
                 // System.Timers.Timer raises Elapsed on a thread-pool thread, not the render
                 // thread.
-                await HandleTimer();
+                try
+                {
+                    await HandleTimer();
+                }
+                catch (Exception)
+                {
+                    _saveMessageClass = "small text-danger";
+                    _saveMessage = $"Error auto saving at {DateTime.Now:T}";
+                    await InvokeAsync(StateHasChanged);
+                }
             };
 
             // start the timer
@@ -98,11 +107,13 @@ namespace QuareVex.Client.Pages.Projects
             else
                 result = await ProjectService.UpdateProjectNote(_noteModel);
 
-            // The body is read regardless of status, so a failed save still parses; only a
+            // The body is read only for a successful create; only a
             // non-null note with an Id switches the page from create to update.
-            var projectNote = await result.Content.ReadFromJsonAsync<ProjectNote>();
+            ProjectNote projectNote = null;
+            if (NoteId == null && result.IsSuccessStatusCode)
+                projectNote = await result.Content.ReadFromJsonAsync<ProjectNote>();
 
-            if (NoteId == null && projectNote != null)
+            if (NoteId == null && projectNote?.Id != null)
             {
                 // Setting NoteId makes later saves, manual or automatic, call UpdateProjectNote
                 // instead of creating another note.
