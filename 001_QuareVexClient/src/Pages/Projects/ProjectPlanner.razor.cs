@@ -97,6 +97,7 @@ public class ProjectPlanner : ComponentBase, IAsyncDisposable
     private bool _showMultiSprintAssign;
     private ProjectStoryDeleteModal _storyDeleteModal;
     private List<ProjectStoryEditModel> _filteredStories;
+    private List<ProjectStoryEditModel> _droppedStoryOrder;
     private List<TagViewModel> _tags;
     private List<ProjectEpicViewModel> _projectEpics { get; set; }
     private ProjectDetailsModel _projectModel { get; set; }
@@ -362,6 +363,8 @@ public class ProjectPlanner : ComponentBase, IAsyncDisposable
     /// </summary>
     private void UpdateEpicsListRules()
     {
+        var allEpicIds = _projectEpics.Select(x => x.EpicId).ToList();
+
         // filter out stories if needed
         if (!_projectPlannerFilterModel.ShowClosed)
         {
@@ -389,7 +392,7 @@ public class ProjectPlanner : ComponentBase, IAsyncDisposable
         //  display all is blank
         if (!_projectPlannerFilterModel.EpicIdsToDisplay.Any())
         {
-            _projectPlannerFilterModel.EpicIdsToDisplay = _projectEpics.Select(x => x.EpicId).ToList();
+            _projectPlannerFilterModel.EpicIdsToDisplay = allEpicIds;
         }
     }
 
@@ -519,10 +522,12 @@ public class ProjectPlanner : ComponentBase, IAsyncDisposable
 
         // update general priorities for occuring epic
         int priority = 0;
-        // Renumbers every story in the target epic from zero in the order of that list, sending
-        // one request per story, and this runs even when the drop stayed within the same epic.
+        // Renumbers every story in the target epic from zero in the order left by the drop, with
+        // stories hidden by the tag filter after them, sending one request per story, and this
+        // runs even when the drop stayed within the same epic.
         // Three stories end with priorities 0, 1 and 2.
-        foreach (var story in targetEpic.Stories)
+        var droppedOrder = _droppedStoryOrder?.Where(x => targetEpic.Stories.Contains(x)).ToList() ?? new List<ProjectStoryEditModel>();
+        foreach (var story in droppedOrder.Concat(targetEpic.Stories.Except(droppedOrder)).ToList())
         {
             story.GeneralPriority = priority;
             await ProjectService.UpdateStoryGeneralPriority(story.EpicStoryId, story.GeneralPriority.Value);
@@ -1132,7 +1137,11 @@ public class ProjectPlanner : ComponentBase, IAsyncDisposable
             .ThenByDescending(g => g.DateCreatedUtc)
             .ToList();
         builder.AddComponentParameter(247, "Items", (IList<ProjectStoryEditModel>)orderedStories);
-        builder.AddComponentParameter(248, "OnItemDrop", EventCallback.Factory.Create<ProjectStoryEditModel>(this, story => HandleStoryDrop(story, epic)));
+        builder.AddComponentParameter(248, "OnItemDrop", EventCallback.Factory.Create<ProjectStoryEditModel>(this, story =>
+        {
+            _droppedStoryOrder = orderedStories;
+            return HandleStoryDrop(story, epic);
+        }));
         builder.AddComponentParameter(249, "Class", "h-100");
         builder.AddAttribute(250, "ChildContent", (RenderFragment<ProjectStoryEditModel>)(story => storyBuilder =>
         {
