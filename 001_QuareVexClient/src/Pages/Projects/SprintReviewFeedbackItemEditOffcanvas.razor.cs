@@ -79,8 +79,8 @@ namespace QuareVex.Client.Pages.Projects
 
         public async Task AddEditAsync(string projectId, string sprintReviewId, string feedbackItemId = null)
         {
-            // Errors are cleared only here, when the panel is opened again. Save itself appends to
-            // the list.
+            // Errors are cleared here, when the panel is opened again, and before each failed save
+            // refills the list.
             _additionalErrors.Clear();
             _editModel = null;
             // The panel opens before loading starts. Because _editModel was just set to null, the
@@ -164,6 +164,7 @@ namespace QuareVex.Client.Pages.Projects
                 // flattened into one list without their field names. If the body is JSON null,
                 // nothing is added.
                 var errors = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                _additionalErrors.Clear();
                 if (errors != null)
                 {
                     foreach (var error in errors)
@@ -288,6 +289,13 @@ namespace QuareVex.Client.Pages.Projects
                 cardBuilder.AddAttribute(3, "OnValidSubmit", EventCallback.Factory.Create<EditContext>(this, Save));
                 cardBuilder.AddAttribute(4, "ChildContent", (RenderFragment<EditContext>)(context => BuildFormFields));
                 cardBuilder.CloseComponent();
+                foreach (var error in _additionalErrors)
+                {
+                    cardBuilder.OpenElement(5, "div");
+                    cardBuilder.AddAttribute(6, "class", "text-danger small");
+                    cardBuilder.AddContent(7, error);
+                    cardBuilder.CloseElement();
+                }
             }));
             builder.CloseComponent();
         }
