@@ -95,6 +95,9 @@ public class SprintReviews : ComponentBase, IDisposable
     {
         Filter = new SprintReviewGridFilterModel();
         Filter.ClientId = ClientId;
+        _projectIdsToDisplay = null;
+        _sprintIdsToDisplay = null;
+        _statusIdsToDisplay = null;
 
         if (ProjectId != null)
         {
@@ -107,6 +110,11 @@ public class SprintReviews : ComponentBase, IDisposable
         var tasks = new List<Task> { LoadProjects(), LoadSprints(), LoadSprintStatuses() };
 
         await Task.WhenAll(tasks);
+
+        if (_grid != null)
+        {
+            OnFilter();
+        }
 
         await base.OnParametersSetAsync();
     }
@@ -281,6 +289,9 @@ public class SprintReviews : ComponentBase, IDisposable
     {
         Filter = new SprintReviewGridFilterModel();
         Filter.ClientId = ClientId;
+        _projectIdsToDisplay = null;
+        _sprintIdsToDisplay = null;
+        _statusIdsToDisplay = null;
 
         if (ProjectId != null)
         {
