@@ -213,6 +213,12 @@ public class SearchPage : ComponentBase
         await GetProjectSelectors(args);
 
         _projectSelectorEnabled = _projects.ToList().Count > 0;
+
+        if (!_projectSelectorEnabled)
+        {
+            _projectIdsToDisplay = null;
+            ProjectIds = null;
+        }
     }
 
     private void SelectedProjectsChanged(List<string> args)
