@@ -123,11 +123,12 @@ public class Index : ComponentBase, IDisposable
 
     /// <summary>
     /// Setting ClientId already saves the filter and rebinds the grid. The project list reloads
-    /// after that, so the first rebind runs with the previous ProjectIds, which may belong to
-    /// another client.
+    /// after that, and the previous ProjectIds are cleared first, as they may belong to another
+    /// client.
     /// </summary>
     private async Task SelectedClientChanged(string arg)
     {
+        Filter.ProjectIds = new List<string>();
         ClientId = arg;
         await LoadProjects(arg);
     }
