@@ -1,6 +1,7 @@
 using System.Linq.Expressions;
 using System.Net;
 using System.Net.Http.Json;
+using System.Text.Json;
 using Havit.Blazor.Components.Web;
 using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Authorization;
@@ -223,14 +224,23 @@ public class SowBillableEditOffcanvas : ComponentBase
         else
         {
             // A failed response body is expected to be a JSON object that maps each field name to
-            // a list of messages. A body that isn't JSON makes the read throw.
-            var dict = await result.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            // a list of messages. A body that isn't JSON yields a single general message.
+            _additionalErrors.Clear();
+            Dictionary<string, List<string>> dict = null;
+            try
+            {
+                dict = await result.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            }
+            catch (JsonException)
+            {
+                _additionalErrors.Add($"Save failed: {result.StatusCode}");
+            }
             if (dict is not null)
             {
                 foreach (var item in dict)
                 {
                     // Messages from all fields are flattened into one list and the field names are
-                    // dropped. The list is cleared only in AddEditAsync.
+                    // dropped. The list is cleared before each failed response is read.
                     _additionalErrors.AddRange(item.Value);
                 }
             }
@@ -532,6 +542,15 @@ public class SowBillableEditOffcanvas : ComponentBase
         builder.CloseComponent();
         builder.CloseElement();
         builder.CloseElement();
+
+        // Server-side errors
+        foreach (var error in _additionalErrors)
+        {
+            builder.OpenElement(111, "div");
+            builder.AddAttribute(112, "class", "text-danger small");
+            builder.AddContent(113, error);
+            builder.CloseElement();
+        }
     }
 
     private static RenderFragment RenderSprintItem(SprintEnhancedDropdownModel sprint) => builder =>
