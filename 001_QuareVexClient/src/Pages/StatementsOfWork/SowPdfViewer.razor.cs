@@ -122,12 +122,11 @@ namespace QuareVex.Client.Pages.StatementsOfWork
             }
             else
             {
-                // On failure the response body is read as a JSON-serialised Exception.
-                // exception?.Message keeps the message to the fixed prefix when the body yields
-                // null.
-                Exception exception = await result.Content.ReadFromJsonAsync<Exception>();
+                // On failure the response body is read as plain text and appended to the fixed
+                // prefix. An empty body leaves just the prefix.
+                string errorMessage = await result.Content.ReadAsStringAsync();
 
-                MessengerService.AddError("Error loading PDF. " + exception?.Message);
+                MessengerService.AddError("Error loading PDF. " + errorMessage);
             }
         }
 
