@@ -175,9 +175,19 @@ namespace QuareVex.Client.Pages.StatementsOfWork
                         // another one.
                         _storyModel.ProjectStoryId = await httpResult.Content.ReadAsStringAsync();
 
-                        // The result of this second update is not checked, and the success message
-                        // follows either way.
-                        await SowService.UpdateSowStory(_storyModel);
+                        // If this second update fails, an error is shown and the panel stays open.
+                        httpResult = await SowService.UpdateSowStory(_storyModel);
+
+                        if (httpResult.StatusCode != HttpStatusCode.OK)
+                        {
+                            MessengerService.AddError("Failed to save project story");
+                            return;
+                        }
+                    }
+                    else
+                    {
+                        MessengerService.AddError("Failed to save project story");
+                        return;
                     }
                 }
                 
