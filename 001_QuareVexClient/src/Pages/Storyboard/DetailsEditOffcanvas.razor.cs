@@ -74,8 +74,13 @@ public partial class DetailsEditOffcanvas : IAsyncDisposable
         // loaded before the applications can be fetched by its Id.
         await Task.WhenAll(LoadClientModel(projectId), LoadProjectModel(projectId), LoadProjectFileViewModels(projectId), LoadLinkModels(projectId));
         
-        // _clientModel is used without a null check. If no client is found for the project, this
-        // line throws and the panel stays on the loader.
+        // If no client is found for the project, there are no applications to load.
+        if (_clientModel == null) {
+            _applicationModels = new List<ApplicationEditModel>();
+            StateHasChanged();
+            return;
+        }
+        
         var applicationItems = await ApplicationService.GetSelectorByClientId(_clientModel.Id);
         
         // Each selector item triggers its own GetById request, and all of them run in parallel.
