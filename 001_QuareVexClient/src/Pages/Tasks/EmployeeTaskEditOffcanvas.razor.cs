@@ -97,6 +97,7 @@ public partial class EmployeeTaskEditOffcanvas : ComponentBase
     
     private async Task ClientSelected(string value)
     {
+        if (_taskModel.ClientId != value) _taskModel.ProjectId = null;
         _taskModel.ClientId = value;
         // A null selector result disables the project select and clears ProjectId, so no project
         // stays set for a client it may not belong to.
@@ -215,6 +216,10 @@ public partial class EmployeeTaskEditOffcanvas : ComponentBase
             Title = _taskModel.Name;
         }
 
+        _billables = null;
+        _projects = null;
+        _projectSelectEnabled = false;
+
         if (_taskModel.ClientId is not null)
         {
             await ClientSelected(_taskModel.ClientId); //triggers loading of projects
@@ -245,15 +250,16 @@ public partial class EmployeeTaskEditOffcanvas : ComponentBase
         if (EditContext.Validate())
         {
             await Save();
-            // The panel is hidden even when Save got an error response; the errors land in
-            // _additionalErrors and cannot be seen until the panel opens again.
-            await _offcanvas.HideAsync();
+            // The panel stays open when Save got an error response, so the errors in
+            // _additionalErrors are shown.
+            if (_additionalErrors.Count == 0) await _offcanvas.HideAsync();
         }
     }
     
     private async Task Save()
     {
         if (_taskModel == null) return;
+        _additionalErrors.Clear();
         
         HttpResponseMessage response;
 
@@ -276,9 +282,9 @@ public partial class EmployeeTaskEditOffcanvas : ComponentBase
                 // This replaces _taskModel while EditContext still points at the old instance, so
                 // later field edits do not set _formIsDirty.
                 _taskModel = await EmployeeTaskService.GetEmployeeTaskEditModelById(task.Id);
-                // Unlike the other places that build a billable model, this one carries no
-                // ClientId or ProjectId.
-                _billableEditModel =  new BillableEditModel() {EmployeeTaskId = task.Id, Name = task.Name};
+                // Like the other places that build a billable model, this one carries the
+                // ClientId and ProjectId.
+                _billableEditModel =  new BillableEditModel() {EmployeeTaskId = task.Id, Name = task.Name, ClientId = _taskModel?.ClientId, ProjectId = _taskModel?.ProjectId, IsPaid = false};
                 var wasNew = IsNew;
                 // wasNew keeps the old value for the message after the switch; once IsNew is
                 // false, later saves go through update.
