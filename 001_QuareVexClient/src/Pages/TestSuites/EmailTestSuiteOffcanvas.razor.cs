@@ -79,7 +79,7 @@ public class EmailTestSuiteOffcanvas : ComponentBase
 
         // The reference is captured during rendering; if the panel has not rendered yet (for
         // example the user is not authorised), nothing is shown.
-        await _offcanvas?.ShowAsync();
+        if (_offcanvas is not null) await _offcanvas.ShowAsync();
     }
 
     private async Task LoadData(string testSuiteId)
@@ -148,8 +148,8 @@ public class EmailTestSuiteOffcanvas : ComponentBase
     private async Task BuildAvailableEmailTargets()
     {
         // Replaced wholesale below; the new list is a fresh instance, so the checkbox list gets
-        // new item objects and previously ticked targets in _model.Targets are not carried into
-        // the new data by reference.
+        // new item objects and previously ticked targets in _model.Targets are remapped onto the
+        // new instances by email, dropping any no longer listed.
         _availablEmailTargetModels.Clear();
 
         var targets = new List<TestSuiteEmailTargetModel>();
@@ -206,6 +206,7 @@ public class EmailTestSuiteOffcanvas : ComponentBase
         _availablEmailTargetModels = targets
             .DistinctBy(x => x.Email)
             .ToList();
+        _model.Targets = _availablEmailTargetModels.Where(t => _model.Targets.Any(s => s.Email == t.Email)).ToList();
     }
     
     private async Task LoadClientContacts(string clientId)
