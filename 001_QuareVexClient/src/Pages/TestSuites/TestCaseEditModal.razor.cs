@@ -95,7 +95,7 @@ namespace QuareVex.Client.Pages.TestSuites
 
                 if (response.HttpResponseMessage.IsSuccessStatusCode)
                 {
-                    await LoadData(response.Data);
+                    await LoadData(TestCaseEditModel.TestCaseSectionId, response.Data);
                 }
                 else
                 {
@@ -110,7 +110,7 @@ namespace QuareVex.Client.Pages.TestSuites
 
                 if (response.HttpResponseMessage.IsSuccessStatusCode)
                 {
-                    await LoadData(response.Data);
+                    await LoadData(TestCaseEditModel.TestCaseSectionId, TestCaseEditModel.Id);
                 }
                 else
                 {
