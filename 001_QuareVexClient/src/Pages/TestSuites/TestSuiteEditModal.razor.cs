@@ -135,7 +135,7 @@ namespace QuareVex.Client.Pages.TestSuites
                 shouldsubmit = true;
                 await OnValidSubmit();
                 // The null check covers the case where ProcessServerValidation returns null.
-                if (_additionalErrors == null || _additionalErrors.Count == 0)
+                if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
                     await HandleCloseClick();
             }
         }
