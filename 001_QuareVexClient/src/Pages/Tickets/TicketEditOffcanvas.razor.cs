@@ -242,6 +242,7 @@ public partial class TicketEditOffcanvas : ComponentBase, IAsyncDisposable
     public async Task AddEditAsync(string? ticketId = null, string? initialTabId = null)
     {
         _additionalErrors.Clear();
+        _addedTicketFiles.Clear();
         
         _persistentTabId = initialTabId ?? "details";
         
@@ -448,6 +449,7 @@ public partial class TicketEditOffcanvas : ComponentBase, IAsyncDisposable
             StatusId = "a3de9292-f32c-4535-a643-b0d901c591f2",
         };
         
+        _billableModel = null;
         // Comments, files, the comment form and the billable form exist only for a ticket that has
         // an id.
         if (ticketId != null)
@@ -545,6 +547,7 @@ public partial class TicketEditOffcanvas : ComponentBase, IAsyncDisposable
         // because the client user list changes.
         _ticketModel.ProjectId = null;
         _ticketModel.ClientId = arg;
+        _billableModel = new BillableEditModel() {TicketId = _ticketModel.Id, ClientId = _ticketModel.ClientId, ProjectId = _ticketModel.ProjectId, Name = $"Ticket #{_ticketModel.TicketNumber}"};
         
         if (_projects != null)
         {
