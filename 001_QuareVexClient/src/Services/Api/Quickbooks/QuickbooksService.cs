@@ -159,10 +159,8 @@ public class QuickbooksService
     {
         var url = "api/Quickbooks/CreateCustomer";
         var response = await _client.PostAsJsonAsync(url, model);
-        // The body is deserialized as an HttpResponseMessage rather than returning the response
-        // itself, so the result depends on what the server serializes.
-        var content = await response.Content.ReadFromJsonAsync<HttpResponseMessage>();
-        return content;
+        // The response itself is returned, so the caller must inspect StatusCode.
+        return response;
     }
 
 
@@ -170,8 +168,7 @@ public class QuickbooksService
     {
         var url = "api/Quickbooks/UpdateCustomer";
         var response = await _client.PostAsJsonAsync(url, model);
-        var content = await response.Content.ReadFromJsonAsync<HttpResponseMessage>();
-        return content;
+        return response;
     }
 
     public async Task<List<Invoice>> GetInvoicesForClient(string clientId)
@@ -202,8 +199,7 @@ public class QuickbooksService
     {
         var url = "api/Quickbooks/CreateInvoice";
         var response = await _client.PostAsJsonAsync(url, model);
-        var content = await response.Content.ReadFromJsonAsync<HttpResponseMessage>();
-        return content;
+        return response;
     }
 
     /// <summary>
