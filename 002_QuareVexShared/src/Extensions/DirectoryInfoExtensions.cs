@@ -47,6 +47,7 @@ namespace QuareVex.Shared.Extensions
                 if (!newPath.ToLower().Contains("_git") && !newPath.ToLower().Contains(".git") || (newPath.ToLower().Contains(".gitattributes") || newPath.ToLower().Contains(".gitignore")))
                 {
                     var fileText = File.ReadAllText(newPath);
+                    var originalText = fileText;
                     fileText = fileText.Replace("BlazorTemplate", applicationName);
                     // Each casing is replaced separately, because Replace is case-sensitive.
                     fileText = fileText.Replace("blazortemplate", applicationName.ToLower());
@@ -54,7 +55,8 @@ namespace QuareVex.Shared.Extensions
                     fileText = fileText.Replace("localhost:7047", "localhost:" + apiPortNumber);
                     fileText = fileText.Replace("localhost:5047", "localhost:" + uiPortNumber);
                     fileText = fileText.Replace("Password$1", password);
-                    File.WriteAllText(newPath, fileText);
+                    if (fileText != originalText)
+                        File.WriteAllText(newPath, fileText);
                 }
         }
     }
