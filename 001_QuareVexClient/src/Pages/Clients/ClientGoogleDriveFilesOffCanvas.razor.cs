@@ -16,7 +16,7 @@ using Telerik.Blazor.Components;
 
 namespace QuareVex.Client.Pages.Clients;
 
-public partial class ClientGoogleDriveFilesOffCanvas : ComponentBase
+public partial class ClientGoogleDriveFilesOffCanvas : ComponentBase, IDisposable
 {
     [Inject] private IJSRuntime JSRuntime { get; set; }
     [Inject] private GoogleService GoogleService { get; set; }
@@ -28,6 +28,8 @@ public partial class ClientGoogleDriveFilesOffCanvas : ComponentBase
     private TelerikGrid<GoogleFileGridViewModel>? _grid;
     private string _loadingText = "Loading...";
     private bool _isLoading = false;
+    private bool _consentTabOpened = false;
+    private bool _disposed = false;
     private string _clientId;
     private GoogleDocCreateModel _createModel;
     /// <summary>
@@ -90,6 +92,7 @@ public partial class ClientGoogleDriveFilesOffCanvas : ComponentBase
         // On an authorization error the method clears the loader, shows an error and returns.
         if (authResponse.Error != null)
         {
+            _consentTabOpened = false;
             _isLoading = false;
             MessengerService.AddError("Google Drive authorization failed.");
             return;
@@ -97,15 +100,21 @@ public partial class ClientGoogleDriveFilesOffCanvas : ComponentBase
 
         if (!authResponse.IsAuthorized && authResponse.RedirectUri != null)
         {
-            NavigateInNewTab(authResponse.RedirectUri);
+            if (!_consentTabOpened)
+            {
+                NavigateInNewTab(authResponse.RedirectUri);
+                _consentTabOpened = true;
+            }
             _isLoading = true;
             // Waits 5 seconds without blocking the thread, which is meant to give the user time to sign in on
             // the new tab before the retry. Create then calls itself again, so it keeps retrying
-            // until the provider reports authorized or returns an error.
+            // until the provider reports authorized or returns an error, or the panel is disposed.
             await Task.Delay(5000);
+            if (_disposed) return;
             await Create();
             return;
         }
+        _consentTabOpened = false;
         
         var response = await GoogleService.CreateGoogleDoc(_createModel);
         _isLoading = false;
@@ -130,6 +139,11 @@ public partial class ClientGoogleDriveFilesOffCanvas : ComponentBase
     private async void NavigateInNewTab(string url)
     {
         await JSRuntime.InvokeVoidAsync("open", url, "_blank");
+    }
+
+    public void Dispose()
+    {
+        _disposed = true;
     }
 
     public class DocType
