@@ -40,6 +40,8 @@ namespace QuareVex.Client.Pages.Projects
         public EventCallback OnCloseClicked { get; set; }
 
         public bool _isLoading = false;
+        private int _openCount;
+        private int _signInTabOpenCount;
 
         public TelerikTreeView? _tree { get; set; }
         public List<GoogleDriveItemViewmodel>? _drivesViewModels { get; set; }
@@ -56,6 +58,7 @@ namespace QuareVex.Client.Pages.Projects
         {
             _selectedFolderId = null;
             _selectedFolderName = null;
+            _openCount++;
             
             await _modal.ShowAsync();
 
@@ -66,28 +69,40 @@ namespace QuareVex.Client.Pages.Projects
 
         public async Task Hide()
         {
+            _openCount++;
             await _modal.HideAsync();
         }
 
         private async Task GetTeamDrives()
         {
+            var openCount = _openCount;
             var authorizeResponse = await GoogleService.Authorize();
-            // On an error the loader stays visible and no drives are loaded.
+            // On an error the loader is cleared, an error is shown and no drives are loaded.
             if (authorizeResponse.Error != null)
             {
+                _isLoading = false;
+                MessengerService.AddError("Google Drive authorization failed.");
                 return;
             }
 
-            // Not yet authorised: opens Google sign-in in a new tab, waits 5 seconds and tries
-            // again. This repeats with no limit until authorisation succeeds or an error comes
-            // back.
+            // Not yet authorised: opens Google sign-in in a new tab once per opening, waits 5
+            // seconds and tries again. This repeats until authorisation succeeds, an error comes
+            // back or the modal is closed.
             if (!authorizeResponse.IsAuthorized && authorizeResponse.RedirectUri != null)
             {
-                NavigateInNewTab(authorizeResponse.RedirectUri);
+                if (_signInTabOpenCount != openCount)
+                {
+                    NavigateInNewTab(authorizeResponse.RedirectUri);
+                    _signInTabOpenCount = openCount;
+                }
 
                 _isLoading = true;
 
                 await Task.Delay(5000);
+                if (openCount != _openCount)
+                {
+                    return;
+                }
 
                 await GetTeamDrives();
                 return;
