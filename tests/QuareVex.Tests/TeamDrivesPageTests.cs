@@ -1,4 +1,5 @@
 using Bunit;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using QuareVex.Client.Pages.Google;
 using QuareVex.Client.Services.Api.Clients;
@@ -29,6 +30,18 @@ public class TeamDrivesPageTests : ClientPageContext
     {
         _page.InvokeAsync(() => _page.FindAll("li > span").First(s => s.TextContent == node).PreviousElementSibling!.Click()).Wait();
         _page.WaitForAssertion(() => Assert.Contains(child, _page.FindAll("li li > span").Select(s => s.TextContent)), Wait);
+    }
+
+    [Fact]
+    public async Task A_drive_collapsed_and_expanded_again_lists_each_of_its_folders_once()
+    {
+        Expand("Clients", "Acme");
+        // Each toggle is awaited until its expand handler (and so its fetch) has finished.
+        Task Toggle() => _page.InvokeAsync(() => _page.FindAll("li > span").First(s => s.TextContent == "Clients").PreviousElementSibling!.ClickAsync(new MouseEventArgs()));
+        await Toggle();
+        _page.WaitForAssertion(() => Assert.Empty(_page.FindAll("li li")), Wait);
+        await Toggle();
+        _page.WaitForAssertion(() => Assert.Equal(["Acme"], _page.FindAll("li li > span").Select(s => s.TextContent)), Wait);
     }
 
     private void Create(string folder, string name, string type)
