@@ -68,6 +68,29 @@ public class SharedHelpersTests
         Assert.DoesNotContain(central.DayOfWeek, new[] { DayOfWeek.Friday, DayOfWeek.Saturday });
     }
 
+    [Fact]
+    public void CopyFilesFromRepo_RenamesTheTemplateInTextFilesAndKeepsBinaryFilesByteForByte()
+    {
+        var source = Directory.CreateTempSubdirectory();
+        var destination = Directory.CreateTempSubdirectory();
+        try
+        {
+            byte[] png = [0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A, 0x00, 0xFF, 0xFE, 0x80, 0xC3];
+            File.WriteAllBytes(Path.Combine(source.FullName, "logo.png"), png);
+            File.WriteAllText(Path.Combine(source.FullName, "BlazorTemplate.csproj"), "<RootNamespace>BlazorTemplate</RootNamespace>");
+
+            source.CopyFilesFromRepo(destination.FullName, "Acme");
+
+            Assert.Equal(png, File.ReadAllBytes(Path.Combine(destination.FullName, "logo.png")));
+            Assert.Equal("<RootNamespace>Acme</RootNamespace>", File.ReadAllText(Path.Combine(destination.FullName, "Acme.csproj")));
+        }
+        finally
+        {
+            source.Delete(true);
+            destination.Delete(true);
+        }
+    }
+
     private static ClaimsPrincipal User(params (string Type, string Value)[] claims)
         => new(new ClaimsIdentity(claims.Select(c => new Claim(c.Type, c.Value)), "test"));
 
