@@ -63,6 +63,31 @@ public class SnippetEditOffcanvasTests : ClientPageContext
     }
 
     [Fact]
+    public async Task Choosing_a_type_lists_its_snippets_and_the_empty_snippet_starts_a_new_one()
+    {
+        var content = Services.GetRequiredService<ContentService>();
+        await content.CreateSnippet(new SnippetEditModel { Name = "Payment Terms", Content = "Net 30 days", ContentSnippetTypeId = ContentSnippetTypeIds.SOW });
+        await content.CreateSnippet(new SnippetEditModel { Name = "Launch email", ContentSnippetTypeId = ContentSnippetTypeIds.Marketing });
+        var editor = Render<SnippetEditOffcanvas>();
+        await editor.InvokeAsync(() => editor.Instance.AddEditAsync(null, ContentSnippetTypeIds.SOW));
+        editor.WaitForAssertion(() => Assert.Equal(["Select a snippet...", "Create new snippet...", "Payment Terms"], Snippets(editor)), Wait);
+
+        await editor.InvokeAsync(() => Field(editor, "Type").Change(Field(editor, "Type").QuerySelectorAll("option").First(o => o.TextContent == "Marketing").GetAttribute("value")));
+        editor.WaitForAssertion(() => Assert.Equal(["Select a snippet...", "Create new snippet...", "Launch email"], Snippets(editor)), Wait);
+
+        await editor.InvokeAsync(() => Field(editor, "Type").Change(Field(editor, "Type").QuerySelectorAll("option").First(o => o.TextContent == "SOW").GetAttribute("value")));
+        editor.WaitForAssertion(() => Assert.Equal(["Select a snippet...", "Create new snippet...", "Payment Terms"], Snippets(editor)), Wait);
+        await editor.InvokeAsync(() => Field(editor, "Snippet").Change(Field(editor, "Snippet").QuerySelectorAll("option").First(o => o.TextContent == "Payment Terms").GetAttribute("value")));
+        editor.WaitForAssertion(() => Assert.Equal("Net 30 days", editor.Find("textarea").GetAttribute("value")), Wait);
+        await editor.InvokeAsync(() => Field(editor, "Snippet").Change(""));
+        editor.WaitForAssertion(() =>
+        {
+            Assert.Equal("", Field(editor, "Name").GetAttribute("value") ?? "");
+            Assert.Equal("SOW", Selected(Field(editor, "Type")));
+        }, Wait);
+    }
+
+    [Fact]
     public async Task Share_to_slack_needs_a_channel_and_preselects_the_projects()
     {
         var project = Store.Save("Project", new JsonObject { ["name"] = "Apollo" }, null, null);
