@@ -6,6 +6,22 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
+// The sidebar shows what it loaded even when its hubs cannot be reached (here no host listens at the hubs' address).
+public class SidebarTests : ClientPageContext
+{
+    [Fact]
+    public void Sidebar_ShowsItsLoadedDataWhenAHubIsUnreachable()
+    {
+        var sidebar = Render<Sidebar>();
+
+        sidebar.WaitForAssertion(() =>
+        {
+            Assert.Contains("Create your first Sprint", sidebar.Markup);
+            Assert.Contains("Sick Days: 0 / 0 used", sidebar.Markup);
+        }, TimeSpan.FromSeconds(10));
+    }
+}
+
 // J28: the consent card shows until the visitor accepts the cookie policy, and stays away once accepted.
 public class FrameTests : BunitContext
 {
