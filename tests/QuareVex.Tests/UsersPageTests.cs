@@ -67,6 +67,32 @@ public class UsersPageTests : ClientPageContext
         Assert.Equal([Permissions.UserManagement.EditUsers], permissions.Select(p => p.ClaimValue));
     }
 
+    [Fact]
+    public async Task Adding_a_user_after_editing_one_shows_no_permissions_before_an_account_type_is_chosen()
+    {
+        await Services.GetRequiredService<AccountTypeService>().Update(new AccountTypeEditModel
+        {
+            Id = AccountType.CompanyUser, Name = AccountType.CompanyUser, PermissionsAllowed = [Permissions.UserManagement.EditUsers]
+        });
+        var users = Services.GetRequiredService<UserService>();
+        var dana = await users.Add(new UserEditModel { FirstName = "Dana", LastName = "Cruz", Email = "dana.cruz@quarevex.test", AccountType = AccountType.CompanyUser, TenantId = TenantId });
+        await users.UpdateUserPermissions([Permissions.UserManagement.EditUsers], dana.Data);
+        _page = Render<UserGridPage>(p => p.Add(x => x.TenantId, TenantId));
+        _page.WaitForAssertion(() => Assert.Contains("Dana", _page.Find("table tbody").TextContent), TimeSpan.FromSeconds(10));
+
+        await Click(() => _page.FindAll("table tbody tr").Single(r => r.TextContent.Contains("Dana")).QuerySelector(".bi-pencil-fill")!);
+        _page.WaitForAssertion(() => Assert.Equal("Dana", _page.Find("#" + _page.FindAll(".offcanvas.show label").Single(l => l.TextContent.Trim() == "First Name").GetAttribute("for")).GetAttribute("value")), TimeSpan.FromSeconds(10));
+        await Click(() => _page.FindAll(".offcanvas.show .nav-link").Single(t => t.TextContent == "Permissions"));
+        _page.WaitForAssertion(() => Assert.Contains(_page.FindAll(".offcanvas.show label"), l => l.TextContent.Trim() == "Edit Users"), TimeSpan.FromSeconds(10));
+        await Click(() => _page.FindAll(".offcanvas.show button").Single(b => b.TextContent.Trim() == "Close"));
+        _page.WaitForAssertion(() => Assert.Empty(_page.FindAll(".offcanvas.show")), TimeSpan.FromSeconds(10));
+
+        await Click(() => _page.FindAll("button").Single(b => b.TextContent == "Add User"));
+        _page.WaitForAssertion(() => Assert.Equal("", AccountTypeSelect.GetAttribute("value")), TimeSpan.FromSeconds(10));
+        await Click(() => _page.FindAll(".offcanvas.show .nav-link").Single(t => t.TextContent == "Permissions"));
+        _page.WaitForAssertion(() => Assert.DoesNotContain(_page.FindAll(".offcanvas.show label"), l => l.TextContent.Trim() == "Edit Users"), TimeSpan.FromSeconds(10));
+    }
+
     [Theory]
     [InlineData(true, null, AccountType.SystemAdmin)]
     [InlineData(true, "tenant", AccountType.CompanyUser)]
