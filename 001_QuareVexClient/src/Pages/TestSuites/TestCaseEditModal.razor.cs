@@ -142,7 +142,7 @@ namespace QuareVex.Client.Pages.TestSuites
 
             // The panel closes only when the server gave no errors; on failure it stays open so
             // the messages can be read.
-            if (_additionalErrors is not null && _additionalErrors.Count > 0)
+            if ((_additionalErrors is not null && _additionalErrors.Count > 0) || EditContext.GetValidationMessages().Any())
             {
                 return;
             }

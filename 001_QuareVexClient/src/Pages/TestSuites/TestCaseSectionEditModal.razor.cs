@@ -85,9 +85,9 @@ public partial class TestCaseSectionEditModal
 		{
 			shouldsubmit = true;
 			await OnValidSubmit();
-			// OnValidSubmit replaces the error list, so an empty list here means the save
-			// succeeded and the panel may close. On failure it stays open to show the errors.
-			if (_additionalErrors == null || _additionalErrors.Count == 0)
+			// OnValidSubmit replaces the error list, so an empty list and no field message here
+			// mean the save succeeded and the panel may close. On failure it stays open to show the errors.
+			if ((_additionalErrors == null || _additionalErrors.Count == 0) && !EditContext.GetValidationMessages().Any())
 				await HandleCloseClick();
 		}
 	}
