@@ -174,8 +174,8 @@ public class EmailSprintReviewOffcanvas : ComponentBase
 
     /// <summary>
     /// This rebuilds the recipient choices from the cached contacts and users according to the
-    /// three switches. It does not refetch from the server. _model.Targets is not trimmed, so
-    /// recipients already ticked stay selected even after a switch hides them.
+    /// three switches. It does not refetch from the server. Recipients already ticked are kept
+    /// on the new instances by Email while still listed, and dropped once a switch hides them.
     /// </summary>
     private async Task BuildAvailableEmailTargets()
     {
@@ -238,6 +238,7 @@ public class EmailSprintReviewOffcanvas : ComponentBase
         // before users, so a person who is both a contact and a user keeps the contact's name. Two
         // entries with a null Email also collapse into one.
         _availablEmailTargetModels = availableEmailTargetModels.DistinctBy(x => x.Email).ToList();
+        _model.Targets = _availablEmailTargetModels.Where(t => _model.Targets.Any(s => s.Email == t.Email)).ToList();
     }
 
     private async Task LoadClientContacts(string clientId)
@@ -440,8 +441,8 @@ public class EmailSprintReviewOffcanvas : ComponentBase
             builder.AddComponentParameter(61, "Data", (IEnumerable<SprintReviewEmailTargetModel>)_availablEmailTargetModels);
             builder.AddComponentParameter(62, "ItemTextSelector", new Func<SprintReviewEmailTargetModel, string>(target => $"{target.FirstName} {target.LastName} ({target.Email})"));
             // Each item's value is the target object itself. Selection therefore depends on how
-            // SprintReviewEmailTargetModel compares instances, and after a rebuild the new
-            // instances may not match the earlier selections held in _model.Targets.
+            // SprintReviewEmailTargetModel compares instances, so a rebuild moves the selections
+            // held in _model.Targets onto the new instances.
             builder.AddComponentParameter(63, "ItemValueSelector", new Func<SprintReviewEmailTargetModel, SprintReviewEmailTargetModel>(target => target));
             builder.AddComponentParameter(64, "Value", _model.Targets);
             builder.AddComponentParameter(65, "ValueChanged", EventCallback.Factory.Create<List<SprintReviewEmailTargetModel>>(this, value => _model.Targets = value));
