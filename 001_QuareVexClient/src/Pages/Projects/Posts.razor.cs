@@ -225,6 +225,12 @@ public class Posts : ComponentBase, IAsyncDisposable
         // With an empty client selection GetProjectSelectors gets an empty list, not null, so the
         // project list is emptied and the selector disabled.
         _projectSelectorEnabled = _projects.ToList().Count > 0 ? true : false;
+
+        if (!_projectSelectorEnabled)
+        {
+            _projectIdsToDisplay = null;
+            ProjectIds = null;
+        }
     }
 
     private void SelectedProjectsChanged(List<string> args)
