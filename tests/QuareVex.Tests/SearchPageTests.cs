@@ -39,6 +39,35 @@ public class SearchPageTests : ClientPageContext
         Assert.Contains("invoice totals are wrong", page.Markup);
         Assert.Contains("Check invoice rounding", page.Markup);
     }
+
+    [Fact]
+    public async Task Clearing_the_clients_drops_the_projects_chosen_under_them()
+    {
+        var acme = Save("Client", """{ "name": "Acme", "isActive": true }""");
+        var zeta = Save("Client", """{ "name": "Zeta", "isActive": true }""");
+        var portal = Save("Project", $$"""{ "name": "Portal", "clientId": "{{acme}}", "isActive": true }""");
+        var site = Save("Project", $$"""{ "name": "Site", "clientId": "{{zeta}}", "isActive": true }""");
+        Save("ProjectStory", $$"""{ "name": "Invoice export", "projectId": "{{portal}}" }""");
+        Save("ProjectStory", $$"""{ "name": "Checkout flow", "projectId": "{{site}}" }""");
+
+        var page = Render<SearchPage>();
+        page.WaitForAssertion(() => Assert.Contains("Checkout flow", page.Find("table").TextContent), Wait);
+        async Task Tick(int selector, string name)
+        {
+            await page.InvokeAsync(() => page.FindAll("div.dropdown > button")[selector].Click());
+            await page.InvokeAsync(() => page.FindAll("div.dropdown label").Single(l => l.TextContent.Contains(name)).QuerySelector("input")!.Change(true));
+            await page.InvokeAsync(() => page.FindAll("div.dropdown > button")[selector].Click());
+        }
+        await Tick(0, "Acme");
+        page.WaitForAssertion(() => Assert.False(page.FindAll("div.dropdown > button")[1].HasAttribute("disabled")), Wait);
+        await Tick(1, "Portal");
+        page.WaitForAssertion(() => Assert.DoesNotContain("Checkout flow", page.Find("table").TextContent), Wait);
+
+        await Tick(0, "Acme");
+
+        page.WaitForAssertion(() => Assert.Contains("Checkout flow", page.Find("table").TextContent), Wait);
+        Assert.Contains("Invoice export", page.Find("table").TextContent);
+    }
 }
 
 public class SearchModelsTests
