@@ -44,6 +44,55 @@ public class TestSuitesPageTests : ClientPageContext
     }
 
     [Fact]
+    public async Task Save_and_continue_keeps_the_saved_case_in_its_editor()
+    {
+        var project = Store.Save("Project", new JsonObject { ["name"] = "Acme Portal" }, null, null);
+        var suites = Services.GetRequiredService<TestSuiteService>();
+        var suiteId = (await suites.Add(new TestSuiteEditModel { Name = "Sprint 5 UAT", ProjectId = Store.Id(project) })).Data;
+        var sectionId = (await suites.AddSection(new TestCaseSectionEditModel { Name = "Login", TestSuiteId = suiteId })).Data;
+        await suites.AddTestCase(new TestCaseEditModel { Name = "User can sign in", TestCaseSectionId = sectionId });
+
+        var page = Render<TestSuitePage>(p => p.Add(x => x.TestSuiteId, suiteId));
+        page.WaitForAssertion(() => Assert.Contains("User can sign in", page.Find("table tbody").TextContent), TimeSpan.FromSeconds(10));
+        await page.InvokeAsync(() => page.Find("table tbody div.hover-link").Click());
+        page.WaitForAssertion(() => Assert.Equal("User can sign in", page.Find(".offcanvas textarea").GetAttribute("value")), TimeSpan.FromSeconds(10));
+        await page.InvokeAsync(() => page.Find(".offcanvas textarea").Change("User can sign in with email"));
+        await page.InvokeAsync(() => page.Find(".offcanvas form").Submit());
+
+        // The save is over once the stored name changed and the buttons are enabled again.
+        page.WaitForAssertion(() => Assert.True(Store["TestCase"].Single()["name"]!.ToString() == "User can sign in with email"
+            && !page.FindAll(".offcanvas button").Single(b => b.TextContent.Contains("Save & continue")).HasAttribute("disabled")), TimeSpan.FromSeconds(10));
+        Assert.Equal("User can sign in with email", page.Find(".offcanvas textarea").GetAttribute("value"));
+        Assert.Contains("Edit Test Case", page.Find(".offcanvas-header").TextContent);
+        Assert.Single(Store["TestCase"]);
+    }
+
+    [Fact]
+    public async Task Notifying_clients_mails_only_the_ticked_recipients_still_listed()
+    {
+        var client = Store.Id(Store.Save("Client", new JsonObject { ["name"] = "Acme" }, null, null));
+        var project = Store.Save("Project", new JsonObject { ["name"] = "Acme Portal", ["clientId"] = client }, null, null);
+        Store.Save("User", new JsonObject { ["firstName"] = "Cara", ["lastName"] = "Client", ["email"] = "cara@acme.example", ["clientId"] = client, ["allProjectsAllowed"] = true, ["isActive"] = true }, null, null);
+        Store.Save("ClientContact", new JsonObject { ["firstName"] = "Dan", ["lastName"] = "Contact", ["email"] = "dan@acme.example", ["clientId"] = client }, null, null);
+        var suiteId = (await Services.GetRequiredService<TestSuiteService>().Add(new TestSuiteEditModel { Name = "Sprint 5 UAT", ClientId = client, ProjectId = Store.Id(project) })).Data;
+
+        var page = Render<TestSuitePage>(p => p.Add(x => x.TestSuiteId, suiteId));
+        page.WaitForAssertion(() => Assert.Contains("Sprint 5 UAT", page.Markup), TimeSpan.FromSeconds(10));
+        await page.InvokeAsync(() => page.Find("i[class*='send-fill']").Click());
+        AngleSharp.Dom.IElement Box(string text) => page.FindAll(".offcanvas .form-check").Single(c => c.TextContent.Contains(text)).QuerySelector("input")!;
+        page.WaitForAssertion(() => Box("cara@acme.example"), TimeSpan.FromSeconds(10));
+        await page.InvokeAsync(() => Box("cara@acme.example").Change(true));
+        await page.InvokeAsync(() => Box("Client Users").Change(false));
+        await page.InvokeAsync(() => Box("Client Contacts").Change(true));
+        page.WaitForAssertion(() => Box("dan@acme.example"), TimeSpan.FromSeconds(10));
+        await page.InvokeAsync(() => Box("dan@acme.example").Change(true));
+        await page.InvokeAsync(() => page.Find("form#email-edit-form").Submit());
+
+        page.WaitForAssertion(() => Assert.NotEmpty(Store["TestSuiteEmail"]), TimeSpan.FromSeconds(10));
+        Assert.Equal(["dan@acme.example"], Store["TestSuiteEmail"].Select(m => m["email"]!.ToString()));
+    }
+
+    [Fact]
     public async Task Adding_a_suite_marks_its_unspecified_dates_local()
     {
         var model = new TestSuiteEditModel { Name = "Sprint 6 UAT", ProjectId = "p", StartDateUtc = new DateTime(2026, 3, 1), EndDateUtc = new DateTime(2026, 3, 8, 0, 0, 0, DateTimeKind.Utc) };
