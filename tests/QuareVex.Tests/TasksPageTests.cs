@@ -37,6 +37,30 @@ public class TasksPageTests : ClientPageContext
         Assert.Contains("Completed", rows["Close books"].TextContent);
         Assert.Equal([true, false, false], new[] { "Write release notes", "Renew certificate", "Close books" }.Select(n => rows[n].QuerySelector("div.text-danger") != null));
     }
+
+    [Fact]
+    public async Task Moving_a_task_to_another_client_drops_the_project_of_the_first()
+    {
+        var acme = Store.Id(Store.Save("Client", new JsonObject { ["name"] = "Acme" }, null, null));
+        var zeta = Store.Id(Store.Save("Client", new JsonObject { ["name"] = "Zeta" }, null, null));
+        var portal = Store.Id(Store.Save("Project", new JsonObject { ["name"] = "Portal", ["clientId"] = acme }, null, null));
+        Store.Save("Project", new JsonObject { ["name"] = "Site", ["clientId"] = zeta }, null, null);
+        var tasks = Services.GetRequiredService<EmployeeTaskService>();
+        Assert.True((await tasks.CreateEmployeeTask(new EmployeeTaskEditModel { Name = "Write release notes", ClientId = acme, ProjectId = portal, TaskStatusId = EmployeeTaskStatusIds.Todo })).IsSuccessStatusCode);
+        await tasks.SaveEmployeeTasksFilter(new EmployeeTaskGridFilterModel { StatusIds = [EmployeeTaskStatusIds.Todo] });
+
+        var page = Render<TasksIndex>();
+        page.WaitForAssertion(() => page.Find("table tbody div.hover-link"), TimeSpan.FromSeconds(10));
+        await page.InvokeAsync(() => page.Find("table tbody div.hover-link").Click());
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll(".offcanvas select option"), o => o.TextContent == "Portal"), TimeSpan.FromSeconds(10));
+        var zetaOption = page.FindAll(".offcanvas select option").Single(o => o.TextContent == "Zeta");
+        await page.InvokeAsync(() => ((AngleSharp.Dom.IElement)zetaOption.ParentElement!).Change(zetaOption.GetAttribute("value")));
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll(".offcanvas select option"), o => o.TextContent == "Site"), TimeSpan.FromSeconds(10));
+        await page.InvokeAsync(() => page.FindAll(".offcanvas button").Single(b => b.TextContent.Trim() == "Save").Click());
+
+        page.WaitForAssertion(() => Assert.Equal(zeta, Store["EmployeeTask"].Single()["clientId"]?.ToString()), TimeSpan.FromSeconds(10));
+        Assert.Null(Store["EmployeeTask"].Single()["projectId"]?.ToString());
+    }
 }
 
 public class TaskModelsTests
