@@ -98,9 +98,9 @@ namespace QuareVex.Client.Pages.Billing
             }
             else
             {
-                // Any status other than 200 is raised as an exception carrying the response body
-                // text.
-                throw new Exception(await response.Content.ReadAsStringAsync());
+                // Any status other than 200 shows the response body text as an error message, and
+                // the dialog stays open.
+                MessengerService.AddError(await response.Content.ReadAsStringAsync());
             }
 
             _isBusy = false;

@@ -148,8 +148,16 @@ namespace QuareVex.Client.Pages.Billing
             {
                 // The body is expected to map field names to message lists, for example
                 // {"CompanyName": ["Required"]}. Keys are dropped and all messages are flattened
-                // into one list. A body that is not JSON of this shape makes the read throw.
-                var messages = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                // into one list. A body that is not JSON of this shape shows a general error.
+                Dictionary<string, List<string>> messages = null;
+                try
+                {
+                    messages = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                }
+                catch (Exception)
+                {
+                    MessengerService.AddError(IsNew ? "Unable to add Quickbooks customer" : "Unable to update Quickbooks customer");
+                }
                 // A JSON null body deserializes to null and adds no messages.
                 if (messages != null)
                     foreach (var item in messages)
@@ -206,7 +214,15 @@ namespace QuareVex.Client.Pages.Billing
             }
             else
             {
-                var messages = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                Dictionary<string, List<string>> messages = null;
+                try
+                {
+                    messages = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                }
+                catch (Exception)
+                {
+                    MessengerService.AddError("Unable to create Quickbooks invoice");
+                }
                 if (messages != null)
                     foreach (var item in messages)
                     {

@@ -167,8 +167,17 @@ public partial class RecurringBillableEditOffcanvas
         {
             // A failed save expects a JSON body shaped as field name to message list; every
             // message is appended flat, so field names are dropped and errors from earlier failed
-            // attempts stay until the panel is reopened.
-            var model = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            // attempts stay until the panel is reopened. A body that is not JSON shows a general
+            // error instead.
+            Dictionary<string, List<string>> model = null;
+            try
+            {
+                model = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            }
+            catch (Exception)
+            {
+                MessengerService.AddError(IsNew ? "Unable to add billable" : "Unable to update billable");
+            }
             if(model != null)
                 foreach (var x in model)
                     _additionalErrors.AddRange(x.Value);
