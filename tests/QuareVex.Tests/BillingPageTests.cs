@@ -1,6 +1,7 @@
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using AngleSharp.Dom;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using QuareVex.Client.Pages.Billing;
@@ -38,6 +39,53 @@ public class BillingPageTests : ClientPageContext
         page.WaitForAssertion(() => Assert.Contains("Acme Corp", page.Find("table tbody tr").TextContent), TimeSpan.FromSeconds(10));
         Assert.Single(page.FindAll("table tbody tr"));
         Assert.Contains(1800m.ToString("C"), page.Find("table tbody tr").TextContent);
+    }
+
+    [Fact]
+    public async Task Emailing_an_invoice_whose_client_has_no_contact_email_asks_for_an_address()
+    {
+        var quickbooks = Services.GetRequiredService<QuickbooksService>();
+        await quickbooks.GetBearerToken(new QuickbooksCallbackModel { Code = "code", RealmId = "realm" });
+        await quickbooks.CreateCustomer(new QuickbooksCustomerEditModel { CompanyName = "Acme Corp", GivenName = "Ann", FamilyName = "Lee" });
+        var client = Save("Client", $$"""{"name": "Acme", "quickbooksCustomerId": "{{Store.Id(Store["QuickbooksCustomer"].Single())}}"}""");
+        var billable = Save("Billable", $$"""{"name": "Hosting", "clientId": "{{client}}", "rate": 300, "quantity": 1}""");
+        Assert.True((await quickbooks.CreateBatchInvoicesFromBillables([billable], false, false)).IsSuccessStatusCode);
+        var page = Render<Invoices>();
+        page.WaitForAssertion(() => Assert.Contains("Acme Corp", page.Find("table tbody tr").TextContent), TimeSpan.FromSeconds(10));
+
+        await page.InvokeAsync(() => page.Find("table tbody tr i.bi-envelope").ClickAsync(new()));
+
+        page.WaitForAssertion(() =>
+        {
+            Assert.Contains("Email not found", page.Markup);
+            Assert.True(page.FindAll("button").Single(b => b.TextContent.Trim() == "Email").HasAttribute("disabled"));
+        }, TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public async Task Recurring_billable_moved_to_another_client_is_saved_without_the_first_clients_project()
+    {
+        var acme = Save("Client", """{"name": "Acme", "isActive": true}""");
+        var globex = Save("Client", """{"name": "Globex", "isActive": true}""");
+        var portal = Save("Project", $$"""{"name": "Portal", "clientId": "{{acme}}", "isActive": true}""");
+        Save("Project", $$"""{"name": "Warehouse", "clientId": "{{globex}}", "isActive": true}""");
+        var billable = Save("RecurringBillable", $$"""
+            {"memo": "Hosting", "amount": 300, "clientId": "{{acme}}", "projectId": "{{portal}}", "recurranceTypeId": "monthly", "startingSprintId": "s1", "qbItemId": "i1", "qbTermId": "t1"}
+            """);
+        var editor = Render<RecurringBillableEditOffcanvas>();
+        IElement Select(string label) => editor.FindAll("label").First(l => l.TextContent.Trim() == label).ParentElement!.QuerySelector("select")!;
+        await editor.InvokeAsync(() => editor.Instance.AddEditAsync(billable));
+        editor.WaitForAssertion(() => Assert.Contains("Portal", Select("Project").TextContent), TimeSpan.FromSeconds(10));
+
+        await editor.InvokeAsync(() => Select("Client").ChangeAsync(new() { Value = Select("Client").QuerySelectorAll("option").First(o => o.TextContent.Trim() == "Globex").GetAttribute("value") }));
+        editor.WaitForAssertion(() => Assert.Contains("Warehouse", Select("Project").TextContent), TimeSpan.FromSeconds(10));
+        await editor.InvokeAsync(() => editor.Find("form#editForm").SubmitAsync());
+
+        editor.WaitForAssertion(() =>
+        {
+            Assert.Equal(globex, Store.Find("RecurringBillable", billable)!["clientId"]?.ToString());
+            Assert.Null(Store.Find("RecurringBillable", billable)!["projectId"]);
+        }, TimeSpan.FromSeconds(10));
     }
 }
 

@@ -1,5 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.Text.RegularExpressions;
+using AngleSharp.Dom;
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using QuareVex.Client.Pages.Developer.Examples;
@@ -43,6 +44,36 @@ public class DeveloperExamplesTests : ClientPageContext
             var text = Regex.Replace(string.Concat(page.Nodes.Select(n => n.TextContent)), @"\s+", " ");
             Assert.Matches(@"SUBTOTAL: \D*130\.00 DISCOUNTS: \(\D*5\.00\) TAX: \D*2\.00 PAYMENTS: \D*20\.00 TOTAL DUE: \D*107\.00", text);
             Assert.Contains("CHK-77", text);
+        }, TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public async Task Invoice_number_emptied_after_an_item_is_added_is_refused_and_not_saved()
+    {
+        var invoices = Services.GetRequiredService<EX_InvoiceService>();
+        var invoice = new EX_Invoice
+        {
+            Id = Guid.NewGuid().ToString(), InvoiceNumber = "INV-1002", InvoiceDate = DateTime.Today, DueDate = DateTime.Today.AddDays(30),
+            CustomerId = Guid.NewGuid().ToString(), InvoiceStatusId = "ex-invoice-status-1"
+        };
+        Assert.True((await invoices.CreateInvoice(invoice)).IsSuccessStatusCode);
+        var page = Render<EditInvoice>(p => p.Add(x => x.InvoiceId, invoice.Id));
+        IElement Input(string label) => page.FindAll("label").First(l => l.TextContent.Trim() == label).ParentElement!.QuerySelector("input")!;
+        page.WaitForAssertion(() => Assert.Equal("INV-1002", Input("Invoice Number").GetAttribute("value")), TimeSpan.FromSeconds(10));
+
+        await page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent.Trim() == "Add New Item").ClickAsync(new()));
+        page.WaitForAssertion(() => Assert.NotNull(Input("SKU")), TimeSpan.FromSeconds(10));
+        await page.InvokeAsync(() => Input("Description").ChangeAsync(new() { Value = "Widget" }));
+        await page.InvokeAsync(() => Input("SKU").ChangeAsync(new() { Value = "W-1" }));
+        await page.InvokeAsync(() => Input("SKU").Closest("form")!.SubmitAsync());
+        page.WaitForAssertion(() => Assert.Contains("W-1", page.Markup), TimeSpan.FromSeconds(10));
+        await page.InvokeAsync(() => Input("Invoice Number").ChangeAsync(new() { Value = "" }));
+        await page.InvokeAsync(() => Input("Invoice Number").Closest("form")!.SubmitAsync());
+
+        page.WaitForAssertion(() =>
+        {
+            Assert.Contains("Invoice Number is required", page.Markup);
+            Assert.Equal("INV-1002", Store.Find("EX_Invoice", invoice.Id)!["invoiceNumber"]?.ToString());
         }, TimeSpan.FromSeconds(10));
     }
 
