@@ -40,6 +40,8 @@ public partial class StoryboardStoryEditOffcanvas
     public bool shouldsubmit { get; set; }
 
     public bool entersubmit { get; set; }
+
+    private bool _saveSucceeded;
     
     private AuthenticationState _state;
     
@@ -508,6 +510,8 @@ public partial class StoryboardStoryEditOffcanvas
         {
             if (_storyModel == null)
                 return;
+            _saveSucceeded = false;
+            _additionalErrors.Clear();
 
             HttpResponseMessage response;
 
@@ -539,12 +543,21 @@ public partial class StoryboardStoryEditOffcanvas
                     });
 
                     MessengerService.AddInformation(wasNew ? "Story added successfully" : "Story updated successfully");
+                    _saveSucceeded = true;
                 }
             }
             else
             {
                 //roll up errors
-                var errors = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                Dictionary<string, List<string>> errors = null;
+                try
+                {
+                    errors = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                }
+                catch (Exception)
+                {
+                    MessengerService.AddError(IsNew ? "Unable to add story" : "Unable to update story");
+                }
 
                 if (errors != null && errors.Count > 0)
                 {
@@ -643,6 +656,8 @@ public partial class StoryboardStoryEditOffcanvas
         {
             shouldsubmit = true;
             await Save();
+            if (!_saveSucceeded)
+                return;
 
             await _offcanvas.HideAsync();
 
