@@ -341,7 +341,15 @@ namespace QuareVex.Client.Pages.Administration.Employees
             {
                 // A failed delete body is read as field name to list of messages, and each message
                 // is shown as its own error.
-                var validationErrors = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                Dictionary<string, List<string>>? validationErrors = null;
+                try
+                {
+                    validationErrors = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                }
+                catch (Exception)
+                {
+                    MessengerService.AddError("Unable to delete sick day");
+                }
                 if (validationErrors != null)
                 {
                     foreach (var error in validationErrors)
