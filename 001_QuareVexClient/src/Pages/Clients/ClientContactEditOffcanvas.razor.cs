@@ -79,7 +79,15 @@ public partial class ClientContactEditOffcanvas : ComponentBase
         {
             // A failed save is read as field name to message list; all lists are flattened into
             // one panel-level error list.
-            var result = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            Dictionary<string, List<string>>? result = null;
+            try
+            {
+                result = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            }
+            catch (Exception)
+            {
+                MessengerService.AddError(IsNew ? "Unable to add contact" : "Unable to update contact");
+            }
             if (result != null)
             {
                 foreach (var error in result)
