@@ -98,7 +98,15 @@ public partial class ProjectCommentEditOffcanvas
         }
         else
         {
-            var errors = await result.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            Dictionary<string, List<string>>? errors = null;
+            try
+            {
+                errors = await result.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            }
+            catch (Exception)
+            {
+                MessengerService.AddError(IsNew ? "Unable to add comment" : "Unable to update comment");
+            }
 
             if(errors != null)
             {

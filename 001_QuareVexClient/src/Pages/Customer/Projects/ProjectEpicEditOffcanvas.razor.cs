@@ -111,7 +111,15 @@ public partial class ProjectEpicEditOffcanvas
         {
             // Any status other than 200 is read as a map of field name to messages; only the
             // messages are kept.
-            var errors = await result.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            Dictionary<string, List<string>>? errors = null;
+            try
+            {
+                errors = await result.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            }
+            catch (Exception)
+            {
+                MessengerService.AddError(IsNew ? "Unable to add epic" : "Unable to update epic");
+            }
             if (errors != default)
             {
                 foreach (var error in errors)

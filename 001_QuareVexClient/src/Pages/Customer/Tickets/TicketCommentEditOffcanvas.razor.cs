@@ -85,7 +85,15 @@ public partial class TicketCommentEditOffcanvas
         {
             // The error body is read as a map of field name to messages. All messages are
             // flattened into one list, and the field names are dropped.
-            var content = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            Dictionary<string, List<string>>? content = null;
+            try
+            {
+                content = await response.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+            }
+            catch (Exception)
+            {
+                MessengerService.AddError(IsNew ? "Unable to add comment" : "Unable to update comment");
+            }
             if (content != null)
             {
                 foreach (var err in content)
