@@ -106,7 +106,15 @@ namespace QuareVex.Client.Pages.Projects
             {
                 // The body is expected as field name to messages; the keys are dropped and all
                 // messages are collected into one flat list.
-                Dictionary<string, List<string>> errors = await message.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                Dictionary<string, List<string>>? errors = null;
+                try
+                {
+                    errors = await message.Content.ReadFromJsonAsync<Dictionary<string, List<string>>>();
+                }
+                catch (Exception)
+                {
+                    MessengerService.AddError("Unable to update stories");
+                }
                 if (errors != null)
                 {
                     foreach (var error in errors)
