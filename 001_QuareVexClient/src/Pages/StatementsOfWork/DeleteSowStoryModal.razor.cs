@@ -78,8 +78,8 @@ public partial class DeleteSowStoryModal : ComponentBase
 
         var response = await SowService.DeleteSowStory(_sowStoryViewModel.StoryId);
 
-        // Only status 200 counts as success; any other status shows the error message and throws
-        // with the response body, leaving _isBusy true so Delete stays disabled.
+        // Only status 200 counts as success; any other status shows the error message and the
+        // modal stays open.
         if(response.StatusCode == HttpStatusCode.OK)
         {
             MessengerService.AddInformation("Story deleted successfully");
@@ -91,7 +91,6 @@ public partial class DeleteSowStoryModal : ComponentBase
         else
         {
             MessengerService.AddError("Error deleting story");
-            throw new Exception(await response.Content.ReadAsStringAsync());
         }
 
         _isBusy = false;
