@@ -157,9 +157,9 @@ namespace QuareVex.Client.Pages.StatementsOfWork
             }
             else
             {
-                Exception exception = await result.Content.ReadFromJsonAsync<Exception>();
+                string errorMessage = await result.Content.ReadAsStringAsync();
 
-                MessengerService.AddError("Error loading PDF. " + exception?.Message);
+                MessengerService.AddError("Error loading PDF. " + errorMessage);
             }
         }
 

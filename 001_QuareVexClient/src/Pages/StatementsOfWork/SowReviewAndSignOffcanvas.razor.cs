@@ -84,10 +84,10 @@ public partial class SowReviewAndSignOffcanvas : IDisposable
         }
         else
         {
-            // A non-OK response is read as a serialized exception so its message can go into the
-            // error shown.
-            var ex = await response.Content.ReadFromJsonAsync<Exception>();
-            MessengerService.AddError("Error loading PDF. " + ex?.Message);
+            // A non-OK response body is read as plain text and goes into the error shown; an
+            // empty body leaves just the prefix.
+            var errorMessage = await response.Content.ReadAsStringAsync();
+            MessengerService.AddError("Error loading PDF. " + errorMessage);
         }
 
         _pdfLoaderVisible = false;
