@@ -91,6 +91,8 @@ public partial class StatementOfWorkCopyOffcanvas : ComponentBase
         // The value is stored by hand because this selector uses ValueChanged instead of two-way
         // binding.
         _copyModel.NewSowClientId = clientId;
+        // The project chosen for the previous client is cleared, as it is not in the new list.
+        _copyModel.NewSowProjectId = null;
         
         await LoadProjects(clientId);
     }
