@@ -83,14 +83,16 @@ namespace QuareVex.Client.Pages.Administration.Employees
         bool _projectSelectorEnabled = false;
 
         /// <summary>
-        /// Changing the client reloads the project list but keeps the current ProjectId, which may
-        /// not be one of the new client's projects.
+        /// Changing the client reloads the project list and keeps the current ProjectId only when it
+        /// is one of the new client's projects.
         /// </summary>
         private async Task SelectedClientChanged(string? args)
         {
             this._selectedClientId = args;
 
             this._projects = await ProjectService.GetSelectorByClientId(_selectedClientId);
+            if (this._projects?.Any(p => p.Value == this._editModel.ProjectId) != true)
+                this._editModel.ProjectId = null;
             this._projectSelectorEnabled = true;
         }
 
