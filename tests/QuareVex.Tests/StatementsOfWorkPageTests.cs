@@ -52,6 +52,36 @@ public class StatementsOfWorkPageTests : ClientPageContext
         list.WaitForAssertion(() => Assert.Contains("Website Rebuild", list.Find("table tbody").TextContent), Wait);
         list.WaitForAssertion(() => Assert.Contains("Draft 1", list.FindAll("button").Select(b => string.Join(" ", b.TextContent.Split(default(char[]), StringSplitOptions.RemoveEmptyEntries)))), Wait);
     }
+
+    [Fact]
+    public async Task Switching_the_client_drops_the_projects_picked_for_the_previous_client()
+    {
+        var store = Host.Services.GetRequiredService<Store>();
+        var acmeId = Store.Id(store.Save("Client", new JsonObject { ["name"] = "Acme", ["isActive"] = true }, null, null));
+        var betaId = Store.Id(store.Save("Client", new JsonObject { ["name"] = "Beta", ["isActive"] = true }, null, null));
+        store.Save("Project", new JsonObject { ["name"] = "Portal", ["clientId"] = acmeId, ["isActive"] = true }, null, null);
+        var shopId = Store.Id(store.Save("Project", new JsonObject { ["name"] = "Shop", ["clientId"] = betaId, ["isActive"] = true }, null, null));
+        store.Save("Sow", new JsonObject { ["title"] = "Shop Rebuild", ["clientId"] = betaId, ["projectId"] = shopId, ["statusId"] = StatementOfWorkStatusIds.Draft, ["isActive"] = true }, null, null);
+        var list = Render<SowIndex>();
+        AngleSharp.Dom.IElement Labelled(string label) => list.Find("#" + list.FindAll("label").First(l => l.TextContent.Trim() == label).GetAttribute("for"));
+        async Task PickClient(string name)
+        {
+            list.WaitForAssertion(() => Assert.Contains(name, Labelled("Clients").TextContent), Wait);
+            var index = Labelled("Clients").QuerySelectorAll("option").First(o => o.TextContent == name).GetAttribute("value");
+            await list.InvokeAsync(() => Labelled("Clients").Change(index));
+        }
+
+        list.WaitForAssertion(() => Assert.Contains("Shop Rebuild", list.Find("table tbody").TextContent), Wait);
+        await PickClient("Acme");
+        list.WaitForAssertion(() => Assert.False(Labelled("Projects").HasAttribute("disabled")), Wait);
+        await list.InvokeAsync(() => Labelled("Projects").Click());
+        await list.InvokeAsync(() => list.FindAll("label.dropdown-item").First(l => l.TextContent.Trim() == "Portal").QuerySelector("input")!.Change(true));
+        list.WaitForAssertion(() => Assert.DoesNotContain("Shop Rebuild", list.Find("table tbody").TextContent), Wait);
+
+        await PickClient("Beta");
+        list.WaitForAssertion(() => Assert.Contains("Shop Rebuild", list.Find("table tbody").TextContent), Wait);
+        list.WaitForAssertion(() => Assert.Equal("-all projects-", Labelled("Projects").TextContent.Trim()), Wait);
+    }
 }
 
 public class StatementOfWorkModelsTests
