@@ -1,7 +1,9 @@
 using System.ComponentModel.DataAnnotations;
 using System.Text.Json.Nodes;
 using Bunit;
+using Havit.Blazor.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
+using QuareVex.Client.Pages.StatementsOfWork;
 using QuareVex.Server;
 using QuareVex.Shared.Constants.StatementsOfWork;
 using QuareVex.Shared.Models.StatementsOfWork;
@@ -81,6 +83,19 @@ public class StatementsOfWorkPageTests : ClientPageContext
         await PickClient("Beta");
         list.WaitForAssertion(() => Assert.Contains("Shop Rebuild", list.Find("table tbody").TextContent), Wait);
         list.WaitForAssertion(() => Assert.Equal("-all projects-", Labelled("Projects").TextContent.Trim()), Wait);
+    }
+
+    [Fact]
+    public async Task Review_and_sign_of_a_statement_whose_pdf_is_not_found_shows_the_error_and_hides_the_loader()
+    {
+        var messages = new List<string>();
+        Services.GetRequiredService<IHxMessengerService>().OnMessage += message => messages.Add(message.Text!);
+        var panel = Render<SowReviewAndSignOffcanvas>(p => p.Add(x => x.Model, new SowEditModel { Id = Guid.NewGuid().ToString(), Title = "Removed" }));
+
+        await panel.InvokeAsync(() => panel.Instance.PreviewPdf());
+
+        panel.WaitForAssertion(() => Assert.Equal(["Error loading PDF. "], messages), Wait);
+        Assert.DoesNotContain("Building PDF", panel.Markup);
     }
 }
 
