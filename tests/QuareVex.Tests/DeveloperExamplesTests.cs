@@ -78,6 +78,17 @@ public class DeveloperExamplesTests : ClientPageContext
     }
 
     [Fact]
+    public void Documentation_sections_with_several_links_stretch_none_over_the_others()
+    {
+        var page = Render<DocumentationPage>();
+
+        page.WaitForAssertion(() => Assert.Equal(6, page.FindAll(".alert").Count), TimeSpan.FromSeconds(10));
+        var sections = page.FindAll(".alert").Where(a => a.QuerySelectorAll("a").Length > 1).ToList();
+        Assert.Equal(2, sections.Count);
+        Assert.All(sections, section => Assert.Empty(section.QuerySelectorAll("a.stretched-link")));
+    }
+
+    [Fact]
     public void Report_view_model_totals_tax_the_discounted_amount_and_subtract_payments()
     {
         var model = new EX_InvoiceReportViewModel { InvoiceItems = Items(), InvoicePayments = [Payment()] };
