@@ -115,6 +115,7 @@ public partial class TicketEditOffcanvas : ComponentBase, IAsyncDisposable
     private bool IsNew { get; set; }
 
     private bool _saving { get; set; } = false;
+    private bool _saveSucceeded = false;
 
     /// <summary>
     /// The title shows the ticket number only when editing an existing ticket.
@@ -211,6 +212,7 @@ public partial class TicketEditOffcanvas : ComponentBase, IAsyncDisposable
         }
         // On failure, server validation messages are mapped onto the form and pending files are
         // kept for the next attempt.
+        _saveSucceeded = response.HttpResponseMessage.IsSuccessStatusCode;
         if(response.HttpResponseMessage.IsSuccessStatusCode)
         {
             // Uploaded files are linked only after the ticket save succeeds, using the returned
@@ -582,11 +584,13 @@ public partial class TicketEditOffcanvas : ComponentBase, IAsyncDisposable
         {
             return;
         }
-        // Only a valid form is submitted. The panel then hides whatever the server answered, since
-        // OnValidSubmit reports failures through messages.
+        // Only a valid form is submitted. The panel hides only when the server accepted the save;
+        // after a failure it stays open with the server's messages and the unsaved edits.
         if (EditContext.Validate())
         {
             await OnValidSubmit(EditContext);
+            if (!_saveSucceeded)
+                return;
             await _offcanvas.HideAsync();
         }
     }
