@@ -116,6 +116,7 @@ public partial class TicketEditOffcanvas : ComponentBase, IAsyncDisposable
 
     private bool _saving { get; set; } = false;
     private bool _saveSucceeded = false;
+    private Dictionary<string, TicketFile> _uploadedFileIds = new Dictionary<string, TicketFile>();
 
     /// <summary>
     /// The title shows the ticket number only when editing an existing ticket.
@@ -746,7 +747,7 @@ public partial class TicketEditOffcanvas : ComponentBase, IAsyncDisposable
             {
                 // The file is only held in memory here. It is saved with the ticket in
                 // OnValidSubmit.
-                _addedTicketFiles.Add(new TicketFile()
+                var ticketFile = new TicketFile()
                 {
                     FileName = uploadedFile.FileName,
                     ContentType = uploadedFile.ContentType,
@@ -755,8 +756,18 @@ public partial class TicketEditOffcanvas : ComponentBase, IAsyncDisposable
                     OriginalFolderName = uploadedFile.OriginalFolderName,
                     Url = uploadedFile.Url,
                     AzureFileId = uploadedFile.Id,
-                });
+                };
+                _addedTicketFiles.Add(ticketFile);
+                foreach (var file in e.Files)
+                    _uploadedFileIds[file.Id] = ticketFile;
             }
+        }
+        else if (e.Operation == UploadOperationType.Remove)
+        {
+            // A file removed in the upload widget is no longer saved with the ticket.
+            foreach (var file in e.Files)
+                if (_uploadedFileIds.Remove(file.Id, out var removedFile))
+                    _addedTicketFiles.Remove(removedFile);
         }
         // Progress resets after every operation type, removals included.
         _fileUploadProgressValue = 0;
