@@ -60,6 +60,7 @@ namespace QuareVex.Client.Pages.Clients
         private TelerikNotification NotificationComponent { get; set; }
         private TelerikUpload _upload;
         private List<QuareVex.Shared.Entities.ClientFile> _addedClientFiles = new List<QuareVex.Shared.Entities.ClientFile>();
+        private Dictionary<string, QuareVex.Shared.Entities.ClientFile> _uploadedFileIds = new Dictionary<string, QuareVex.Shared.Entities.ClientFile>();
         private List<ClientFileViewModel> _clientFiles;
         private DeleteClientFileModal _deleteFileModal;
         private EditContext EditContext { get; set; }
@@ -372,8 +373,8 @@ namespace QuareVex.Client.Pages.Clients
 
         public async void UploadOnSuccess(UploadSuccessEventArgs e)
         {
-            // Only a completed upload adds a pending file. Other operations just reset the
-            // progress state below.
+            // A completed upload adds a pending file and a removal in the widget takes it out again.
+            // Every operation resets the progress state below.
             if (e.Operation == UploadOperationType.Upload)
             {
                 // Property names in the upload response are matched case-insensitively.
@@ -384,8 +385,17 @@ namespace QuareVex.Client.Pages.Clients
 
                 if (uploadResponse != null)
                 {
-                    _addedClientFiles.Add(new QuareVex.Shared.Entities.ClientFile() { FileName = uploadResponse.FileName, ContentType = uploadResponse.ContentType, FileSizeInBytes = uploadResponse.FileSizeInBytes, OriginalFileName = uploadResponse.OriginalFileName, OriginalFolderName = uploadResponse.OriginalFolderName, Url = uploadResponse.Url, AzureFileId = uploadResponse.Id});
+                    var clientFile = new QuareVex.Shared.Entities.ClientFile() { FileName = uploadResponse.FileName, ContentType = uploadResponse.ContentType, FileSizeInBytes = uploadResponse.FileSizeInBytes, OriginalFileName = uploadResponse.OriginalFileName, OriginalFolderName = uploadResponse.OriginalFolderName, Url = uploadResponse.Url, AzureFileId = uploadResponse.Id};
+                    _addedClientFiles.Add(clientFile);
+                    foreach (var file in e.Files)
+                        _uploadedFileIds[file.Id] = clientFile;
                 }
+            }
+            else if (e.Operation == UploadOperationType.Remove)
+            {
+                foreach (var file in e.Files)
+                    if (_uploadedFileIds.Remove(file.Id, out var removedFile))
+                        _addedClientFiles.Remove(removedFile);
             }
 
             // Runs for every success event so the progress bar resets and the Save button is
