@@ -45,12 +45,18 @@ public class ProjectFileUploadOffcanvas : ComponentBase
         _saving = true;
         // Files are created one by one in upload order. If the list is empty the loop does
         // nothing, yet the panel still closes and the success message still appears.
-        foreach (var projectFile in _addedProjectFiles)
+        foreach (var projectFile in _addedProjectFiles.ToList())
         {
             // ProjectId is stamped at save time rather than at upload time, so every collected
             // file is attached to the project that is current when Save is clicked.
             projectFile.ProjectId = ProjectId;
-            await CustomerProjectService.CreateProjectFile(projectFile);
+            if (!(await CustomerProjectService.CreateProjectFile(projectFile)).IsSuccessStatusCode)
+            {
+                // The panel stays open with the files not yet created, for another try.
+                MessengerService.AddError("An error has occurred. Please try again.");
+                return;
+            }
+            _addedProjectFiles.Remove(projectFile);
         }
 
         _saving = false;
@@ -58,8 +64,7 @@ public class ProjectFileUploadOffcanvas : ComponentBase
         // parent therefore reacts only after the panel is gone.
         await _uploadOffcanvas.HideAsync();
         await OffcanvasClosed.InvokeAsync();
-        // The message is shown only if every CreateProjectFile call above returned without
-        // throwing.
+        // The message is shown only if every CreateProjectFile call above succeeded.
         MessengerService.AddInformation("File(s) added successfully");
     }
 
