@@ -48,18 +48,29 @@ public partial class TestFileUploadOffcanvas : ComponentBase
 
         StateHasChanged();
 
-        // Files are created one at a time in staged order. If a call throws, _saving stays true
-        // and the panel stays open.
-        foreach (var addedFile in _addedFiles)
+        // Files are created one at a time in staged order. If a call fails or throws, the panel
+        // stays open with the files not yet created, for another try.
+        try
         {
-            // The test case id is set at save time, not at upload time, because staged files only
-            // belong to a test case once saved.
-            addedFile.TestCaseId = _testCaseId;
+            foreach (var addedFile in _addedFiles.ToList())
+            {
+                // The test case id is set at save time, not at upload time, because staged files only
+                // belong to a test case once saved.
+                addedFile.TestCaseId = _testCaseId;
 
-            await TestSuiteService.CreateTestCaseUserInputFile(addedFile);
+                if (!(await TestSuiteService.CreateTestCaseUserInputFile(addedFile)).IsSuccessStatusCode)
+                {
+                    MessengerService.AddError("An error has occurred. Please try again.");
+                    return;
+                }
+                _addedFiles.Remove(addedFile);
+            }
         }
-
-        _saving = false;
+        finally
+        {
+            _saving = false;
+            StateHasChanged();
+        }
 
         await _uploadOffcanvas.HideAsync();
 
