@@ -48,6 +48,7 @@ namespace QuareVex.Client.Pages.Administration.Employees
         private bool IsNew;
         private bool _formIsDirty;
         private bool _saving;
+        private bool _saveSucceeded;
 
         private string Title => IsNew ? "Add Employee" : "Edit Employee";
 
@@ -180,6 +181,7 @@ namespace QuareVex.Client.Pages.Administration.Employees
 
             // Only 200 OK counts as success. Any other status, including other 2xx codes, shows
             // the generic error.
+            _saveSucceeded = response.StatusCode == HttpStatusCode.OK;
             if (response.StatusCode == HttpStatusCode.OK)
             {
                 MessengerService.AddInformation(IsNew ? "Employee created successfully." : "Employee updated successfully.");
@@ -233,6 +235,8 @@ namespace QuareVex.Client.Pages.Administration.Employees
             if (EditContext.Validate())
             {
                 await OnValidSubmit();
+                if (!_saveSucceeded)
+                    return;
                 await OffcanvasClosed.InvokeAsync();
                 await _editOffcanvas!.HideAsync();
             }
