@@ -85,6 +85,10 @@ public partial class PostReplyEditOffcanvas : ComponentBase
         {
             await LoadPostFiles();
         }
+        else
+        {
+            _files = new();
+        }
         
         _loading = false;
     }
