@@ -48,6 +48,12 @@ public class SprintReviewsPageTests : ClientPageContext
     private static List<(string, bool)> Stories(IRenderedComponent<EditSprintReview> page) =>
         StoryRows(page).Select(r => (r.TextContent.Split("Story ")[1].Trim()[..1], r.QuerySelector("input[type=checkbox]")!.HasAttribute("checked"))).ToList();
 
+    private static List<AngleSharp.Dom.IElement> FeedbackRows(IRenderedComponent<EditSprintReview> page) =>
+        page.FindAll("tr[draggable]").Where(r => !r.TextContent.Contains("Story ")).ToList();
+
+    private static List<(string, bool)> Feedback(IRenderedComponent<EditSprintReview> page) =>
+        FeedbackRows(page).Select(r => (r.QuerySelectorAll("td")[1].TextContent.Trim(), r.QuerySelector("input[type=checkbox]")!.HasAttribute("checked"))).ToList();
+
     private static async Task Drag(IRenderedComponent<EditSprintReview> page, int from, int to)
     {
         await page.InvokeAsync(() => StoryRows(page)[from].DragStart());
@@ -75,6 +81,25 @@ public class SprintReviewsPageTests : ClientPageContext
         var reloaded = Open(reviewId, 2);
         Assert.Equal([("B", true), ("A", false)], Stories(reloaded));
         Assert.Contains("Bigger logo", reloaded.Markup);
+    }
+
+    [Fact]
+    public async Task A_quick_added_feedback_item_keeps_the_earlier_items_selection_and_order()
+    {
+        var (reviewId, _) = await Review("Story A");
+        foreach (var title in new[] { "Faster search", "Darker header" })
+            await Reviews.CreateFeedbackItem(new SprintReviewFeedbackItemEditModel { Title = title, SprintReviewId = reviewId });
+        var page = Open(reviewId, 1);
+        page.WaitForAssertion(() => Assert.Equal(["Faster search", "Darker header"], Feedback(page).Select(f => f.Item1)), Wait);
+
+        await page.InvokeAsync(() => FeedbackRows(page)[1].DragStart());
+        await page.InvokeAsync(() => FeedbackRows(page)[0].Drop());
+        page.WaitForAssertion(() => Assert.Equal(["Darker header", "Faster search"], Feedback(page).Select(f => f.Item1)), Wait);
+        await page.InvokeAsync(() => FeedbackRows(page)[1].QuerySelector("input[type=checkbox]")!.Change(false));
+        await page.InvokeAsync(() => page.Find("#" + page.FindAll("label").First(l => l.TextContent.Contains("quick add")).GetAttribute("for")).Change("Bigger logo"));
+        await page.InvokeAsync(() => page.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click());
+
+        page.WaitForAssertion(() => Assert.Equal([("Darker header", true), ("Faster search", false), ("Bigger logo", true)], Feedback(page)), Wait);
     }
 
     [Fact]
