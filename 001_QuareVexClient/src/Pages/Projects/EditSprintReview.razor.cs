@@ -310,7 +310,7 @@ public partial class EditSprintReview
     /// </summary>
     private async Task HandleFeedbackItemAdded()
     {
-        _model.FeedbackItems = await SprintReviewService.GetSprintReviewFeedbackItems(SprintReviewId);
+        await ReloadFeedbackItems();
     }
 
     private async Task PreviewPdf()
