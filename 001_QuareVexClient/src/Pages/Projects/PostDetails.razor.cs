@@ -72,6 +72,7 @@ public class PostDetails : ComponentBase, IAsyncDisposable
     private TelerikUpload _upload;
     
     private HubConnection _hubConnection;
+    private bool _disposed;
     public bool IsConnected => _hubConnection is { State: HubConnectionState.Connected };
     
     [Inject]
@@ -104,7 +105,7 @@ public class PostDetails : ComponentBase, IAsyncDisposable
 
     private async Task SetupSignalR()
     {
-        if (PostId == null)
+        if (PostId == null || _disposed)
         {
             return;
         }
@@ -480,6 +481,7 @@ public class PostDetails : ComponentBase, IAsyncDisposable
 
     public async ValueTask DisposeAsync()
     {
+        _disposed = true;
         if (_hubConnection != null)
         {
             await _hubConnection.DisposeAsync();

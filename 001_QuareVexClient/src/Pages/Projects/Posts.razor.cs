@@ -78,6 +78,7 @@ public class Posts : ComponentBase, IAsyncDisposable
     private bool _projectSelectorEnabled = false;
 
     private HubConnection? _hubConnection;
+    private bool _disposed;
 
     [Inject] private IHxMessengerService MessengerService { get; set; } = null!;
     [Inject] private IHxMessageBoxService MessageBoxService { get; set; } = null!;
@@ -153,6 +154,11 @@ public class Posts : ComponentBase, IAsyncDisposable
         // is not reflected.
         var authState = AuthState.Result;
         var user = authState.User;
+
+        if (_disposed)
+        {
+            return;
+        }
 
         _hubConnection = new HubConnectionBuilder()
             .WithUrl(NavigationManager.ToAbsoluteUri("/discussionhub"), options =>
@@ -444,6 +450,7 @@ public class Posts : ComponentBase, IAsyncDisposable
     /// </summary>
     public async ValueTask DisposeAsync()
     {
+        _disposed = true;
         if (_hubConnection != null)
         {
             await _hubConnection.DisposeAsync();

@@ -54,6 +54,7 @@ public class PostDetails : ComponentBase, IAsyncDisposable
     private CustomerPostReplyEditOffcanvas _replyEditOffcanvas;
 
     private HubConnection _hubConnection;
+    private bool _disposed;
 
     private List<ProjectPostFileViewModel> _files = [];
 
@@ -113,7 +114,7 @@ public class PostDetails : ComponentBase, IAsyncDisposable
     /// <returns></returns>
     private async Task SetupSignalR()
     {
-        if (PostId == null) return;
+        if (PostId == null || _disposed) return;
 
         _hubConnection = new HubConnectionBuilder()
         .WithUrl(NavigationManager.ToAbsoluteUri("/discussionhub"), options =>
@@ -1067,6 +1068,7 @@ public class PostDetails : ComponentBase, IAsyncDisposable
     #region Dispose Model
     public async ValueTask DisposeAsync()
     {
+        _disposed = true;
         if (_hubConnection is not null)
         {
             await _hubConnection.DisposeAsync();
