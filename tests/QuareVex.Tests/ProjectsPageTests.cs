@@ -64,6 +64,59 @@ public class ProjectsPageTests : ClientPageContext
     }
 
     [Fact]
+    public async Task A_closed_epic_shows_once_show_closed_is_switched_on()
+    {
+        var project = Save("Project", """{ "name": "Portal", "isActive": true }""");
+        foreach (var (name, status) in new[] { ("Login", null), ("Legacy import", ProjectEpicStatusIds.Closed) })
+            await Services.GetRequiredService<HttpClient>().PostAsJsonAsync("api/Project/CreateProjectEpic", new ProjectEpicEditModel { Name = name, ProjectId = project, EpicStatusId = status });
+        var planner = Render<ProjectPlanner>(p => p.Add(x => x.ProjectId, project));
+        planner.WaitForAssertion(() => Assert.Contains(planner.FindAll("h5"), h => h.TextContent == "Login"), Wait);
+        Assert.DoesNotContain(planner.FindAll("h5"), h => h.TextContent == "Legacy import");
+
+        var showClosed = planner.FindAll("label").First(l => l.TextContent == "Show Closed").GetAttribute("for");
+        planner.Find($"#{showClosed}").Change(true);
+
+        planner.WaitForAssertion(() => Assert.Contains(planner.FindAll("h5"), h => h.TextContent == "Legacy import"), Wait);
+    }
+
+    [Fact]
+    public async Task A_story_dropped_first_in_its_epic_takes_the_first_priority()
+    {
+        var project = Save("Project", """{ "name": "Portal", "isActive": true }""");
+        var created = await Services.GetRequiredService<HttpClient>().PostAsJsonAsync("api/Project/CreateProjectEpic", new ProjectEpicEditModel { Name = "Login", ProjectId = project });
+        var epic = (await created.Content.ReadFromJsonAsync<ProjectEpicEditModel>())!.EpicId;
+        var stories = new[] { "Sign-in form", "Password reset", "Remember me" }.Select((name, i) =>
+            Save("ProjectStory", $$"""{ "name": "{{name}}", "epicId": "{{epic}}", "projectId": "{{project}}", "statusId": "{{ProjectStoryStatusIds.Planned}}", "generalPriority": {{i}} }""")).ToList();
+        var planner = Render<ProjectPlanner>(p => p.Add(x => x.ProjectId, project));
+        planner.WaitForAssertion(() => Assert.Equal(3, planner.FindAll(".plk-dd-draggable").Count), Wait);
+
+        await planner.InvokeAsync(() => planner.FindAll(".plk-dd-draggable")[2].DragStart());
+        await planner.InvokeAsync(() => planner.FindAll(".plk-dd-draggable")[0].Drop());
+
+        planner.WaitForAssertion(() => Assert.Equal([1, 2, 0], stories.Select(id => (int?)Store.Find("ProjectStory", id)!["generalPriority"])), Wait);
+    }
+
+    [Fact]
+    public void The_power_table_shows_the_project_it_is_moved_to()
+    {
+        var projects = new[] { ("Portal", "Sign-in form"), ("Kiosk", "Receipt printer") }.Select(x =>
+        {
+            var project = Save("Project", $$"""{ "name": "{{x.Item1}}", "isActive": true }""");
+            var epic = Save("ProjectEpic", $$"""{ "name": "Main", "projectId": "{{project}}", "displayOrder": 0 }""");
+            Save("ProjectStory", $$"""{ "name": "{{x.Item2}}", "epicId": "{{epic}}", "projectId": "{{project}}", "statusId": "{{ProjectStoryStatusIds.Planned}}" }""");
+            return project;
+        }).ToList();
+        var table = Render<PowerTable>(p => p.Add(x => x.ProjectId, projects[0]));
+        table.WaitForAssertion(() => Assert.Contains("Sign-in form", table.Find("table tbody").TextContent), Wait);
+
+        table.Render(p => p.Add(x => x.ProjectId, projects[1]));
+
+        table.WaitForAssertion(() => Assert.Contains("Receipt printer", table.Find("table tbody").TextContent), Wait);
+        Assert.Contains("Project PowerTable - Kiosk", table.Markup);
+        Assert.DoesNotContain("Sign-in form", table.Find("table tbody").TextContent);
+    }
+
+    [Fact]
     public async Task An_epic_deleted_in_its_editor_leaves_the_planner_at_once()
     {
         var project = Save("Project", """{ "name": "Dock Portal", "isActive": true }""");
