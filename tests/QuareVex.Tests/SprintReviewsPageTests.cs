@@ -60,6 +60,48 @@ public class SprintReviewsPageTests : ClientPageContext
         await page.InvokeAsync(() => StoryRows(page)[to].Drop());
     }
 
+    /// <summary>A client with a project per name, each with a draft review of one sprint.</summary>
+    private async Task<(string ClientId, List<string> ProjectIds)> ClientReviews(params string[] projects)
+    {
+        var client = Save("Client", """{ "name": "Acme", "isActive": true }""");
+        var sprint = Save("Sprint", """{ "name": "Sprint 1" }""");
+        var ids = projects.Select(name => Save("Project", $$"""{ "name": "{{name}}", "clientId": "{{client}}" }""")).ToList();
+        foreach (var project in ids)
+            await Reviews.CreateSprintReview(new SprintReviewAddEditModel { ProjectId = project, SprintId = sprint, StatusId = SprintReviewStatusIds.Draft });
+        return (client, ids);
+    }
+
+    [Fact]
+    public async Task The_reviews_list_follows_a_change_of_project()
+    {
+        var (client, projects) = await ClientReviews("Website Rebuild", "Mobile App");
+        var page = Render<SprintReviews>(p => p.Add(x => x.ClientId, client).Add(x => x.ProjectId, projects[0]));
+        page.WaitForAssertion(() => Assert.Contains("Website Rebuild", page.Find("table tbody").TextContent), Wait);
+
+        page.Render(p => p.Add(x => x.ClientId, client).Add(x => x.ProjectId, projects[1]));
+
+        page.WaitForAssertion(() =>
+        {
+            Assert.Contains("Mobile App", page.Find("table tbody").TextContent);
+            Assert.DoesNotContain("Website Rebuild", page.Find("table tbody").TextContent);
+        }, Wait);
+    }
+
+    [Fact]
+    public async Task Clear_empties_the_sprint_chosen_in_the_reviews_list()
+    {
+        var (client, projects) = await ClientReviews("Website Rebuild");
+        var page = Render<SprintReviews>(p => p.Add(x => x.ClientId, client).Add(x => x.ProjectId, projects[0]));
+        var sprints = "#" + page.WaitForElement("label:contains('Sprints')", Wait).GetAttribute("for");
+        await page.InvokeAsync(() => page.Find(sprints).Click());
+        await page.InvokeAsync(() => page.FindAll("li label").Single(l => l.TextContent == "Sprint 1").QuerySelector("input")!.Change(true));
+        page.WaitForAssertion(() => Assert.Equal("Sprint 1", page.Find(sprints).TextContent), Wait);
+
+        await page.InvokeAsync(() => page.FindAll("button").Single(b => b.TextContent.Trim() == "Clear").Click());
+
+        page.WaitForAssertion(() => Assert.Equal("-all sprints-", page.Find(sprints).TextContent), Wait);
+    }
+
     [Fact]
     public async Task A_quick_added_item_lists_and_a_reload_keeps_the_saved_selection_and_order()
     {
