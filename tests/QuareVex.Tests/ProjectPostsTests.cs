@@ -58,6 +58,38 @@ public class ProjectPostsTests : ClientPageContext
         Assert.Contains("Yes, 1 June works", page.Markup);
     }
 
+    [Fact]
+    public async Task A_post_moved_to_another_client_drops_the_first_clients_users()
+    {
+        var acme = Save("Client", """{ "name": "Acme", "isActive": true }""");
+        var globex = Save("Client", """{ "name": "Globex", "isActive": true }""");
+        Save("Project", $$"""{ "name": "Portal", "clientId": "{{acme}}" }""");
+        var kiosk = Save("Project", $$"""{ "name": "Kiosk", "clientId": "{{globex}}" }""");
+        var ann = Save("User", $$"""{ "firstName": "Ann", "lastName": "Lee", "clientId": "{{acme}}" }""");
+        var editor = Render<PostEditOffcanvas>();
+        await editor.InvokeAsync(() => editor.Instance.Show());
+        AngleSharp.Dom.IElement Input(string label) => editor.Find("#" + editor.FindAll("label").First(l => l.TextContent == label).GetAttribute("for"));
+        string Option(string label, string text) => Input(label).QuerySelectorAll("option").First(o => o.TextContent == text).GetAttribute("value")!;
+
+        editor.WaitForAssertion(() => Assert.Contains("Acme", Input("Client").TextContent), TimeSpan.FromSeconds(10));
+        await editor.InvokeAsync(() => Input("Client").Change(Option("Client", "Acme")));
+        editor.WaitForAssertion(() => Assert.Contains("Portal", Input("Project").TextContent), TimeSpan.FromSeconds(10));
+        await editor.InvokeAsync(() => Input("Project").Change(Option("Project", "Portal")));
+        await editor.InvokeAsync(() => Input("Assigned Client Users").Click());
+        await editor.InvokeAsync(() => editor.FindAll("li label").Single(l => l.TextContent == "Ann Lee").QuerySelector("input")!.Change(true));
+        await editor.InvokeAsync(() => Input("Client").Change(Option("Client", "Globex")));
+        editor.WaitForAssertion(() => Assert.Contains("Kiosk", Input("Project").TextContent), TimeSpan.FromSeconds(10));
+        await editor.InvokeAsync(() => Input("Project").Change(Option("Project", "Kiosk")));
+        await editor.InvokeAsync(() => Input("Post Title").Change("Launch date"));
+        await editor.InvokeAsync(() => editor.Find("textarea").Change("Is 1 June fine?"));
+        await editor.InvokeAsync(() => editor.Find("form#post-edit-form").SubmitAsync());
+
+        editor.WaitForAssertion(() => Assert.Single(Store["ProjectPost"]), TimeSpan.FromSeconds(10));
+        var post = Store["ProjectPost"].Single();
+        Assert.Equal((globex, kiosk), (post["clientId"]?.ToString(), post["projectId"]?.ToString()));
+        Assert.DoesNotContain(ann, post["assignedClientUserIds"]?.AsArray().Select(x => x?.ToString()) ?? []);
+    }
+
     private static IEnumerable<string> Errors(object model)
     {
         var results = new List<ValidationResult>();
