@@ -3,9 +3,11 @@ using System.Reflection;
 using AngleSharp.Dom;
 using Bunit;
 using Microsoft.AspNetCore.Components;
+using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Components.Forms;
 using QuareVex.Client.Pages.Tickets;
 using QuareVex.Shared.Constants.Tickets;
+using QuareVex.Shared.Models.Billables;
 using QuareVex.Shared.Models.Tickets;
 using Xunit;
 
@@ -82,6 +84,61 @@ public class TicketsPageTests : ClientPageContext
         await AddComment(editor, "Reproduced on Chrome", false);
         editor.WaitForAssertion(() => Assert.Contains("Comments (1)", editor.Markup), Wait);
         Assert.Contains("Reproduced on Chrome", editor.Markup);
+    }
+
+    private static async Task UploadFile(IRenderedComponent<TicketEditOffcanvas> editor, string name)
+    {
+        await editor.InvokeAsync(() => editor.FindAll("button.nav-link").First(b => b.TextContent.StartsWith("Files")).Click());
+        editor.FindComponent<InputFile>().UploadFiles(InputFileContent.CreateFromText("Steps", name));
+        editor.WaitForAssertion(() => Assert.Contains(name, editor.Find(".text-success").TextContent), Wait);
+    }
+
+    [Fact]
+    public async Task A_file_uploaded_to_a_ticket_closed_unsaved_is_not_attached_to_the_next_ticket_saved()
+    {
+        var first = Save("Ticket", """{ "name": "Slow reports", "ticketNumber": 3, "typeId": "t", "projectId": "p", "isActive": true }""");
+        var second = Save("Ticket", """{ "name": "Broken link", "ticketNumber": 4, "typeId": "t", "projectId": "p", "isActive": true }""");
+        var box = Render<HxMessageBoxHost>();
+        var editor = RenderEditor();
+        await editor.InvokeAsync(() => editor.Instance.AddEditAsync(first));
+        editor.WaitForAssertion(() => Assert.Contains("Edit Ticket #3", editor.Markup), Wait);
+        await UploadFile(editor, "first.txt");
+        await editor.InvokeAsync(() => editor.FindAll("button").First(b => b.TextContent.Trim() == "Cancel").Click());
+        box.WaitForAssertion(() => box.FindAll("button").First(b => b.TextContent.Trim() == "OK").Click(), Wait);
+
+        await editor.InvokeAsync(() => editor.Instance.AddEditAsync(second));
+        editor.WaitForAssertion(() => Assert.Contains("Edit Ticket #4", editor.Markup), Wait);
+        await UploadFile(editor, "second.txt");
+        await editor.InvokeAsync(() => editor.Find("form#EditForm").Submit());
+
+        string[] Files(string ticket) => Store["TicketFile"].Where(f => (string)f["ticketId"] == ticket).Select(f => (string)f["originalFileName"]).ToArray();
+        editor.WaitForAssertion(() => Assert.Contains("second.txt", Files(second)), Wait);
+        Assert.Equal(["second.txt"], Files(second));
+        Assert.Empty(Files(first));
+    }
+
+    [Fact]
+    public async Task A_billable_added_after_choosing_a_client_for_a_ticket_belongs_to_that_ticket()
+    {
+        var client = Save("Client", """{ "name": "Acme", "isActive": true }""");
+        var first = Save("Ticket", $$"""{ "name": "Slow reports", "ticketNumber": 3, "typeId": "t", "projectId": "p", "clientId": "{{client}}", "isActive": true }""");
+        var second = Save("Ticket", """{ "name": "Broken link", "ticketNumber": 4, "typeId": "t", "projectId": "p", "isActive": true }""");
+        var editor = RenderEditor();
+        await editor.InvokeAsync(() => editor.Instance.AddEditAsync(first));
+        editor.WaitForAssertion(() => Assert.Contains("Edit Ticket #3", editor.Markup), Wait);
+
+        await editor.InvokeAsync(() => editor.Instance.AddEditAsync(second));
+        editor.WaitForAssertion(() => Assert.Contains("Edit Ticket #4", editor.Markup), Wait);
+        editor.WaitForAssertion(() => Assert.Contains("Acme", Labelled(editor, "Client", "select").TextContent), Wait);
+        await editor.InvokeAsync(() => Choose(Labelled(editor, "Client", "select"), "Acme"));
+        editor.WaitForAssertion(() => Assert.False(editor.FindAll("button.nav-link").First(b => b.TextContent == "Billables").HasAttribute("disabled")), Wait);
+        await editor.InvokeAsync(() => editor.FindAll("button.nav-link").First(b => b.TextContent == "Billables").Click());
+        editor.WaitForAssertion(() => Assert.Single(editor.FindComponents<EditForm>(), f => f.Instance.Model is BillableEditModel), Wait);
+        var form = editor.FindComponents<EditForm>().Single(f => f.Instance.Model is BillableEditModel).Instance;
+        await editor.InvokeAsync(() => form.OnValidSubmit.InvokeAsync(form.EditContext));
+
+        editor.WaitForAssertion(() => Assert.Single(Store["Billable"]), Wait);
+        Assert.Equal(second, (string)Store["Billable"].Single()["ticketId"]);
     }
 
     [Fact]
