@@ -14,7 +14,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J13: the account types page edits what a type allows and what it gives by default.
+// The account types page edits what a type allows and what it gives by default.
 public class AccountTypesPageTests : ClientPageContext
 {
     private IRenderedComponent<AccountTypesIndex> _page;

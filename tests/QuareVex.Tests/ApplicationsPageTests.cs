@@ -14,7 +14,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J18: the applications page lists what the application service made, and offers the release once one deploys it.
+// The applications page lists what the application service made, and offers the release once one deploys it.
 public class ApplicationsPageTests : ClientPageContext
 {
     [Fact]

@@ -16,7 +16,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J10: billables made through the billables service, invoiced as a batch, show as one invoice of their sum on the invoices page.
+// Billables made through the billables service, invoiced as a batch, show as one invoice of their sum on the invoices page.
 public class BillingPageTests : ClientPageContext
 {
     [Fact]
@@ -89,7 +89,7 @@ public class BillingPageTests : ClientPageContext
     }
 }
 
-// J10: of a ticket's story and a plain story of the current sprint, the Support tab lists the ticket's story at its client's rate, and the billing table lists both.
+// Of a ticket's story and a plain story of the current sprint, the Support tab lists the ticket's story at its client's rate, and the billing table lists both.
 public class BillingSupportTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J3: the clients page creates a client through its editor and then lists it in its grid.
+// The clients page creates a client through its editor and then lists it in its grid.
 public class ClientsPageTests : ClientPageContext
 {
     [Fact]

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J25: a customer user's projects page creates a project for the user's client and lists the client's projects only.
+// A customer user's projects page creates a project for the user's client and lists the client's projects only.
 public class CustomerProjectsTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);

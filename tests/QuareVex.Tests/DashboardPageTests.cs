@@ -13,7 +13,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J2: the company dashboard counts the stored stories; the customer dashboard shows its client's figures.
+// The company dashboard counts the stored stories; the customer dashboard shows its client's figures.
 public class DashboardPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);

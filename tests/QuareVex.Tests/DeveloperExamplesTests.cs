@@ -11,7 +11,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J26: the invoice example shows the totals of what was posted for an invoice; the rules its pages rest on.
+// The invoice example shows the totals of what was posted for an invoice; the rules its pages rest on.
 public class DeveloperExamplesTests : ClientPageContext
 {
     private static List<EX_InvoiceItem> Items(string? invoiceId = null) =>

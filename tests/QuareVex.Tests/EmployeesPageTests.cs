@@ -15,7 +15,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J15: employees are added through their editor, and the grid counts each one's sick days this year against the days allowed.
+// Employees are added through their editor, and the grid counts each one's sick days this year against the days allowed.
 public class EmployeesPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
@@ -68,7 +68,7 @@ public class EmployeesPageTests : ClientPageContext
     }
 }
 
-// J15: the resource allocation page narrowed to a project shows, on each card, only the hours allocated to that project.
+// The resource allocation page narrowed to a project shows, on each card, only the hours allocated to that project.
 public class ResourceAllocationPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);

@@ -22,7 +22,7 @@ public class SidebarTests : ClientPageContext
     }
 }
 
-// J28: the consent card shows until the visitor accepts the cookie policy, and stays away once accepted.
+// The consent card shows until the visitor accepts the cookie policy, and stays away once accepted.
 public class FrameTests : BunitContext
 {
     public FrameTests() => Services.AddScoped<StateContainer>();

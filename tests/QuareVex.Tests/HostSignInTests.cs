@@ -13,7 +13,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J1: through the host stand-in in-process, unsigned visitors are sent to sign-in and a signed-in
+// Through the host stand-in in-process, unsigned visitors are sent to sign-in and a signed-in
 // System Admin gets pages, also the not-found one, whose persisted UserInfo carries the claims PolicyConfig checks.
 public class HostSignInTests : IClassFixture<WebApplicationFactory<Program>>
 {

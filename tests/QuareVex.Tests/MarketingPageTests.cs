@@ -10,7 +10,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J20: the email campaign editor adds recipients from the stored web contacts and sends the campaign.
+// The email campaign editor adds recipients from the stored web contacts and sends the campaign.
 public class MarketingPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);

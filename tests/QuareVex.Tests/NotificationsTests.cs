@@ -8,7 +8,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J28: a new record notifies each other active user of the tenant who may see it: the company users of any record, a customer user only of its own client's.
+// A new record notifies each other active user of the tenant who may see it: the company users of any record, a customer user only of its own client's.
 public class NotificationsTests : ClientPageContext
 {
     [Fact]

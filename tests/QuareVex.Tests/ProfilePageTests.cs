@@ -13,7 +13,7 @@ using static QuareVex.Shared.Extensions.FileServiceImageSizeExtensions;
 
 namespace QuareVex.Tests;
 
-// J24: the profile page shows the signed-in user's record, and its modal saves changes to it.
+// The profile page shows the signed-in user's record, and its modal saves changes to it.
 public class ProfilePageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);

@@ -14,7 +14,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J5: a project discussion post gets replies on its details page.
+// A project discussion post gets replies on its details page.
 public class ProjectPostsTests : ClientPageContext
 {
     // The page's hub connection needs a listening host: a second one on a free local port.

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J4: the project editor saves a project through ProjectService; the projects page lists it; the planner counts and sums its epics' stories and drops an epic deleted in its editor.
+// The project editor saves a project through ProjectService; the projects page lists it; the planner counts and sums its epics' stories and drops an epic deleted in its editor.
 public class ProjectsPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J22: the all-projects report lists the stored stories with hour totals, narrowed by client; the daily report totals each user's completed stories.
+// The all-projects report lists the stored stories with hour totals, narrowed by client; the daily report totals each user's completed stories.
 public class ReportsPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);

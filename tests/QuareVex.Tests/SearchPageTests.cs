@@ -8,7 +8,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J21: the search page lists the stories, comments and checklist items that hold the search text.
+// The search page lists the stories, comments and checklist items that hold the search text.
 public class SearchPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J23: what the mail routes would send is listed as SendGrid messages, newest first, each with its events.
+// What the mail routes would send is listed as SendGrid messages, newest first, each with its events.
 public class SendgridEventsPageTests : ClientPageContext
 {
     private IRenderedComponent<SendgridEventsPage> _page;

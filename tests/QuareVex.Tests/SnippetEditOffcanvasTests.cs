@@ -12,7 +12,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J28: the snippet editor saves a snippet of the statement's type, lists it when reopened and deletes it; Share to Slack needs a channel.
+// The snippet editor saves a snippet of the statement's type, lists it when reopened and deletes it; Share to Slack needs a channel.
 public class SnippetEditOffcanvasTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J6: a review of a project's sprint, edited on its page: feedback items quick-added, stories chosen and ordered, kept by a reload.
+// A review of a project's sprint, edited on its page: feedback items quick-added, stories chosen and ordered, kept by a reload.
 public class SprintReviewsPageTests : ClientPageContext
 {
     public SprintReviewsPageTests() : base(hubs: true) => Services.AddBlazoredLocalStorage();

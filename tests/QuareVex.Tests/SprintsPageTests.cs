@@ -10,7 +10,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J16: the sprints page creates the first sprint through its editor; "New Sprint" then proposes the next one from it.
+// The sprints page creates the first sprint through its editor; "New Sprint" then proposes the next one from it.
 public class SprintsPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J9: the statement editor saves a new statement only once it has a title, reloads it with its number, and the list counts it by status.
+// The statement editor saves a new statement only once it has a title, reloads it with its number, and the list counts it by status.
 public class StatementsOfWorkPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J7: a story made through ProjectService stands on the storyboard in its status column, counted in the column's footer.
+// A story made through ProjectService stands on the storyboard in its status column, counted in the column's footer.
 public class StoryboardPageTests() : ClientPageContext(true)
 {
     [Fact]

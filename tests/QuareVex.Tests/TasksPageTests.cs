@@ -12,7 +12,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J11: the tasks page lists the tasks made through the task service, with client and status names; a past due date shows red until the task is completed.
+// The tasks page lists the tasks made through the task service, with client and status names; a past due date shows red until the task is completed.
 public class TasksPageTests : ClientPageContext
 {
     [Fact]

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J27: the team drives page walks the seeded drive tree level by level and creates a doc in the clicked folder.
+// The team drives page walks the seeded drive tree level by level and creates a doc in the clicked folder.
 public class TeamDrivesPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);

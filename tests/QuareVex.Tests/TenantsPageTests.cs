@@ -10,7 +10,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J17: tenants are added through the tenant page's editor and listed; an integration's type settings come back in its editor.
+// Tenants are added through the tenant page's editor and listed; an integration's type settings come back in its editor.
 public class TenantsPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J19: a suite's page quick-adds test cases (typed text, Enter) and counts the passes and fails the users gave, a failed case's row in red.
+// A suite's page quick-adds test cases (typed text, Enter) and counts the passes and fails the users gave, a failed case's row in red.
 public class TestSuitesPageTests : ClientPageContext
 {
     [Fact]

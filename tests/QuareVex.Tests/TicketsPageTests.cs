@@ -13,7 +13,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J8: the ticket editor, opened empty, saves a ticket through TicketService and lists a comment added to it.
+// The ticket editor, opened empty, saves a ticket through TicketService and lists a comment added to it.
 public class TicketsPageTests : ClientPageContext
 {
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(15);

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J12: time-off requests are submitted through the editor and decided by a holder of ApprovePto.
+// Time-off requests are submitted through the editor and decided by a holder of ApprovePto.
 public class TimeOffPageTests : ClientPageContext
 {
     private IRenderedComponent<TimeOff> _page;

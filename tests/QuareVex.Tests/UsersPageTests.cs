@@ -20,7 +20,7 @@ using Xunit;
 
 namespace QuareVex.Tests;
 
-// J14: the users page adds users of the types the viewer may give, with their permissions.
+// The users page adds users of the types the viewer may give, with their permissions.
 public class UsersPageTests : ClientPageContext
 {
     private IRenderedComponent<UserGridPage> _page;
