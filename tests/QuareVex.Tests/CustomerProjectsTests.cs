@@ -2,8 +2,10 @@ using System.ComponentModel.DataAnnotations;
 using System.Security.Claims;
 using Bunit;
 using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.DependencyInjection.Extensions;
+using QuareVex.Client.Pages.Customer.Projects;
 using QuareVex.Server;
 using QuareVex.Shared.Models.Customers.Projects;
 using CustomerProjects = QuareVex.Client.Pages.Customer.Projects.Index;
@@ -32,6 +34,28 @@ public class CustomerProjectsTests : ClientPageContext
         page.Find(".offcanvas.show form").Submit();
 
         page.WaitForAssertion(() => Assert.Equal(["Portal Revamp"], page.FindAll(".flex-wrap h5").Select(h => h.TextContent.Trim())), Wait);
+    }
+
+    [Fact]
+    public async Task The_story_editors_Save_stores_the_story_and_closes_the_panel()
+    {
+        var acme = Save("Client", """{ "name": "Acme" }""");
+        var project = Save("Project", $$"""{ "name": "Portal", "isActive": true, "clientId": "{{acme}}" }""");
+        var epic = Save("ProjectEpic", $$"""{ "name": "Checkout", "projectId": "{{project}}" }""");
+        var carol = Save("User", $$"""{ "firstName": "Carol", "lastName": "Buyer", "email": "carol@acme.test", "clientId": "{{acme}}", "accountTypes": ["Customer User"] }""");
+        Services.RemoveAll<AuthenticationStateProvider>();
+        Services.AddSingleton<AuthenticationStateProvider>(new SignedIn(Account.Principal(Store, Store.Find("User", carol)!)));
+        await Services.GetRequiredService<HttpClient>().PostAsync("/Account/Login", new FormUrlEncodedContent(new Dictionary<string, string> { ["userId"] = carol }));
+
+        var editor = Render<ProjectStoryEditOffcanvas>();
+        await editor.InvokeAsync(() => editor.Instance.AddEditAsync(project, epic));
+        editor.WaitForAssertion(() => Assert.Contains("New Story", editor.Find(".offcanvas.show").TextContent), Wait);
+        await editor.InvokeAsync(() => editor.FindAll("label").First(l => l.TextContent.Trim() == "Story Name").ParentElement!.QuerySelector("input")!.Change("Pay by card"));
+        // The click is awaited to its end, so the panel is seen as the Save left it.
+        await editor.InvokeAsync(() => editor.FindAll(".offcanvas.show button").Last(b => b.TextContent.Trim() == "Save").ClickAsync(new MouseEventArgs()));
+
+        editor.WaitForAssertion(() => Assert.Equal(["Pay by card"], Store["ProjectStory"].Where(s => (string)s["epicId"] == epic).Select(s => (string)s["name"])), Wait);
+        editor.WaitForAssertion(() => Assert.Empty(editor.FindAll(".offcanvas.show")), Wait);
     }
 
     [Theory]
