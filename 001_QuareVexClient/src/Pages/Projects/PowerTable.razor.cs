@@ -108,7 +108,7 @@ public partial class PowerTable : ComponentBase, IDisposable
             Filter = await ProjectService.GetProjectPowerTableFilter(ProjectId!) ?? new ProjectPowerTableFilterModel();
             Filter.ProjectId = ProjectId;
             _projectModel = await ProjectService.GetProjectDetailsModel(ProjectId!);
-            _epics = await LoadEpics(ProjectId!);
+            await InitializeEpics();
             _selectedStories = null;
             _grid?.SelectedItems = Enumerable.Empty<ProjectPowerTableGridViewModel>();
             _grid?.Rebind();
