@@ -298,9 +298,9 @@ public partial class EditSprintReview
         var shown = _model.FeedbackItems ?? new List<SprintReviewFeedbackItem>();
         foreach (var item in feedbackItems)
         {
-            var previous = shown.FirstOrDefault(m => m.Id == item.Id);
-            item.IsSelected = previous?.IsSelected ?? false;
-            item.SprintReviewOrder = previous != null ? shown.IndexOf(previous) : shown.Count;
+            var index = shown.FindIndex(m => m.Id == item.Id);
+            item.IsSelected = index >= 0 && shown[index].IsSelected;
+            item.SprintReviewOrder = index >= 0 ? index : shown.Count;
         }
         _model.FeedbackItems = feedbackItems.OrderBy(m => m.SprintReviewOrder).ThenBy(m => m.DateCreatedUtc).ToList();
     }
