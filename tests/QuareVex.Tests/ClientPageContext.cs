@@ -5,6 +5,8 @@ using Bunit;
 using Havit.Blazor.Components.Web;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.AspNetCore.Mvc.Testing.Handlers;
 using Microsoft.AspNetCore.Authorization;
@@ -27,6 +29,8 @@ public class ClientPageContext : BunitContext
     public WebApplicationFactory<Program> Host { get; } = new();
 
     private readonly bool _hubs;
+
+    private WebApplicationFactory<Program>? _hubHost;
 
     public ClientPageContext() : this(false)
     {
@@ -64,6 +68,19 @@ public class ClientPageContext : BunitContext
             Services.AddSingleton<NavigationManager>(new HostNavigation(http.BaseAddress!.ToString()));
     }
 
+    /// <summary>
+    /// The pages' hub connections reach a second host on a loopback port, which announces nothing: a page's own
+    /// change then comes back on no other thread, as the browser's single thread never lets it race the page.
+    /// </summary>
+    protected void UseSilentHubHost()
+    {
+        _hubHost = new();
+        _hubHost.UseKestrel(0);
+        _hubHost.StartServer();
+        var address = _hubHost.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
+        Services.AddSingleton<NavigationManager>(new HostNavigation(address + "/"));
+    }
+
     protected Store Store => Host.Services.GetRequiredService<Store>();
 
     /// <summary>Stores a record as the pages would find it; answers its id.</summary>
@@ -72,10 +89,13 @@ public class ClientPageContext : BunitContext
     protected override void Dispose(bool disposing)
     {
         // The pages' hub connections are closed before the host stops, which would otherwise wait for them.
-        if (disposing && _hubs)
+        if (disposing && (_hubs || _hubHost != null))
             DisposeComponentsAsync().GetAwaiter().GetResult();
         if (disposing)
+        {
             Host.Dispose();
+            _hubHost?.Dispose();
+        }
         base.Dispose(disposing);
     }
 

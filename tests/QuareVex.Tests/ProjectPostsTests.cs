@@ -2,9 +2,6 @@ using System.ComponentModel.DataAnnotations;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Web;
-using Microsoft.AspNetCore.Hosting.Server;
-using Microsoft.AspNetCore.Hosting.Server.Features;
-using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using QuareVex.Client.Pages.Projects;
 using QuareVex.Client.Services.Api.Projects;
@@ -17,28 +14,8 @@ namespace QuareVex.Tests;
 // A project discussion post gets replies on its details page.
 public class ProjectPostsTests : ClientPageContext
 {
-    // The page's hub connection needs a listening host: a second one on a free local port.
-    private readonly WebApplicationFactory<Program> _hubHost = new();
-
-    public ProjectPostsTests()
-    {
-        _hubHost.UseKestrel(0);
-        _hubHost.StartServer();
-        var address = _hubHost.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>()!.Addresses.First();
-        Services.AddSingleton<NavigationManager>(new HubNavigation(address + "/"));
-    }
-
-    protected override void Dispose(bool disposing)
-    {
-        base.Dispose(disposing);
-        if (disposing)
-            _hubHost.Dispose();
-    }
-
-    private sealed class HubNavigation : NavigationManager
-    {
-        public HubNavigation(string baseUri) => Initialize(baseUri, baseUri);
-    }
+    // The page's hub connection needs a listening host.
+    public ProjectPostsTests() => UseSilentHubHost();
 
     [Fact]
     public async Task A_reply_saved_in_the_reply_editor_shows_under_the_post()
@@ -75,6 +52,8 @@ public class ProjectPostsTests : ClientPageContext
         await editor.InvokeAsync(() => Input("Client").Change(Option("Client", "Acme")));
         editor.WaitForAssertion(() => Assert.Contains("Portal", Input("Project").TextContent), TimeSpan.FromSeconds(10));
         await editor.InvokeAsync(() => Input("Project").Change(Option("Project", "Portal")));
+        // Acme's users arrive after its projects, and Portal already stands in the list of all projects.
+        editor.WaitForAssertion(() => Assert.False(Input("Assigned Client Users").HasAttribute("disabled")), TimeSpan.FromSeconds(10));
         await editor.InvokeAsync(() => Input("Assigned Client Users").Click());
         await editor.InvokeAsync(() => editor.FindAll("li label").Single(l => l.TextContent == "Ann Lee").QuerySelector("input")!.Change(true));
         await editor.InvokeAsync(() => Input("Client").Change(Option("Client", "Globex")));

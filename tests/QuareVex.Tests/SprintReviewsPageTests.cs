@@ -16,7 +16,11 @@ namespace QuareVex.Tests;
 // A review of a project's sprint, edited on its page: feedback items quick-added, stories chosen and ordered, kept by a reload.
 public class SprintReviewsPageTests : ClientPageContext
 {
-    public SprintReviewsPageTests() : base(hubs: true) => Services.AddBlazoredLocalStorage();
+    public SprintReviewsPageTests()
+    {
+        Services.AddBlazoredLocalStorage();
+        UseSilentHubHost();
+    }
 
     private static readonly TimeSpan Wait = TimeSpan.FromSeconds(30);
 
@@ -105,20 +109,21 @@ public class SprintReviewsPageTests : ClientPageContext
     [Fact]
     public async Task A_quick_added_item_lists_and_a_reload_keeps_the_saved_selection_and_order()
     {
-        var (reviewId, _) = await Review("Story A", "Story B");
+        var (reviewId, ids) = await Review("Story A", "Story B");
         var page = Open(reviewId, 2);
 
-        page.Find("#" + page.FindAll("label").First(l => l.TextContent.Contains("quick add")).GetAttribute("for")).Change("Bigger logo");
-        page.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click();
+        await page.InvokeAsync(() => page.Find("#" + page.FindAll("label").First(l => l.TextContent.Contains("quick add")).GetAttribute("for")).Change("Bigger logo"));
+        await page.InvokeAsync(() => page.FindAll("button").Single(b => b.TextContent.Trim() == "Add").Click());
         page.WaitForAssertion(() => Assert.Contains(page.FindAll("tr[draggable]"), r => r.TextContent.Contains("Bigger logo")), Wait);
 
-        StoryRows(page)[0].QuerySelector("input[type=checkbox]")!.Change(false);
-        page.FindAll("button").First(b => b.TextContent.Trim() == "Save").Click();
+        await page.InvokeAsync(() => StoryRows(page)[0].QuerySelector("input[type=checkbox]")!.Change(false));
+        page.WaitForAssertion(() => Assert.Equal([("A", false), ("B", true)], Stories(page)), Wait);
+        await page.InvokeAsync(() => page.FindAll("button").First(b => b.TextContent.Trim() == "Save").Click());
         page.WaitForAssertion(() => Assert.NotNull(Store.Find("SprintReview", reviewId)!["selectedStoryIds"]), Wait);
 
         var again = Open(reviewId, 2);
         await Drag(again, 0, 1);
-        again.WaitForAssertion(() => Assert.NotNull(Store.Find("SprintReview", reviewId)!["storyIdsInOrder"]), Wait);
+        again.WaitForAssertion(() => Assert.Equal(ids[1], Store.Find("SprintReview", reviewId)!["storyIdsInOrder"]![0]!.ToString()), Wait);
 
         var reloaded = Open(reviewId, 2);
         Assert.Equal([("B", true), ("A", false)], Stories(reloaded));
