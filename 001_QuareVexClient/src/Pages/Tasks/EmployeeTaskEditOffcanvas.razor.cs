@@ -163,7 +163,9 @@ public partial class EmployeeTaskEditOffcanvas : ComponentBase
         // Clear errors from a previous run
         _additionalErrors.Clear();
         // Setting the model to null makes the body show the loader until LoadDataAsync replaces
-        // it, so data from the previous task never flashes.
+        // it (and, at the first opening, builds the EditContext the form needs, which a render
+        // while the selectors still load would otherwise meet as null), so data from the previous
+        // task never flashes.
         _taskModel = null;
         _persistentTabId = "details";
         _formIsDirty = false;
