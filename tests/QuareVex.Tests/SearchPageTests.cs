@@ -54,12 +54,12 @@ public class SearchPageTests : ClientPageContext
         page.WaitForAssertion(() => Assert.Contains("Checkout flow", page.Find("table").TextContent), Wait);
         async Task Tick(int selector, string name)
         {
+            page.WaitForAssertion(() => Assert.False(page.FindAll("div.dropdown > button")[selector].HasAttribute("disabled")), Wait);
             await page.InvokeAsync(() => page.FindAll("div.dropdown > button")[selector].Click());
             await page.InvokeAsync(() => page.FindAll("div.dropdown label").Single(l => l.TextContent.Contains(name)).QuerySelector("input")!.Change(true));
             await page.InvokeAsync(() => page.FindAll("div.dropdown > button")[selector].Click());
         }
         await Tick(0, "Acme");
-        page.WaitForAssertion(() => Assert.False(page.FindAll("div.dropdown > button")[1].HasAttribute("disabled")), Wait);
         await Tick(1, "Portal");
         page.WaitForAssertion(() => Assert.DoesNotContain("Checkout flow", page.Find("table").TextContent), Wait);
 

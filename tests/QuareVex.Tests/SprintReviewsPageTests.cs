@@ -97,6 +97,7 @@ public class SprintReviewsPageTests : ClientPageContext
         var (client, projects) = await ClientReviews("Website Rebuild");
         var page = Render<SprintReviews>(p => p.Add(x => x.ClientId, client).Add(x => x.ProjectId, projects[0]));
         var sprints = "#" + page.WaitForElement("label:contains('Sprints')", Wait).GetAttribute("for");
+        page.WaitForAssertion(() => Assert.False(page.Find(sprints).HasAttribute("disabled")), Wait);
         await page.InvokeAsync(() => page.Find(sprints).Click());
         await page.InvokeAsync(() => page.FindAll("li label").Single(l => l.TextContent == "Sprint 1").QuerySelector("input")!.Change(true));
         page.WaitForAssertion(() => Assert.Equal("Sprint 1", page.Find(sprints).TextContent), Wait);
