@@ -125,10 +125,10 @@ public partial class AssetLinkGrid
     /// </summary>
     private void OnFilter()
     {
-        _grid!.Rebind();
         // Goes back to the first page so a narrower result set is not shown from a page past its
         // end.
-        _grid.CurrentPage = 1;
+        _grid!.CurrentPage = 1;
+        _grid.Rebind();
     }
     public void ClearFilter()
     {

@@ -389,8 +389,8 @@ public partial class Index: IAsyncDisposable
     
     private void OnFilter()
     {
-        _grid.Rebind();
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
     
     public async Task ClearFilter()

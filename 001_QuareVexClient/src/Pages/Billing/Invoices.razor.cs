@@ -236,10 +236,10 @@ public class Invoices : ComponentBase, IDisposable
 
     private void OnFilter()
     {
-        // Rebind is called before the page is reset. _grid is captured only once the grid renders,
-        // which happens only after the account is connected.
-        _grid.Rebind();
+        // The page is reset before Rebind, so the read asks for page one. _grid is captured only
+        // once the grid renders, which happens only after the account is connected.
         _grid.CurrentPage = 1;
+        _grid.Rebind();
 
     }
 

@@ -146,8 +146,8 @@ public partial class Index : ComponentBase, IDisposable
     private void OnFilter()
     {
         // A new filter can shrink the result set, so paging goes back to the first page.
-        _grid.Rebind();
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
 
     public void ClearFilter()

@@ -208,8 +208,8 @@ public partial class Google : ComponentBase, IDisposable
     /// </summary>
     private void OnFilter()
     {
-        _grid.Rebind();
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
 
     public void ClearFilter()

@@ -113,10 +113,10 @@ public partial class ProjectNotes
 
     private void OnFilter()
     {
-        _grid.Rebind();
         // Resetting to page one keeps a narrowed result from landing on a page that no longer
         // exists.
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
     public void ClearFilter()
     {

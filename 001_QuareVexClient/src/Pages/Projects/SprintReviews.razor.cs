@@ -277,8 +277,8 @@ public class SprintReviews : ComponentBase, IDisposable
     /// </summary>
     private void OnFilter()
     {
-        _grid.Rebind();
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
 
     /// <summary>

@@ -102,10 +102,10 @@ namespace QuareVex.Client.Pages.Pto
 
         private void OnFilter()
         {
-            // Rebind makes the grid call ReadItems with the current filter. The page is then reset
-            // to 1 so a narrowed result set is not shown from a page beyond its end.
-            _grid.Rebind();
+            // The page is reset to 1 first, so a narrowed result set is not shown from a page beyond
+            // its end; Rebind then makes the grid call ReadItems with the current filter.
             _grid.CurrentPage = 1;
+            _grid.Rebind();
         }
 
         public async Task ClearFilter()

@@ -145,8 +145,8 @@ public partial class AllProjects : ComponentBase, IAsyncDisposable
 
     private void OnFilter()
     {
-        _grid.Rebind();
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
 
     protected override async Task OnInitializedAsync()

@@ -94,8 +94,8 @@ public partial class SendgridEventsPage : ComponentBase
     /// </summary>
     private void OnFilter()
     {
-        _grid.Rebind();
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
 
     /// <summary>

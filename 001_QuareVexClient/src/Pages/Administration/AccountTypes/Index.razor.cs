@@ -95,10 +95,9 @@ namespace QuareVex.Client.Pages.Administration.AccountTypes
 
         private void OnFilter()
         {
-            // Rebind comes before resetting the page, so the page change applies to the freshly
-            // requested data.
-            _grid.Rebind();
+            // The page is reset before Rebind, so the fresh read asks for page one.
             _grid.CurrentPage = 1;
+            _grid.Rebind();
         }
 
         public async Task ClearFilter()

@@ -98,10 +98,10 @@ public partial class Index : ComponentBase, IDisposable
     }
     void OnFilter()
     {
-        _grid.Rebind();
         // Every filter change returns to the first page, so a narrower result set is not viewed
         // from a page beyond its end.
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
 
     public void ClearFilter()

@@ -106,8 +106,8 @@ public partial class Index : ComponentBase, IDisposable
   /// </summary>
   private void OnFilter()
   {
-    _grid.Rebind();
     _grid.CurrentPage = 1;
+    _grid.Rebind();
   }
   
   public async Task ClearFilter()

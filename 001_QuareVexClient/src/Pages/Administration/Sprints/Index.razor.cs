@@ -103,8 +103,8 @@ public partial class Index : IDisposable
     {
         // Rebind queues a fresh OnRead; resetting CurrentPage to 1 keeps a narrowed result from
         // landing on a page past its end.
-        _grid!.Rebind();
         _grid!.CurrentPage = 1;
+        _grid!.Rebind();
     }
 
     public void ClearFilter()

@@ -157,8 +157,8 @@ private bool ShowInactive
 /// </summary>
 private void OnFilter()
 {
-	_grid!.Rebind();
-	_grid.CurrentPage = 1;
+	_grid!.CurrentPage = 1;
+	_grid.Rebind();
 }
 
 /// <summary>

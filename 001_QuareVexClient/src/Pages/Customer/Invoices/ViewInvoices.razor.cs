@@ -176,8 +176,8 @@ namespace QuareVex.Client.Pages.Customer.Invoices
 		{
 			// Each filter setter calls this, so any change to search text, client ids or the paid
 			// toggle reloads the grid and returns to page one.
-			_grid.Rebind();
 			_grid.CurrentPage = 1;
+			_grid.Rebind();
 		}
 
 		public async Task ClearFilter()

@@ -157,8 +157,8 @@ public partial class ViewProposals : IDisposable
     /// </summary>
     void OnFilter()
     {
-        _grid.Rebind();
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
 
     public async Task ClearFilter()

@@ -121,10 +121,10 @@ namespace QuareVex.Client.Pages.Customer.SprintReviews
 
         private void OnFilter()
         {
-            // Rebind is requested before the page reset so the new filter applies; setting
-            // CurrentPage to 1 keeps a narrowed result from landing on a page past its end.
-            _grid.Rebind();
+            // CurrentPage is set to 1 before Rebind, so the new filter's read starts on page one and a
+            // narrowed result never lands on a page past its end.
             _grid.CurrentPage = 1;
+            _grid.Rebind();
         }
 
         public void ClearFilter()

@@ -324,10 +324,10 @@ public class CustomersGridPage : ComponentBase, IDisposable
     /// </summary>
     private void OnFilter()
     {
-        _grid.Rebind();
         // Returns to the first page so a narrower result set is not shown from a page past its
         // end.
         _grid.CurrentPage = 1;
+        _grid.Rebind();
     }
 
     public void ClearFilter()
