@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using AngleSharp.Dom;
 using Bunit;
+using Havit.Blazor.Components.Web.Bootstrap;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Web;
@@ -52,6 +53,28 @@ public class EmployeesPageTests : ClientPageContext
         _page.WaitForAssertion(() => Assert.Contains(new DateTime(DateTime.Now.Year, 1, 5).ToString("d"), _page.Find(".offcanvas.show table tbody").TextContent), Wait);
         await Click(() => _page.FindAll(".offcanvas.show button").Single(b => b.TextContent == "Close"));
         _page.WaitForAssertion(() => Assert.Contains("1 / 5", _page.Find("table tbody").TextContent), Wait);
+    }
+
+    [Fact]
+    public async Task Closing_the_delete_question_keeps_the_sick_day()
+    {
+        var employee = Save("Employee", """{"firstName": "Dana", "lastName": "Cruz"}""");
+        Save("EmployeeSickDay", $$"""{"companyEmployeeId": "{{employee}}", "dateOfSickDayUTc": "{{DateTime.Now.Year}}-01-05T00:00:00"}""");
+        var box = Render<HxMessageBoxHost>();
+        _page = Render<EmployeesIndex>();
+        _page.WaitForAssertion(() => Assert.Single(_page.FindAll("table tbody .bi-pencil-fill")), Wait);
+        await Click(() => _page.Find("table tbody .bi-pencil-fill"));
+        _page.WaitForAssertion(() => Assert.Equal("Dana", _page.Find(".offcanvas.show input").GetAttribute("value")), Wait);
+        await Click(() => _page.FindAll(".offcanvas.show .nav-link").Single(t => t.TextContent == "Sick Days"));
+        _page.WaitForAssertion(() => Assert.Single(_page.FindAll(".offcanvas.show table tbody .bi-trash")), Wait);
+
+        // The delete handler waits for the answer, so its task ends only after what it does with it.
+        var deleting = Click(() => _page.Find(".offcanvas.show table tbody .bi-trash"));
+        box.WaitForAssertion(() => Assert.Contains("Delete Sick Day", box.Markup), Wait);
+        await box.InvokeAsync(() => box.Find(".btn-close").ClickAsync(new MouseEventArgs()));
+        await deleting;
+
+        Assert.Single(Store["EmployeeSickDay"]);
     }
 
     [Theory]

@@ -328,8 +328,8 @@ namespace QuareVex.Client.Pages.Administration.Employees
         {
             var result = await MessageBox.ShowAsync("Delete Sick Day", "Are you sure you want to delete this sick day?", MessageBoxButtons.YesNo);
 
-            // Only an explicit No cancels. Any other result goes ahead with the delete.
-            if (result == MessageBoxButtons.No)
+            // Only an explicit Yes deletes. No, or closing the box, keeps the sick day.
+            if (result != MessageBoxButtons.Yes)
             {
                 return;
             }
