@@ -86,6 +86,25 @@ public class StatementsOfWorkPageTests : ClientPageContext
     }
 
     [Fact]
+    public async Task A_storys_hours_cleared_in_its_epic_count_as_none()
+    {
+        var clientId = Save("Client", """{"name": "Acme", "isActive": true}""");
+        var projectId = Save("Project", $$"""{"name": "Portal", "clientId": "{{clientId}}", "isActive": true}""");
+        var sowId = Save("Sow", $$"""{"title": "Shop", "clientId": "{{clientId}}", "projectId": "{{projectId}}", "statusId": "{{StatementOfWorkStatusIds.Draft}}", "billingTypeId": "{{StatementOfWorkBillingTypeIds.FeatureBilling}}", "hourlyRate": 150, "selectedStoryIdsJson": "[\"story-1\"]", "isActive": true}""");
+        Save("SowEpic", $$"""{"id": "epic-1", "epicId": "epic-1", "statementOfWorkId": "{{sowId}}", "title": "Checkout"}""");
+        Save("SowStory", $$"""{"id": "story-1", "storyId": "story-1", "statementOfWorkId": "{{sowId}}", "statementOfWorkEpicId": "epic-1", "name": "Cart", "estimatedHours": 10, "actualHours": 12}""");
+        var page = Render<SowEdit>(p => p.Add(x => x.SowId, sowId));
+        string EpicHours() => page.FindAll("span.text-muted").Single(s => s.TextContent == "TOTAL EPIC EST HOURS:").ParentElement!.NextElementSibling!.TextContent;
+        page.WaitForAssertion(() => Assert.Equal("10", EpicHours()), Wait);
+
+        await page.InvokeAsync(() => page.FindAll(".card table tbody td").Single(c => c.TextContent.Trim() == "10").Click());
+        await page.InvokeAsync(() => page.Find(".card table tbody input.form-control").Change(""));
+
+        page.WaitForAssertion(() => Assert.Equal("0", EpicHours()), Wait);
+        Assert.Null(Store["SowStory"].Single()["estimatedHours"]);
+    }
+
+    [Fact]
     public async Task Review_and_sign_of_a_statement_whose_pdf_is_not_found_shows_the_error_and_hides_the_loader()
     {
         var messages = new List<string>();

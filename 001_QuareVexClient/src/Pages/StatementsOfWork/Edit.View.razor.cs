@@ -710,8 +710,8 @@ namespace QuareVex.Client.Pages.StatementsOfWork
                 foreach (var epic in _epics)
                 {
                     var epicStories = _selectedSowStories.Where(s => s.StatementOfWorkEpicId == epic.EpicId);
-                    epic.TotalEstimatedHours = epicStories.Sum(s => s.EstimatedHours.Value);
-                    epic.TotalActualHours = epicStories.Sum(s => s.ActualHours.Value);
+                    epic.TotalEstimatedHours = epicStories.Sum(s => s.EstimatedHours ?? 0);
+                    epic.TotalActualHours = epicStories.Sum(s => s.ActualHours ?? 0);
 
                     builder.OpenComponent<HxCard>(512);
                     builder.AddAttribute(513, "HeaderTemplate", (RenderFragment)(header => BuildEpicHeader(header, epic)));
