@@ -2,6 +2,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Text.RegularExpressions;
 using AngleSharp.Dom;
 using Bunit;
+using Microsoft.AspNetCore.Components.Web;
 using Microsoft.Extensions.DependencyInjection;
 using QuareVex.Client.Pages.Developer.Examples;
 using QuareVex.Client.Services.Api.Examples;
@@ -75,6 +76,21 @@ public class DeveloperExamplesTests : ClientPageContext
             Assert.Contains("Invoice Number is required", page.Markup);
             Assert.Equal("INV-1002", Store.Find("EX_Invoice", invoice.Id)!["invoiceNumber"]?.ToString());
         }, TimeSpan.FromSeconds(10));
+    }
+
+    [Fact]
+    public async Task A_policy_search_lists_its_matches_with_no_rows_left_loading()
+    {
+        var page = Render<VirtualizeRecords>();
+        page.WaitForAssertion(() => Assert.Contains("POL-1040", page.Markup), TimeSpan.FromSeconds(10));
+
+        await page.InvokeAsync(() => page.Find("input[placeholder='Search...']").Change("POL-1001"));
+        await page.InvokeAsync(() => page.Find("input[placeholder='Search...']").KeyUp(new KeyboardEventArgs { Code = "Enter" }));
+
+        // Virtualize shows a placeholder for each row the count promises and no page brings.
+        page.WaitForAssertion(() => Assert.DoesNotContain("POL-1040", page.Markup), TimeSpan.FromSeconds(10));
+        Assert.Contains("POL-1001", page.Markup);
+        Assert.DoesNotContain("Loading...", page.Markup);
     }
 
     [Fact]

@@ -27,9 +27,9 @@ public partial class VirtualizeRecords
     /// </summary>
     private async ValueTask<ItemsProviderResult<EX_Policy>> LoadPolicies(ItemsProviderRequest request)
     {
-        // The count is fetched on the first request only and reused for every later page, so it
-        // also caps how many records can be requested.
-        _totalPolicies ??= await PolicyService.GetActivePolicyCount();
+        // The count is fetched with every request, for the current search text, and caps how many
+        // records can be requested.
+        _totalPolicies = await PolicyService.GetActivePolicyCount(_searchText);
 
         // Calculate how many more records we can take without exceeding the total number of policies
         var numberToTake = Math.Min(request.Count, _totalPolicies.Value - request.StartIndex);

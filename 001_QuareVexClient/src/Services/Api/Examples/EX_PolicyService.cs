@@ -38,8 +38,8 @@ public class EX_PolicyService
         return await _httpClient.GetFromJsonAsync<List<EX_Policy>?>($"api/Examples_Policy/GetActiveVirtualized?startIndex={startIndex}&numPolicies={numPolicies}", token);
     }
 
-    public async Task<int> GetActivePolicyCount()
+    public async Task<int> GetActivePolicyCount(string? searchTerm)
     {
-        return await _httpClient.GetFromJsonAsync<int>("api/Examples_Policy/GetActivePolicyCount");
+        return await _httpClient.GetFromJsonAsync<int>($"api/Examples_Policy/GetActivePolicyCount?searchText={Uri.EscapeDataString(searchTerm ?? "")}");
     }
 }
