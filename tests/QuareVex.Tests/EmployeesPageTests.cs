@@ -56,6 +56,28 @@ public class EmployeesPageTests : ClientPageContext
     }
 
     [Fact]
+    public async Task Saving_after_save_and_continue_updates_the_employee_just_created()
+    {
+        _page = Render<EmployeesIndex>();
+        _page.WaitForAssertion(() => Assert.Contains("No records available", _page.Markup), Wait);
+        await Click(() => _page.FindAll("button").Single(b => b.TextContent == "New Employee"));
+        _page.WaitForAssertion(() => Assert.NotEmpty(_page.FindAll(".offcanvas.show label")), Wait);
+        await Change("First Name", "Dana");
+        await Change("Last Name", "Cruz");
+        await Change("Email", "dana.cruz@quarevex.test");
+        await Change("D.O.B", "1990-04-02");
+        await Change("Hire Date", "2021-06-01");
+        // "Save & continue" submits the form by its id from the footer.
+        await _page.InvokeAsync(() => _page.Find("form#editForm").SubmitAsync());
+        Assert.Single(Store["Employee"]);
+
+        await Change("Last Name", "Reyes");
+        await Click(() => _page.FindAll(".offcanvas.show button").Single(b => b.TextContent == "Save"));
+
+        Assert.Equal("Reyes", Store["Employee"].Single()["lastName"]!.ToString());
+    }
+
+    [Fact]
     public async Task Closing_the_delete_question_keeps_the_sick_day()
     {
         var employee = Save("Employee", """{"firstName": "Dana", "lastName": "Cruz"}""");

@@ -186,8 +186,12 @@ namespace QuareVex.Client.Pages.Administration.Employees
             {
                 MessengerService.AddInformation(IsNew ? "Employee created successfully." : "Employee updated successfully.");
 
-                // After a successful create, later saves in the same session go through Update,
-                // and the title and footer change to the edit wording.
+                // After a successful create, later saves in the same session go through Update with
+                // the created employee's id, and the title and footer change to the edit wording.
+                if (IsNew)
+                {
+                    _employeeModel.Id = (await response.Content.ReadFromJsonAsync<EmployeeEditViewModel>())?.Id;
+                }
                 _formIsDirty = false;
                 IsNew = false;
             }
