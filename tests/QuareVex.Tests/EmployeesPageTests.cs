@@ -28,8 +28,8 @@ public class EmployeesPageTests : ClientPageContext
     private Task Change(string label, object value) => _page.InvokeAsync(() =>
         _page.Find("#" + _page.FindAll(".offcanvas.show label").First(l => l.TextContent.Trim() == label).GetAttribute("for")).ChangeAsync(new ChangeEventArgs { Value = value }));
 
-    [Fact]
-    public async Task An_added_sick_day_counts_against_the_days_a_year()
+    // Opens the editor for a new employee and fills in what an employee requires.
+    private async Task NewEmployee()
     {
         _page = Render<EmployeesIndex>();
         _page.WaitForAssertion(() => Assert.Contains("No records available", _page.Markup), Wait);
@@ -40,6 +40,12 @@ public class EmployeesPageTests : ClientPageContext
         await Change("Email", "dana.cruz@quarevex.test");
         await Change("D.O.B", "1990-04-02");
         await Change("Hire Date", "2021-06-01");
+    }
+
+    [Fact]
+    public async Task An_added_sick_day_counts_against_the_days_a_year()
+    {
+        await NewEmployee();
         await Change("Sick Days / Year", "5");
         await Click(() => _page.FindAll(".offcanvas.show button").Single(b => b.TextContent == "Save"));
         _page.WaitForAssertion(() => Assert.Contains("0 / 5", _page.Find("table tbody").TextContent), Wait);
@@ -58,15 +64,7 @@ public class EmployeesPageTests : ClientPageContext
     [Fact]
     public async Task Saving_after_save_and_continue_updates_the_employee_just_created()
     {
-        _page = Render<EmployeesIndex>();
-        _page.WaitForAssertion(() => Assert.Contains("No records available", _page.Markup), Wait);
-        await Click(() => _page.FindAll("button").Single(b => b.TextContent == "New Employee"));
-        _page.WaitForAssertion(() => Assert.NotEmpty(_page.FindAll(".offcanvas.show label")), Wait);
-        await Change("First Name", "Dana");
-        await Change("Last Name", "Cruz");
-        await Change("Email", "dana.cruz@quarevex.test");
-        await Change("D.O.B", "1990-04-02");
-        await Change("Hire Date", "2021-06-01");
+        await NewEmployee();
         // "Save & continue" submits the form by its id from the footer.
         await _page.InvokeAsync(() => _page.Find("form#editForm").SubmitAsync());
         Assert.Single(Store["Employee"]);
